@@ -1,0 +1,10 @@
+namespace RenveLor.Core.DisplayObjects
+{
+    public enum ControlModeTypes {
+        Property,
+        Edit,
+        Rhinestone,
+        Layer,
+        EditArea,
+    }
+}

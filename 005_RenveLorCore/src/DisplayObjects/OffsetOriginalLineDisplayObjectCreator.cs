@@ -1,0 +1,48 @@
+using TORMENEX.Core.DisplayObject;
+using RenveLor.Core.Models;
+using RenveLor.Core.Services;
+using ScanCanvas.Figure;
+using Resources = RenveLor.Resources.Strings.Resources;
+
+namespace RenveLor.Core.DisplayObjects
+{
+    /// <summary>
+    /// Supplies the label and icon for what happens to the original line after an offset.
+    /// </summary>
+    public class OffsetOriginalLineDisplayObjectCreator : PropertyDisplayObjectCreator<OffsetSelectedOriginalLine>
+    {
+        protected override string GetDisplayName(OffsetSelectedOriginalLine modelValue)
+        {
+            switch (modelValue)
+            {
+                case OffsetSelectedOriginalLine.Delete:
+                    return Resources.SELECTION_SELECTED_ORIGINAL_LINE_DELETE;
+                case OffsetSelectedOriginalLine.SetToDraw:
+                    return Resources.SELECTION_SELECTED_ORIGINAL_LINE_SET_TO_DRAW;
+                // Any value other than Delete or SetToDraw is shown as "leave", for the label and
+                // for the icon.
+                default:
+                    return Resources.SELECTION_SELECTED_ORIGINAL_LINE_LEAVE;
+            }
+        }
+
+        protected override string GetImagePath(OffsetSelectedOriginalLine modelValue)
+        {
+            var imageService = CDI.Resolve<IImagePathService>();
+            ImageResourceTypes imageType;
+            switch (modelValue)
+            {
+                case OffsetSelectedOriginalLine.Delete:
+                    imageType = ImageResourceTypes.Offset_Line_Delete;
+                    break;
+                case OffsetSelectedOriginalLine.SetToDraw:
+                    imageType = ImageResourceTypes.Offset_Line_Draw;
+                    break;
+                default:
+                    imageType = ImageResourceTypes.Offset_Line_Leave;
+                    break;
+            }
+            return imageService.GetImagePath(imageType);
+        }
+    }
+}

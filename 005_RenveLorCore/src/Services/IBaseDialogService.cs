@@ -1,0 +1,21 @@
+using RenveLor.Core.Models;
+using MvvmCross.ViewModels;
+
+namespace RenveLor.Core.Services
+{
+    /// <summary>
+    /// Dialog service that also closes through Dismiss from IWindowService.
+    /// </summary>
+    public interface IBaseDialogService : IWindowService
+    {
+        /// <summary>
+        /// Shows a window bound to the given view model.
+        /// </summary>
+        void ShowWindow(MvxViewModel viewModel);
+        /// <summary>
+        /// Both transfer dialogs default to sending an FCM to ScanNCut when no type is passed.
+        /// </summary>
+        void ShowTransferSuccessDialog(TransferType transferType = TransferType.SendFcmToScanNCut);
+        void ShowTransferFailDialog(TransferType failType = TransferType.SendFcmToScanNCut);
+    }
+}

@@ -1,0 +1,9 @@
+using ScanCanvas;
+
+namespace RenveLor.Core.Services
+{
+    public interface ISvgToFcmService
+    {
+        IManager CreateManager();
+    }
+}

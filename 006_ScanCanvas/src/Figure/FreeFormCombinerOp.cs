@@ -1,0 +1,16 @@
+namespace ScanCanvas.Figure
+{
+    /// <summary>
+    /// Operation applied when combining shapes.
+    /// </summary>
+    public enum FreeFormCombinerOp
+    {
+        Weld,
+
+        Divide,
+
+        RemoveOverlap,
+
+        Subtract
+    }
+}

@@ -1,0 +1,10 @@
+namespace ScanCanvas.Figure
+{
+    /// <summary>
+    /// Image trace result; only success is defined.
+    /// </summary>
+    public enum FreeFormImageTraceError
+    {
+        None = 0,
+    }
+}

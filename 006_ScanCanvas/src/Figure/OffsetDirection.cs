@@ -1,0 +1,9 @@
+namespace ScanCanvas.Figure
+{
+    public enum OffsetDirection
+    {
+        Outward = 0,
+
+        Inward = 1
+    }
+}

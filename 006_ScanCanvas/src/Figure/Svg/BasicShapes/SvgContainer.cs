@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using ScanCanvas.Figure.Svg.DataTypes;
+using ScanCanvas.Figure.Svg.PathData;
+using ScanCanvas.Figure.Svg.Transforms;
+
+namespace ScanCanvas.Figure.Svg.BasicShapes
+{
+  /// <summary>
+  /// Holds child elements and merges its own style into each child when there is more than one.
+  /// </summary>
+  public class SvgContainer : SvgVisualElement
+  {
+    public List<SvgVisualElement> TagList { get; } = new List<SvgVisualElement>();
+
+    public SvgContainer(SvgTransformCollection transforms, SvgElementProperty el)
+      : base(el, transforms)
+    {
+    }
+
+    public override ISvgPathData Parse()
+    {
+      // With exactly one child, that child is parsed as is, without merging the container's style
+      // into it.
+      int count = this.TagList.Count;
+      switch (count)
+      {
+        case 0:
+          return (ISvgPathData) null;
+        case 1:
+          return this.TagList[0].Parse();
+        default:
+          SvgPathDataList svgPathDataList = new SvgPathDataList();
+          foreach (SvgVisualElement tag in this.TagList)
+          {
+            // Children are cloned first so that assigning the merged style does not change the
+            // stored tag.
+            SvgVisualElement svgVisualElement = tag.Clone();
+            svgVisualElement.ElementProperty.Assign(this.ElementProperty.Apply(tag.ElementProperty));
+            ISvgPathData isvgPathData = svgVisualElement.Parse();
+            if (isvgPathData != null)
+              svgPathDataList.Add(isvgPathData);
+          }
+          // Children that produce no path data are dropped, so the result may hold fewer items
+          // than TagList.
+          count = svgPathDataList.Count;
+          switch (count)
+          {
+            case 0:
+              return (ISvgPathData) null;
+            case 1:
+              return svgPathDataList[0];
+            default:
+              return (ISvgPathData) new SvgPathDataContainer(svgPathDataList.ToArray());
+          }
+      }
+    }
+
+    public override SvgVisualElement Clone()
+    {
+      SvgContainer svgContainer = new SvgContainer(this.Transforms.Clone(), this.ElementProperty.Clone());
+      foreach (SvgVisualElement tag in this.TagList)
+        svgContainer.TagList.Add(tag.Clone());
+      return (SvgVisualElement) svgContainer;
+    }
+  }
+}

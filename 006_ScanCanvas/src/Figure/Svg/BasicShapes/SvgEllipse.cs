@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Linq;
+using MathNet.Numerics.LinearAlgebra;
+using ScanCanvas.Figure.FreeFormShapes;
+using ScanCanvas.Figure.Svg.DataTypes;
+using ScanCanvas.Figure.Svg.DocumentStructure;
+using ScanCanvas.Figure.Svg.PathData;
+using ScanCanvas.Figure.Svg.Transforms;
+
+namespace ScanCanvas.Figure.Svg.BasicShapes
+{
+  /// <summary>
+  /// Ellipse element; both radii are always positive after construction.
+  /// </summary>
+  public class SvgEllipse : SvgVisualElement
+  {
+    public double CircleX { get; private set; }
+
+    public double CircleY { get; private set; }
+
+    public double CircleRX { get; private set; }
+
+    public double CircleRY { get; private set; }
+
+    public SvgEllipse(
+      string cx,
+      string cy,
+      string rx,
+      string ry,
+      SvgTransformCollection transforms,
+      SvgElementProperty el)
+      : base(el, transforms)
+    {
+      this.CircleX = SvgUnitConverter.ConvertFrom(cx).Value;
+      this.CircleY = SvgUnitConverter.ConvertFrom(cy).Value;
+      this.CircleRX = SvgUnitConverter.ConvertFrom(rx).Value;
+      this.CircleRY = SvgUnitConverter.ConvertFrom(ry).Value;
+      // Each radius is checked on its own, so a zero rx becomes 1.0 while a valid ry is kept.
+      if (this.CircleRX <= 0.0)
+        this.CircleRX = 1.0;
+      if (this.CircleRY > 0.0)
+        return;
+      this.CircleRY = 1.0;
+    }
+
+    public SvgEllipse(
+      double cx,
+      double cy,
+      double rx,
+      double ry,
+      SvgTransformCollection transforms,
+      SvgElementProperty el)
+      : base(el, transforms)
+    {
+      this.CircleX = cx;
+      this.CircleY = cy;
+      this.CircleRX = rx;
+      this.CircleRY = ry;
+      if (this.CircleRX <= 0.0)
+        this.CircleRX = 1.0;
+      if (this.CircleRY > 0.0)
+        return;
+      this.CircleRY = 1.0;
+    }
+
+    public override ISvgPathData Parse()
+    {
+      return (ISvgPathData) new SvgPathData(SvgEllipse.Parse(this.CircleX, this.CircleY, this.CircleRX, this.CircleRY, this.Transforms?.Matrix), (SvgVisualElement) this);
+    }
+
+    /// <summary>
+    /// Builds one closed figure for the ellipse, then transforms it only when a matrix is given.
+    /// </summary>
+    public static PathSegmentCollections Parse(
+      double cx,
+      double cy,
+      double rx,
+      double ry,
+      Matrix<double> m)
+    {
+      PathSegmentCollections segmentCollections = new PathSegmentCollections();
+      segmentCollections.Figures.Add(new PathSegmentCollection((IEnumerable<IFreeFormSegment>) FreeFormCircle.Create(cx, cy, rx, ry), true));
+      if (m != null)
+        segmentCollections.TransformBy(m);
+      return segmentCollections;
+    }
+
+    public override SvgVisualElement Clone()
+    {
+      return (SvgVisualElement) new SvgEllipse(this.CircleX, this.CircleY, this.CircleRX, this.CircleRY, this.Transforms.Clone(), this.ElementProperty.Clone());
+    }
+
+    public static SvgEllipse ParseElement(
+      XElement element,
+      SvgElementProperty elementProperty,
+      SvgTransformCollection transforms,
+      SvgDefinitionList defs)
+    {
+      string str1 = element.Attribute((XName) "cx")?.Value;
+      string str2 = element.Attribute((XName) "cy")?.Value;
+      string str3 = element.Attribute((XName) "rx")?.Value;
+      string str4 = element.Attribute((XName) "ry")?.Value;
+      // Unlike a circle, an ellipse is skipped unless cx, cy, rx and ry are all present.
+      if (str1 == null || str2 == null || (str3 == null || str4 == null))
+        return (SvgEllipse) null;
+      SvgTransformCollection transforms1 = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
+      // Parent transforms go first so they apply before this element's transform attribute.
+      transforms1.AddToFirst(transforms);
+      return new SvgEllipse(str1, str2, str3, str4, transforms1, elementProperty.Apply(element, defs));
+    }
+  }
+}

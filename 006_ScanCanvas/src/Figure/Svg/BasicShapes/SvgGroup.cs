@@ -1,0 +1,37 @@
+using ScanCanvas.Figure.Svg.DataTypes;
+using ScanCanvas.Figure.Svg.DocumentStructure;
+using ScanCanvas.Figure.Svg.PathData;
+using ScanCanvas.Figure.Svg.Transforms;
+
+namespace ScanCanvas.Figure.Svg.BasicShapes
+{
+  /// <summary>
+  /// Group whose multi-item result is wrapped as one group instead of a flat container.
+  /// </summary>
+  public class SvgGroup : SvgContainer
+  {
+    public SvgGroup(SvgTransformCollection transforms, SvgElementProperty el)
+      : base(transforms, el)
+    {
+    }
+
+    public override ISvgPathData Parse()
+    {
+      ISvgPathData isvgPathData1 = base.Parse();
+      // Null, a single item or any other result is passed through unchanged.
+      if (!(isvgPathData1 is SvgPathDataContainer svgPathDataContainer))
+        return isvgPathData1;
+      ISvgPathData[] items = svgPathDataContainer.Items;
+      ISvgPathData isvgPathData2 = (ISvgPathData) new SvgPathDataGroup(items);
+      return isvgPathData2;
+    }
+
+    public override SvgVisualElement Clone()
+    {
+      SvgGroup svgGroup = new SvgGroup(this.Transforms.Clone(), this.ElementProperty.Clone());
+      foreach (SvgVisualElement tag in this.TagList)
+        svgGroup.TagList.Add(tag.Clone());
+      return (SvgVisualElement) svgGroup;
+    }
+  }
+}

@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using ScanCanvas.Figure.Svg.DataTypes;
+using ScanCanvas.Figure.Svg.DocumentStructure;
+using ScanCanvas.Figure.Svg.PathData;
+using ScanCanvas.Figure.Svg.Transforms;
+
+namespace ScanCanvas.Figure.Svg.BasicShapes
+{
+  /// <summary>
+  /// Embedded image element; only data URIs with a known image type are accepted.
+  /// </summary>
+  public class SvgImage : SvgVisualElement
+  {
+    public double X { get; private set; }
+
+    public double Y { get; private set; }
+
+    public double Width { get; private set; }
+
+    public double Height { get; private set; }
+
+    public string Base64Image { get; private set; }
+
+    public SvgPreserveAspectRatio PreserveAspectRatio { get; private set; }
+
+    public SvgImage(
+      string x,
+      string y,
+      string width,
+      string height,
+      string base64image,
+      string preserveAspectRatio,
+      SvgTransformCollection transforms,
+      SvgElementProperty el)
+      : base(el, transforms)
+    {
+      this.X = SvgUnitConverter.ConvertFrom(x).Value;
+      this.Y = SvgUnitConverter.ConvertFrom(y).Value;
+      this.Width = SvgUnitConverter.ConvertFrom(width).Value;
+      this.Height = SvgUnitConverter.ConvertFrom(height).Value;
+      this.Base64Image = base64image;
+      this.PreserveAspectRatio = (SvgPreserveAspectRatio) preserveAspectRatio;
+    }
+
+    public SvgImage(
+      double x,
+      double y,
+      double width,
+      double height,
+      string base64image,
+      SvgPreserveAspectRatio preserveAspectRatio,
+      SvgTransformCollection transforms,
+      SvgElementProperty el)
+      : base(el, transforms)
+    {
+      this.X = x;
+      this.Y = y;
+      this.Width = width;
+      this.Height = height;
+      this.Base64Image = base64image;
+      this.PreserveAspectRatio = preserveAspectRatio;
+    }
+
+    public override ISvgPathData Parse()
+    {
+      // Transforms is dereferenced here without a null check, unlike the shape elements.
+      return (ISvgPathData) new SvgImageData(this.Base64Image, this.X, this.Y, this.Width, this.Height, this.PreserveAspectRatio, this.Transforms.Matrix, (SvgVisualElement) this);
+    }
+
+    public override SvgVisualElement Clone()
+    {
+      return (SvgVisualElement) new SvgImage(this.X, this.Y, this.Width, this.Height, this.Base64Image, this.PreserveAspectRatio, this.Transforms.Clone(), this.ElementProperty.Clone());
+    }
+
+    public static SvgImage ParseElement(
+      XElement element,
+      SvgElementProperty elementProperty,
+      SvgTransformCollection transforms,
+      SvgDefinitionList defs)
+    {
+      // Images whose href is not an accepted base64 data URI are skipped and yield null.
+      string base64image = SvgImage.CheckBase64(SvgXlinkHrefAttribute.GetValue(element));
+      if (base64image == null)
+        return (SvgImage) null;
+      string str1 = element.Attribute((XName) "x")?.Value;
+      string str2 = element.Attribute((XName) "y")?.Value;
+      string str3 = element.Attribute((XName) "width")?.Value;
+      string str4 = element.Attribute((XName) "height")?.Value;
+      string str5 = element.Attribute((XName) "preserveAspectRatio")?.Value;
+      SvgTransformCollection transforms1 = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
+      transforms1.AddToFirst(transforms);
+      return new SvgImage(str1, str2, str3, str4, base64image, str5, transforms1, elementProperty.Apply(element, defs));
+    }
+
+    /// <summary>
+    /// Returns the bare base64 payload, or null when the image is empty or has another prefix.
+    /// </summary>
+    private static string CheckBase64(string image)
+    {
+      if (string.IsNullOrEmpty(image))
+        return (string) null;
+      // Maps the URL-safe base64 characters '-' and '_' to '+' and '/' before matching the prefix.
+      string str1 = image.Replace('-', '+').Replace('_', '/');
+      string[] strArray = new string[5]
+      {
+        "image/png",
+        "image/bmp",
+        "image/jpeg",
+        "image/gif",
+        "image/tiff"
+      };
+      // Prefixes take the form "data:image/png;base64,", and the first one that matches wins.
+      Func<string, string> selector = (Func<string, string>) (type => "data:" + type + ";base64,");
+      foreach (string str2 in ((IEnumerable<string>) strArray).Select<string, string>(selector))
+      {
+        if (str1.StartsWith(str2))
+          return str1.Replace(str2, string.Empty);
+      }
+      return (string) null;
+    }
+  }
+}

@@ -1,0 +1,102 @@
+using System;
+using System.Xml.Linq;
+using MathNet.Numerics.LinearAlgebra;
+using ScanCanvas.Figure.Svg.DataTypes;
+using ScanCanvas.Figure.Svg.DocumentStructure;
+using ScanCanvas.Figure.Svg.PathData;
+using ScanCanvas.Figure.Svg.Transforms;
+
+namespace ScanCanvas.Figure.Svg.BasicShapes
+{
+  /// <summary>
+  /// Straight line element; coordinates are kept as given, with no positivity check.
+  /// </summary>
+  public sealed class SvgLine : SvgVisualElement
+  {
+    public double LineX1 { get; private set; }
+
+    public double LineY1 { get; private set; }
+
+    public double LineX2 { get; private set; }
+
+    public double LineY2 { get; private set; }
+
+    public SvgLine(
+      string x1,
+      string y1,
+      string x2,
+      string y2,
+      SvgTransformCollection transforms,
+      SvgElementProperty el)
+      : base(el, transforms)
+    {
+      this.LineX1 = SvgUnitConverter.ConvertFrom(x1).Value;
+      this.LineY1 = SvgUnitConverter.ConvertFrom(y1).Value;
+      this.LineX2 = SvgUnitConverter.ConvertFrom(x2).Value;
+      this.LineY2 = SvgUnitConverter.ConvertFrom(y2).Value;
+    }
+
+    public SvgLine(
+      double x1,
+      double y1,
+      double x2,
+      double y2,
+      SvgTransformCollection transforms,
+      SvgElementProperty el)
+      : base(el, transforms)
+    {
+      this.LineX1 = x1;
+      this.LineY1 = y1;
+      this.LineX2 = x2;
+      this.LineY2 = y2;
+    }
+
+    public override ISvgPathData Parse()
+    {
+      return (ISvgPathData) new SvgPathData(SvgLine.Parse(this.LineX1, this.LineY1, this.LineX2, this.LineY2, this.Transforms?.Matrix), (SvgVisualElement) this);
+    }
+
+    /// <summary>
+    /// Produces one open figure holding a single segment from (x1,y1) to (x2,y2).
+    /// </summary>
+    internal static PathSegmentCollections Parse(
+      double x1,
+      double y1,
+      double x2,
+      double y2,
+      Matrix<double> m)
+    {
+      PathSegmentCollections segmentCollections = new PathSegmentCollections();
+      segmentCollections.Figures.Add(new PathSegmentCollection());
+      segmentCollections.Figures[0].Add((IFreeFormSegment) new Line(x1, y1, x2, y2));
+      // With no matrix the segment stays in its local coordinates.
+      if (m != null)
+        segmentCollections.TransformBy(m);
+      return segmentCollections;
+    }
+
+    public override SvgVisualElement Clone()
+    {
+      return (SvgVisualElement) new SvgLine(this.LineX1, this.LineY1, this.LineX2, this.LineY2, this.Transforms.Clone(), this.ElementProperty.Clone());
+    }
+
+    public static SvgLine ParseElement(
+      XElement element,
+      SvgElementProperty elementProperty,
+      SvgTransformCollection transforms,
+      SvgDefinitionList defs)
+    {
+      string str1 = element.Attribute((XName) "x1")?.Value;
+      string str2 = element.Attribute((XName) "y1")?.Value;
+      string str3 = element.Attribute((XName) "x2")?.Value;
+      string str4 = element.Attribute((XName) "y2")?.Value;
+      // All four endpoint coordinates are required, otherwise the element is skipped.
+      if (str1 == null || str2 == null || (str3 == null || str4 == null))
+        return (SvgLine) null;
+      SvgTransformCollection transforms1 = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
+      // Parent transforms come before the element's own transform attribute.
+      transforms1.AddToFirst(transforms);
+      return new SvgLine(str1, str2, str3, str4, transforms1, elementProperty.Apply(element, defs));
+    }
+  }
+}

@@ -1,0 +1,62 @@
+using System.Xml.Linq;
+using ScanCanvas.Figure.Svg.DataTypes;
+using ScanCanvas.Figure.Svg.DocumentStructure;
+using ScanCanvas.Figure.Svg.PathData;
+using ScanCanvas.Figure.Svg.Transforms;
+
+namespace ScanCanvas.Figure.Svg.BasicShapes
+{
+  /// <summary>
+  /// Path element storing the raw path data text, parsed only when Parse is called.
+  /// </summary>
+  public class SvgPath : SvgVisualElement
+  {
+    public string PathData { get; }
+
+    public SvgPath(
+      string pathData,
+      SvgTransformCollection transforms,
+      SvgElementProperty el)
+      : base(el, transforms)
+    {
+      this.PathData = pathData;
+    }
+
+    public override ISvgPathData Parse()
+    {
+      // The transform collection is handed to the segment parser instead of being applied
+      // afterwards.
+      PathSegmentCollections source = SvgPath.Parse(this.PathData, this.Transforms);
+      // Path data with no figures yields an empty group instead of an empty path.
+      if (source.Count == 0)
+        return (ISvgPathData) new SvgPathDataGroup((ISvgPathData[]) new SvgPathDataGroup[0]);
+      return (ISvgPathData) new SvgPathData(source, (SvgVisualElement) this);
+    }
+
+    private static PathSegmentCollections Parse(
+      string pathData,
+      SvgTransformCollection transforms)
+    {
+      return SvgPathSegmentParser.Parse(pathData, transforms);
+    }
+
+    public override SvgVisualElement Clone()
+    {
+      return (SvgVisualElement) new SvgPath(this.PathData, this.Transforms.Clone(), this.ElementProperty.Clone());
+    }
+
+    public static SvgPath ParseElement(
+      XElement element,
+      SvgElementProperty elementProperty,
+      SvgTransformCollection transforms,
+      SvgDefinitionList defs)
+    {
+      string str1 = element.Attribute((XName) "d")?.Value;
+      if (str1 == null)
+        return (SvgPath) null;
+      SvgTransformCollection transforms1 = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
+      transforms1.AddToFirst(transforms);
+      return new SvgPath(str1, transforms1, elementProperty.Apply(element, defs));
+    }
+  }
+}

@@ -1,0 +1,20 @@
+namespace ScanCanvas.Group
+{
+    /// <summary>
+    /// Kind of group; rhinestone groups are split into ready-made and order-made.
+    /// </summary>
+    public enum GroupType
+    {
+        Group,
+
+        Asset,
+
+        RhinestoneGroup_OrderMade,
+
+        RhinestoneGroup_ReadyMade,
+
+        PathFitting,
+
+        ImageCrop
+    }
+}

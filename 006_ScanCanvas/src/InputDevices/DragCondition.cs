@@ -1,0 +1,14 @@
+namespace ScanCanvas.InputDevices
+{
+    /// <summary>
+    /// Modifier behaviors applied while dragging.
+    /// </summary>
+    public enum DragCondition
+    {
+        Straight,
+
+        Duplicate,
+
+        GridSnap
+    }
+}

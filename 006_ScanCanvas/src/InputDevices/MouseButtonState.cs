@@ -1,0 +1,9 @@
+namespace ScanCanvas.InputDevices
+{
+    public enum MouseButtonState
+    {
+        Released = 0,
+
+        Pressed = 1
+    }
+}

@@ -1,0 +1,4 @@
+namespace ScanCanvas.Messages
+{
+    public delegate void ReceiverCallback(SCMessageBase msg);
+}

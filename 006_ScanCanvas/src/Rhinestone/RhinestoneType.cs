@@ -1,0 +1,9 @@
+namespace ScanCanvas.Rhinestone
+{
+    public enum RhinestoneType
+    {
+        ReadyMade,
+
+        OrderMade
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the MvvmCross main-thread dispatcher interface (not served here), written from its
+// callers in 005.
+namespace MvvmCross.Base
+{
+    /// <summary>
+    /// Runs actions on the user-interface thread; the platform registers an implementation.
+    /// </summary>
+    public interface IMvxMainThreadAsyncDispatcher
+    {
+        /// <summary>
+        /// Runs the action on the main thread; the task ends when it has run. With maskExceptions
+        /// its exceptions are swallowed.
+        /// </summary>
+        Task ExecuteOnMainThreadAsync(Action action, bool maskExceptions = true);
+    }
+}

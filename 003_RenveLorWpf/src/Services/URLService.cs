@@ -18,7 +18,7 @@ namespace RenveLor.Wpf.Services
 		/// Unlike the help links, the news address is fixed in code rather than taken from
 		/// localized resources.
 		/// </summary>
-		static private string URLforNews = "https://news.example/cwsinfo/";
+		static private string URLforNews => Environment.GetEnvironmentVariable("RENVELOR_SERVER_URL") is string url ? url + "/cwsinfo/" : "https://news.example/cwsinfo/";
 
 		public string GetURLForNews()
 		{

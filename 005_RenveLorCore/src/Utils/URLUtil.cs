@@ -18,7 +18,7 @@ namespace RenveLor.Core.Utils
         /// Every account-service URL below is this endpoint plus one of the paths, so the paths
         /// must start with a slash and the endpoint must not end with one.
         /// </summary>
-        private const string BCASEndpoint = "https://auth.service.example";
+        private static string BCASEndpoint => Environment.GetEnvironmentVariable("RENVELOR_SERVER_URL") ?? "https://auth.service.example";
         private const string URIForAuthorize = "/account/login/apis/oidc/authorize/";
         private const string URIForRegister = "/account/login/register";
         private const string URIForOidcToken = "/account/login/apis/oidc/token";

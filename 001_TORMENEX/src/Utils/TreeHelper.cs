@@ -11,7 +11,7 @@ public static class TreeHelper
 	/// <typeparam name="T"></typeparam>
 	/// <param name="target"></param>
 	/// <returns></returns>
-	public static T? FindAncestor<T>(DependencyObject? target) where T : DependencyObject
+	public static T? FindAncestor<T>(this DependencyObject? target) where T : DependencyObject
 	{
 		if (target is null)
 		{

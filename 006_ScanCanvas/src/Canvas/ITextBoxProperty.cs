@@ -1,6 +1,6 @@
 namespace ScanCanvas.Canvas
 {
-    using ScanCanvas.Geometry.UnitConverter;
+    using static ScanCanvas.Geometry.UnitConverter;
     using ScanCanvas.Text;
 
     /// <summary>

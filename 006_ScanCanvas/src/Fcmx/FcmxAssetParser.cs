@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using ScanCanvas.Figure;
-using ScanCanvas.Figure.LineProperty;
+using static ScanCanvas.Figure.LineProperty;
 using ScanCanvas.Rhinestone;
 
 namespace ScanCanvas.Fcmx

@@ -1,5 +1,4 @@
 using ScanCanvas.Fcmxcore;
-using JP.Co.Veltalio.FcmxLib;
 
 namespace ScanCanvas.Fcmx
 {

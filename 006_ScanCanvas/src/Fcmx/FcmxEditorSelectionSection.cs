@@ -2,7 +2,6 @@ using ScanCanvas.Fcmxcore;
 using ScanCanvas.Selection;
 using System.Collections.Generic;
 using System.Linq;
-using JP.Co.Veltalio.FcmxLib;
 
 namespace ScanCanvas.Fcmx
 {

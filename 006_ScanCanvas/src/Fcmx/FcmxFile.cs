@@ -3,8 +3,6 @@ using ScanCanvas.Fcmxcore;
 using System.Xml.Linq;
 using System;
 using System.Linq;
-using JP.Co.Veltalio.FcmxLib;
-using PortableNumerics;
 using ScanCanvas.EditMode;
 
 namespace ScanCanvas.Fcmx

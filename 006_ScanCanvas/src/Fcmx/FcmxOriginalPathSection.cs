@@ -1,5 +1,5 @@
 using ScanCanvas.Fcmx;
-using ScanCanvas.Figure.LineProperty;
+using static ScanCanvas.Figure.LineProperty;
 using ScanCanvas.Math;
 
 namespace ScanCanvas.Fcmx

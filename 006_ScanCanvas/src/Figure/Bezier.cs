@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Classifier;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using ScanCanvas.Collections;

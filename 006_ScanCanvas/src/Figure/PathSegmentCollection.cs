@@ -247,6 +247,20 @@ namespace ScanCanvas.Figure
             return new PathSegmentCollection(polygon.Take(polygon.Count - 1).Zip(polygon.Skip(1), (p1, p2) => new Line(p1.X, p1.Y, p2.X, p2.Y)), close);
         }
 
+        /// <summary>
+        /// Lines joining consecutive points; close adds the line back to the first point.
+        /// </summary>
+        public static PathSegmentCollection FromPoints(IEnumerable<DoublePoint> points, bool close = true)
+        {
+            var list = points.ToList();
+            return new PathSegmentCollection(list.Zip(list.Skip(1), (p1, p2) => new Line(p1, p2)), close);
+        }
+
+        /// <summary>
+        /// This outline followed by the others.
+        /// </summary>
+        public IEnumerable<PathSegmentCollection> Concat(IEnumerable<PathSegmentCollection> others) => new[] { this }.Concat(others);
+
         internal List<DoublePoint> GetPoints()
         {
             // Throws on an empty outline, since StartPoint reads the first segment.

@@ -116,6 +116,16 @@ namespace ScanCanvas.Geometry
             return Figures.Select(fig => fig.GetBounds()).Union();
         }
 
+        /// <summary>
+        /// Splits the figures into outlines with their holes (see PathSegmentCollections.GetRegions).
+        /// </summary>
+        public List<PathSegmentCollections> GetRegions() => ((PathSegmentCollections)this).GetRegions();
+
+        /// <summary>
+        /// Turns outlines and holes to opposite windings (see PathSegmentCollections.AdjustRegions).
+        /// </summary>
+        public PathSegmentCollections AdjustRegions() => ((PathSegmentCollections)this).AdjustRegions();
+
         public static explicit operator PathSegmentCollections(PathGeometry @this)
         {
             return new PathSegmentCollections(@this.Figures.Select(fig => (PathSegmentCollection)fig));

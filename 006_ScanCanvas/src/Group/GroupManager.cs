@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FCM.Core.Utility;
-using FCM.SkiaSharp.Drawing;
 using ScanCanvas.Collections;
 using ScanCanvas.Drawing;
 using ScanCanvas.Messages;
@@ -22,7 +21,7 @@ namespace ScanCanvas.Group
         /// layers use.
         /// </summary>
         private Collections<IGroup> mItems;
-        public ICollection<IGroup> Items
+        public ICollection2<IGroup> Items
         {
             get { return mItems; }
         }

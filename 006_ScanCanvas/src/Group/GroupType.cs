@@ -15,6 +15,6 @@ namespace ScanCanvas.Group
 
         PathFitting,
 
-        ImageCrop
+        ImageCrop, Vectorizing = ImageCrop
     }
 }

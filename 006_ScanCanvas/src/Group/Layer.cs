@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FCM.Core.Utility;
-using FCM.SkiaSharp.Drawing;
 using MathNet.Numerics.LinearAlgebra;
 using ScanCanvas.Collections;
 using ScanCanvas.Drawing;
@@ -488,7 +487,7 @@ namespace ScanCanvas.Group
         {
             var angle = group.Angle;
             var p = group.GetBounds().CenterPoint;
-            return Geometry.Matrix.Rotate(Geometry.Angle.FromDegrees(angle), p.X, p.Y);
+            return Geometry.Matrix.Rotate(MathNet.Spatial.Units.Angle.FromDegrees(angle), p.X, p.Y);
         }
 
         private bool Contains(IEnumerable<IScanCanvasObject> items, Matrix<double> m, DoublePoint pos,

@@ -22,7 +22,7 @@ public class LayerManager : ManagerBase, ILayerManager
     /// <summary>
     /// 레이어 컬렉션
     /// </summary>
-    public ICollection<ILayer> Layers => Layers2;
+    public ICollection2<ILayer> Layers => Layers2;
 
     /// <summary>
     /// 그룹 매니저 인터페이스

@@ -3,7 +3,7 @@ namespace ScanCanvas.Selection
     using System;
     using System.Collections.Generic;
     using System.Diagnostics.CodeAnalysis;
-    using ScanCanvas.Geometry.UnitConverter;
+    using static ScanCanvas.Geometry.UnitConverter;
 
     /// <summary>
     /// Holds the current selection and moves the selected objects.

@@ -2,7 +2,7 @@ namespace ScanCanvas.Selection
 {
     using System.Collections.Generic;
     using ScanCanvas.Figure;
-    using ScanCanvas.Geometry.UnitConverter;
+    using static ScanCanvas.Geometry.UnitConverter;
     using ScanCanvas.Structures;
 
     /// <summary>

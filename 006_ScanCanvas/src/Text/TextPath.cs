@@ -97,14 +97,14 @@ namespace ScanCanvas.Text
                 this.fontName = fontName;
                 this.fontStyle = FontStyle.FromWin(fontStyle.Value);
                 this.fontWeight = FontWeight.FromWin(fontWeight.Value);
-                this.OsType = Text.OsType.Win;
+                this.OsType = OsType.Win;
             }
             else
             {
                 this.fontName = macFontName;
                 this.fontStyle = FontStyle.FromMac(macFontTraitMask);
                 this.fontWeight = FontWeight.FromMac(macFontWeight);
-                this.OsType = Text.OsType.Mac;
+                this.OsType = OsType.Mac;
             }
             this.Text = text;
             this.FontSize = fontSize;
@@ -124,10 +124,10 @@ namespace ScanCanvas.Text
             // Passing the name in the slot for its OS keeps OsType when the new path is built.
             switch (this.OsType)
             {
-                case Text.OsType.Win:
+                case OsType.Win:
                     win = this.FontName;
                     break;
-                case Text.OsType.Mac:
+                case OsType.Mac:
                     mac = this.FontName;
                     break;
             }

@@ -3,7 +3,6 @@ using ScanCanvas.Boards.CutMat.AsRoll;
 using ScanCanvas.Canvas;
 using ScanCanvas.Figure;
 using ScanCanvas.Structures;
-using ScanCanvas.Layer;
 using ScanCanvas.SCObject.Interface;
 using System;
 using System.Linq;

@@ -1,5 +1,4 @@
 using ScanCanvas.Figure;
-using ScanCanvas.Layer;
 using ScanCanvas.SCObject.Interface;
 using ScanCanvas.Structures;
 using System;

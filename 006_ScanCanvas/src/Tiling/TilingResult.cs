@@ -1,5 +1,4 @@
 using ScanCanvas.Figure;
-using ScanCanvas.Layer;
 using System.Collections.Generic;
 
 namespace ScanCanvas.Tiling

@@ -71,7 +71,7 @@ namespace ScanCanvas.Figure.Svg
             parseTags,
         }
 
-        public static SvgParseResult ParseXml(string xml, IManager manager)
+        public static SvgParseResult ParseXml(string xml, IManager manager = null)
         {
             SvgPathDataList pd = new SvgPathDataList();
             var ret = SvgParseResult.SvgParseError.None;

@@ -88,7 +88,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes {
         // rotation; a 90 degree rotation maps it to (0,1), which gives 90.
         var p0 = matrix.Multiply(Matrix<double>.Build.Dense(3, 1, new double[] { 1, 0, 0 }));
         var angle = Math.Atan2(p0[1, 0], p0[0, 0]);
-        textPath.Angle = ScanCanvas.Geometry.Angle.FromRadians(angle).Degrees;
+        textPath.Angle = MathNet.Spatial.Units.Angle.FromRadians(angle).Degrees;
         var x = new ScanCanvas.Geometry.Matrix(matrix);
         textPath.TranslateX = x.OffsetX;
         textPath.TranslateY = x.OffsetY;

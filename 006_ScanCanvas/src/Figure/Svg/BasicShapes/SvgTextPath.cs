@@ -1,5 +1,5 @@
 namespace ScanCanvas.Figure.Svg.BasicShapes {
-  using ScanCanvas.Geometry.UnitConverter;
+  using static ScanCanvas.Geometry.UnitConverter;
   using ScanCanvas.Text;
   using global::System.Xml.Linq;
   using ScanCanvas.Figure.Svg.DataTypes;

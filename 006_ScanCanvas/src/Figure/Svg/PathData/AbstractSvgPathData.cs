@@ -120,6 +120,14 @@ namespace ScanCanvas.Figure.Svg.PathData
             return new ISvgPathData[] { this };
         }
 
+        /// <summary>
+        /// Leaf data is kept as it is; subclasses drop themselves when they draw nothing.
+        /// </summary>
+        public virtual ISvgPathData[] RemoveBlank()
+        {
+            return new ISvgPathData[] { this };
+        }
+
         #region class SvgElementPropertyValue
 
         /// <summary>

@@ -1,6 +1,7 @@
 namespace ScanCanvas.Figure.Svg.Pathing
 {
     using ScanCanvas.Structures;
+    using Point2 = ScanCanvas.Structures.DoublePoint;
 
     /// <summary>
     /// Represents the quadratic curve segment definition.

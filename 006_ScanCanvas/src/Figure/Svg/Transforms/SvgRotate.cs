@@ -73,7 +73,7 @@ namespace ScanCanvas.Figure.Svg.Transforms
             {
                 // Angle is treated as degrees here. The matrix is rebuilt on every read, so setter
                 // changes take effect the next time it is read.
-                return FCMMatrix.Rotate(ScanCanvas.Geometry.Angle.FromDegrees(Angle), CenterX, CenterY);
+                return FCMMatrix.Rotate(MathNet.Spatial.Units.Angle.FromDegrees(Angle), CenterX, CenterY);
             }
         }
 

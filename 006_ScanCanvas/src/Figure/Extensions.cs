@@ -1,5 +1,4 @@
 using System;
-using ScanCanvas.Algorithms;
 using ScanCanvas.Structures;
 
 namespace ScanCanvas.Figure

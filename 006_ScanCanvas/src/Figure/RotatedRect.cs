@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using ScanCanvas.HitTest;
 using ScanCanvas.Structures;
 
 namespace ScanCanvas.Figure

@@ -46,7 +46,7 @@ namespace ScanCanvas.Geometry
         }
 
         /// <summary>Millimetres to SC.</summary>
-        public static double MMToSC(double mm) => mm * SCPerMM;
+        public static double MMToSC(this double mm) => mm * SCPerMM;
 
         /// <summary>SC to millimetres.</summary>
         public static double SCToMM(double sc) => sc / SCPerMM;
@@ -86,6 +86,16 @@ namespace ScanCanvas.Geometry
         /// A length in the given unit to millimetres.
         /// </summary>
         public static double ToMM(double value, Unit unit) => SCToMM(ToSC(value, unit));
+
+        /// <summary>
+        /// The unit's number as the project file stores it.
+        /// </summary>
+        public static int ToInt(this Unit unit) => (int)unit;
+
+        /// <summary>
+        /// The unit stored in the project file under this number.
+        /// </summary>
+        public static Unit ToUnit(this int value) => (Unit)value;
 
         private static double SCPerUnit(Unit unit)
         {

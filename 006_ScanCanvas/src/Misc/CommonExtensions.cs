@@ -22,7 +22,7 @@ namespace ScanCanvas
         /// <summary>
         /// Parses an enum member name, ignoring case; text that names no member gives the default.
         /// </summary>
-        public static T ToEnum<T>(this string value, T defaultValue) where T : struct
+        public static T ToEnum<T>(this string value, T defaultValue = default(T)) where T : struct
         {
             return Enum.TryParse(value, true, out T result) && Enum.IsDefined(typeof(T), result) ? result : defaultValue;
         }
@@ -49,6 +49,14 @@ namespace ScanCanvas
         public static T SingleValue<T>(this IEnumerable<T> source, Func<T, bool> predicate)
         {
             return source.Where(predicate).SingleValue();
+        }
+
+        /// <summary>
+        /// The value stored under the key, or the default value when there is none.
+        /// </summary>
+        public static TValue Get<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key)
+        {
+            return dictionary.TryGetValue(key, out var value) ? value : default(TValue);
         }
 
         /// <summary>

@@ -12,9 +12,12 @@ namespace ScanCanvas.Structures
     public struct DoublePoint : IEquatable<DoublePoint>
     {
         /// <summary>
-        /// The origin (0,0).
+        /// Returns the origin (0,0).
         /// </summary>
-        public static readonly DoublePoint Empty = new DoublePoint(0, 0);
+        public static DoublePoint Empty()
+        {
+            return new DoublePoint(0, 0);
+        }
 
         /// <summary>
         /// Gets or sets the X coordinate.

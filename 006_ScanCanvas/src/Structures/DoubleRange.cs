@@ -1,4 +1,3 @@
-using FCM.Core.Diagnostics;
 using ScanCanvas.Figure;
 using System;
 

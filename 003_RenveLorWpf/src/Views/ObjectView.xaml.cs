@@ -1,6 +1,6 @@
 using MvvmCross.Platforms.Wpf.Views;
 using System.Windows.Controls;
-using Xceed.Wpf.Toolkit.Core.Utilities;
+using TORMENEX.Utils;
 
 namespace RenveLor.Wpf.Views;
 
@@ -20,6 +20,6 @@ public partial class ObjectView : MvxWpfView
     /// </summary>
     private void ListBox_SelectionChanged(object? sender, SelectionChangedEventArgs e)
     {
-        VisualTreeHelperEx.FindDescendantByType<ScrollViewer>(this.ListBoxShapes)?.ScrollToTop();
+        TreeHelper.FindChild<ScrollViewer>(this.ListBoxShapes)?.ScrollToTop();
     }
 }

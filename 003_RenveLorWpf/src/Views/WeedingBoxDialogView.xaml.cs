@@ -1,5 +1,4 @@
 using RenveLor.Core.ViewModels;
-using RenveLor.Wpf.Helper;
 using System.Windows;
 
 namespace RenveLor.Wpf.Views

@@ -1,8 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using TORMENEX.Win32;
-using TORMENEX.Win32.WPF;
-using static TORMENEX.Win32.User32;
 
 namespace RenveLor.Wpf.Views.Behavior {
     /// <summary>

@@ -189,7 +189,7 @@ namespace ScanCanvas.UIOperationImplementer
             List<IScanCanvasObject> pastedObjects = new List<IScanCanvasObject>();
             IScanCanvasObject topObject = null;
             bool fireSelectionManagerEvent = false;
-            IBaseSCObjectContainer baseSCObjectContainer = mManager.EditModeManager.EditMode.Group ?? mManager.LayerManager.Selected;
+            IBaseSCObjectContainer baseSCObjectContainer = (IBaseSCObjectContainer)mManager.EditModeManager.EditMode.Group ?? mManager.LayerManager.Selected;
             mManager.MessageCenter.Enabled = false;
             try
             {
@@ -303,7 +303,7 @@ namespace ScanCanvas.UIOperationImplementer
             double centerX = clone.ObjFrame.RotatedBounds.CenterX;
             double centerY = clone.ObjFrame.RotatedBounds.CenterY;
             IFreeForm freeForm = clone.AsFreeForm();
-            IBaseSCObjectContainer parent = manager.EditModeManager.EditMode.Group ?? manager.LayerManager.Selected;
+            IBaseSCObjectContainer parent = (IBaseSCObjectContainer)manager.EditModeManager.EditMode.Group ?? manager.LayerManager.Selected;
             // Anything that is not a free form is treated as a group; AsGroup is assumed to
             // succeed.
             if (freeForm == null)

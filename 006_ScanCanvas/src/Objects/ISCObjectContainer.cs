@@ -1,0 +1,10 @@
+namespace ScanCanvas
+{
+    /// <summary>
+    /// Something that holds canvas objects in drawing order.
+    /// </summary>
+    public interface ISCObjectContainer
+    {
+        ICollection2<IScanCanvasObject> Items { get; }
+    }
+}

@@ -1,6 +1,7 @@
 using MathNet.Numerics.LinearAlgebra;
+using ScanCanvas.Figure;
 
-namespace ScanCanvas.Figure
+namespace ScanCanvas
 {
     /// <summary>
     /// Mapping of a turned rectangle by a matrix.

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FCM.Core.Utility;
 using ScanCanvas.Collections;
-using ScanCanvas.Drawing;
 using ScanCanvas.Messages;
 using ScanCanvas.Misc;
 using ScanCanvas.Rhinestone;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using FCM.Core.Utility;
 using ScanCanvas.Collections;
-using ScanCanvas.Drawing;
 using ScanCanvas.Figure;
 using ScanCanvas.Figure.Paint;
 using ScanCanvas.Geometry;

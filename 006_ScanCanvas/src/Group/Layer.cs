@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FCM.Core.Utility;
 using MathNet.Numerics.LinearAlgebra;
 using ScanCanvas.Collections;
-using ScanCanvas.Drawing;
 using ScanCanvas.Geometry;
 using ScanCanvas.Group;
 using ScanCanvas.Messages;

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using ScanCanvas.Cache;
 using ScanCanvas.Geometry;
 using ScanCanvas.Figure;
-using ScanCanvas.Figure.PrintProperty;
 using ScanCanvas.Group;
 using ScanCanvas.Messages;
 using ScanCanvas.Structures;

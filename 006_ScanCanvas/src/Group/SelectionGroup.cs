@@ -1,6 +1,4 @@
-using ScanCanvas.Cache;
 using ScanCanvas.Figure;
-using ScanCanvas.Figure.PrintProperty;
 using ScanCanvas.Geometry;
 using ScanCanvas.Messages;
 using ScanCanvas.Structures;

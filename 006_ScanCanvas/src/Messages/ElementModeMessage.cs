@@ -47,7 +47,7 @@ namespace ScanCanvas.Messages
     /// <summary>
     /// A drag of element points ended.
     /// </summary>
-    public class ElementModeMessage_MoveEnd : SCMessageBase
+    public class ElementModeMessage_MoveEnd : SCMessageSCObjNoResult
     {
         public ElementModeMessage_MoveEnd() : base(SCMessageType.ElementMode_MoveEnd)
         {

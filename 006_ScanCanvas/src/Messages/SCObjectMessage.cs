@@ -47,6 +47,17 @@ namespace ScanCanvas.Messages
     }
 
     /// <summary>
+    /// Base of the messages that report a finished or started change of the selected objects
+    /// and ask nothing back.
+    /// </summary>
+    public abstract class SCMessageSCObjNoResult : SCMessageBase
+    {
+        protected SCMessageSCObjNoResult(SCMessageType type) : base(type)
+        {
+        }
+    }
+
+    /// <summary>
     /// An object was created.
     /// </summary>
     public class SCObjectMessage_Create : SCObjectMessage_Base
@@ -180,9 +191,9 @@ namespace ScanCanvas.Messages
     /// <summary>
     /// A drag of the selected objects ended.
     /// </summary>
-    public class SCObjectMessage_MoveEnd : SCObjectMessage_Base
+    public class SCObjectMessage_MoveEnd : SCMessageSCObjNoResult
     {
-        public SCObjectMessage_MoveEnd(IScanCanvasObject obj) : base(SCMessageType.SCObject_MoveEnd, obj)
+        public SCObjectMessage_MoveEnd() : base(SCMessageType.SCObject_MoveEnd)
         {
         }
     }
@@ -190,9 +201,9 @@ namespace ScanCanvas.Messages
     /// <summary>
     /// A rotation by the frame's handle started.
     /// </summary>
-    public class SCObjectMessage_RotateStart : SCObjectMessage_Base
+    public class SCObjectMessage_RotateStart : SCMessageSCObjNoResult
     {
-        public SCObjectMessage_RotateStart(IScanCanvasObject obj) : base(SCMessageType.SCObject_RotateStart, obj)
+        public SCObjectMessage_RotateStart() : base(SCMessageType.SCObject_RotateStart)
         {
         }
     }
@@ -200,9 +211,9 @@ namespace ScanCanvas.Messages
     /// <summary>
     /// A rotation by the frame's handle ended.
     /// </summary>
-    public class SCObjectMessage_RotateEnd : SCObjectMessage_Base
+    public class SCObjectMessage_RotateEnd : SCMessageSCObjNoResult
     {
-        public SCObjectMessage_RotateEnd(IScanCanvasObject obj) : base(SCMessageType.SCObject_RotateEnd, obj)
+        public SCObjectMessage_RotateEnd() : base(SCMessageType.SCObject_RotateEnd)
         {
         }
     }
@@ -210,9 +221,9 @@ namespace ScanCanvas.Messages
     /// <summary>
     /// A resize by a frame handle ended.
     /// </summary>
-    public class SCObjectMessage_StretchEnd : SCObjectMessage_Base
+    public class SCObjectMessage_StretchEnd : SCMessageSCObjNoResult
     {
-        public SCObjectMessage_StretchEnd(IScanCanvasObject obj) : base(SCMessageType.SCObject_StretchEnd, obj)
+        public SCObjectMessage_StretchEnd() : base(SCMessageType.SCObject_StretchEnd)
         {
         }
     }

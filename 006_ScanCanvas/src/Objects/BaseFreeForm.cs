@@ -153,6 +153,8 @@ namespace ScanCanvas.Figure
 
         public bool IsScanNCutObject => LineProp.IsScanNCutObject;
 
+        public bool IsNormalObject => !IsImage && !IsTextObject && !IsRhinestone && !mIsGuideLine && !IsPathFitting;
+
         public bool HitTestByBounds => IsTextObject;
 
         public bool IsSelectable => Visible;
@@ -162,6 +164,8 @@ namespace ScanCanvas.Figure
         public double Height => Bounds.Height;
 
         public double TextScaleX => TextPath?.ScaleX ?? 1;
+
+        public double TextScaleY => TextPath?.ScaleY ?? 1;
 
         public override double Angle
         {

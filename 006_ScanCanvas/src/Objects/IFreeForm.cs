@@ -69,6 +69,11 @@ namespace ScanCanvas
         bool IsScanNCutObject { get; }
 
         /// <summary>
+        /// A plain path: not an image, text, rhinestone, guide line or text-on-path member.
+        /// </summary>
+        bool IsNormalObject { get; }
+
+        /// <summary>
         /// Whether a hit anywhere inside the bounds selects the shape, as for text.
         /// </summary>
         bool HitTestByBounds { get; }
@@ -83,6 +88,11 @@ namespace ScanCanvas
         /// Horizontal scale of the text; negative when mirrored.
         /// </summary>
         double TextScaleX { get; }
+
+        /// <summary>
+        /// Vertical scale of the text; negative when mirrored.
+        /// </summary>
+        double TextScaleY { get; }
 
         event EventHandler<SCObjectArgs> PropertyChanged;
 

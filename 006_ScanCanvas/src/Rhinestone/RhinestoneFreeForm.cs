@@ -1,7 +1,6 @@
 using ScanCanvas.Figure;
-using ScanCanvas.Rhinestone;
 
-namespace ScanCanvas
+namespace ScanCanvas.Rhinestone
 {
     /// <summary>
     /// The circle cut for one rhinestone; its size follows the stone size (SS).

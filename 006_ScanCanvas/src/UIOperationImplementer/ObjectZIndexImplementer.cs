@@ -4,6 +4,7 @@ using System.Linq;
 
 using ScanCanvas.Group;
 using ScanCanvas.Messages;
+using ScanCanvas.Rhinestone;
 
 
 

@@ -35,19 +35,19 @@ namespace TORMENEX.CustomControls
                 Width = adornedElement.RenderSize.Width,
             };
 
-            if(itemContext.InsertionPosition == InsertionPosition.Front || itemContext.InsertionPosition == InsertionPosition.After)
+            if(itemContext.InsertionPosition == InsertionPosition.Top || itemContext.InsertionPosition == InsertionPosition.Middle)
             {
                 rectangle.Margin = new Thickness(d, -h / 2, 0, 0);
                 rectangle.Height = h;
                 rectangle.Fill = orangeBrush;
             }
-            else if(itemContext.InsertionPosition == InsertionPosition.Last)
+            else if(itemContext.InsertionPosition == InsertionPosition.Bottom)
             {
                 rectangle.Margin = new Thickness(d, adornedElement.RenderSize.Height - h / 2, 0, 0);
                 rectangle.Height = h;
                 rectangle.Fill = orangeBrush;
             }
-            else if(itemContext.InsertionPosition == InsertionPosition.Insides)
+            else if(itemContext.InsertionPosition == InsertionPosition.Inside)
             {
                 rectangle.Margin = new Thickness(d, 0, 0, 0);
                 rectangle.Height = adornedElement.RenderSize.Height;

@@ -347,7 +347,7 @@ namespace TORMENEX.CustomControls
                 if (dstItem != null)
                 {
                     var dstContext = dstItem.DataContext;
-                    ((IInsertableItemContext)dstContext).InsertionPosition = InsertionPosition.Last;
+                    ((IInsertableItemContext)dstContext).InsertionPosition = InsertionPosition.Bottom;
                     if (((IInsertableItemContext)dstContext).ShouldShowInsertionGuide((IInsertableItemContext)GetOrgItem(e).DataContext))
                     {
                         InsertionGuide.Show(dstItem.FindAncestor<MultiSelectableTreeView>(), dstItem, (IInsertableItemContext)dstContext);

@@ -443,7 +443,7 @@ namespace TORMENEX.CustomControls
 
       if (dstItem != null)
       {
-        dstItem.DataContext.InsertionPosition = InsertionPosition.NONE;
+        dstItem.DataContext.InsertionPosition = InsertionPosition.None;
         InsertionGuide.Clear();
       }
 
@@ -516,11 +516,11 @@ namespace TORMENEX.CustomControls
       {
         if (position.Y / ActualHeight <= 0.5)
         {
-          this.DataContext.InsertionPosition = InsertionPosition.ABOVE;
+          this.DataContext.InsertionPosition = InsertionPosition.Top;
         }
         else
         {
-          this.DataContext.InsertionPosition = InsertionPosition.NEXT_BELOW;
+          this.DataContext.InsertionPosition = InsertionPosition.Bottom;
         }
 
         return;
@@ -531,11 +531,11 @@ namespace TORMENEX.CustomControls
       // is above, below 20 is inside, and the rest is below.
       if (position.Y / templateItem.ActualHeight <= 1.0 / 3.0)
       {
-        this.DataContext.InsertionPosition = InsertionPosition.ABOVE;
+        this.DataContext.InsertionPosition = InsertionPosition.Top;
       }
       else if (position.Y / templateItem.ActualHeight < 2.0 / 3.0)
       {
-        this.DataContext.InsertionPosition = InsertionPosition.INSIDE;
+        this.DataContext.InsertionPosition = InsertionPosition.Inside;
       }
       else
       {
@@ -543,11 +543,11 @@ namespace TORMENEX.CustomControls
         // shown at that child's row.
         if (DataContext.IsExpanded)
         {
-          this.DataContext.InsertionPosition = InsertionPosition.BELOW_BOTTOM;
+          this.DataContext.InsertionPosition = InsertionPosition.Middle;
         }
         else
         {
-          this.DataContext.InsertionPosition = InsertionPosition.NEXT_BELOW;
+          this.DataContext.InsertionPosition = InsertionPosition.Bottom;
         }
       }
     }
@@ -556,12 +556,12 @@ namespace TORMENEX.CustomControls
     {
       var parent = TreeHelper.FindAncestor<MultiSelectableTreeView>(this);
 
-      if (this.DataContext.Children.Count == 0 || this.DataContext.InsertionPosition == InsertionPosition.ABOVE
-        || this.DataContext.InsertionPosition == InsertionPosition.NEXT_BELOW)
+      if (this.DataContext.Children.Count == 0 || this.DataContext.InsertionPosition == InsertionPosition.Top
+        || this.DataContext.InsertionPosition == InsertionPosition.Bottom)
       {
         InsertionGuide.Show(parent, TemplateFind(this, "ItemGrid"), DataContext);
       }
-      else if (this.DataContext.InsertionPosition == InsertionPosition.INSIDE)
+      else if (this.DataContext.InsertionPosition == InsertionPosition.Inside)
       {
         InsertionGuide.Show(parent, TemplateFind(this, "Bd"), DataContext);
       }
@@ -592,7 +592,7 @@ namespace TORMENEX.CustomControls
       }
 
       // The guide and position are reset even when CanDrop refuses the drop.
-      dstItem.InsertionPosition = InsertionPosition.NONE;
+      dstItem.InsertionPosition = InsertionPosition.None;
       InsertionGuide.Clear();
       TemplateFind(GetDstItem(e), "ItemGrid").IsHitTestVisible = true;
       e.Handled = true;

@@ -39,7 +39,7 @@ namespace RenveLor.Core.DisplayObjects
                     name = Strings.LINE_ATTRIBUTE_FOIL;
                     break;
 
-                case CutDrawType.Pierce:
+                case CutDrawType.Perforating:
                     name = Strings.LINE_ATTRIBUTE_PIERCE;
                     break;
 
@@ -63,7 +63,7 @@ namespace RenveLor.Core.DisplayObjects
             {
                 CutDrawType.Cut => img.GetImagePath(ImageResourceTypes.CutDraw_Cut),
                 CutDrawType.Draw => img.GetImagePath(ImageResourceTypes.CutDraw_Draw),
-                CutDrawType.Pierce => img.GetImagePath(ImageResourceTypes.CutDraw_Pierce),
+                CutDrawType.Perforating => img.GetImagePath(ImageResourceTypes.CutDraw_Pierce),
                 _ => img.GetImagePath(ImageResourceTypes.CutDraw_Cut)
             };
 
@@ -80,7 +80,7 @@ namespace RenveLor.Core.DisplayObjects
 
             if (CDI.Resolve<ISupportFunctionService>().IsPerforatingSupported() && CanvasAccessUtil.ActivatedPerforating)
             {
-                types.Add(CutDrawType.Pierce);
+                types.Add(CutDrawType.Perforating);
             }
 
             return CreatePropertyObservableCollection(types);

@@ -293,7 +293,7 @@ namespace RenveLor.Core.DisplayObjects
                     {
                         LineProperty.CutDrawType.Cut => img.GetImagePath(ImageResourceTypes.CutDraw_Cut),
                         LineProperty.CutDrawType.Draw => img.GetImagePath(ImageResourceTypes.CutDraw_Draw),
-                        LineProperty.CutDrawType.Pierce => img.GetImagePath(ImageResourceTypes.CutDraw_Pierce),
+                        LineProperty.CutDrawType.Perforating => img.GetImagePath(ImageResourceTypes.CutDraw_Pierce),
                         _ => img.GetImagePath(ImageResourceTypes.CutDraw_Cut),
                     };
                 }
@@ -319,7 +319,7 @@ namespace RenveLor.Core.DisplayObjects
                     {
                         LineProperty.CutDrawType.Cut => Strings.LINE_ATTRIBUTE_CUT,
                         LineProperty.CutDrawType.Draw => Strings.LINE_ATTRIBUTE_DRAW,
-                        LineProperty.CutDrawType.Pierce => Strings.LINE_ATTRIBUTE_PIERCE,
+                        LineProperty.CutDrawType.Perforating => Strings.LINE_ATTRIBUTE_PIERCE,
                         _ => Strings.TITLE_OPERATION,
                     };
                 }
@@ -640,8 +640,8 @@ namespace RenveLor.Core.DisplayObjects
             }
 
             //orgItemのparentからの挿入位置が同じ場所に対してだと、移動が発生しないのでNGの場合
-            if (parent.InsertionPosition == InsertionPosition.newParent ||
-                parent.InsertionPosition == InsertionPosition.Remove)
+            if (parent.InsertionPosition == InsertionPosition.Inside ||
+                parent.InsertionPosition == InsertionPosition.Middle)
             {
                 return false;
             }
@@ -671,7 +671,7 @@ namespace RenveLor.Core.DisplayObjects
 
             //Dst SpecialGroup Child to edit child
             var useSP3 = dstItem.ScanCanvasObject is SpecialGroup &&
-                !(dstItem.InsertionPosition == InsertionPosition.newParent || dstItem.InsertionPosition == InsertionPosition.Remove);
+                !(dstItem.InsertionPosition == InsertionPosition.Inside || dstItem.InsertionPosition == InsertionPosition.Middle);
 
             //同じ要素に上に移動できるか
             var sameItem = orgItem.Equals(dstItem);
@@ -721,7 +721,7 @@ namespace RenveLor.Core.DisplayObjects
 
             // Dropping onto an object or as first child adds the span to the target level: a
             // target at level 2 with span 2 gives 4, which is allowed.
-            if (LayerType == LayerTypes.Object || InsertionPosition == InsertionPosition.newParent || InsertionPosition == InsertionPosition.Remove)
+            if (LayerType == LayerTypes.Object || InsertionPosition == InsertionPosition.Inside || InsertionPosition == InsertionPosition.Middle)
             {
                 //先頭に追加だから最大深度とこれからドロップするオブジェクトの階層が合わせて4以下だったらOKなので
                 return (Hierarchy + maxDepth <= MAX_LAYER_DEPTH);

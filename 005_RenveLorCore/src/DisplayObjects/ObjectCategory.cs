@@ -8,14 +8,13 @@ using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
 using RenveLor.Resources;
 using RenveLor.Resources.Controls;
-using RenveLor.Resources.Extensions;
 using RenveLor.Resources.Strings;
 using MvvmCross.ViewModels;
 using Newtonsoft.Json;
-using Resources = RenveLor.Resources.Strings.Resources;
 
 namespace RenveLor.Core.DisplayObjects
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     /// <summary>
     /// One entry in the object library: a top-level category loaded from JSON, whose Name and Icon
     /// are overwritten with localized values after loading.

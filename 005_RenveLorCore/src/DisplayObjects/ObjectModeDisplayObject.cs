@@ -7,10 +7,10 @@ using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
 using RenveLor.Resources.Strings;
 using MvvmCross.ViewModels;
-using Resources = RenveLor.Resources.Strings.Resources;
 
 namespace RenveLor.Core.DisplayObjects
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     /// <summary>
     /// Returns the first mode with the given type, or null when the list has none.
     /// </summary>

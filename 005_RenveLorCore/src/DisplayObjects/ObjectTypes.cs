@@ -38,6 +38,11 @@ namespace RenveLor.Core.DisplayObjects
         /// <summary>
         /// 스팽글
         /// </summary>
-        Rhinestone
+        Rhinestone,
+
+        /// <summary>
+        /// No mode; left out of the mode list.
+        /// </summary>
+        None
     }
 }

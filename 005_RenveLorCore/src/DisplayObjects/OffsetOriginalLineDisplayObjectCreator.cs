@@ -2,10 +2,10 @@ using TORMENEX.Core.DisplayObject;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;
 using ScanCanvas.Figure;
-using Resources = RenveLor.Resources.Strings.Resources;
 
 namespace RenveLor.Core.DisplayObjects
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     /// <summary>
     /// Supplies the label and icon for what happens to the original line after an offset.
     /// </summary>
@@ -15,9 +15,9 @@ namespace RenveLor.Core.DisplayObjects
         {
             switch (modelValue)
             {
-                case OffsetSelectedOriginalLine.Delete:
+                case OffsetSelectedOriginalLine.Del:
                     return Resources.SELECTION_SELECTED_ORIGINAL_LINE_DELETE;
-                case OffsetSelectedOriginalLine.SetToDraw:
+                case OffsetSelectedOriginalLine.Draw:
                     return Resources.SELECTION_SELECTED_ORIGINAL_LINE_SET_TO_DRAW;
                 // Any value other than Delete or SetToDraw is shown as "leave", for the label and
                 // for the icon.
@@ -32,10 +32,10 @@ namespace RenveLor.Core.DisplayObjects
             ImageResourceTypes imageType;
             switch (modelValue)
             {
-                case OffsetSelectedOriginalLine.Delete:
+                case OffsetSelectedOriginalLine.Del:
                     imageType = ImageResourceTypes.Offset_Line_Delete;
                     break;
-                case OffsetSelectedOriginalLine.SetToDraw:
+                case OffsetSelectedOriginalLine.Draw:
                     imageType = ImageResourceTypes.Offset_Line_Draw;
                     break;
                 default:

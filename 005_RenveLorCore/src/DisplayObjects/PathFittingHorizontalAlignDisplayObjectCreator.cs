@@ -2,10 +2,10 @@ using TORMENEX.Core.DisplayObject;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;
 using ScanCanvas.Text;
-using Resources = RenveLor.Resources.Strings.Resources;
 
 namespace RenveLor.Core.DisplayObjects
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     /// <summary>
     /// Supplies the label and icon for the horizontal alignment of text fitted to a path.
     /// </summary>

@@ -5,6 +5,7 @@ using ScanCanvas.Rhinestone;
 
 namespace RenveLor.Core.DisplayObjects
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     /// <summary>
     /// Maps each rhinestone arrangement pattern to its label, description and illustration for a
     /// choice list.

@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 
 namespace RenveLor.Core.DisplayObjects
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     /// <summary>
     /// Builds the smoothing-level choice list shown for image tracing.
     /// </summary>

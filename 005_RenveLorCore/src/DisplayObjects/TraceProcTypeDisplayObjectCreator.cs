@@ -8,6 +8,7 @@ using System.Collections.ObjectModel;
 
 namespace RenveLor.Core.DisplayObjects
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     /// <summary>
     /// Builds the image-trace method list; the EIT option appears only when the feature is both
     /// supported and activated.

@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 
 namespace RenveLor.Core.DisplayObjects
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     /// <summary>
     /// Builds the weeding-box type list with its labels.
     /// </summary>
@@ -13,9 +14,9 @@ namespace RenveLor.Core.DisplayObjects
         protected override string GetDisplayName(ScanCanvas.Figure.WeedBoxType modelValue)
         {
             // Any type other than offset or fixed size gets the recursive label.
-            return modelValue == ScanCanvas.Figure.WeedBoxType.WorkAreaOffsetType
+            return modelValue == ScanCanvas.Figure.WeedBoxType.EXTERNAL_OFFSET
                     ? Resources.SELECTION_WEEDING_BOX_TYPE_OFFSET
-                    : (modelValue == ScanCanvas.Figure.WeedBoxType.FixedSizeType
+                    : (modelValue == ScanCanvas.Figure.WeedBoxType.FIXED_SIZE
                             ? Resources.SELECTION_WEEDING_BOX_TYPE_FIXED_SIZE
                             : Resources.SELECTION_WEEDING_RECRUSIVE);
         }
@@ -26,9 +27,9 @@ namespace RenveLor.Core.DisplayObjects
             // enum's check order in GetDisplayName.
             ScanCanvas.Figure.WeedBoxType[] unitArray
                     = {
-                WeedBoxType.Recursive,
-                WeedBoxType.WorkAreaOffsetType,
-                WeedBoxType.FixedSizeType
+                WeedBoxType.RECURSIVE,
+                WeedBoxType.EXTERNAL_OFFSET,
+                WeedBoxType.FIXED_SIZE
             };
             return base.CreatePropertyObservableCollection(unitArray);
         }

@@ -220,7 +220,7 @@ namespace RenveLor.Core.Models
             // On a transport error, the HTTP error is mapped to an app error code, shown if a
             // service was given, and null is returned.
             var result = await HttpClientService.Instance.GetString(uri);
-            if (result.Item1 != HttpErrorKind.Success)
+            if (result.Item1 != HttpErrorKind.HEK_SUCCESS)
             {
                 message?.ShowError(result.Item1.GetAppErrorCode());
                 return default(TJson);
@@ -270,7 +270,7 @@ namespace RenveLor.Core.Models
             };
 
             var result = await HttpClientService.Instance.PostFormContent(URLUtil.GetAgreeTermsConditionsUrl(), parameters);
-            if (result.Item1 != HttpErrorKind.Success)
+            if (result.Item1 != HttpErrorKind.HEK_SUCCESS)
             {
                 return false;
             }
@@ -297,7 +297,7 @@ namespace RenveLor.Core.Models
             { "privacy_policy_id", privacy.LatestId }};
 
             var result = await HttpClientService.Instance.PostFormContent(URLUtil.GetAgreePrivacyPolicyUrl(), parameters);
-            if (result.Item1 != HttpErrorKind.Success)
+            if (result.Item1 != HttpErrorKind.HEK_SUCCESS)
             {
                 return false;
             }

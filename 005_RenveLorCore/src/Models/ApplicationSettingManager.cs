@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 using System.IO;
 using System.Xml.Serialization;
 using TORMENEX.Core.Model;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 using RenveLor.Core.Utils;
 using RenveLor.Core.Services;
 using RenveLor.Core.Models.Canvas;

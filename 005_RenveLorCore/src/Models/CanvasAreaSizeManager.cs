@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using ScanCanvas;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 using RenveLor.Core.Utils;
 using Unit = ScanCanvas.Geometry.UnitConverter.Unit;
 using RenveLor.Core.Services;

@@ -8,6 +8,7 @@ using ScanCanvas.Fcmx;
 
 namespace RenveLor.Core.Models
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     /// <summary>
     /// Converts error values from several sources (free-form rhinestone, combiner, export, canvas
     /// results) into the app's ErrorCode, and ErrorCode into localized message text.
@@ -519,19 +520,19 @@ namespace RenveLor.Core.Models
             // empty.
             switch (error)
             {
-                case FreeFormRhinestoneError.E94001:
+                case FreeFormRhinestoneError.ErrS05:
                     {
                         return ErrorCode.E94001;
                     }
-                case FreeFormRhinestoneError.E94002:
+                case FreeFormRhinestoneError.ErrS07:
                     {
                         return ErrorCode.E94002;
                     }
-                case FreeFormRhinestoneError.E94003:
+                case FreeFormRhinestoneError.ErrS23:
                     {
                         return ErrorCode.E94003;
                     }
-                case FreeFormRhinestoneError.E94004:
+                case FreeFormRhinestoneError.ErrS99:
                     {
                         return ErrorCode.E94004;
                     }
@@ -550,21 +551,21 @@ namespace RenveLor.Core.Models
         {
             switch (error)
             {
-                case FreeFormCombinerError.E92001:
+                case FreeFormCombinerError.ErrS07:
                     {
                         return ErrorCode.E92001;
                     }
-                case FreeFormCombinerError.E92002:
+                case FreeFormCombinerError.ErrS12:
                     {
                         return ErrorCode.E92002;
                     }
-                case FreeFormCombinerError.E92003:
+                case FreeFormCombinerError.ErrS22:
                     {
                         return ErrorCode.E92003;
                     }
                 // The combiner's E92004 has no ErrorCode of its own and is reported as E92003, so
                 // both show the same message.
-                case FreeFormCombinerError.E92004:
+                case FreeFormCombinerError.ErrC01:
                     {
                         return ErrorCode.E92003;
                     }
@@ -583,29 +584,29 @@ namespace RenveLor.Core.Models
         {
             switch (warning)
             {
-                case FcmExportReturnValue.WarningCode.N10001:
+                case FcmExportReturnValue.WarningCode.WarS01:
                     {
                         return ErrorCode.N10001;
                     }
-                case FcmExportReturnValue.WarningCode.N10002:
+                case FcmExportReturnValue.WarningCode.WarS02:
                     {
                         return ErrorCode.N10002;
                     }
-                case FcmExportReturnValue.WarningCode.N10003:
+                case FcmExportReturnValue.WarningCode.WarS03:
                     {
                         return ErrorCode.N10003;
                     }
-                case FcmExportReturnValue.WarningCode.N10004:
+                case FcmExportReturnValue.WarningCode.WarS04:
                     {
                         return ErrorCode.N10004;
                     }
                 // Warnings N10005 and N10006 map to Unknown, so GetMessage produces no text for
                 // them.
-                case FcmExportReturnValue.WarningCode.N10005:
+                case FcmExportReturnValue.WarningCode.WarS05:
                     {
                         return ErrorCode.Unknown;
                     }
-                case FcmExportReturnValue.WarningCode.N10006:
+                case FcmExportReturnValue.WarningCode.WarS06:
                     {
                         return ErrorCode.Unknown;
                     }
@@ -626,25 +627,25 @@ namespace RenveLor.Core.Models
             // An unlisted export error therefore still produces a message.
             switch (error)
             {
-                case FcmExportReturnValue.ErrorCode.E10001:
+                case FcmExportReturnValue.ErrorCode.ErrS01:
                     {
                         return ErrorCode.E10001;
                     }
-                case FcmExportReturnValue.ErrorCode.E10002:
+                case FcmExportReturnValue.ErrorCode.ErrS02:
                     {
                         return ErrorCode.E10002;
                     }
-                case FcmExportReturnValue.ErrorCode.E10003:
+                case FcmExportReturnValue.ErrorCode.ErrS03:
                     {
                         return ErrorCode.E10003;
                     }
-                case FcmExportReturnValue.ErrorCode.E10004:
+                case FcmExportReturnValue.ErrorCode.ErrS04:
                     {
                         return ErrorCode.E10004;
                     }
                 // The export's E10005 maps to E95003, not to the ErrorCode of the same name. The
                 // app's E10005 is reached only through the default branch.
-                case FcmExportReturnValue.ErrorCode.E10005:
+                case FcmExportReturnValue.ErrorCode.ErrS05:
                     {
                         return ErrorCode.E95003;
                     }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
-using ScanCanvas.Flag;
 using RenveLor.Core.Utils;
 using RenveLor.Core.Services;
 using System.Runtime.Serialization;

@@ -1,10 +1,7 @@
 using ScanCanvas.Geometry;
-using ScanCanvas.Flag;
 using RenveLor.Core.Utils;
 using ScanCanvas.Figure;
-using ScanCanvas.Manager;
 using RenveLor.Core.Services;
-using ScanCanvas.Common.Geometries;
 
 namespace RenveLor.Core.Models
 {

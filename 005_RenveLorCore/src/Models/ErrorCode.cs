@@ -127,6 +127,22 @@ namespace RenveLor.Core.Models
         N93001,
 
         /// <summary>
+        /// USB transfer failures: E0104x for a design sent to the machine, E0114x for firmware.
+        /// </summary>
+        E01040,
+        E01041,
+        E01042,
+        E01043,
+        E01044,
+        E01045,
+        E01140,
+        E01141,
+        E01142,
+        E01143,
+        E01144,
+        E01145,
+
+        /// <summary>
         /// Last member, so its value equals the count of codes declared before it.
         /// </summary>
         Unknown

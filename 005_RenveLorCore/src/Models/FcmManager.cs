@@ -80,7 +80,7 @@ public class FcmManager
         string accessCode = CanvasAccessUtil.AccessCode;
         string deviceUuId = DeviceUUIDSettingManager.Instance.Setting.DeviceUUID;
         var (httpErrorKind, canvasErrorCode, data) = CanvasAccessUtil.DownloadFcmData(accessCode, deviceUuId);
-        if (httpErrorKind != HttpErrorKind.None || canvasErrorCode != CanvasResult.SUCCESS)
+        if (httpErrorKind != HttpErrorKind.HEK_SUCCESS || canvasErrorCode != CanvasResult.SUCCESS)
         {
             showDownloadAPIError(httpErrorKind, canvasErrorCode, DownloadAPIType.DownloadFCM);
             return;
@@ -112,7 +112,7 @@ public class FcmManager
         string accessCode = CanvasAccessUtil.AccessCode;
         string deviceUuId = DeviceUUIDSettingManager.Instance.Setting.DeviceUUID;
         var (httpErrorKind, canvasErrorCode, data) = CanvasAccessUtil.DownloadScanData(accessCode, deviceUuId);
-        if (httpErrorKind != HttpErrorKind.None || canvasErrorCode != CanvasResult.SUCCESS)
+        if (httpErrorKind != HttpErrorKind.HEK_SUCCESS || canvasErrorCode != CanvasResult.SUCCESS)
         {
             showDownloadAPIError(httpErrorKind, canvasErrorCode, DownloadAPIType.DownloadScanData);
             return;
@@ -143,7 +143,7 @@ public class FcmManager
     private void showDownloadAPIError(HttpErrorKind httpErrorKind, CanvasResult canvasErrorCode, DownloadAPIType type)
     {
         // HTTP failures take precedence over the service result code.
-        if (httpErrorKind != HttpErrorKind.None)
+        if (httpErrorKind != HttpErrorKind.HEK_SUCCESS)
         {
             showError(httpErrorKind.GetAppErrorCode());
             return;
@@ -518,7 +518,7 @@ public class FcmManager
 
         // Send data
         var (httpErrorKind, response) = indicatorDialogService.Show(async () => await sendRequest(transferUrl, fcmData));
-        if (httpErrorKind != HttpErrorKind.None)
+        if (httpErrorKind != HttpErrorKind.HEK_SUCCESS)
         {
             showError(httpErrorKind.GetAppErrorCode());
             return false;
@@ -615,7 +615,7 @@ public class FcmManager
         }
         catch
         {
-            return new ScanCanvas.Fcmx.FcmExportReturnValue(ScanCanvas.Fcmx.FcmExportReturnValue.ErrorCode.S11003);
+            return new ScanCanvas.Fcmx.FcmExportReturnValue(ScanCanvas.Fcmx.FcmExportReturnValue.ErrorCode.ErrS99);
         }
     }
 

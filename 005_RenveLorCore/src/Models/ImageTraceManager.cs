@@ -414,7 +414,7 @@ namespace RenveLor.Core.Models
                         isBackGroundChk);
                     // Wait blocks until the log write completes, so the log exists before the
                     // failure code reaches the caller.
-                    LogOutputUtil.WriteAsync(LogOutput.Event.Error, list).Wait();
+                    LogOutputUtil.WriteAsync(LogOutput.Event.Error, list, LogOutput.TypeCritical).Wait();
                     // The same messages are also reported to analytics as a non-fatal exception.
                     CDI.Resolve<IGoogleAnalyticsService>().TrackException(LogOutputUtil.CreateMessage(list), false);
                 }
@@ -452,7 +452,7 @@ namespace RenveLor.Core.Models
                         TraceType,
                         ColorNum,
                         isBackGroundChk);
-                    LogOutputUtil.WriteAsync(LogOutput.Event.Error, list).Wait();
+                    LogOutputUtil.WriteAsync(LogOutput.Event.Error, list, LogOutput.TypeCritical).Wait();
                     CDI.Resolve<IGoogleAnalyticsService>().TrackException(LogOutputUtil.CreateMessage(list), false);
                 }
                 return ImageTraceResult.E003_IMAGETRACE_PROC_FAILED;
@@ -488,7 +488,7 @@ namespace RenveLor.Core.Models
                 if (ErrLog != null)
                 {
                     var list = createLogMessage(ErrLog, PreviewImage, ConfigPosX, ConfigPosY, SmoothParam, isOutline);
-                    LogOutputUtil.WriteAsync(LogOutput.Event.Error, list).Wait();
+                    LogOutputUtil.WriteAsync(LogOutput.Event.Error, list, LogOutput.TypeCritical).Wait();
                     CDI.Resolve<IGoogleAnalyticsService>().TrackException(LogOutputUtil.CreateMessage(list), false);
                 }
                 return ImageTraceResult.E006_PREVIEW_PROC_FAILED_EIT;
@@ -521,7 +521,7 @@ namespace RenveLor.Core.Models
                 if (ErrLog != null)
                 {
                     var list = createLogMessage(ErrLog, MaskData, ConfigPosX, ConfigPosY, SmoothParam, isOutline);
-                    LogOutputUtil.WriteAsync(LogOutput.Event.Error, list).Wait();
+                    LogOutputUtil.WriteAsync(LogOutput.Event.Error, list, LogOutput.TypeCritical).Wait();
                     CDI.Resolve<IGoogleAnalyticsService>().TrackException(LogOutputUtil.CreateMessage(list), false);
                 }
                 return ImageTraceResult.E006_PREVIEW_PROC_FAILED_EIT;
@@ -553,7 +553,7 @@ namespace RenveLor.Core.Models
                 if (ErrLog != null)
                 {
                     var list = createLogMessage(ErrLog, MaskData, ConfigPosX, ConfigPosY, SmoothParam, isOutline);
-                    LogOutputUtil.WriteAsync(LogOutput.Event.Error, list).Wait();
+                    LogOutputUtil.WriteAsync(LogOutput.Event.Error, list, LogOutput.TypeCritical).Wait();
                     CDI.Resolve<IGoogleAnalyticsService>().TrackException(LogOutputUtil.CreateMessage(list), false);
                 }
                 return ImageTraceResult.E005_IMAGETRACE_PROC_FAILED_EIT;

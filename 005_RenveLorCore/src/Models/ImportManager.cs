@@ -9,6 +9,7 @@ using System.Linq;
 
 namespace RenveLor.Core.Models
 {
+	using Resources = RenveLor.Resources.Strings.Resources;
 	public class ImportManager
 	{
 		private static ImportManager? instance = null;

@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 
 namespace RenveLor.Core.Models
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     public static class LanguageManager
     {
         public static string[] LanguageList { get; } = new string[]

@@ -1,6 +1,5 @@
 using TORMENEX.Core.Interface;
 using ScanCanvas;
-using ScanCanvas.Draw;
 using ScanCanvas.Geometry;
 using ScanCanvas.Group;
 using ScanCanvas.Rhinestone;

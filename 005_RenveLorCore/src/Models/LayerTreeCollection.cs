@@ -1,6 +1,5 @@
 using RenveLor.Core.Services;
 using ScanCanvas;
-using ScanCanvas.Draw;
 using ScanCanvas.Geometry;
 using ScanCanvas.Group;
 using ScanCanvas.Rhinestone;
@@ -9,17 +8,11 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using ScanCanvas.Structures;
-using ScanCanvas.ObjectCategory;
 using TORMENEX.Core.Model;
 using TORMENEX.Core.Interface;
 
 namespace RenveLor.Core.Models
 {
-    public interface IScanCanvasObjectOwner
-    {
-        IScanCanvasObject ScanCanvasObject { get; }
-    }
-
     /// <summary>
     /// Selection calls go to the Manager's selection. The selected-item list is cached until the
     /// tree reports a change.
@@ -178,9 +171,9 @@ namespace RenveLor.Core.Models
             {
                 // A drop on Top or Inner, or on any free form, places the layers next to the
                 // target in its parent. Inner passes bottom = true.
-                if (dstItem.InsertionPosition == InsertionPosition.Top || dstItem.InsertionPosition == InsertionPosition.Inner || dst.IsFreeForm())
+                if (dstItem.InsertionPosition == InsertionPosition.Top || dstItem.InsertionPosition == InsertionPosition.Bottom || dst.IsFreeForm())
                 {
-                    bool bottom = (dstItem.InsertionPosition == InsertionPosition.Inner);
+                    bool bottom = (dstItem.InsertionPosition == InsertionPosition.Bottom);
                     dst.Manager.ObjectZIndexImpl.MoveTo(this.SelectedItems.Select(e => e.ScanCanvasObject).ToList(), dst.Parent, dst, bottom);
                 }
                 else

@@ -93,7 +93,7 @@ namespace RenveLor.Core.Models
                         // becomes a plain group.
                         if (objectData.ObjectCategoryId == 5)
                         {
-                            manager.GroupImpl.FastGrouping("", true, freeFormBuildResult.FreeForms.ToList(), GroupType.Sticker);
+                            manager.GroupImpl.FastGrouping("", true, freeFormBuildResult.FreeForms.ToList(), ScanCanvas.Group.GroupType.Sticker);
                         }
                         else
                         {

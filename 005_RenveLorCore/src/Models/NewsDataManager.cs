@@ -42,7 +42,7 @@ namespace RenveLor.Core.Models
         public async Task UpdateNewsData()
         {
             var result = await HttpClientService.Instance.GetString(URLUtil.GetNewsDataURL());
-            if (result.Item1 == HttpErrorKind.Success)
+            if (result.Item1 == HttpErrorKind.HEK_SUCCESS)
             {
                 try
                 {

@@ -31,9 +31,9 @@ namespace RenveLor.Core.Models
         private OffsetSettingManager()
         {
             this.spacing = DEFAULT_SPACING_SC;
-            this.direction = OffsetDirection.Outer;
+            this.direction = OffsetDirection.Outward;
             this.cornerType = OffsetCornerType.Round;
-            this.lineHandling = OffsetSelectedOriginalLine.Delete;
+            this.lineHandling = OffsetSelectedOriginalLine.Del;
             this.onlyOuterEdge = true;
         }
 

@@ -8,7 +8,6 @@ using RenveLor.Core.Services;
 using ScanCanvas;
 using ScanCanvas.Figure;
 using ScanCanvas.Fcmx;
-using ScanCanvas.Area;
 using MvvmCross.Base;
 
 

@@ -92,7 +92,7 @@ namespace RenveLor.Core.Models
             this.verticalLength = WeedingBoxSettingManager.DEFAULT_LENGTH_SC;
             this.externalOffsetSpacing = WeedingBoxSettingManager.DEFAULT_SPACING_SC;
             this.recursiveObjectSpacing = WeedingBoxSettingManager.DEFAULT_OBJECT_SPACING_SC;
-            this.WeedType = WeedBoxType.Internal;
+            this.WeedType = WeedBoxType.RECURSIVE;
             this.KeepAspectRatio = true;
             this.GroupAsSingleObject = false;
         }

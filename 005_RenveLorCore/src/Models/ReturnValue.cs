@@ -16,6 +16,11 @@ namespace RenveLor.Core.Models
         public ErrorCode? ErrorCode;
 
         /// <summary>
+        /// A new success value without an error code.
+        /// </summary>
+        public static ReturnValue True => new ReturnValue(true);
+
+        /// <summary>
         /// コンストラクタ
         /// </summary>
         /// <param name="value"></param>

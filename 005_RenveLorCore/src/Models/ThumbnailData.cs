@@ -2,7 +2,6 @@ using static RenveLor.Core.Services.ImageResourceTypes;
 using TORMENEX.Core.Model;
 using RenveLor.Core.Services;
 using MvvmCross;
-using TORMENEX.Core.Extensions;
 using ScanCanvas;
 
 namespace RenveLor.Core.Models; 

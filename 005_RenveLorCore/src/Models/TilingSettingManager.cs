@@ -10,6 +10,7 @@ using System.Linq;
 
 namespace RenveLor.Core.Models
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     /// <summary>
     /// Wraps one ScanCanvas tiling setting and adds thumbnail drawing, per-tile cut data creation
     /// and export to a folder.
@@ -314,7 +315,7 @@ namespace RenveLor.Core.Models
 
             var image = manager.ThumbnailCreator.CreateTilingThumbnail(result.Item2);
             // The setting file records whether the tiling size is area type C.
-            var binFile = ScanCanvas.Tiling.BinFile.Create(image, TilingSize == CanvasAreaType.C);
+            var binFile = ScanCanvas.Tiling.BinFile.Create(image, TilingSize == CanvasAreaType.RollFeeder);
             var created = new List<string>();
             try
             {

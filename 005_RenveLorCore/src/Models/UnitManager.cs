@@ -5,6 +5,7 @@ using System.Linq;
 
 namespace RenveLor.Core.Models
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     /// <summary>
     /// Singleton that converts between SC units and the display unit and gives the input step sizes
     /// and limits for each unit. Any unit other than Inch gets the mm values.

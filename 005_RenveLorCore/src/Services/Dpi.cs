@@ -1,4 +1,3 @@
-using RenveLor.Core.UseCases.ObjectEditor;
 
 namespace RenveLor.Core.Services
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.Serialization.Json;
 using RenveLor.Core.DisplayObjects;
 using RenveLor.Core.Models;
-using RenveLor.Core.UseCases;
 using RenveLor.Core.ViewModels;
 using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
@@ -1086,7 +1085,7 @@ namespace RenveLor.Core.Services
 		/// </summary>
 		/// <returns>The proxy kind.</returns>
 		/// <param name="pm">Pm.</param>
-		public static  string GetProxyKind(ProxyMode pm)
+		public static  string GetProxyKind(this ProxyMode pm)
 		{
 			// Any ProxyMode that is not matched, including values added later, is reported as "No
 			// Proxy", the same as PM_NONE.
@@ -1103,13 +1102,13 @@ namespace RenveLor.Core.Services
 		/// </summary>
 		/// <returns>The original line kind.</returns>
 		/// <param name="originalLine">Original line.</param>
-		public static string GetOriginalLineKind(OffsetSelectedOriginalLine originalLine)
+		public static string GetOriginalLineKind(this OffsetSelectedOriginalLine originalLine)
 		{
 			// Every value that is neither Delete nor AsDrawingLine is reported as "LeaveAsIs".
 			switch (originalLine)
 			{
-				case OffsetSelectedOriginalLine.Delete: return "Delete";
-                case OffsetSelectedOriginalLine.AsDrawingLine: return "SetToDrawingLine";
+				case OffsetSelectedOriginalLine.Del: return "Delete";
+                case OffsetSelectedOriginalLine.Draw: return "SetToDrawingLine";
 				default: return "LeaveAsIs";
 			}
 		}
@@ -1135,7 +1134,7 @@ namespace RenveLor.Core.Services
 		/// </summary>
 		/// <returns>The line property kind.</returns>
 		/// <param name="type">Type.</param>
-		public static string GetLinePropertyKind(ScanCanvas.Figure.LineProperty.CutDrawType type)
+		public static string GetLinePropertyKind(this ScanCanvas.Figure.LineProperty.CutDrawType type)
 		{
 			// The label is the enum member name, so renaming a CutDrawType member changes the text
 			// sent with no change here.
@@ -1147,7 +1146,7 @@ namespace RenveLor.Core.Services
 		/// </summary>
 		/// <returns>The text align kind.</returns>
 		/// <param name="pos">Position.</param>
-		public static string GetAlignPositionKind(ScanCanvas.Text.AlignPosition pos)
+		public static string GetAlignPositionKind(this ScanCanvas.Text.AlignPosition pos)
 		{
 			// The label follows the AlignPosition member names, as with GetLinePropertyKind.
 			return pos.ToString();
@@ -1158,7 +1157,7 @@ namespace RenveLor.Core.Services
 		/// </summary>
 		/// <returns>The path direction kind.</returns>
 		/// <param name="dir">Dir.</param>
-		public static string GetPathDirectionKind(ScanCanvas.Text.FittingDirection dir)
+		public static string GetPathDirectionKind(this ScanCanvas.Text.FittingDirection dir)
 		{
 			// The label follows the FittingDirection member names; renaming a member changes the
 			// reported text.
@@ -1170,7 +1169,7 @@ namespace RenveLor.Core.Services
 		/// </summary>
 		/// <returns>The geometry position kind.</returns>
 		/// <param name="pos">Position.</param>
-		public static string GetGeometryPositionKind(ScanCanvas.Text.GeometryPosition pos)
+		public static string GetGeometryPositionKind(this ScanCanvas.Text.GeometryPosition pos)
 		{
 			// Any position that is neither Top nor Center, including a new one, is reported as
 			// "Bottom".
@@ -1261,7 +1260,7 @@ namespace RenveLor.Core.Services
 		/// </summary>
 		/// <returns>The selected object category.</returns>
 		/// <param name="type">Type.</param>
-		public static string GetSelectedObjectCategory(MajorShapeTypes type)
+		public static string GetSelectedObjectCategory(this MajorShapeTypes type)
 		{
 			// Maps the object panel's shape type to the event category; Shapes and any type not
 			// listed share the Shapes category.
@@ -1327,8 +1326,8 @@ namespace RenveLor.Core.Services
 			// Recursive and any unlisted type get the "Optimize the Weeding Lines" label.
 			switch (type)
 			{
-				case WeedBoxType.Spacing: return GoogleAnalyticsConsts.GALabel_WeedingBox_Style_Spacing;
-				case WeedBoxType.Rectangle: return GoogleAnalyticsConsts.GALabel_WeedingBox_Style_Rectangle;
+				case WeedBoxType.EXTERNAL_OFFSET: return GoogleAnalyticsConsts.GALabel_WeedingBox_Style_Spacing;
+				case WeedBoxType.FIXED_SIZE: return GoogleAnalyticsConsts.GALabel_WeedingBox_Style_Rectangle;
 				default: return GoogleAnalyticsConsts.GALabel_WeedingBox_Style_Recursive;	//WeedBoxType.Recursive
 			}
 		}
@@ -1338,7 +1337,7 @@ namespace RenveLor.Core.Services
 		/// </summary>
 		/// <returns>The on off label.</returns>
 		/// <param name="value">If set to <c>true</c> value.</param>
-		public static string GetOnOffLabel(bool value)
+		public static string GetOnOffLabel(this bool value)
 		{
 			if (value == false)
 				return GoogleAnalyticsConsts.GALabel_OFF;
@@ -1350,7 +1349,7 @@ namespace RenveLor.Core.Services
 		/// </summary>
 		/// <returns>The export PDF action.</returns>
 		/// <param name="mode">Mode.</param>
-		public static string GetExportPDFAction(PDFExportMode mode){
+		public static string GetExportPDFAction(this PDFExportMode mode){
 			// Only ImageOnly is reported as images; every other mode counts as "all". This returns
 			// an action text, not a label.
 			if (mode == PDFExportMode.ImageOnly)
@@ -1363,7 +1362,7 @@ namespace RenveLor.Core.Services
 		/// </summary>
 		/// <returns>The help URL action.</returns>
 		/// <param name="type">Type.</param>
-		public static string GetHelpURLAction(HelpURLType type)
+		public static string GetHelpURLAction(this HelpURLType type)
 		{
 			// Help types not matched, including new ones, are counted as a support page visit.
 			switch (type){

@@ -12,10 +12,5 @@ namespace RenveLor.Core.Services
         /// Shows a window bound to the given view model.
         /// </summary>
         void ShowWindow(MvxViewModel viewModel);
-        /// <summary>
-        /// Both transfer dialogs default to sending an FCM to ScanNCut when no type is passed.
-        /// </summary>
-        void ShowTransferSuccessDialog(TransferType transferType = TransferType.SendFcmToScanNCut);
-        void ShowTransferFailDialog(TransferType failType = TransferType.SendFcmToScanNCut);
     }
 }

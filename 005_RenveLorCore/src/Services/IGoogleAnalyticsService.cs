@@ -19,7 +19,7 @@ namespace RenveLor.Core.Services
         /// <param name="action">시스템이 어떠한 행동을 취했나를 나타낸다.</param>
         /// <param name="category">카테고리.</param>
         /// <param name="label">라벨.</param>
-        void TrackEvent(string category, string action, string label, int value = 1);
+        void TrackEvent(string category, string action, string label = "", int value = 1);
 
         /// <summary>
         /// 오류를 보고한다.

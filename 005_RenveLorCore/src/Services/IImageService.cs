@@ -10,7 +10,7 @@ namespace RenveLor.Core.Services
         /// <summary>
         /// 이미지 데이터에 포함된 Size, DPI를 리턴한다.
         /// </summary>
-        (DoubleSize Size, Dpi Dpi) GetImageSizeAndDpi(byte[] imagedata);
+        (DoubleSize size, Dpi dpi) GetImageSizeAndDpi(byte[] imagedata);
 
         /// <summary>
         /// 모니터의 Dpi

@@ -18,7 +18,7 @@ namespace RenveLor.Core.Services
         /// addedObject와 서브 LayerDisplayObject들을 targetContainer에 추가 할 때 실행.
         /// </summary>
         /// <param name="itemInsertionPoint">addedObject가 들어가게 되는 targetContainer의 Index</param>
-        void AddChild(LayerDisplayObject addedObject, LayerDisplayObject targetContainer, ItemInsertionPoint itemInsertionPoint = ItemInsertionPoint.BEFORE_ALL);
+        void AddChild(LayerDisplayObject addedObject, LayerDisplayObject targetContainer, ItemInsertionPoint itemInsertionPoint = ItemInsertionPoint.Top);
 
         /// <summary>
         /// addedObject와 서브 LayerDisplayObject들을 target의 위 혹은 아래에 추가 할 때 실행.
@@ -35,7 +35,7 @@ namespace RenveLor.Core.Services
         /// addedObject와 서브 LayerDisplayObject들을 targetContainer에 추가 할 때 실행.
         /// </summary>
         /// <param name="itemInsertionPoint">addedObject가 들어가게 되는 targetContainer의 Index</param>
-        void AddChildren(IList<LayerDisplayObject> addedObject, LayerDisplayObject targetContainer, ItemInsertionPoint itemInsertionPoint = ItemInsertionPoint.BEFORE_ALL);
+        void AddChildren(IList<LayerDisplayObject> addedObject, LayerDisplayObject targetContainer, ItemInsertionPoint itemInsertionPoint = ItemInsertionPoint.Top);
 
         /// <summary>
         /// addedObject와 서브 LayerDisplayObject들을 target의 위 혹은 아래에 추가 할 때 실행.

@@ -141,7 +141,7 @@ namespace RenveLor.Core.Services
         public static void ShowUsbTransferError(this IMessageDialogService service, TransferStatus status, TransferKind transferKind)
         {
             // Any transfer kind other than ToPC uses the second code in each pair.
-            var isPC = transferKind == TransferKind.ToPC;
+            var isPC = transferKind == TransferKind.FCM;
 
             switch (status)
             {

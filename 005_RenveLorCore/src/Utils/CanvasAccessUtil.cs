@@ -542,7 +542,7 @@ namespace RenveLor.Core.Utils
 
             bool isMandatoryUpdate = (CanvasUpdateResultTypes.MANDATORY_UPDATE == type);
 
-            var (needUpdate, isAlwaysCheckUpdate) = CDI.Resolve<ILoginService>().ShowUpdateDialog(isMandatoryUpdate);
+            var (needUpdate, isAlwaysCheckUpdate) = CDI.Resolve<ILoginService>().ShowUpdateDialog(isMandatoryUpdate, false);
 
             //「常に最新バージョンをチェックする」チェックボックスがクリックされていたら、
             //設定ファイルに項目を設定するように変更
@@ -810,7 +810,7 @@ namespace RenveLor.Core.Utils
             var arch = CDI.Resolve<IApplicationEnvironmentService>().GetArchitecture();
             if (loaded == null || loaded.appFiles == null)
             {
-                LogOutputUtil.WriteAsync(LogOutput.Event.Error, "XMLData", data).Wait();
+                LogOutputUtil.WriteAsync(LogOutput.Event.Error, "XMLData", data, LogOutput.TypeCritical).Wait();
                 return null;
             }
 

@@ -413,7 +413,7 @@ namespace RenveLor.Core.Utils
           httpHandler.Proxy.Credentials = (ICredentials)CredentialCache.DefaultNetworkCredentials;
           httpHandler.UseProxy = true;
         }
-        else if(proxyInfo.Mode == ProxyMode.PM_DIRECT)
+        else if(proxyInfo.Mode == ProxyMode.PM_NONE)
         {
           httpHandler.Proxy = null;
           httpHandler.UseProxy = false;
@@ -519,7 +519,7 @@ namespace RenveLor.Core.Utils
       {
         // HttpClient.Timeout shows up as TaskCanceledException. In any mode other than direct it
         // is reported as a proxy timeout.
-        return proxyInfo.Mode == ProxyMode.PM_DIRECT ? HttpErrorKind.HEK_TIMEOUT : HttpErrorKind.HEK_PROXY_TIMEOUT;
+        return proxyInfo.Mode == ProxyMode.PM_NONE ? HttpErrorKind.HEK_TIMEOUT : HttpErrorKind.HEK_PROXY_TIMEOUT;
       }
 
       if(ex is HttpRequestException httpEx)
@@ -566,7 +566,7 @@ namespace RenveLor.Core.Utils
                 return HttpErrorKind.HEK_NO_NETWORK;
               case SocketError.ConnectionRefused:
                 // Behind a proxy, a refused connection is reported as a proxy timeout.
-                return proxyInfo.Mode == ProxyMode.PM_DIRECT ? HttpErrorKind.HEK_CONNECT_FAILED : HttpErrorKind.HEK_PROXY_TIMEOUT;
+                return proxyInfo.Mode == ProxyMode.PM_NONE ? HttpErrorKind.HEK_CONNECT_FAILED : HttpErrorKind.HEK_PROXY_TIMEOUT;
               case SocketError.TimedOut:
                 return HttpErrorKind.HEK_TIMEOUT;
               default:

@@ -76,7 +76,7 @@ namespace RenveLor.Core.Utils
       // The code goes to the token endpoint under the indicator. LoginWithOIDC receives the
       // response tuple.
       return await CanvasAccessUtil.LoginWithOIDC(
-      indicator.Show(Resources.Strings.Resources.MESSAGE_WAITING_AUTH,
+      indicator.Show<Tuple<HttpErrorKind, string>>(Resources.Strings.Resources.MESSAGE_WAITING_AUTH,
         async () => await HttpClientService.Instance.PostFormContent(
           codeUrl,
           new Dictionary<string, string>

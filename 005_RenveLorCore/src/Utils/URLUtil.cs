@@ -172,7 +172,7 @@ namespace RenveLor.Core.Utils
             );
             // A transport or HTTP failure is reported with the app error code mapped from the HTTP
             // error kind, and the JSON body is not parsed.
-            if (errorKind != HttpErrorKind.Success)
+            if (errorKind != HttpErrorKind.HEK_SUCCESS)
             {
                 CDI.Resolve<IMessageDialogService>().ShowError(errorKind.GetAppErrorCode());
                 return "";
@@ -181,7 +181,7 @@ namespace RenveLor.Core.Utils
             // The body can arrive over HTTP successfully and still carry an error result, which is
             // reported through the workspace error mapping instead.
             var (errorCode, authUrlJson) = CanvasAccessUtil.ParseResponseJson<AuthUrlJson>(response);
-            if (errorCode == CanvasResult.Success)
+            if (errorCode == CanvasResult.SUCCESS)
             {
                 return authUrlJson.AuthUrl;
             }

@@ -80,7 +80,7 @@ public class AccountManagementDialogViewModel : GeneralWebViewModel
         // that finishes first can wait for the user's choice.
         return saveFileTask = Task.Run(async () =>
         {
-            await InvokeOnMainThreadAsync(() => { saveFilePath = CDI.Resolve<IFileDialogService>().ShowSaveFileDialog(new SelectableFile(SelectableFileSetMode.FILE_SET_EXT, [FileType.Zip]), Resources.Strings.Resources.LABEL_SELECT_EXT_ZIP, Resources.Strings.Resources.BUTTON_TITLE_FILE_SAVE, fileName); })
+            await InvokeOnMainThreadAsync(() => { saveFilePath = CDI.Resolve<IFileDialogService>().ShowSaveFileDialog(new SelectableFile(SelectableFileSetMode.Individual, [FileType.Zip]), Resources.Strings.Resources.LABEL_SELECT_EXT_ZIP, Resources.Strings.Resources.BUTTON_TITLE_FILE_SAVE, fileName); })
                 .ContinueWith(t =>
                 {
                     // An empty path after the dialog closes is a cancel: the page is told to stop,

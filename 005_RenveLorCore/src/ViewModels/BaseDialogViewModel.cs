@@ -1,4 +1,3 @@
-using TORMENEX.Core.Common;
 using RenveLor.Core.DisplayObjects;
 using MvvmCross.ViewModels;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using TORMENEX.Core.Interface;
 using TORMENEX.Core.Model;
-using TORMENEX.Core.Utils.ViewUpdateTimingManager;
+using static TORMENEX.Core.Utils.ViewUpdateTimingManager;
 using RenveLor.Core.CanvasDrawMessages;
 using RenveLor.Core.DisplayObjects;
 using RenveLor.Core.Models;
@@ -8,9 +8,8 @@ using RenveLor.Core.Models.Canvas.Tool;
 using RenveLor.Core.Services;
 using MvvmCross.ViewModels;
 using ScanCanvas;
-using ScanCanvas.Element;
 using ScanCanvas.Figure;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 using ScanCanvas.InputDevices;
 using ScanCanvas.Messages;
 using ScanCanvas.Rhinestone;

@@ -8,7 +8,6 @@ using RenveLor.Core.Services;
 using MvvmCross;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
-using Unity.Attributes;
 
 namespace RenveLor.Core.ViewModels
 {

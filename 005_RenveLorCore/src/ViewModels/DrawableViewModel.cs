@@ -8,7 +8,7 @@ using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using ScanCanvas;
 using ScanCanvas.Figure;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 using ScanCanvas.Misc;
 
 namespace RenveLor.Core.ViewModels

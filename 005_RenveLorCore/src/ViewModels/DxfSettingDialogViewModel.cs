@@ -5,10 +5,12 @@ using RenveLor.Core.DisplayObjects;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;
 using RenveLor.Resources.Strings;
-using ScanCanvas.Geometry.UnitConverter;
+using ScanCanvas.Geometry;
+using static ScanCanvas.Geometry.UnitConverter;
 
 namespace RenveLor.Core.ViewModels
 {
+	using Resources = RenveLor.Resources.Strings.Resources;
 	public class DxfSettingDialogViewModel : BaseDialogViewModel
 	{
 		private readonly IBaseDialogService dialogService;

@@ -2,7 +2,6 @@ using MvvmCross.ViewModels;
 using RenveLor.Core.Models;
 using RenveLor.Resources.Strings;
 using RenveLor.Core.Services;
-using ScanCanvas.Models;
 
 namespace RenveLor.Core.ViewModels
 {

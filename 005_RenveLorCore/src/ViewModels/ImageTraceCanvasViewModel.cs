@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ScanCanvas;
 using MvvmCross.ViewModels;
-using RenveLor.Core.Messages;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;
 using RenveLor.Resources.Strings;
@@ -264,7 +263,7 @@ namespace RenveLor.Core.ViewModels
                 });
             }
            
-            if (results.Item1 == ImageTraceManager.ImageTraceResult.N000_SUCCESS) {
+            if (results.Item1 == ImageTraceManager.ImageTraceResult.SUCCESS) {
                 if (changeTraceMode) {
                     // A successful preview with a new trace mode discards the mask so the next EIT
                     // run captures a fresh one.
@@ -487,7 +486,7 @@ namespace RenveLor.Core.ViewModels
 
             // 要素編集状態へ
             this.ImageTraceCanvasManager.ElementManager.Select(originalFreeForm, true);
-            this.ImageTraceCanvasManager.SelectionManager.SelectionState = SelectionState.オブジェクト編集;
+            this.ImageTraceCanvasManager.SelectionManager.SelectionState = SelectionState.ElementSelection;
 
             this.ImageTraceCanvasManager.SelectionManager.Update();
             this.ImageTraceCanvasManager.ElementManager.Update();

@@ -21,6 +21,7 @@ using MvvmCross.ViewModels;
 
 namespace RenveLor.Core.ViewModels
 {
+	using Resources = RenveLor.Resources.Strings.Resources;
 	public class ImageTraceDialogViewModel : MvxViewModel, IDisposable
 	{
         public bool IsCloseParentDialog;

@@ -123,7 +123,7 @@ namespace RenveLor.Core.ViewModels
 
             // Transport failures are reported here, before any parsing, so the parse below only
             // ever sees a successful response.
-            if (result.Item1 != HttpErrorKind.Success)
+            if (result.Item1 != HttpErrorKind.HEK_SUCCESS)
             {
                 this.messageDialogService.ShowError(result.Item1.GetAppErrorCode(), GoogleAnalyticsConsts.GACategory_PC_ImageTrace_FileSelect);
                 return;

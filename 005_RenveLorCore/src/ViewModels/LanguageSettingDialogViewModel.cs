@@ -13,7 +13,6 @@ using RenveLor.Resources.Strings;
 using RenveLor.Core.Services;
 using RenveLor.Core.Models;
 using RenveLor.Core.DisplayObjects;
-using RenveLor.Core.CustomAttributes;
 
 namespace RenveLor.Core.ViewModels
 {

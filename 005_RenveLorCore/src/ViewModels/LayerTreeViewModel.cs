@@ -1,24 +1,19 @@
 using RenveLor.Core.CanvasDrawMessages;
 using RenveLor.Core.DisplayObjects;
-using RenveLor.Core.Extensions;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;
-using RenveLor.Resources.Constants;
 using RenveLor.Resources.Strings;
 using GoogleAnalyticsTracker.Core;
-using TORMENEX.Core.Helper;
 using TORMENEX.Core.Interface;
 using TORMENEX.Core.Model;
 using TORMENEX.Core.Utils;
 using MvvmCross;
 using MvvmCross.Navigation;
-using TORMENEX.Core.ViewModels;
 using MvvmCross.ViewModels;
 using Newtonsoft.Json;
 using ScanCanvas;
-using ScanCanvas.Figure.LineProperty;
+using static ScanCanvas.Figure.LineProperty;
 using ScanCanvas.Group;
-using ScanCanvas.Manipulate.Entity;
 using ScanCanvas.Messages;
 using ScanCanvas.Tool;
 using System;
@@ -27,7 +22,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using RenveLor.Core.ViewModels.Popup;
 using TORMENEX.Core.DisplayObject;
 
 namespace RenveLor.Core.ViewModels
@@ -419,7 +413,7 @@ namespace RenveLor.Core.ViewModels
             {
                 LayerDisplayObject newLayerObject = CreateLayerDisplayObject(addMsg.Param.SCObject);
                 LayerDisplayObject newParentObject = TreeViewRouteList.GetLayerObject<IBaseSCObjectContainer>(addMsg.Param.TargetContainer);
-                ItemInsertionPoint pos = ItemInsertionPoint.BeforeChild;
+                ItemInsertionPoint pos = ItemInsertionPoint.Top;
 
                 TreeViewRouteList.AddChild(newLayerObject, newParentObject, pos);
                 Mvx.IoCProvider.Resolve<IMacTreeService>().AddChild(newLayerObject, newParentObject, pos);
@@ -428,11 +422,11 @@ namespace RenveLor.Core.ViewModels
             }
 
             LayerDisplayObject newSiblingObject = CreateLayerDisplayObject(addMsg.Param.SCObject);
-            ItemInsertionPosition newPos = addMsg.Param.IsInsertAfter ? ItemInsertionPosition.AfterSpecifiedItem : ItemInsertionPosition.BeforeSpecifiedItem;
+            ItemInsertionPosition newPos = addMsg.Param.IsInsertAfter ? ItemInsertionPosition.After : ItemInsertionPosition.Before;
 
             // The tree and the Mac tree service must receive the same sibling and position so that
             // their order stays identical.
-            TreeViewRouteList.AddSibling(newSiblingObject, layerObject, addMsg.Param.IsInsertAfter ? ItemInsertionPosition.AfterSpecifiedItem : ItemInsertionPosition.BeforeSpecifiedItem);
+            TreeViewRouteList.AddSibling(newSiblingObject, layerObject, addMsg.Param.IsInsertAfter ? ItemInsertionPosition.After : ItemInsertionPosition.Before);
             Mvx.IoCProvider.Resolve<IMacTreeService>().AddSibling(newSiblingObject, layerObject, newPos);
         }
 
@@ -453,14 +447,14 @@ namespace RenveLor.Core.ViewModels
             if (firstMsg.Param.Target == null || layerObject == null)
             {
                 LayerDisplayObject newParentLayerObject = TreeViewRouteList.GetLayerObject<IBaseSCObjectContainer>(firstMsg.Param.TargetContainer);
-                ItemInsertionPoint pos = ItemInsertionPoint.BeforeChild;
+                ItemInsertionPoint pos = ItemInsertionPoint.Top;
                 TreeViewRouteList.AddChildren(newLayerObjects, newParentLayerObject, pos);
                 Mvx.IoCProvider.Resolve<IMacTreeService>().AddChildren(newLayerObjects, newParentLayerObject, pos);
 
                 return;
             }
 
-            ItemInsertionPosition newPos = firstMsg.Param.IsInsertAfter ? ItemInsertionPosition.AfterSpecifiedItem : ItemInsertionPosition.BeforeSpecifiedItem;
+            ItemInsertionPosition newPos = firstMsg.Param.IsInsertAfter ? ItemInsertionPosition.After : ItemInsertionPosition.Before;
             TreeViewRouteList.AddSiblings(newLayerObjects, layerObject, newPos);
             Mvx.IoCProvider.Resolve<IMacTreeService>().AddSiblings(newLayerObjects, layerObject, newPos);
         }
@@ -495,7 +489,7 @@ namespace RenveLor.Core.ViewModels
                 {
                     return CreateLayerDisplayObject(item);
                 }).ToList();
-                TreeViewRouteList.AddChildren(childLayers, ret, ItemInsertionPoint.AfterChild);
+                TreeViewRouteList.AddChildren(childLayers, ret, ItemInsertionPoint.End);
                 return ret;
             }
 
@@ -1191,7 +1185,7 @@ namespace RenveLor.Core.ViewModels
                                     // order-made rhinestone group, and for text fitted to a path.
                                     // Each case shows its own error and leaves the object
                                     // unchanged.
-                                    if (item.ModelValue == CutDrawType.Carving)
+                                    if (item.ModelValue == CutDrawType.Perforating)
                                     {
                                         if (objCore is ScanCanvas.Rhinestone.RhinestoneFreeForm
                                             || param.Parent is LayerDisplayObject o
@@ -1243,12 +1237,12 @@ namespace RenveLor.Core.ViewModels
                     // unchanged.
                     if(param.ScanCanvasObject.AsGroup() is IGroup group)
                     {
-                        if(item.ModelValue == GroupType.Attach)
+                        if(item.ModelValue == DisplayObjects.GroupType.Attach)
                         {
                             group.IsAsset = true;
                             param.LayerType = LayerTypes.Attach;
                         }
-                        else if(item.ModelValue == GroupType.Group)
+                        else if(item.ModelValue == DisplayObjects.GroupType.Group)
                         {
                             group.IsAsset = false;
                             param.LayerType = LayerTypes.Group;

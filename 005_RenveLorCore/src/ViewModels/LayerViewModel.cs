@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 using TORMENEX.Core.Interface;
 using RenveLor.Core.DisplayObjects;
-using RenveLor.Core.ScanEngine;
 using RenveLor.Core.Services;
 using MvvmCross.ViewModels;
 using ScanCanvas;
-using ScanCanvas.Common;
-using ScanCanvas.Common.Model;
-using ScanCanvas.Core;
 
 namespace RenveLor.Core.ViewModels
 {

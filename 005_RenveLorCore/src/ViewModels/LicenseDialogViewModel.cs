@@ -7,6 +7,7 @@ using MvvmCross.ViewModels;
 
 namespace RenveLor.Core.ViewModels
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     public class LicenseDialogViewModel : BaseDialogViewModel
     {
         IBaseDialogService dialogService;

@@ -9,6 +9,7 @@ using System;
 
 namespace RenveLor.Core.ViewModels
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     // ReSharper disable once InconsistentNaming
     public class LoginViewModel : MvxViewModel
     {

@@ -18,7 +18,6 @@ using RenveLor.Core.Models.Canvas.Tool;
 using RenveLor.Core.MvxMessages;
 using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
-using RenveLor.Core.Utils.Extensions;
 using RenveLor.Resources.Strings;
 using RenveLor.Core.CanvasDrawMessages;
 
@@ -32,7 +31,6 @@ using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using MvvmCross;
-using TORMENEX.Core.Exceptions;
 using ScanCanvas.Geometry;
 using ScanCanvas.Tiling;
 using static TORMENEX.Core.Model.ApplicationManager;
@@ -41,6 +39,7 @@ using CDI = RenveLor.Core.Models.CDI;
 
 namespace RenveLor.Core.ViewModels
 {
+    using Strings = RenveLor.Resources.Strings;
     public class MainViewModel : MvxViewModel, IKeyCapturableViewModel
     {
         #region Constructor
@@ -206,19 +205,19 @@ namespace RenveLor.Core.ViewModels
             // Move object
             keyBehaviorManager.AddBehavior(SCKey.Right, e =>
             {
-                this.moveByDirection(MovingDir.Right, e);
+                this.moveByDirection(MovingDir.right, e);
             });
             keyBehaviorManager.AddBehavior(SCKey.Down, e =>
             {
-                this.moveByDirection(MovingDir.Bottom, e);
+                this.moveByDirection(MovingDir.down, e);
             });
             keyBehaviorManager.AddBehavior(SCKey.Left, e =>
             {
-                this.moveByDirection(MovingDir.Left, e);
+                this.moveByDirection(MovingDir.left, e);
             });
             keyBehaviorManager.AddBehavior(SCKey.Up, e =>
             {
-                this.moveByDirection(MovingDir.Top, e);
+                this.moveByDirection(MovingDir.up, e);
             });
 
             // Undo, Redo, Copy, Cut, Paste, SelectAll
@@ -381,16 +380,16 @@ namespace RenveLor.Core.ViewModels
             double y = 0;
             switch (dir)
             {
-                case MovingDir.Left:
+                case MovingDir.left:
                     x = -move;
                     break;
-                case MovingDir.Top:
+                case MovingDir.up:
                     y = -move;
                     break;
-                case MovingDir.Right:
+                case MovingDir.right:
                     x = move;
                     break;
-                case MovingDir.Bottom:
+                case MovingDir.down:
                     y = move;
                     break;
             }
@@ -1219,8 +1218,8 @@ namespace RenveLor.Core.ViewModels
         private void updateActivationInfo()
         {
             var result = CanvasAccessUtil.CheckAccessaryInfo(CanvasAccessUtil.AccessCode);
-            if (result.Item1 == HttpErrorKind.None
-                && result.Item2 == CanvasResult.Success)
+            if (result.Item1 == HttpErrorKind.HEK_SUCCESS
+                && result.Item2 == CanvasResult.SUCCESS)
             {
                 // ObjectModeを有料会員であるかどうかで制限をかけたので、
                 // 有料状態が変わったときに、モードの有料状態も変更する
@@ -1285,7 +1284,7 @@ namespace RenveLor.Core.ViewModels
 
             // https通信エラー（すべてのエラーを同じメッセージで通知する）
             // そのほかのエラーを知らないので、エラーはすべてN00001で通知する
-            if (kind != HttpErrorKind.None || canvasErrorCode != CanvasResult.Success)
+            if (kind != HttpErrorKind.HEK_SUCCESS || canvasErrorCode != CanvasResult.SUCCESS)
             {
                 this.messageDialogService.ShowWarning(ErrorCode.N00001);
                 return;
@@ -1520,7 +1519,7 @@ namespace RenveLor.Core.ViewModels
             var destinationPath = Path.Combine(CDI.Resolve<IApplicationEnvironmentService>().GetApplicationSettingPath(), appFile.GetInstallerFileName());
 
             var errorKind = CanvasAccessUtil.DownloadInstaller(appFile.href, destinationPath);
-            if(errorKind != HttpErrorKind.None)
+            if(errorKind != HttpErrorKind.HEK_SUCCESS)
             {
                 this.messageDialogService.ShowError(errorKind.GetAppErrorCode());
                 return false;
@@ -1567,14 +1566,14 @@ namespace RenveLor.Core.ViewModels
                             // update runs only after the user confirms.
                             var updater = new FirmwareUpdater();
                             var machineResult = updater.UpdateFirmwareStatus();
-                            if (machineResult != TransferStatus.None)
+                            if (machineResult != TransferStatus.Success)
                             {
                                 this.messageDialogService.ShowUsbTransferError(machineResult, TransferKind.Firmware);
                                 return;
                             }
 
                             var serverResult = updater.UpdateServerStatus();
-                            if (serverResult != HttpErrorKind.None)
+                            if (serverResult != HttpErrorKind.HEK_SUCCESS)
                             {
                                 this.messageDialogService.ShowError(serverResult.GetAppErrorCode());
                                 return;
@@ -1628,12 +1627,12 @@ namespace RenveLor.Core.ViewModels
         {
             var result = updater.Update();
 
-            if (result.Item1 != HttpErrorKind.None)
+            if (result.Item1 != HttpErrorKind.HEK_SUCCESS)
             {
                 messageDialogService.ShowError(result.Item1.GetAppErrorCode());
                 return;
             }
-            if (result.Item2 != TransferStatus.None)
+            if (result.Item2 != TransferStatus.Success)
             {
                 messageDialogService.ShowUsbTransferError(result.Item2, TransferKind.Firmware);
                 return;

@@ -9,7 +9,7 @@ using RenveLor.Core.Services;
 using ScanCanvas.Figure;
 using RenveLor.Resources.Strings;
 using RenveLor.Core.Models;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 using ScanCanvas.Misc;
 using ScanCanvas.UIOperationImplementer;
 
@@ -77,7 +77,7 @@ namespace RenveLor.Core.ViewModels
                     // Runs even when the offset fails. Any error dialog has already been requested
                     // by createOffsetLine.
                     dialogService.Dismiss();
-                }, StyleKind:BaseDialogButton.BaseDialogButtonStyleKind.Positive),
+                }, style:BaseDialogButton.BaseDialogButtonStyleKind.Positive),
                 new BaseDialogButton(Resources.Strings.Resources.BUTTON_TITLE_CANCEL, ()=>{
                     gaService.TrackEvent(GoogleAnalyticsConsts.GACategory_PC_OffsetLine, 
                                          GoogleAnalyticsConsts.GAAction_Cancel, "", 1);
@@ -153,13 +153,13 @@ namespace RenveLor.Core.ViewModels
                 ErrorCode errorCode = ErrorCode.Unknown;
                 
                 switch (result.Error) {
-                    case FreeFormOffsetLineError.NoShapesInSelectedLayer:
+                    case FreeFormOffsetLineError.ErrS22:
                         errorCode = ErrorCode.E91001;
                         break;
-                    case FreeFormOffsetLineError.OffsetChangesTooSmall:
+                    case FreeFormOffsetLineError.ErrS06:
                         errorCode = ErrorCode.E91002;
                         break;
-                    case FreeFormOffsetLineError.BackgroundImageIsLocked:
+                    case FreeFormOffsetLineError.ErrS13:
                         errorCode = ErrorCode.E91003;
                         break;
                 }
@@ -319,7 +319,7 @@ namespace RenveLor.Core.ViewModels
             // "Offset/offset_out_round_delete_outer". With In, the outer part is null, giving
             // "Offset/offset_in_round_delete".
             string[] commonPartialTextPath = { "Offset/offset", 
-                                               this.SelectedOffsetDirection.ModelValue== OffsetDirection.Out ?  "out":"in",
+                                               this.SelectedOffsetDirection.ModelValue== OffsetDirection.Outward ?  "out":"in",
                                                this.SelectedCornerType.ModelValue== OffsetCornerType.Bevel ?  "bevel":"round",
                                                this.getOptionPath(this.SelectedOriginalLine.ModelValue),
                                                (this.OnlyOuterEdge && CheckBoxOffsetIsEnable ? "outer" : null) };
@@ -338,7 +338,7 @@ namespace RenveLor.Core.ViewModels
 
         private string getOptionPath(OffsetSelectedOriginalLine option) {
             switch (option) {
-                case OffsetSelectedOriginalLine.Delete:
+                case OffsetSelectedOriginalLine.Del:
                     return "delete";
                 case OffsetSelectedOriginalLine.Draw:
                     return "draw";
@@ -354,7 +354,7 @@ namespace RenveLor.Core.ViewModels
                 // The outer-edge option applies only to outward offsets. For In, the checkbox is
                 // disabled and the flag counts as off in the preview, analytics and offset
                 // creation.
-                if (selectedOffsetDirection.ModelValue == ScanCanvas.Figure.OffsetDirection.In) {
+                if (selectedOffsetDirection.ModelValue == ScanCanvas.Figure.OffsetDirection.Inward) {
                     return false;
                 }
                 

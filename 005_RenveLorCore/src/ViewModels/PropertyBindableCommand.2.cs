@@ -32,14 +32,14 @@ namespace RenveLor.Core.ViewModels
         public PropertyBindableCommand(Action<T> execute)
             : base(execute)
         {
-            proc = new RaisePropertyChangedProcedure(this, PropertyChanged, PropertyChanging);
+            proc = new RaisePropertyChangedProcedure(this, () => PropertyChanged, () => PropertyChanging);
             // Evaluated once here so Executable matches the predicate before any view reads it.
             Executable = base.CanExecute();
         }
         public PropertyBindableCommand(Action<T> execute, Func<T, bool> canExecute)
             : base(execute, canExecute)
         {
-            proc = new RaisePropertyChangedProcedure(this, PropertyChanged, PropertyChanging);
+            proc = new RaisePropertyChangedProcedure(this, () => PropertyChanged, () => PropertyChanging);
             Executable = base.CanExecute();
         }
 

@@ -32,14 +32,14 @@ namespace RenveLor.Core.ViewModels
         {
             // proc must exist before Executable is set, because that setter raises PropertyChanged
             // through it. The same applies in the other constructor.
-            proc = new RaisePropertyChangedProcedure(this, PropertyChanged, PropertyChanging);
+            proc = new RaisePropertyChangedProcedure(this, () => PropertyChanged, () => PropertyChanging);
 
             Executable = base.CanExecute();
         }
 
         public PropertyBindableCommand(Action execute) : base(execute)
         {
-            proc = new RaisePropertyChangedProcedure(this, PropertyChanged, PropertyChanging);
+            proc = new RaisePropertyChangedProcedure(this, () => PropertyChanged, () => PropertyChanging);
             Executable = base.CanExecute();
         }
 

@@ -14,12 +14,11 @@ namespace RenveLor.Core.ViewModels
     using RenveLor.Core.Services;
     using RenveLor.Core.Utils;
     using RenveLor.Resources.Strings;
-    using ExtensionOfScanCanvasLib;
     using MvvmCross;
     using MvvmCross.Plugin.Messenger;
     using MvvmCross.ViewModels;
     using ScanCanvas;
-    using ScanCanvas.Figure.LineProperty;
+    using static ScanCanvas.Figure.LineProperty;
     using static ScanCanvas.Geometry.UnitConverter;
     using ScanCanvas.Messages;
     using ScanCanvas.Text;
@@ -244,7 +243,7 @@ namespace RenveLor.Core.ViewModels
 
                 // Selection patterns that are not in the collection, or a mixed selection, give
                 // null here, so the picker shows no entry.
-                return LinePatternDisplayInfoCollection.FirstOrDefault(e => e.LinePattern.ToEnum(LineType.Solid) == currentLinePattern);
+                return LinePatternDisplayInfoCollection.FirstOrDefault(e => e.LinePattern.ToEnum(LineType.Line) == currentLinePattern);
             }
 
             set
@@ -253,7 +252,7 @@ namespace RenveLor.Core.ViewModels
                 if ((value != null) && this.LinePatternDisplayInfoCollection.Contains(value))
                 {
                     this.gaService.TrackEvent(GoogleAnalyticsConsts.GACategory_PC_Main, GoogleAnalyticsConsts.GAAction_LineDashPattern, string.Empty, 1);
-                    var linePattern = value.LinePattern.ToEnum(LineType.Solid);
+                    var linePattern = value.LinePattern.ToEnum(LineType.Line);
                     using (new HistoryProhibitManager(this.Manager.HistoryManager))
                     {
                         this.Manager.SCObjectImpl.SetLineType(linePattern);
@@ -303,7 +302,7 @@ namespace RenveLor.Core.ViewModels
                     // Perforation is refused when rhinestones or path-fitted text are in the
                     // selection; the error is posted to the UI context and the selection is
                     // force-updated so the bound control falls back to the real line mode.
-                    if (value.ModelValue == CutDrawType.Pierce)
+                    if (value.ModelValue == CutDrawType.Perforating)
                     {
                         if (this.CanvasViewModel.LayerTreeCollection.IsRhinestoneSelected())
                         {
@@ -472,7 +471,7 @@ namespace RenveLor.Core.ViewModels
                     return false;
                 }
 
-                return this.SelectedLineAttribute.ModelValue == CutDrawType.Pierce;
+                return this.SelectedLineAttribute.ModelValue == CutDrawType.Perforating;
             }
         }
 
@@ -1264,7 +1263,7 @@ namespace RenveLor.Core.ViewModels
 
                 // TextSizeの表示をDecimal値に基づいてフォーマットする必要があるため、TextSize値に変化があった旨を通知する。
                 Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(
-                    new TextPropertyChangedMessage(this), false);
+                    new TextPropertyChangedMessage(this));
             }
 
             /// <summary>
@@ -1282,7 +1281,7 @@ namespace RenveLor.Core.ViewModels
 
                 // TextSizeの表示をDecimal値に基づいてフォーマットする必要があるため、TextSize値に変化があった旨を通知する。
                 Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(
-                    new TextPropertyChangedMessage(this), false);
+                    new TextPropertyChangedMessage(this));
             }
 
             /// <summary>

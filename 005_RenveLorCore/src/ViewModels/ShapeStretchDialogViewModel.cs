@@ -13,6 +13,7 @@ using RenveLor.Resources.Strings;
 
 namespace RenveLor.Core.ViewModels
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     /// <summary>
     /// Resizes the current selection live while the percentages are edited, scaling from the size
     /// captured when the dialog opened, and restores that size when the dialog closes without OK.
@@ -111,7 +112,7 @@ namespace RenveLor.Core.ViewModels
         {
             x = x / 100.0;
             y = y / 100.0;
-            this.canvasViewModel.CanvasManager.SCObjectImpl.StretchBySizeForGroup(originalWidthSC * x, originalHeightSC * y, PointPosition.Top_Left, UnitConverter.Unit.Percent);
+            this.canvasViewModel.CanvasManager.SCObjectImpl.StretchBySizeForGroup(originalWidthSC * x, originalHeightSC * y, PointPosition.TopLeft, UnitConverter.Unit.Percent);
         }
 
         void createFooterButtons()

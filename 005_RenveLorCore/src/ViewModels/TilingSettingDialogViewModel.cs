@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using TORMENEX.Core.DisplayObject;
-using TORMENEX.Core.Extension;
 using ScanCanvas;
 using ScanCanvas.Geometry;
 using RenveLor.Core.DisplayObjects;
@@ -11,12 +10,12 @@ using RenveLor.Core.Models;
 using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
 using RenveLor.Resources.Strings;
-using MessageType = RenveLor.Core.Services.MessageDialogServiceExtension.DisplayMessageType;
 
 #nullable enable
 
 namespace RenveLor.Core.ViewModels
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     /// <summary>
     /// Splits the current design into sheet-sized tiles, and rebuilds the tile list and thumbnail
     /// each time a setting changes.
@@ -120,7 +119,7 @@ namespace RenveLor.Core.ViewModels
 
         public PropertyDisplayObject<CanvasAreaType> SelectedTilingSize
         {
-            get => tilingSettingManager.TilingSize.GetDisplayObject(TilingSizeCollection);
+            get => TilingSizeCollection.GetDisplayObject(tilingSettingManager.TilingSize);
             set
             {
                 tilingSettingManager.TilingSize = value.ModelValue;

@@ -60,7 +60,7 @@ public class WebLoginViewModel : GeneralWebViewModel
     {
         switch (result.Action)
         {
-            case NotifyDecodeAction.UpdateUserInfo:
+            case NotifyDecodeAction.RegisterFinished:
                 var data = JsonConvert.DeserializeObject<Dictionary<string, string>>(result.Data?.ToString() ?? "");
                 // A payload without "userName" throws here, and the dialog then stays open.
                 UserName = data!["userName"];

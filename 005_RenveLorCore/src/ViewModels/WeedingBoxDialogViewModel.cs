@@ -105,7 +105,7 @@ namespace RenveLor.Core.ViewModels
                         var label = GoogleAnalyticsExtension.GetWeedingBoxLabel(selectedWeedingBoxType.ModelValue);
                         this.gaService.TrackEvent(GoogleAnalyticsConsts.GACategory_PC_WeedingBox, GoogleAnalyticsConsts.GAAction_Style_of_the_Weeding_Box, label);
 
-                        if (selectedWeedingBoxType.ModelValue == WeedBoxType.Recursive)
+                        if (selectedWeedingBoxType.ModelValue == WeedBoxType.RECURSIVE)
                         {
                             this.gaService.TrackEvent(GoogleAnalyticsConsts.GACategory_PC_WeedingBox, GoogleAnalyticsConsts.GAAction_No_Weeding_Lines_in_GroupedObjects, GoogleAnalyticsExtension.GetOnOffLabel(GroupAsSingleObject));
                         }
@@ -163,7 +163,7 @@ namespace RenveLor.Core.ViewModels
             bool canDraw = true;
             // Only the fixed-size style can be smaller than the designs; the other styles size
             // themselves from the content.
-            if (this.selectedWeedingBoxType.ModelValue == WeedBoxType.FixedSize &&
+            if (this.selectedWeedingBoxType.ModelValue == WeedBoxType.FIXED_SIZE &&
                 !FreeFormWeedBoxImplementer.WithinSize(canvasViewModel.CanvasManager, horizontalLengthSc, verticalLengthSc, epsilon))
             {
                 canDraw = messageDialogService.ShowQuestion(Resources.MESSAGE_TITLE_WARN, Resources.MESSAGE_BODY_N93001, MessageDialogType.Question);
@@ -397,9 +397,9 @@ namespace RenveLor.Core.ViewModels
         {
             return this.selectedWeedingBoxType.ModelValue switch
             {
-                WeedBoxType.External => ImageResourceTypes.WeedingBox_Size_Spacing,
-                WeedBoxType.FixedSize => ImageResourceTypes.WeedingBox_Size_Rectangle,
-                _ => (this.groupAsSingleObject == true ? ImageResourceTypes.WeedingBox_Recursive_Rectangle : ImageResourceTypes.WeedingBox_Recursive_SOa),
+                WeedBoxType.EXTERNAL_OFFSET => ImageResourceTypes.WeedingBox_Size_Spacing,
+                WeedBoxType.FIXED_SIZE => ImageResourceTypes.WeedingBox_Size_Rectangle,
+                _ => (this.groupAsSingleObject == true ? ImageResourceTypes.WeedingBox_Divider_Group : ImageResourceTypes.WeedingBox_Divider_Ungroup),
             };
         }
 
@@ -407,7 +407,7 @@ namespace RenveLor.Core.ViewModels
         {
             get
             {
-                return selectedWeedingBoxType.ModelValue == WeedBoxType.FixedSize;
+                return selectedWeedingBoxType.ModelValue == WeedBoxType.FIXED_SIZE;
             }
         }
 
@@ -415,7 +415,7 @@ namespace RenveLor.Core.ViewModels
         {
             get
             {
-                return selectedWeedingBoxType.ModelValue == WeedBoxType.External;
+                return selectedWeedingBoxType.ModelValue == WeedBoxType.EXTERNAL_OFFSET;
             }
         }
 
@@ -423,7 +423,7 @@ namespace RenveLor.Core.ViewModels
         {
             get
             {
-                return selectedWeedingBoxType.ModelValue == WeedBoxType.Recursive;
+                return selectedWeedingBoxType.ModelValue == WeedBoxType.RECURSIVE;
             }
         }
     }

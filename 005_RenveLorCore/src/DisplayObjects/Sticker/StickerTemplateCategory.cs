@@ -5,6 +5,7 @@ using RenveLor.Resources.Strings;
 
 namespace RenveLor.Core.DisplayObjects.Sticker
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     /// <summary>
     /// Groups sticker templates under one category for display.
     /// </summary>

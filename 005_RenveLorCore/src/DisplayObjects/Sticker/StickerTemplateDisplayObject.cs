@@ -172,7 +172,7 @@ namespace RenveLor.Core.DisplayObjects.Sticker
         UnitServices.IFontService fontService;
         private double getTextActualWidth()
         {
-            return this.fontService.GetTextActualWidth(text: this.Text, info: this.FontFamily, style: this.FontStyle, size: this.FontSize);
+            return this.fontService.GetTextActualWidth(text: this.Text, fontFamily: this.FontFamily, fontStyle: this.FontStyle, fontSize: this.FontSize);
         }
         private double getTextBaseline()
         {

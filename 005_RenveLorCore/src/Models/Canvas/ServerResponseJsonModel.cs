@@ -1,6 +1,5 @@
 using Newtonsoft.Json.Converters;
 using System.Collections.Generic;
-using ScanCanvas.GL;
 
 namespace RenveLor.Core.Models.Canvas
 {

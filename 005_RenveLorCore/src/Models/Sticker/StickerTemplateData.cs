@@ -3,6 +3,7 @@ using RenveLor.Resources;
 using System.Globalization;
 using MvvmCross.ValueConverters;
 using MvvmCross;
+using ScanCanvas;
 
 namespace RenveLor.Core.Models.Sticker
 {

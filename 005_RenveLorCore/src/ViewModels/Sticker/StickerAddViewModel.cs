@@ -10,6 +10,7 @@ using MvvmCross;
 
 namespace RenveLor.Core.ViewModels.Sticker
 {
+	using Strings = RenveLor.Resources.Strings;
 	/// <summary>
 	/// Two-step wizard that goes from template choice (step 1) to text and font editing (step 2).
 	/// Moving to step 3 closes the dialog and adds the edited sticker to the canvas.

@@ -7,10 +7,8 @@ using ScanCanvas;
 using ScanCanvas.Geometry;
 using ScanCanvas.InputDevices;
 using ScanCanvas.Messages;
-using ScanCanvas.Models;
 using ScanCanvas.Selection;
 using ScanCanvas.Structures;
-using ScanCanvas.Sticker;
 using System;
 using System.Linq;
 using MvvmCross;
@@ -21,6 +19,7 @@ using Metrics = RenveLor.Core.ViewModels.Sticker.StickerCanvasViewModel;
 
 namespace RenveLor.Core.ViewModels.Sticker
 {
+	using Controls = RenveLor.Resources.Controls;
 	/// <summary>
 	/// A4 canvas that holds the finished stickers. It handles selection, clipboard, keyboard moves,
 	/// undo/redo, and zooms to the page after each history change.
@@ -163,16 +162,16 @@ namespace RenveLor.Core.ViewModels.Sticker
 
 			switch (dir)
 			{
-				case MovingDir.Left:
+				case MovingDir.left:
 					dx = -distance;
 					break;
-				case MovingDir.Up:
+				case MovingDir.up:
 					dy = -distance;
 					break;
-				case MovingDir.Right:
+				case MovingDir.right:
 					dx = +distance;
 					break;
-				case MovingDir.Down:
+				case MovingDir.down:
 					dy = +distance;
 					break;
 			}

@@ -10,8 +10,6 @@ using MvvmCross.Commands;
 
 using RenveLor.Core.Services;
 using RenveLor.Core.DisplayObjects;
-using RenveLor.Core.DisplayObjects.WizardDialog;
-using RenveLor.Core.ViewModels.WizardDialog;
 
 using ScanCanvas;
 using ScanCanvas.Figure;
@@ -83,6 +81,16 @@ namespace RenveLor.Core.ViewModels.Sticker {
         private KeyBehaviorManager keyBehaviorManager;
 
         /// <summary>
+        /// The key map reads the canvas commands, which need the canvas manager, so it is built
+        /// once the manager exists; the size fields are refreshed for the new canvas.
+        /// </summary>
+        void StickerDialogViewModel_OnManagerInitialized ()
+        {
+            InitKeyDownBehavior ();
+            RaiseAllPropertiesChanged ();
+        }
+
+        /// <summary>
         /// Wires arrow keys to moves and Ctrl-style shortcuts to canvas commands. It must run
         /// before the first key-down event, because ViewPreviewKeyDownHandler dereferences
         /// keyBehaviorManager without a null check.
@@ -94,19 +102,19 @@ namespace RenveLor.Core.ViewModels.Sticker {
             // The arrow handlers pass the raw key event through, so MoveByDirection can read
             // modifier state from it.
             keyBehaviorManager.AddBehavior (SCKey.Up, (e) => {
-                StickerCanvasViewModel.MoveByDirection (MovingDir.Up, e);
+                StickerCanvasViewModel.MoveByDirection (MovingDir.up, e);
             });
 
             keyBehaviorManager.AddBehavior (SCKey.Down, (e) => {
-                StickerCanvasViewModel.MoveByDirection (MovingDir.Down, e);
+                StickerCanvasViewModel.MoveByDirection (MovingDir.down, e);
             });
 
             keyBehaviorManager.AddBehavior (SCKey.Left, (e) => {
-                StickerCanvasViewModel.MoveByDirection (MovingDir.Left, e);
+                StickerCanvasViewModel.MoveByDirection (MovingDir.left, e);
             });
 
             keyBehaviorManager.AddBehavior (SCKey.Right, (e) => {
-                StickerCanvasViewModel.MoveByDirection (MovingDir.Right, e);
+                StickerCanvasViewModel.MoveByDirection (MovingDir.right, e);
             });
                 
             keyBehaviorManager.AddBehavior (SCKey.Z, true, false, StickerCanvasViewModel.UndoCommand);

@@ -1,10 +1,6 @@
 using System;
-using TORMENEX.Controls;
-using TORMENEX.Types;
 using ScanCanvas;
-using ScanCanvas.Area;
 using ScanCanvas.Base;
-using ScanCanvas.GL;
 using ScanCanvas.Tool;
 using RenveLor.Core.Services;
 using MvvmCross;

@@ -1,0 +1,85 @@
+using RenveLor.Core.Models;
+using RenveLor.Core.Models.Canvas;
+using RenveLor.Core.Utils;
+using RenveLor.Core.ViewModels;
+using ScanCanvas.Fcmx;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// RenveLor.Core parts that run without the engine: the bindable commands, the server response
+    /// models and the mapping of engine export codes to the app's error codes.
+    /// </summary>
+    public class RenveLorCoreTests
+    {
+        [Fact]
+        public void BindableCommandNotifiesHandlersAddedAfterItWasBuilt()
+        {
+            var allowed = false;
+            var command = new PropertyBindableCommand(() => { }, () => allowed);
+            var changed = new List<string>();
+            command.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+
+            allowed = true;
+            command.RaiseCanExecuteChanged();
+
+            Assert.True(command.Executable);
+            Assert.Equal(new[] { "Executable" }, changed);
+        }
+
+        [Fact]
+        public void UpdateCheckListGivesTheInstallerOfEachArchitecture()
+        {
+            var xml = "<?xml version=\"1.0\" encoding=\"utf-8\"?><appfiles>"
+                + "<appfile version=\"2.1.0\" minversion=\"1.5.0\" architecture=\"x64\" href=\"http://127.0.0.1/download/win/x64/setup_2.1.0.exe\" />"
+                + "<appfile version=\"2.1.0\" minversion=\"1.5.0\" architecture=\"x86\" href=\"http://127.0.0.1/download/win/x86/setup_2.1.0.exe\" />"
+                + "</appfiles>";
+
+            var files = XmlSerializeUtil.LoadFromString<AppFiles>(xml).appFiles;
+            var x86 = files.Find(f => f.architecture == "x86");
+
+            Assert.Equal(2, files.Count);
+            Assert.Equal("1.5.0", x86.minversion);
+            Assert.Equal("2.1.0", x86.version);
+            Assert.Equal("setup_2.1.0.exe", x86.GetInstallerFileName());
+        }
+
+        [Fact]
+        public void FailedXmlResponseCarriesTheServerErrorCode()
+        {
+            var loaded = XmlSerializeUtil.LoadFromString<AuthByAccountXml>("<Result><Success>false</Success><ErrorCode>E002</ErrorCode></Result>");
+
+            Assert.False(loaded.Success);
+            Assert.Equal("E002", loaded.ErrorCode);
+            Assert.Null(loaded.AccessCode);
+        }
+
+        [Fact]
+        public void ScanDataFromServerJsonDecodesTheImageBehindItsDataHead()
+        {
+            var json = "{\"Success\":true,\"Data\":{\"ScanData\":\"data:image/bmp;base64,AQID\",\"Width\":3,\"Height\":1,\"Dpi\":300,\"OffsetX\":4,\"OffsetY\":5}}";
+
+            var loaded = Newtonsoft.Json.JsonConvert.DeserializeObject<CommonJson<ScanDataJson>>(json);
+            var scan = ScanData.ConvertFromScanDataJson(loaded.Data);
+
+            Assert.Equal(new byte[] { 1, 2, 3 }, scan.ByteData);
+            Assert.Equal(300f, scan.Dpi.HorizontalDpi);
+            Assert.Equal(300f, scan.Dpi.VerticalDpi);
+            Assert.Equal((3, 1, 4, 5), (scan.Width, scan.Height, scan.OffsetX, scan.OffsetY));
+        }
+
+        [Fact]
+        public void ExportCodesMapToAppErrorsAndRedundantWarningsToNone()
+        {
+            Assert.Equal(ErrorCode.E10001, CanvasWorkspaceError.GetError(FcmExportReturnValue.ErrorCode.ErrS01));
+            // Perforation lines on a roll feeder mat have their own message.
+            Assert.Equal(ErrorCode.E95003, CanvasWorkspaceError.GetError(FcmExportReturnValue.ErrorCode.ErrS05));
+            // An export failure without a code of its own still gets a message.
+            Assert.Equal(ErrorCode.E10005, CanvasWorkspaceError.GetError(FcmExportReturnValue.ErrorCode.ErrS99));
+            Assert.Equal(ErrorCode.N10001, CanvasWorkspaceError.GetError(FcmExportReturnValue.WarningCode.WarS01));
+            // Out-of-area objects are reported as an error, so their warning shows nothing.
+            Assert.Equal(ErrorCode.Unknown, CanvasWorkspaceError.GetError(FcmExportReturnValue.WarningCode.WarS05));
+        }
+    }
+}

@@ -91,7 +91,7 @@ namespace ScanCanvas.Figure
             {
                 var target = points.First();
                 var divs = DivideBy(target);
-                foreach(var d in divs.SelectMany(div => div.DivideBy(points.Skip(1))))
+                foreach(var d in divs.SelectMany(div => div is SegmentBase s ? s.DivideBy(points.Skip(1)) : new[] { div }))
                     yield return d;
             } else
             {

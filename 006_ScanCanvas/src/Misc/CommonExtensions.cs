@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MathNet.Numerics.LinearAlgebra;
+using ScanCanvas.Figure;
 using ScanCanvas.Structures;
 
 namespace ScanCanvas
@@ -49,6 +50,14 @@ namespace ScanCanvas
         public static T SingleValue<T>(this IEnumerable<T> source, Func<T, bool> predicate)
         {
             return source.Where(predicate).SingleValue();
+        }
+
+        /// <summary>
+        /// The segment as a sequence of one.
+        /// </summary>
+        public static IEnumerable<T> AsEnumerable<T>(this T segment) where T : IPathSegment
+        {
+            yield return segment;
         }
 
         /// <summary>

@@ -43,6 +43,22 @@ namespace ScanCanvas.Figure.Paint
         public string Name { get; set; }
 
         /// <summary>
+        /// Id of a pattern defined elsewhere that is drawn instead of this one; null when the paint
+        /// holds its own pattern.
+        /// </summary>
+        public string Link { get; set; }
+
+        /// <summary>
+        /// Fill colours of the pattern as its creator gave them, before any recolouring.
+        /// </summary>
+        public List<long> OriginalColors { get; private set; }
+
+        /// <summary>
+        /// Text form of the pattern cached by subclasses; cleared when what it shows changes.
+        /// </summary>
+        protected string originalPatternString;
+
+        /// <summary>
         /// Reads and writes the last transform entry as an SvgScale; any other last entry makes
         /// this throw, so Transform must end with a scale.
         /// </summary>
@@ -91,6 +107,28 @@ namespace ScanCanvas.Figure.Paint
             this.Children = children;
             this.Transform = transform;
             this.Name = name;
+        }
+
+        protected SvgPatternPaint(
+            double x, double y,
+            double width, double height,
+            ScanCanvas.Structures.Rect viewBox,
+            SvgPaintUnit unit,
+            List<ISvgPathData> children,
+            SvgTransformCollection transform,
+            List<long> originalColors,
+            string name)
+            : this(x, y, width, height, viewBox, unit, children, transform, name)
+        {
+            this.OriginalColors = originalColors;
+        }
+
+        /// <summary>
+        /// Reads a paint of this class back from its text form; subclasses read their own form.
+        /// </summary>
+        protected virtual SvgPatternPaint InnerParse(string str)
+        {
+            return Parse(str) as SvgPatternPaint;
         }
 
         public long Color
@@ -169,6 +207,15 @@ namespace ScanCanvas.Figure.Paint
 
             return new SvgPatternPaint(0, 0,
                 scaleHorizontal, scaleVertical, viewbox, SvgPaintUnit.objectBoundingBox, result.PathDataList.SelectMany(d => d.Ungroup()).ToList(), DefaultTransform, name);
+        }
+
+        /// <summary>
+        /// A pattern one artboard in size, so the drawing is not scaled.
+        /// </summary>
+        public static SvgPatternPaint CreateFromSvg(string svg, string name)
+        {
+            var size = SvgParser.ParseXml(svg).PathDataList.ArtboardSize;
+            return CreateFromSvg(svg, new ScanCanvas.Structures.Rect(0, 0, size.W, size.H), name);
         }
 
         /// <summary>

@@ -76,7 +76,10 @@ namespace ScanCanvas.Figure
         /// </summary>
         public event EventHandler<SCObjectArgs> PropertyChanged;
 
-        public virtual bool IsPathFitting => Manager.GroupManager.FindGroup(this) is PathFittingGroup;
+        /// <summary>
+        /// A text-on-path group, or a member of one.
+        /// </summary>
+        public bool IsPathFitting => this is PathFittingGroup || Manager.GroupManager.FindGroup(this) is PathFittingGroup;
 
         public bool IsGroup() => this is IGroup;
 

@@ -6,7 +6,7 @@ namespace TORMENEX.Core.Utils
         /// Clamps value into [minValue, maxValue]; note the argument order is max before min.
         /// Example: ValidateRange(12, 10, 0) returns 10, ValidateRange(-3, 10, 0) returns 0.
         /// </summary>
-        public static double ValidateRange(double value, double maxValue, double minValue)
+        public static double ValidateRange(this double value, double maxValue, double minValue)
         {
             // valueの値がmin以上, max以下であることを保障する
 

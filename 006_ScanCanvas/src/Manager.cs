@@ -14,7 +14,6 @@ using ScanCanvas.Selection;
 using ScanCanvas.Text;
 using ScanCanvas.Tool;
 using ScanCanvas.UIOperationImplementer;
-using ScanCanvas.Vectrization;
 using System;
 using System.Collections.Generic;
 using System.Linq;

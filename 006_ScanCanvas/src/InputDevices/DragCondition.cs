@@ -9,6 +9,6 @@ namespace ScanCanvas.InputDevices
 
         Duplicate,
 
-        GridSnap
+        GridSnap, Default, EditBarHand, Move, Resize
     }
 }

@@ -7,6 +7,6 @@ namespace ScanCanvas.InputDevices
     {
         TopLeft = 0,
 
-        ScreenCenter = 1
+        ScreenCenter = 1, Mouse = 2
     }
 }

@@ -3,7 +3,6 @@ using ScanCanvas.Messages;
 using ScanCanvas.InputDevices;
 using ScanCanvas.Text;
 using System;
-using ScanCanvas.Selection.Manipulation;
 
 namespace ScanCanvas.Structures
 {

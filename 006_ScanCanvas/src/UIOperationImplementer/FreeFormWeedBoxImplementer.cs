@@ -38,17 +38,17 @@ namespace ScanCanvas.UIOperationImplementer
                         selectionImpl.Select(boxParts);
                         // A box of several pieces is grouped first so it can be named and moved as
                         // a single object.
-                        weedBox = manager.GroupImpl.Grouping(param.Name, asGroup: true);
+                        weedBox = manager.GroupImpl.Grouping(param.Name, false);
                     }
                     weedBox.Name = param.Name;
                     manager.ObjectZIndexImpl.MoveTo(new IScanCanvasObject[1]
                     {
                         weedBox
-                    }, anchor.Parent, anchor, after: false);
+                    }, anchor.Parent, anchor, isInsertAfter: false);
                     manager.SelectionImpl.Select(weedBox);
                     manager.SelectionImpl.Select(item.Key);
                     // Weed box and its sources are then grouped together so they move as one unit.
-                    manager.GroupImpl.Grouping("");
+                    manager.GroupImpl.Grouping("", true);
                     manager.ClearSelection();
                 }
             }

@@ -115,7 +115,7 @@ namespace RenveLor.Core.Models
                 var fcmFile = new FcmxFile(Manager);
                 // The return value of LoadFromSVGFileData is ignored, so a file that loaded
                 // nothing is still written as an FCM.
-                var data = fcmFile.ToFcm(total: 100);
+                var data = fcmFile.ToFcm(machineVer: 100);
 
                 // Two inputs that differ only by extension map to the same output name, and the
                 // later one overwrites the earlier.

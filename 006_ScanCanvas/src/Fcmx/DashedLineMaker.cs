@@ -309,20 +309,20 @@ namespace ScanCanvas.Fcmx
                 }
 
 
-                var l = new FLine();
+                var l3 = new FLine();
 
-                l.m_PrevCtrlFPoint = new DoublePoint();
-                l.m_EndCtrlFPoint = new DoublePoint();
-                l.m_EndFPoint = new DoublePoint();
-                l.m_PrevCtrlFPoint.X = subBezier[1].X;
-                l.m_PrevCtrlFPoint.Y = subBezier[1].Y;
-                l.m_EndCtrlFPoint.X = subBezier[2].X;
-                l.m_EndCtrlFPoint.Y = subBezier[2].Y;
-                l.m_EndFPoint.X = subBezier[3].X;
-                l.m_EndFPoint.Y = subBezier[3].Y;
-                l.m_nLineType = LType;
+                l3.m_PrevCtrlFPoint = new DoublePoint();
+                l3.m_EndCtrlFPoint = new DoublePoint();
+                l3.m_EndFPoint = new DoublePoint();
+                l3.m_PrevCtrlFPoint.X = subBezier[1].X;
+                l3.m_PrevCtrlFPoint.Y = subBezier[1].Y;
+                l3.m_EndCtrlFPoint.X = subBezier[2].X;
+                l3.m_EndCtrlFPoint.Y = subBezier[2].Y;
+                l3.m_EndFPoint.X = subBezier[3].X;
+                l3.m_EndFPoint.Y = subBezier[3].Y;
+                l3.m_nLineType = LType;
 
-                outSeg.m_FLineArrayList.Add(l);
+                outSeg.m_FLineArrayList.Add(l3);
             }
 
             outSeg.m_bOpen = true;

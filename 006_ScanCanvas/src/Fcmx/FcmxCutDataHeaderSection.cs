@@ -1,6 +1,6 @@
 using System;
 using ScanCanvas.Canvas;
-using ScanCanvas.Fcmxcore;
+using Fcmxcore;
 using ScanCanvas.Geometry;
 
 namespace ScanCanvas.Fcmx
@@ -66,7 +66,7 @@ namespace ScanCanvas.Fcmx
         /// Machine cut file form of the header. Sizes here are in hundredths of a millimetre, so a
         /// 297.0 mm width becomes 29700.
         /// </summary>
-        public static Fcmcore.SaveFcmData.CutDataHeaderSection ToFcm(
+        public static Fcmcore.SaveFcmData.Types.CutDataHeaderSection ToFcm(
             CanvasMatType canvasMatType, CanvasSizeInfo info, bool alignMarkNeeded)
         {
             int cuttingMatId = GetCuttingMatID(canvasMatType);
@@ -75,7 +75,7 @@ namespace ScanCanvas.Fcmx
             int cutAreaWidth = (info.Width * 100.0).ToInt();
             int cutAreaHeight = (info.Height * 100.0).ToInt();
 
-            var section = new Fcmcore.SaveFcmData.CutDataHeaderSection
+            var section = new Fcmcore.SaveFcmData.Types.CutDataHeaderSection
             {
                 CuttingMatId = (uint)cuttingMatId,
                 CutAreaWidth = (uint)cutAreaWidth,

@@ -1,5 +1,5 @@
 using ScanCanvas.Geometry;
-using XmlCutDataSection = ScanCanvas.Fcmxcore.CutDataSection;
+using XmlCutDataSection = Fcmxcore.CutDataSection;
 
 namespace ScanCanvas.Fcmx
 {

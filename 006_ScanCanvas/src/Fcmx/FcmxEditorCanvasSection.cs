@@ -1,4 +1,4 @@
-using ScanCanvas.Fcmxcore;
+using Fcmxcore;
 using ScanCanvas.Geometry;
 
 namespace ScanCanvas.Fcmx

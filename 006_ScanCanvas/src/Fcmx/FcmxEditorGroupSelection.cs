@@ -1,4 +1,4 @@
-using ScanCanvas.Fcmxcore;
+using Fcmxcore;
 
 namespace ScanCanvas.Fcmx
 {

@@ -1,4 +1,4 @@
-using ScanCanvas.Fcmxcore;
+using Fcmxcore;
 using ScanCanvas.Selection;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,7 +28,7 @@ namespace ScanCanvas.Fcmx
             return new EditorSelectionSection
             {
                 Angle = manager.SelectionGroup.Angle,
-                Ids = manager.Items.Select(p => p.Id).ToArray(),
+                Id = { manager.Items.Select(p => p.Id) },
             };
         }
 
@@ -38,7 +38,7 @@ namespace ScanCanvas.Fcmx
         public static FcmxEditorSelectionSection FromXml(EditorSelectionSection selection)
         {
             return new FcmxEditorSelectionSection(
-                selectedObjectIDList: selection.Ids != null ? selection.Ids.ToList() : new List<int>(),
+                selectedObjectIDList: selection.Id != null ? selection.Id.ToList() : new List<int>(),
                 angle: selection.Angle);
         }
     }

@@ -1,9 +1,10 @@
 using ScanCanvas.Figure;
-using ScanCanvas.Fcmxcore;
+using Fcmxcore;
 using System.Xml.Linq;
 using System;
 using System.Linq;
 using ScanCanvas.EditMode;
+using ScanCanvas.Geometry;
 
 namespace ScanCanvas.Fcmx
 {
@@ -106,7 +107,7 @@ namespace ScanCanvas.Fcmx
             return result;
         }
 
-        Fcmcore.SaveFcmData.PieceTableHeaderSection createPieceTableHeader(out int invisibleCount, out int lockedCount, out int imageCount, out int removePathCount, out int outOfAreaCount, out int overlapMarkCount, out int totalNumberOfAllPieces)
+        Fcmcore.SaveFcmData.Types.PieceTableHeaderSection createPieceTableHeader(out int invisibleCount, out int lockedCount, out int imageCount, out int removePathCount, out int outOfAreaCount, out int overlapMarkCount, out int totalNumberOfAllPieces)
         {
             // Only the selected layer's forms are exported. The counts of skipped objects are
             // returned through the out parameters.

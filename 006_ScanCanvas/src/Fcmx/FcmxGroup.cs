@@ -2,7 +2,7 @@ using ProtoBuf;
 using ScanCanvas;
 using ScanCanvas.Collections;
 using ScanCanvas.Fcmx;
-using ScanCanvas.Fcmx.Fcmxcore;
+using Fcmxcore;
 using ScanCanvas.Figure;
 using ScanCanvas.Group;
 
@@ -124,11 +124,11 @@ namespace ScanCanvas.Fcmx
             // Any special group that is not a PathFittingGroup is stored as a vectorizing group.
             if (group is Group.PathFittingGroup)
             {
-                specialGroup.group_type = Fcmxcore.SpecialGroup.GroupType.PathGroup;
+                specialGroup.GroupType = Fcmxcore.SpecialGroup.Types.GroupType.Pathfitting;
             }
             else
             {
-                specialGroup.group_type = Fcmxcore.SpecialGroup.GroupType.VectorizingGroup;
+                specialGroup.GroupType = Fcmxcore.SpecialGroup.Types.GroupType.Imagecrop;
             }
 
             return specialGroup;
@@ -142,7 +142,7 @@ namespace ScanCanvas.Fcmx
         internal static FcmxGroup FromXml(Fcmxcore.SpecialGroup group)
         {
             // Any value other than PathGroup, including unknown ones, loads as Vectorizing.
-            var groupType = group.group_type == Fcmxcore.SpecialGroup.GroupType.PathGroup ? GroupType.PathFitting : GroupType.Vectorizing;
+            var groupType = group.GroupType == Fcmxcore.SpecialGroup.Types.GroupType.Pathfitting ? GroupType.PathFitting : GroupType.Vectorizing;
             return new FcmxGroup(group.GroupId, group.ParentGroupId, group.Name, group.RotationAngle,
                 group.Lock, group.Visible, group.Asset, groupType);
         }

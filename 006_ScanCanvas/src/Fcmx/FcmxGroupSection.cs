@@ -2,7 +2,7 @@ using ProtoBuf;
 using ScanCanvas;
 using ScanCanvas.Collections;
 using ScanCanvas.Fcmx;
-using ScanCanvas.Fcmx.Fcmxcore;
+using Fcmxcore;
 using ScanCanvas.Figure;
 using ScanCanvas.Group;
 using ScanCanvas.Rhinestone;
@@ -21,7 +21,7 @@ namespace ScanCanvas.Fcmx
             // groups.
             foreach (var group in groupList)
             {
-                var g = new GroupSection.GroupOrRhinestoneGroup();
+                var g = new GroupSection.Types.GroupOrRhinestoneGroup();
 
                 if (group is Rhinestone.RhinestoneGroup)
                 {
@@ -36,7 +36,7 @@ namespace ScanCanvas.Fcmx
                     g.Group = FcmxGroup.ToXml(manager, group);
                 }
 
-                groupSection.Groups.Add(g);
+                groupSection.Group.Add(g);
             }
 
             return groupSection;
@@ -65,7 +65,7 @@ namespace ScanCanvas.Fcmx
 
             // An entry may fill more than one slot and then adds more than one group. A repeated
             // id makes Dictionary.Add throw, which stops the load.
-            foreach (var gr in groupSection.Groups)
+            foreach (var gr in groupSection.Group)
             {
                 if (gr.Group != null)
                 {

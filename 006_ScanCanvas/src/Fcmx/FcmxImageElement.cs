@@ -1,6 +1,6 @@
 using ProtoBuf;
 using ScanCanvas.Figure;
-using ScanCanvas.Fcmx.Fcmxcore;
+using Fcmxcore;
 
 namespace ScanCanvas.Fcmx
 {
@@ -24,15 +24,15 @@ namespace ScanCanvas.Fcmx
 
             return new ImageElement
             {
-                Base64image = freeForm.Figure.Base64Image,
+                Base64Image = freeForm.Figure.Base64Image,
                 Matrix = new MatrixTransform
                 {
                     M11 = matrix.Item1,
                     M12 = matrix.Item2,
                     M21 = matrix.Item3,
                     M22 = matrix.Item4,
-                    offsetX = matrix.Item5,
-                    offsetY = matrix.Item6
+                    OffsetX = matrix.Item5,
+                    OffsetY = matrix.Item6
                 },
                 DpiAware = true
             };
@@ -40,7 +40,7 @@ namespace ScanCanvas.Fcmx
 
         public static IFreeForm FromXml(ImageElement image, IManager manager)
         {
-            var imageFigure = new FreeFormBuilder(FigureType.image, image.Base64image).Build(manager, true);
+            var imageFigure = new FreeFormBuilder(FigureType.image, image.Base64Image).Build(manager, true);
 
             // The stored DpiAware flag goes to SetMatrixTransform, so files written without it
             // load with the flag's default value.
@@ -49,8 +49,8 @@ namespace ScanCanvas.Fcmx
                     image.Matrix.M12,
                     image.Matrix.M21,
                     image.Matrix.M22,
-                    image.Matrix.offsetX,
-                    image.Matrix.offsetY,
+                    image.Matrix.OffsetX,
+                    image.Matrix.OffsetY,
                     image.DpiAware);
 
             return imageFigure;

@@ -2,7 +2,7 @@ using ProtoBuf;
 using ScanCanvas;
 using ScanCanvas.Fcm;
 using ScanCanvas.Fcmx;
-using ScanCanvas.Fcmx.Fcmxcore;
+using Fcmxcore;
 
 namespace ScanCanvas.Fcmx
 {

@@ -1,7 +1,7 @@
 using ProtoBuf;
 using ScanCanvas;
 using ScanCanvas.Fcmx;
-using ScanCanvas.Fcmx.Fcmxcore;
+using Fcmxcore;
 
 namespace ScanCanvas.Fcmx
 {

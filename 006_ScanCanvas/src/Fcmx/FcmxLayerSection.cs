@@ -1,7 +1,7 @@
 using ProtoBuf;
 using ScanCanvas;
 using ScanCanvas.Fcmx;
-using ScanCanvas.Fcmx.Fcmxcore;
+using Fcmxcore;
 using System.Linq;
 
 namespace ScanCanvas.Fcmx
@@ -20,7 +20,7 @@ namespace ScanCanvas.Fcmx
                 TotalNumberOfLayers = totalNumberOfLayers
             };
 
-            layerSection.Layers.AddRange(manager.LayerManager.Layers.Items.Select(layer => FcmxLayerDataSection.ToXml(manager, layer)));
+            layerSection.Layer.AddRange(manager.LayerManager.Layers.Items.Select(layer => FcmxLayerDataSection.ToXml(manager, layer)));
 
             return layerSection;
         }
@@ -34,7 +34,7 @@ namespace ScanCanvas.Fcmx
             var selectedId = layerSection.SelectedLayerId;
             manager.LayerManager.Selected = manager.LayerManager.Find(selectedId);
 
-            foreach (var layer in layerSection.Layers)
+            foreach (var layer in layerSection.Layer)
             {
                 FcmxLayerDataSection.FromXml(manager, fcmxFile, layer);
             }

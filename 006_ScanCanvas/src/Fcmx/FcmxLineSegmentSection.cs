@@ -1,7 +1,6 @@
-using ProtoBuf;
+using Google.Protobuf;
 using ScanCanvas.Fcmx;
-using ScanCanvas.Fcmx.Fcmxcore;
-using ScanCanvas.Math;
+using Fcmxcore;
 using ScanCanvas.Structures;
 using System;
 using System.Collections.Generic;
@@ -47,7 +46,7 @@ namespace ScanCanvas.Fcmx
                 StartPointCoordinatesY = outlineList.Start.Y
             };
 
-            lineSegment.Outlines.AddRange(outlineList.List.Select(outline => FcmxOutline.ToXml(outline.SegmentList)));
+            lineSegment.Outline.AddRange(outlineList.List.Select(outline => FcmxOutline.ToXml(outline.SegmentList)));
 
             return lineSegment;
         }
@@ -55,16 +54,16 @@ namespace ScanCanvas.Fcmx
         /// <summary>
         /// The older format stores coordinates as integers, converted here by FcmxUtil.ToInt.
         /// </summary>
-        public virtual IExtensible ToFcm()
+        public virtual IMessage ToFcm()
         {
-            var lineSegment = new Fcmcore.SaveFcmData.PieceTableHeaderSection.PieceHeaderSection.PathHeaderSection.LineSegmentSection
+            var lineSegment = new Fcmcore.SaveFcmData.Types.PieceTableHeaderSection.Types.PieceHeaderSection.Types.PathHeaderSection.Types.LineSegmentSection
             {
                 Closed = this.OutlineList.Closed,
                 StartPointCoordinatesX = FcmxUtil.ToInt(this.StartPointCoordinatesX),
                 StartPointCoordinatesY = FcmxUtil.ToInt(this.StartPointCoordinatesY),
             };
 
-            lineSegment.OutlineLists.AddRange(this.OutlineList.ToFcm());
+            lineSegment.OutlineList.AddRange(this.OutlineList.ToFcm());
 
             return lineSegment;
         }
@@ -78,7 +77,7 @@ namespace ScanCanvas.Fcmx
             var start = new DoublePoint(lineSegment.StartPointCoordinatesX, lineSegment.StartPointCoordinatesY);
             List<FcmxOutline> list = new List<FcmxOutline>();
 
-            foreach (var outline in lineSegment.Outlines)
+            foreach (var outline in lineSegment.Outline)
             {
                 var fc = FcmxOutline.FromXml(outline, start);
 

@@ -1,6 +1,5 @@
 using ScanCanvas.Fcmx;
 using static ScanCanvas.Figure.LineProperty;
-using ScanCanvas.Math;
 
 namespace ScanCanvas.Fcmx
 {
@@ -59,27 +58,27 @@ namespace ScanCanvas.Fcmx
             }
         }
 
-        static ScanCanvas.Figure.LineProperty.CutDrawType GetCutDraw(Fcmxcore.PathHeaderSection.CutDrawType cutDraw)
+        static ScanCanvas.Figure.LineProperty.CutDrawType GetCutDraw(Fcmxcore.PathHeaderSection.Types.CutDrawType cutDraw)
         {
             switch (cutDraw)
             {
-                case Fcmxcore.PathHeaderSection.CutDrawType.Cut:
+                case Fcmxcore.PathHeaderSection.Types.CutDrawType.Cut:
                     return ScanCanvas.Figure.LineProperty.CutDrawType.Cut;
-                case Fcmxcore.PathHeaderSection.CutDrawType.Draw:
+                case Fcmxcore.PathHeaderSection.Types.CutDrawType.Draw:
                     return ScanCanvas.Figure.LineProperty.CutDrawType.Draw;
-                case Fcmxcore.PathHeaderSection.CutDrawType.Emboss:
+                case Fcmxcore.PathHeaderSection.Types.CutDrawType.Emboss:
                     return ScanCanvas.Figure.LineProperty.CutDrawType.Emboss;
-                case Fcmxcore.PathHeaderSection.CutDrawType.Foil:
+                case Fcmxcore.PathHeaderSection.Types.CutDrawType.Foil:
                     return ScanCanvas.Figure.LineProperty.CutDrawType.Foil;
-                case Fcmxcore.PathHeaderSection.CutDrawType.Perforating:
+                case Fcmxcore.PathHeaderSection.Types.CutDrawType.Perforating:
                     return ScanCanvas.Figure.LineProperty.CutDrawType.Perforating;
-                case Fcmxcore.PathHeaderSection.CutDrawType.Guide:
+                case Fcmxcore.PathHeaderSection.Types.CutDrawType.Guideline:
                     return ScanCanvas.Figure.LineProperty.CutDrawType.Guide;
-                case Fcmxcore.PathHeaderSection.CutDrawType.Cut_Draw:
+                case Fcmxcore.PathHeaderSection.Types.CutDrawType.Cutdraw:
                     return ScanCanvas.Figure.LineProperty.CutDrawType.CutDraw;
-                case Fcmxcore.PathHeaderSection.CutDrawType.Print:
+                case Fcmxcore.PathHeaderSection.Types.CutDrawType.Print:
                     return ScanCanvas.Figure.LineProperty.CutDrawType.Print;
-                case Fcmxcore.PathHeaderSection.CutDrawType.Embroidery:
+                case Fcmxcore.PathHeaderSection.Types.CutDrawType.Embroidery:
                     return ScanCanvas.Figure.LineProperty.CutDrawType.Embroidery;
             }
 

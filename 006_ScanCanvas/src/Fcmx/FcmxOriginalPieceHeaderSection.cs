@@ -2,7 +2,7 @@ using ProtoBuf;
 using ScanCanvas;
 using ScanCanvas.Fcmx;
 using ScanCanvas.Figure;
-using ScanCanvas.Fcmx.Fcmxcore;
+using Fcmxcore;
 using ScanCanvas.Text;
 
 namespace ScanCanvas.Fcmx
@@ -81,7 +81,7 @@ namespace ScanCanvas.Fcmx
             FillColor = pieceHeader.FillColor;
             Fill = pieceHeader.Fill;
             RotationAngle = pieceHeader.RotationAngle;
-            LineType = FcmxUtil.ToLineType(pieceHeader.line_type);
+            LineType = FcmxUtil.ToLineType(pieceHeader.LineType);
             Name = pieceHeader.Name;
             TextPath = FcmxTextHeaderSection.FromXml(pieceHeader.TextHeader);
             Locked = pieceHeader.Locked;
@@ -102,7 +102,7 @@ namespace ScanCanvas.Fcmx
             pieceHeaderSection.StrokeThickness = freeForm.StrokeThickness;
             pieceHeaderSection.StrokeColor = freeForm.OriginalStrokeColor;
             pieceHeaderSection.FillColor = freeForm.OriginalFillColor;
-            pieceHeaderSection.Fill = freeForm.Fill?.ToString();
+            pieceHeaderSection.Fill = freeForm.Fill?.ToString() ?? string.Empty;
             pieceHeaderSection.RotationAngle = freeForm.Angle;
             pieceHeaderSection.Name = freeForm.Name;
             pieceHeaderSection.Locked = freeForm.Locked;
@@ -117,35 +117,35 @@ namespace ScanCanvas.Fcmx
             switch (line)
             {
                 case Figure.LineProperty.LineType.Line:
-                    pieceHeaderSection.line_type = OriginalPieceHeaderSection.LineType.Line;
+                    pieceHeaderSection.LineType = OriginalPieceHeaderSection.Types.LineType.Line;
                     break;
 
                 case Figure.LineProperty.LineType.DashedLine1_1:
-                    pieceHeaderSection.line_type = OriginalPieceHeaderSection.LineType.DashedLine1_1;
+                    pieceHeaderSection.LineType = OriginalPieceHeaderSection.Types.LineType.DashedLine11;
                     break;
 
                 case Figure.LineProperty.LineType.DashedLine1_3:
-                    pieceHeaderSection.line_type = OriginalPieceHeaderSection.LineType.DashedLine1_3;
+                    pieceHeaderSection.LineType = OriginalPieceHeaderSection.Types.LineType.DashedLine13;
                     break;
 
                 case Figure.LineProperty.LineType.DashedLine3_1:
-                    pieceHeaderSection.line_type = OriginalPieceHeaderSection.LineType.DashedLine3_1;
+                    pieceHeaderSection.LineType = OriginalPieceHeaderSection.Types.LineType.DashedLine31;
                     break;
 
                 case Figure.LineProperty.LineType.DashedLine3_3:
-                    pieceHeaderSection.line_type = OriginalPieceHeaderSection.LineType.DashedLine3_3;
+                    pieceHeaderSection.LineType = OriginalPieceHeaderSection.Types.LineType.DashedLine33;
                     break;
 
                 case Figure.LineProperty.LineType.DashedLine3_6:
-                    pieceHeaderSection.line_type = OriginalPieceHeaderSection.LineType.DashedLine3_6;
+                    pieceHeaderSection.LineType = OriginalPieceHeaderSection.Types.LineType.DashedLine36;
                     break;
 
                 case Figure.LineProperty.LineType.DashedLine3_9:
-                    pieceHeaderSection.line_type = OriginalPieceHeaderSection.LineType.DashedLine3_9;
+                    pieceHeaderSection.LineType = OriginalPieceHeaderSection.Types.LineType.DashedLine39;
                     break;
 
                 case Figure.LineProperty.LineType.DashedLine9_3:
-                    pieceHeaderSection.line_type = OriginalPieceHeaderSection.LineType.DashedLine9_3;
+                    pieceHeaderSection.LineType = OriginalPieceHeaderSection.Types.LineType.DashedLine93;
                     break;
             }
 

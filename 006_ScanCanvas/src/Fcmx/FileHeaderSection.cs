@@ -1,7 +1,7 @@
 using ScanCanvas;
 using ScanCanvas.Fcm;
 using ScanCanvas.Fcmx;
-using ScanCanvas.Fcmx.Fcmxcore.ThumbnailJpeg;
+using Fcmxcore;
 
 namespace ScanCanvas.Fcmx
 {
@@ -95,21 +95,21 @@ namespace ScanCanvas.Fcmx
         /// Block size comes from the caller rather than from the stored ThumbnailBlockSize
         /// properties, which have private setters and are only filled when reading.
         /// </summary>
-        public ScanCanvas.Fcmx.Fcmxcore.FileHeaderSection ToXml(ThumbnailBlockSize blockSize)
+        public Fcmxcore.FileHeaderSection ToXml(ThumbnailBlockSize blockSize)
         {
-            return new ScanCanvas.Fcmx.Fcmxcore.FileHeaderSection
+            return new Fcmxcore.FileHeaderSection
             {
                 FileVersion = this.FileVersion,
-                SelectLabelName = this.SelectLabelName,
-                DesignName = this.DesignName,
-                AuthorName = this.AuthorName,
-                CopyrightNotice = this.CopyrightNotice,
+                SelectLabelName = this.SelectLabelName ?? string.Empty,
+                DesignName = this.DesignName ?? string.Empty,
+                AuthorName = this.AuthorName ?? string.Empty,
+                CopyrightNotice = this.CopyrightNotice ?? string.Empty,
                 ThumbnailBlockSizeWidth = blockSize.Width,
                 ThumbnailBlockSizeHeight = blockSize.Height,
-                ThumbnailImage = this.ThumbnailImage,
+                ThumbnailImage = this.ThumbnailImage ?? string.Empty,
                 StorageMachineModelId = this.StorageMachineModelId,
                 SaveMachineVer = this.SaveMachineVer,
-                SaveOsVer = this.SaveOsVer
+                SaveOsVer = this.SaveOsVer ?? string.Empty
             };
         }
 
@@ -117,7 +117,7 @@ namespace ScanCanvas.Fcmx
         /// Instance method, yet it builds and returns a new object from the file header and leaves
         /// this one untouched. ThumbnailImage is not read back.
         /// </summary>
-        internal FileHeaderSection FromXml(ScanCanvas.Fcmx.Fcmxcore.FileHeaderSection fileHeader)
+        internal FileHeaderSection FromXml(Fcmxcore.FileHeaderSection fileHeader)
         {
             return new FileHeaderSection
             {
@@ -169,9 +169,9 @@ namespace ScanCanvas.Fcmx
         /// AlignMarkActuallyVisible, and for roll types the identifier stays "#RCM" even when the
         /// flag is set.
         /// </summary>
-        public static Fcmcore.SaveFcmData.FileHeaderSection ToFcm(uint machineVer, byte[] bmpBytes, ICanvasManager canvasManager)
+        public static Fcmcore.SaveFcmData.Types.FileHeaderSection ToFcm(uint machineVer, byte[] bmpBytes, ICanvasManager canvasManager)
         {
-            var fcmFileHeader = new Fcmcore.SaveFcmData.FileHeaderSection();
+            var fcmFileHeader = new Fcmcore.SaveFcmData.Types.FileHeaderSection();
 
             var blockSize = GetThumbnailBlockSize(canvasManager.TypeForFCM);
             var identifier = GetFcmFormatId(canvasManager);
@@ -179,7 +179,7 @@ namespace ScanCanvas.Fcmx
             fcmFileHeader.FormatIdentifier = identifier;
             fcmFileHeader.ThumbnailBlockSizeWidth = blockSize.Width;
             fcmFileHeader.ThumbnailBlockSizeHeight = blockSize.Height;
-            fcmFileHeader.ThumbnailBytes = bmpBytes;
+            fcmFileHeader.ThumbnailBytes = Google.Protobuf.ByteString.CopyFrom(bmpBytes);
             fcmFileHeader.StorageMachineModelId = DefaultStorageMachineModelId;
             fcmFileHeader.SaveMachineVer = machineVer;
 

@@ -1,5 +1,5 @@
 using ScanCanvas.Canvas;
-using ScanCanvas.Fcmxcore;
+using Fcmxcore;
 
 namespace ScanCanvas.Fcmx
 {

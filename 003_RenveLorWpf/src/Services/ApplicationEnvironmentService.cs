@@ -116,7 +116,7 @@ namespace RenveLor.Wpf.Services
             }
             catch
             {
-                CDI.Resolve<IMessageDialogService>().ShowError(RenveLor.Core.Models.ErrorCode.ErrFatalURLFileAbnormality, GoogleAnalyticsConsts.GACategory_PC_Main);
+                CDI.Resolve<IMessageDialogService>().ShowError(RenveLor.Core.Models.ErrorCode.E99901, GoogleAnalyticsConsts.GACategory_PC_Main);
             }
         }
 

@@ -33,11 +33,11 @@ namespace RenveLor.Wpf.Services
             return Activator.CreateInstance(windowView) as Window;
         }
 
-        public void ShowTransferFailDialog(TransferType failType = TransferType.Default) {
+        public void ShowTransferFailDialog(TransferType failType = TransferType.SendFcmToScanNCut) {
             ((IBaseDialogService)this).ShowTransferFailDialog(failType);
         }
 
-        public void ShowTransferSuccessDialog(TransferType transferType = TransferType.Default) {
+        public void ShowTransferSuccessDialog(TransferType transferType = TransferType.SendFcmToScanNCut) {
             ((IBaseDialogService)this).ShowTransferSuccessDialog(transferType);
         }
     }

@@ -2,11 +2,9 @@ using TORMENEX.Utils;
 using RenveLor.Core.Services;
 using RenveLor.Wpf.Views;
 using ScanCanvas;
-using ScanCanvas.Global.InputDevices;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
-using Mouse = ScanCanvas.Global.InputDevices.Mouse;
 
 namespace RenveLor.Wpf.Services
 {
@@ -14,7 +12,7 @@ namespace RenveLor.Wpf.Services
     {
         public void RegisterUserCursor<T>(T key, CursorKind cursorKind)
         {
-            Mouse.UserCursor.Register(key, this.GetCursor(cursorKind));
+            Global.UserCursor.Register(key, this.GetCursor(cursorKind));
         }
 
         public void RegisterToolModeCursor(IToolBase tool, int state, CursorKind cursorKind)
@@ -27,13 +25,13 @@ namespace RenveLor.Wpf.Services
         /// </summary>
         private static readonly Dictionary<CursorKind, Cursor> defaultCursorDictionary = new Dictionary<CursorKind, Cursor>()
         {
-            { CursorKind.Normal, Cursors.Arrow },
-            { CursorKind.Text, Cursors.IBeam },
-            { CursorKind.ReverseDiagonalLineSizeFrame, Cursors.SizeNESW },
-            { CursorKind.VerticalLineSizeFrame, Cursors.SizeNS },
-            { CursorKind.DiagonalLineSizeFrame, Cursors.SizeNWSE },
-            { CursorKind.HolizontalLineSizeFrame, Cursors.SizeWE },
-            { CursorKind.Block, Cursors.Wait },
+            { CursorKind.Arrow, Cursors.Arrow },
+            { CursorKind.InputText, Cursors.IBeam },
+            { CursorKind.SizeNESW, Cursors.SizeNESW },
+            { CursorKind.SizeNS, Cursors.SizeNS },
+            { CursorKind.SizeNWSE, Cursors.SizeNWSE },
+            { CursorKind.SizeWE, Cursors.SizeWE },
+            { CursorKind.Wait, Cursors.Wait },
         };
 
         /// <summary>
@@ -41,21 +39,21 @@ namespace RenveLor.Wpf.Services
         /// </summary>
         private static readonly Dictionary<CursorKind, Uri> customCursorDictionary =new Dictionary<CursorKind, Uri>()
         {
-            {CursorKind.NormalSelect, new Uri("/Resources/Cursor/cur_select.xaml", UriKind.Relative)},
-            {CursorKind.Direct, new Uri("/Resources/Cursor/cur_select_move.xaml", UriKind.Relative)},
-            {CursorKind.DirectPoint, new Uri("/Resources/Cursor/cur_select_move_point.xaml", UriKind.Relative)},
-            {CursorKind.BezierPathAddPoint, new Uri("/Resources/Cursor/cur_path_add.xaml", UriKind.Relative)},
+            {CursorKind.Select, new Uri("/Resources/Cursor/cur_select.xaml", UriKind.Relative)},
+            {CursorKind.Move, new Uri("/Resources/Cursor/cur_select_move.xaml", UriKind.Relative)},
+            {CursorKind.MovePoint, new Uri("/Resources/Cursor/cur_select_move_point.xaml", UriKind.Relative)},
+            {CursorKind.AddPoint, new Uri("/Resources/Cursor/cur_path_add.xaml", UriKind.Relative)},
             {CursorKind.Rotate, new Uri("/Resources/Cursor/cur_rotate.xaml", UriKind.Relative)},
-            {CursorKind.HandDrag, new Uri("/Resources/Cursor/cur_hand.xaml", UriKind.Relative)},
-            {CursorKind.HandDragClicked, new Uri("/Resources/Cursor/cur_hand_clicked.xaml", UriKind.Relative)},
-            {CursorKind.Magnify, new Uri("/Resources/Cursor/cur_zoom_in.xaml", UriKind.Relative)},
-            {CursorKind.Reduce, new Uri("/Resources/Cursor/cur_zoom_out.xaml", UriKind.Relative)},
-            {CursorKind.BezierPath, new Uri("/Resources/Cursor/cur_path.xaml", UriKind.Relative)},
-            {CursorKind.Hand, new Uri("/Resources/Cursor/cur_freehand.xaml", UriKind.Relative)},
-            {CursorKind.RhinestonePath, new Uri("/Resources/Cursor/cur_path_rhinestone.xaml", UriKind.Relative)},
-            {CursorKind.StrokeIncrease, new Uri("/Resources/Cursor/cur_stroke_increase.xaml", UriKind.Relative)},
-            {CursorKind.StrokeReduce, new Uri("/Resources/Cursor/cur_stroke_reduce.xaml", UriKind.Relative)},
-            {CursorKind.StrokeErase, new Uri("/Resources/Cursor/cur_stroke_erase.xaml", UriKind.Relative)}
+            {CursorKind.HandOpen, new Uri("/Resources/Cursor/cur_hand.xaml", UriKind.Relative)},
+            {CursorKind.HandClose, new Uri("/Resources/Cursor/cur_hand_clicked.xaml", UriKind.Relative)},
+            {CursorKind.ZoomPlus, new Uri("/Resources/Cursor/cur_zoom_in.xaml", UriKind.Relative)},
+            {CursorKind.ZoomMinus, new Uri("/Resources/Cursor/cur_zoom_out.xaml", UriKind.Relative)},
+            {CursorKind.InputPath, new Uri("/Resources/Cursor/cur_path.xaml", UriKind.Relative)},
+            {CursorKind.InputFreehand, new Uri("/Resources/Cursor/cur_freehand.xaml", UriKind.Relative)},
+            {CursorKind.InputRhinestone, new Uri("/Resources/Cursor/cur_path_rhinestone.xaml", UriKind.Relative)},
+            {CursorKind.IncreaseStroke, new Uri("/Resources/Cursor/cur_stroke_increase.xaml", UriKind.Relative)},
+            {CursorKind.ReduceStroke, new Uri("/Resources/Cursor/cur_stroke_reduce.xaml", UriKind.Relative)},
+            {CursorKind.Erase, new Uri("/Resources/Cursor/cur_stroke_erase.xaml", UriKind.Relative)}
         };
 
         /// <summary>

@@ -6,8 +6,6 @@ using System.Linq;
 using System.Windows;
 using RenveLor.Core.Models;
 
-using CommonOpenFileDialog = Microsoft.WindowsAPICodePack.Dialogs.CommonOpenFileDialog;
-using CommonFileDialogResult = Microsoft.WindowsAPICodePack.Dialogs.CommonFileDialogResult;
 using Application = System.Windows.Application;
 
 namespace RenveLor.Wpf.Services
@@ -55,9 +53,8 @@ namespace RenveLor.Wpf.Services
 
         public string ShowFolderBrowserDialog(string defaultFolder, string dialogTitle)
         {
-            var dialog = new CommonOpenFileDialog()
+            var dialog = new OpenFolderDialog()
             {
-                IsFolderPicker = true,
                 Title = dialogTitle,
                 InitialDirectory = defaultFolder,
             };
@@ -67,9 +64,9 @@ namespace RenveLor.Wpf.Services
 
             // A folder picker is used because the WPF dialogs cannot select folders. Cancel
             // returns an empty string.
-            if (dialog.ShowDialog(current) == CommonFileDialogResult.Ok)
+            if (dialog.ShowDialog(current) == true)
             {   
-                return dialog.FileName;
+                return dialog.FolderName;
             }
             return String.Empty;
         }
@@ -78,23 +75,23 @@ namespace RenveLor.Wpf.Services
         /// Each pattern ends with ';' so entries can be joined into one filter.
         /// </summary>
         static System.Collections.Generic.Dictionary<FileType, string> fileExtMap = new() {
-            {FileType.BITMAP, "*.bmp;" },
-            {FileType.JPEG, "*.jpg;*.jpeg;" },
-            {FileType.TIFF, "*.tif;*.tiff;" },
-            {FileType.PNG, "*.png;" },
-            {FileType.GIF, "*.gif;" },
-            {FileType.XPS, "*.xps;" },
-            {FileType.PDF, "*.pdf;" },
-            {FileType.DOC, "*.doc;*.docx;" },
-            {FileType.XLS, "*.xls;*.xlsx;" },
-            {FileType.PPT, "*.ppt;*.pptx;" },
-            {FileType.TXT, "*.txt;*.text;" },
-            {FileType.EXE, "*.exe;" },
-            {FileType.FCM, "*.fcm;" },
-            {FileType.CWPROJ, "*.cwprj;" },
-            {FileType.SVG, "*.svg;" },
-            {FileType.DXF, "*.dxf;" },
-            {FileType.ZIP, "*.zip;" },
+            {FileType.Bmp, "*.bmp;" },
+            {FileType.Jpeg, "*.jpg;*.jpeg;" },
+            {FileType.Tiff, "*.tif;*.tiff;" },
+            {FileType.Png, "*.png;" },
+            {FileType.Gif, "*.gif;" },
+            {FileType.Xps, "*.xps;" },
+            {FileType.Pdf, "*.pdf;" },
+            {FileType.Msword, "*.doc;*.docx;" },
+            {FileType.Excel, "*.xls;*.xlsx;" },
+            {FileType.Powerpoint, "*.ppt;*.pptx;" },
+            {FileType.Text, "*.txt;*.text;" },
+            {FileType.Exe, "*.exe;" },
+            {FileType.Fcm, "*.fcm;" },
+            {FileType.Fcmx, "*.cwprj;" },
+            {FileType.Svg, "*.svg;" },
+            {FileType.Dxf, "*.dxf;" },
+            {FileType.Zip, "*.zip;" },
         };
 
         private string getDefaultFileName()

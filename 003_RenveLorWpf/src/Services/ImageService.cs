@@ -65,17 +65,17 @@ namespace RenveLor.Wpf.Services
             catch
             {
                 // 対応していない
-                return ImageType.Other;
+                return ImageType.NG_TYPE;
             }
         }
 
         private ImageType GetImageType(Image InImg)
         {
-            if (InImg.RawFormat.Equals(ImageFormat.Bmp)) { return ImageType.Bmp; }
-            if (InImg.RawFormat.Equals(ImageFormat.Jpeg)) { return ImageType.Jpeg; }
-            if (InImg.RawFormat.Equals(ImageFormat.Png)) { return ImageType.Png; }
-            if (InImg.RawFormat.Equals(ImageFormat.Gif)) { return ImageType.Gif; }
-            return ImageType.Other;  //判別不可
+            if (InImg.RawFormat.Equals(ImageFormat.Bmp)) { return ImageType.BMP; }
+            if (InImg.RawFormat.Equals(ImageFormat.Jpeg)) { return ImageType.JPEG; }
+            if (InImg.RawFormat.Equals(ImageFormat.Png)) { return ImageType.PNG; }
+            if (InImg.RawFormat.Equals(ImageFormat.Gif)) { return ImageType.GIF; }
+            return ImageType.NG_TYPE;  //判別不可
         }
 
         public override byte[] MakeTransmissionImage(byte[] SrcByteImage, double AlphaRate)
@@ -180,13 +180,13 @@ namespace RenveLor.Wpf.Services
 
             using var image = (Image)new ImageConverter().ConvertFrom(fileData);
             var format = GetImageType(image);
-            if (format == ImageType.Other) return null;
+            if (format == ImageType.NG_TYPE) return null;
 
             // Rotation must come before encoding so the saved pixels are upright; the re-encoded
             // output no longer depends on the EXIF tag.
             var ret = RotateImage(image);
 
-            if (format != ImageType.Jpeg) // jpeg 以外は PNG に形式を変更
+            if (format != ImageType.JPEG) // jpeg 以外は PNG に形式を変更
             {
                 return ImageToByteArray(image, ImageFormat.Png);
             }
@@ -210,7 +210,7 @@ namespace RenveLor.Wpf.Services
             // JPEG's DPI is used.
             var imageFlags = image.Flags;
             var format = GetImageType(image);
-            if (format == ImageType.Other) return null;
+            if (format == ImageType.NG_TYPE) return null;
 
             var r = ResizeImageSizeAndResolution(src, imageFlags, format);
             if (r.Changed)
@@ -224,7 +224,7 @@ namespace RenveLor.Wpf.Services
                     srcGraphics.DrawImage(image, 0, 0, r.Width, r.Height);
                 }
 
-                if (format != ImageType.Jpeg) // jpeg 以外は PNG に形式を変更
+                if (format != ImageType.JPEG) // jpeg 以外は PNG に形式を変更
                 {
                     return ImageToByteArray(resizedImage, ImageFormat.Png);
                 }
@@ -235,7 +235,7 @@ namespace RenveLor.Wpf.Services
             }
             else // リサイズが発生しない場合
             {
-                if (format != ImageType.Jpeg) // jpeg 以外は PNG に形式を変更
+                if (format != ImageType.JPEG) // jpeg 以外は PNG に形式を変更
                 {
                     return ImageToByteArray(image, ImageFormat.Png);
                 }
@@ -251,8 +251,8 @@ namespace RenveLor.Wpf.Services
         {
             // JPEG without the 4096 flag bit, and every GIF, are treated as having no real DPI, so
             // the 96 default is used instead of the stored values.
-            var useDefaultDpi = (ImageType == ImageType.Jpeg && (ImageFlags & HAS_REAL_DPI) != HAS_REAL_DPI)
-                              || ImageType == ImageType.Gif;
+            var useDefaultDpi = (ImageType == ImageType.JPEG && (ImageFlags & HAS_REAL_DPI) != HAS_REAL_DPI)
+                              || ImageType == ImageType.GIF;
             return base.ResizeImageSizeAndResolution(imageData, useDefaultDpi);
         }
     }

@@ -204,7 +204,7 @@ namespace RenveLor.Wpf.Services
 
                         // Non-JPEG output is always written as PNG. A JPEG is encoded again as
                         // JPEG, which is lossy.
-                        if (ImageType != Core.Services.ImageType.Jpeg)
+                        if (ImageType != Core.Services.ImageType.JPEG)
                         {
                             return ImageToByteArray(outBMP, System.Drawing.Imaging.ImageFormat.Png);
                         }
@@ -218,7 +218,7 @@ namespace RenveLor.Wpf.Services
 
                 // An unchanged non-JPEG is still written again as PNG. An unchanged JPEG returns a
                 // copy of the original bytes.
-                if (ImageType != Core.Services.ImageType.Jpeg)
+                if (ImageType != Core.Services.ImageType.JPEG)
                 {
                     return ImageToByteArray(InImg, System.Drawing.Imaging.ImageFormat.Png);
                 }
@@ -280,7 +280,7 @@ namespace RenveLor.Wpf.Services
             bool bIsChanged = false;
 
             // DPI情報が無いJPEG画像の場合はWindowsデフォルトに合わせる（ToASJ10）
-            if (ImageType == Core.Services.ImageType.Jpeg)
+            if (ImageType == Core.Services.ImageType.JPEG)
             {
                 // 4096 is ImageFlags.HasRealDpi. A JPEG without it is given 96 DPI, and its pixel
                 // size is kept.
@@ -292,7 +292,7 @@ namespace RenveLor.Wpf.Services
                 }
             }
             // DPI情報が一致しないBitmap画像の場合はWindowsデフォルトに合わせる（ToASJ8）
-            else if (ImageType == Core.Services.ImageType.Bitmap)
+            else if (ImageType == Core.Services.ImageType.BMP)
             {
                 if (InImg.HorizontalResolution != RESOLUTION_WIN_DEFAULT
                     || InImg.VerticalResolution != RESOLUTION_WIN_DEFAULT)

@@ -5,15 +5,11 @@ namespace RenveLor.Wpf.Services
 	internal class DataTransfer
 	{
 		/// <summary>
-		/// All entry points use Cdecl and ANSI strings; the signatures must match the native
-		/// library exactly.
+		/// The entry points of the USB transfer library, served by its managed stand-in (stubs/DataTransfer).
 		/// </summary>
-		[System.Runtime.InteropServices.DllImport("DataTransfer.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, CharSet = System.Runtime.InteropServices.CharSet.Ansi, EntryPoint = "DataTransfer_Send", SetLastError = true)]
-		internal static extern DataTransfer_TransferStatus Send(DataTransfer_DataType dataTransferDataType, byte[] data, System.UInt32 dataSize, System.UInt64 timeout);
-		[System.Runtime.InteropServices.DllImport("DataTransfer.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, CharSet = System.Runtime.InteropServices.CharSet.Ansi, EntryPoint = "DataTransfer_Get", SetLastError = true)]
-		internal static extern DataTransfer_TransferStatus Get(DataTransfer_GetKind kind, [System.Runtime.InteropServices.Out] System.IntPtr outputPtr);
-		[System.Runtime.InteropServices.DllImport("DataTransfer.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, CharSet = System.Runtime.InteropServices.CharSet.Ansi, EntryPoint = "DataTransfer_SetLogger", SetLastError = true)]
-		internal static extern DataTransfer_TransferStatus SetLogger([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.FunctionPtr)] CallbackDelegate callback);
+		internal static DataTransfer_TransferStatus Send(DataTransfer_DataType dataTransferDataType, byte[] data, System.UInt32 dataSize, System.UInt64 timeout) => (DataTransfer_TransferStatus)global::DataTransfer.UsbDevice.Send((global::DataTransfer.DataType)dataTransferDataType, data, dataSize, timeout);
+		internal static DataTransfer_TransferStatus Get(DataTransfer_GetKind kind, System.IntPtr outputPtr) => (DataTransfer_TransferStatus)global::DataTransfer.UsbDevice.Get((global::DataTransfer.GetKind)kind, outputPtr);
+		internal static DataTransfer_TransferStatus SetLogger(CallbackDelegate callback) => (DataTransfer_TransferStatus)global::DataTransfer.UsbDevice.SetLogger(callback.Invoke);
 
 		/// <summary>
 		/// The callback must stay referenced as long as the native side may call it, or the
@@ -49,9 +45,9 @@ namespace RenveLor.Wpf.Services
 				case DataTransfer_TransferStatus.Timeout:
 					return TransferStatus.Timeout;
 				case DataTransfer_TransferStatus.NotEnoughMemory:
-				// NotEnoughMemory and any unknown native status both map to NotEnoughMemory.
+				// NotEnoughMemory and any unknown native status both map to InternalError.
 				default:
-					return TransferStatus.NotEnoughMemory;
+					return TransferStatus.InternalError;
 			}
 		}
 

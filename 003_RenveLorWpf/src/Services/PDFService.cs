@@ -37,7 +37,7 @@ namespace RenveLor.Wpf.Services
 
 				var setting = new ThumbnailSetting
 				{
-					HidePath = mode == PDFExportMode.Print,
+					HidePath = mode == PDFExportMode.ImageOnly,
 					HideGuideLine = true
 				};
 
@@ -72,15 +72,15 @@ namespace RenveLor.Wpf.Services
 			{
 				// IO and access errors both map to the argument error code, which is not the one
 				// used for other failures.
-				return ErrorCode.ErrorMessageArguments;
+				return ErrorCode.E10009;
 			}
 			catch (System.UnauthorizedAccessException)
 			{
-				return ErrorCode.ErrorMessageArguments;
+				return ErrorCode.E10009;
 			}
 			catch
 			{
-				return ErrorCode.ErrorMessageUnexpected;
+				return ErrorCode.E10007;
 			}
 		}
 

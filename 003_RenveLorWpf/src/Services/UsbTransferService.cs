@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
-using TORMENEX.IO;
 using RenveLor.Core.Services;
 
 namespace RenveLor.Wpf.Services {
@@ -30,6 +29,7 @@ namespace RenveLor.Wpf.Services {
         MultipleConnected,
         Timeout,
         InternalError,
+        NotEnoughMemory,
     }
 
     /// <summary>

@@ -33,18 +33,18 @@ public partial class ProxyDialogView : Window
     {
         if (this.radioButtonNo.IsChecked ?? false)
         {
-            return ProxyMode.No;
+            return ProxyMode.PM_NONE;
         }
         else if(this.radioButtonAuto.IsChecked ?? false){
 
-            return ProxyMode.Auto;
+            return ProxyMode.PM_AUTO;
         }
         else if (this.radioButtonManual.IsChecked ?? false)
         {
-            return ProxyMode.Manual;
+            return ProxyMode.PM_MANUAL;
         }
 
-        return ProxyMode.Auto;
+        return ProxyMode.PM_AUTO;
     }
 
     /// <summary>
@@ -63,7 +63,7 @@ public partial class ProxyDialogView : Window
                     (string.IsNullOrEmpty(this.textBoxPort.Text)))
 
                 {
-                    CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.W0016, GoogleAnalyticsConsts.GACategory_PC_Proxy);
+                    CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.E90001, GoogleAnalyticsConsts.GACategory_PC_Proxy);
                     return;
                 }
             }
@@ -78,7 +78,7 @@ public partial class ProxyDialogView : Window
             // Allowed ports run from 0 to 65535; text such as "abc" or "70000" is rejected.
             if (port < 0 || port > 65535 || !isParsedPort)
             {
-                CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.W0017, GoogleAnalyticsConsts.GACategory_PC_Proxy);
+                CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.E90001, GoogleAnalyticsConsts.GACategory_PC_Proxy);
                 return;
             }
         }
@@ -93,7 +93,7 @@ public partial class ProxyDialogView : Window
             text: this.textBoxAddress.Text,
             port: port,
             user: this.textBoxUser.Text,
-            password: this.protectService.GetEncryptedString(ProtectedDataType.Proxy, password: this.passwordBoxPass.Password, entropy: this.textBoxUser.Text));
+            password: this.protectService.GetEncryptedString(ProtectedDataType.KIND_PROXY_PASSWORD, password: this.passwordBoxPass.Password, entropy: this.textBoxUser.Text));
 
         ProxySettingManager.Instance.SaveSettingAsync();
 
@@ -123,14 +123,14 @@ public partial class ProxyDialogView : Window
     {
         switch (ProxySettingManager.Instance.Setting.ProxyType)
         {
-            case ProxyMode.Auto:
+            case ProxyMode.PM_AUTO:
                 this.radioButtonAuto.IsChecked = true;
                 break;
 
-            case ProxyMode.No:
+            case ProxyMode.PM_NONE:
                 this.radioButtonNo.IsChecked = true;
                 break;
-            case ProxyMode.Manual:
+            case ProxyMode.PM_MANUAL:
                 this.radioButtonManual.IsChecked = true;
                 break;
             default:
@@ -147,7 +147,7 @@ public partial class ProxyDialogView : Window
         // how ButtonOK_Click encrypts it.
         if (!string.IsNullOrEmpty(ProxySettingManager.Instance.Setting.ProxyPassword))
         {
-            this.passwordBoxPass.Password = this.protectService.GetDecryptedString(ProtectedDataType.Proxy,
+            this.passwordBoxPass.Password = this.protectService.GetDecryptedString(ProtectedDataType.KIND_PROXY_PASSWORD,
                 cipherText: ProxySettingManager.Instance.Setting.ProxyPassword,
                 entropy: ProxySettingManager.Instance.Setting.ProxyUser);
         }

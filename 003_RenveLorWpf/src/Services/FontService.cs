@@ -444,7 +444,7 @@ namespace RenveLor.Wpf.Services
             fonts[fonts.IndexOf(FontManager.CalgaryMediumItalicFontName)] = FontManager.CalgaryMediumItalicFontNameForWinSvgImport;
             var values = fonts.Select(f => FontManager.GetWindowsFontName(f));
             // The pairing relies on SvgFontNames having the same order and count as FontNames.
-            return FontManager.SvgFontNames.ToDictionary(values);
+            return FontManager.SvgFontNames.Zip(values).ToDictionary(p => p.First, p => p.Second);
         }
      }
 

@@ -1,4 +1,3 @@
-using RenveLor.Resources.Models;
 using RenveLor.Wpf.Views;
 using ScanCanvas;
 using System.Collections.Generic;
@@ -73,7 +72,7 @@ namespace RenveLor.Wpf.Services
 		{
 			// The shape is taken from the figure's native UI element, so it must already be on the
 			// canvas.
-			var element = ScanCanvas.Figure.BaseFreeFormElement.AsUIElement(freeForm?.Figure);
+			var element = freeForm?.Figure;
 			return element.GetNativeShape<Shape>();
 		}
 	}

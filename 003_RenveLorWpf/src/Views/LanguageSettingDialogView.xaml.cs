@@ -1,4 +1,3 @@
-using RenveLor.Core.Mvvm;
 using RenveLor.Core.ViewModels;
 using RenveLor.Wpf.Views.CustomControl;
 using System.Windows;

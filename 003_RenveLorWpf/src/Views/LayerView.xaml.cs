@@ -1,4 +1,3 @@
-using RenveLor.Core.Mvvm;
 using RenveLor.Core.ViewModels;
 using System.Windows;
 using System.Windows.Controls;

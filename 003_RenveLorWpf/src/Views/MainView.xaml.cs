@@ -2,12 +2,6 @@ using RenveLor.Core.Models;
 using RenveLor.Core.Services;
 using RenveLor.Core.ViewModels;
 using RenveLor.Wpf.Services;
-using Microsoft.Extensions.Logging;
-using ScanCanvas.Core;
-using ScanCanvas.Core.DocumentFile;
-using ScanCanvas.Core.Interfaces;
-using ScanCanvas.Wpf;
-using ScanCanvas.Wpf.Templates;
 using System.Windows;
 using System.Windows.Controls;
 

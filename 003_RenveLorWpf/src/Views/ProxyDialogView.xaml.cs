@@ -93,7 +93,7 @@ public partial class ProxyDialogView : Window
             text: this.textBoxAddress.Text,
             port: port,
             user: this.textBoxUser.Text,
-            password: this.protectService.GetEncryptedString(ProtectedDataType.KIND_PROXY_PASSWORD, password: this.passwordBoxPass.Password, entropy: this.textBoxUser.Text));
+            password: this.protectService.GetEncryptedString(ProtectedDataType.KIND_PROXY_PASSWORD, data: this.passwordBoxPass.Password, user: this.textBoxUser.Text));
 
         ProxySettingManager.Instance.SaveSettingAsync();
 
@@ -148,8 +148,8 @@ public partial class ProxyDialogView : Window
         if (!string.IsNullOrEmpty(ProxySettingManager.Instance.Setting.ProxyPassword))
         {
             this.passwordBoxPass.Password = this.protectService.GetDecryptedString(ProtectedDataType.KIND_PROXY_PASSWORD,
-                cipherText: ProxySettingManager.Instance.Setting.ProxyPassword,
-                entropy: ProxySettingManager.Instance.Setting.ProxyUser);
+                data: ProxySettingManager.Instance.Setting.ProxyPassword,
+                user: ProxySettingManager.Instance.Setting.ProxyUser);
         }
     }
 

@@ -86,7 +86,7 @@ namespace RenveLor.Wpf.Views
                 var fontStyle = (FontTypefaceInfo)this.comboBoxFontStyle.SelectedItem;
 
                 // 選択中のフォントの最大サイズ取得
-                var selectTypehFace = new Typeface(font.FontFamily, fontStyle.FontStyle, fontStyle.FontWeight, FontStretches.Normal);
+                var selectTypehFace = new Typeface((FontFamily)font.FontFamily, (FontStyle)fontStyle.FontStyle, (FontWeight)fontStyle.FontWeight, FontStretches.Normal);
                 // The font name is measured in its own face, style and weight, so its width
                 // matches what the picker shows.
                 fontMaxWidth = this.measureComboBoxSize(font.DisplayName, selectTypehFace);

@@ -7,7 +7,7 @@ namespace RenveLor.Wpf.Services
     /// <summary>
     /// ログ出力Service
     /// </summary>
-    public class LogOutputService : ILogOutputService
+    public class LogOutputService
     {
         /// <summary>
         /// 初期化
@@ -18,7 +18,7 @@ namespace RenveLor.Wpf.Services
             // The custom instance is installed first so that the flag set next applies to it
             // rather than to the instance it replaces.
             CustomLogOutput.Initialize();
-            BXL.LogOutput.GetInstance().OutputFlag = outputFlag;
+            RenveLor.Core.Utils.LogOutput.GetInstance().OutputFlag = outputFlag;
         }
 
         /// <summary>
@@ -36,23 +36,23 @@ namespace RenveLor.Wpf.Services
         /// <param name="callerFilePath">呼び出し元のファイルパス</param>
         /// <param name="callerMethod">呼び出し元のメソッド</param>
         /// <param name="callerLineNumber">呼び出し元の行番号</param>
-        public async Task WriteAsync(BXL.LogOutput.Event logEvent, string message, uint type, object[] objects = null, string category = "", string action = "", string label = "", int mainValue = 0, int subValue = 0, [CallerFilePath] string callerFilePath = "", [CallerMemberName] string callerMethod = "", [CallerLineNumber] int callerLineNumber = 0)
+        public async Task WriteAsync(RenveLor.Core.Utils.LogOutput.Event logEvent, string message, uint type, object[] objects = null, string category = "", string action = "", string label = "", int mainValue = 0, int subValue = 0, [CallerFilePath] string callerFilePath = "", [CallerMemberName] string callerMethod = "", [CallerLineNumber] int callerLineNumber = 0)
         {
             // The caller info is passed on unchanged so the log records the original call site
             // instead of this wrapper.
-            await BXL.LogOutput.GetInstance().WriteAsync(logEvent, message, type, objects, category, action, label, mainValue, subValue, callerFilePath, callerMethod, callerLineNumber);
+            await RenveLor.Core.Utils.LogOutput.GetInstance().WriteAsync(logEvent, message, type, objects, category, action, label, mainValue, subValue, callerFilePath, callerMethod, callerLineNumber);
         }
     }
 
     /// <summary>
     /// RenveLor独自のLogOutputクラス
     /// </summary>
-    public class CustomLogOutput : BXL.LogOutput
+    public class CustomLogOutput : RenveLor.Core.Utils.LogOutput
     {
         /// <summary>
         /// コンストラクタ
         /// </summary>
-        public CustomLogOutput() : base((BXL.SystemInfo)null)
+        public CustomLogOutput() : base((RenveLor.Core.Utils.SystemInfo)null)
         {
         }
 
@@ -62,7 +62,7 @@ namespace RenveLor.Wpf.Services
         public new static void Initialize()
         {
             // LogOutputインスタンスを上書き
-            BXL.LogOutput.logOutput = new CustomLogOutput();
+            RenveLor.Core.Utils.LogOutput.logOutput = new CustomLogOutput();
         }
 
         /// <summary>

@@ -90,10 +90,10 @@ public partial class ProxyDialogView : Window
         // The password is stored encrypted, with the user name as entropy, so decrypting needs the
         // same user name.
         ProxySettingManager.Instance.SetSetting(mode,
-            text: this.textBoxAddress.Text,
+            addr: this.textBoxAddress.Text,
             port: port,
             user: this.textBoxUser.Text,
-            password: this.protectService.GetEncryptedString(ProtectedDataType.KIND_PROXY_PASSWORD, data: this.passwordBoxPass.Password, user: this.textBoxUser.Text));
+            pass: this.protectService.GetEncryptedString(ProtectedDataType.KIND_PROXY_PASSWORD, data: this.passwordBoxPass.Password, user: this.textBoxUser.Text));
 
         ProxySettingManager.Instance.SaveSettingAsync();
 

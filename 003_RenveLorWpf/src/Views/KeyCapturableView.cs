@@ -1,4 +1,5 @@
 using RenveLor.Core.ViewModels;
+using ScanCanvas;
 using ScanCanvas.Structures;
 using System.Windows.Controls;
 using System.Windows.Input;

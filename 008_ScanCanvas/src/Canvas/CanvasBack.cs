@@ -11,6 +11,7 @@ using ScanCanvas.ImageTrace;
 using ScanCanvas.Structures;
 using Rect = ScanCanvas.Structures.Rect;
 using PathGeometry = ScanCanvas.Geometry.PathGeometry;
+using PathSegmentCollection = ScanCanvas.Figure.PathSegmentCollection;
 
 namespace ScanCanvas.Canvas {
     public class CanvasBack : PanelWrapper, ICanvasBack {
@@ -85,6 +86,7 @@ namespace ScanCanvas.Canvas {
         }
 
         public double? CustomStrokeThickness {
+            get => customStrokeThickness;
             set {
                 customStrokeThickness = value;
                 CreateBackFactors();

@@ -10,6 +10,7 @@ using System.Windows.Shapes;
 using System.Windows.Ink;
 using ScanCanvas.Structures;
 using ScanCanvas.Tool;
+using Point = System.Windows.Point;
 namespace ScanCanvas.Canvas
 {
     /// <summary>

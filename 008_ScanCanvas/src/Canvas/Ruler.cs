@@ -6,6 +6,7 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows;
 using static ScanCanvas.Geometry.UnitConverter;
+using DoublePoint = ScanCanvas.Structures.DoublePoint;
 namespace ScanCanvas.Canvas
 {
     /// <summary>
@@ -252,7 +253,7 @@ namespace ScanCanvas.Canvas
                         // shift.
                         len -= (len == 1) ? 1 : 0;
 
-                        if (mRulerIndicaterPosition == RulerIndicaterPosition.Left)
+                        if (mRulerIndicaterPosition == RulerIndicaterPosition.upper)
                         { // 左の場合は微調整
                             // Example: for label "20" (len 2), txt_x = x - 9 - 6 + 1 = x - 14.
                             txt_x = x - (RULER_HEIGHT - 6) - RULER_SCALE_TEXT_MARGIN * len + 1;

@@ -65,14 +65,14 @@ namespace ScanCanvas.Canvas
 
 			Container.Dispatcher.Invoke(new Action(() =>
 			{
-				foreach (var line in uiFrame.ControlLines)
+				foreach (UIFreeFormBezierControlLine line in uiFrame.ControlLines)
 				{
 					Container.Children.Add(line.Path);
 					// Z order here is control lines at -3, selected lines at -2 and the element
 					// line at -1, so the element line is drawn above the other two.
 					line.ZIndex = -3;
 				}
-				foreach (var point in uiFrame.Points)
+				foreach (UIFreeFormElementPoint point in uiFrame.Points)
 				{
 					Container.Children.Add(point.Path);
 				}
@@ -117,19 +117,19 @@ namespace ScanCanvas.Canvas
 			var uiFrame = frame as UIFreeFormElementFrame;
 			Container.Dispatcher.Invoke(new Action(() =>
 			{
-				foreach (var point in uiFrame.Points)
+				foreach (UIFreeFormElementPoint point in uiFrame.Points)
 				{
-					foreach (var line in point.Lines)
+					foreach (UIFreeFormBezierControlLine line in point.Lines)
 					{
 						Container.Children.Remove(line.Path);
 					}
 					Container.Children.Remove(point.Path);
 				}
-				foreach (var line in uiFrame.ControlLines)
+				foreach (UIFreeFormBezierControlLine line in uiFrame.ControlLines)
 				{
 					Container.Children.Remove(line.Path);
 				}
-				foreach (var path in uiFrame.SelectedLines.Items)
+				foreach (UIFreeFormSelectedLine path in uiFrame.SelectedLines)
 				{
 					Container.Children.Remove(path.Path);
 				}
@@ -146,7 +146,6 @@ namespace ScanCanvas.Canvas
 			// paths from the canvas. Clearing them first would leave the paths on the canvas.
 			uiFrame.Points.Clear();
 			uiFrame.ControlLines.Clear();
-			uiFrame.SelectedLines.Clear();
 		}
 
 		public IResizeToolTip ResizeToolTip { get; private set; }
@@ -235,6 +234,25 @@ namespace ScanCanvas.Canvas
 		{
 			mCanvasView.Visibility = Visibility.Hidden;
 			mSelectionCanvas.Visibility = Visibility.Hidden;
+		}
+
+		/// <summary>
+		/// Follows selection changes from now on; the manager's canvases must exist.
+		/// </summary>
+		public void RegisterMessageReception()
+		{
+			Owner.Owner.MessageCenter.AddReceiver(OnSelectionChanged,
+				(int)Messages.SCMessageType.Selection_Changed,
+				(int)Messages.SCMessageType.Selection_ChangedByLibray);
+		}
+
+		/// <summary>
+		/// Frames appear and vanish under a still mouse, so the mouse-over state and the cursor are
+		/// worked out again once the new frames are laid out.
+		/// </summary>
+		void OnSelectionChanged(Messages.SCMessageBase msg)
+		{
+			Container.Dispatcher.BeginInvoke(new Action(System.Windows.Input.Mouse.Synchronize), System.Windows.Threading.DispatcherPriority.Input);
 		}
 		#endregion
 	}

@@ -1,7 +1,6 @@
 using System.Windows.Shapes;
 using System.Windows.Controls;
 using System.Windows;
-using ScanCanvas.Geometry.XOD;
 using ScanCanvas.Structures;
 using ScanCanvas;
 

@@ -8,6 +8,12 @@ using ScanCanvas.Geometry;
 using ScanCanvas.Structures;
 using ScanCanvas.Text;
 using Input = System.Windows.Input;
+using Point = System.Windows.Point;
+using Transform = System.Windows.Media.Transform;
+using ScaleTransform = System.Windows.Media.ScaleTransform;
+using RotateTransform = System.Windows.Media.RotateTransform;
+using TranslateTransform = System.Windows.Media.TranslateTransform;
+using TransformGroup = System.Windows.Media.TransformGroup;
 
 namespace ScanCanvas.Canvas
 {

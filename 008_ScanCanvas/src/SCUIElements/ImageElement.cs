@@ -16,6 +16,8 @@ using Transform = System.Windows.Media.Transform;
 using UnitConverter = ScanCanvas.Geometry.UnitConverter;
 using Rect = System.Windows.Rect;
 using PathGeometry = ScanCanvas.Geometry.PathGeometry;
+using TransformGroup = System.Windows.Media.TransformGroup;
+using PathSegmentCollection = ScanCanvas.Figure.PathSegmentCollection;
 
 namespace ScanCanvas.SCUIElements
 {

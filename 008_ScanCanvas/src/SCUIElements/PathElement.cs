@@ -9,6 +9,7 @@ using System.Windows.Media;
 using Path = System.Windows.Shapes.Path;
 using UnitConverter = ScanCanvas.Geometry.UnitConverter;
 using PathGeometry = ScanCanvas.Geometry.PathGeometry;
+using Pen = System.Windows.Media.Pen;
 
 namespace ScanCanvas.SCUIElements
 {

@@ -1,6 +1,7 @@
 using System.Windows.Media;
 using System.Windows.Shapes;
 using ScanCanvas.Vm;
+using Path = System.Windows.Shapes.Path;
 
 namespace ScanCanvas.Selection
 {

@@ -2,6 +2,7 @@ using System.Windows.Shapes;
 using ScanCanvas.Figure;
 using ScanCanvas.Structures;
 using ScanCanvas.Vm;
+using Path = System.Windows.Shapes.Path;
 
 namespace ScanCanvas.Selection
 {

@@ -2,10 +2,10 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using ScanCanvas.Figure;
 using ScanCanvas.Geometry;
-using ScanCanvas.Global.InputDevices;
 using ScanCanvas.InputDevices;
 using ScanCanvas.Structures;
 using ScanCanvas.Vm;
+using Path = System.Windows.Shapes.Path;
 
 namespace ScanCanvas.Selection
 {
@@ -52,17 +52,17 @@ namespace ScanCanvas.Selection
         {
             if (global)
             {
-                Mouse.Cursor = CursorTypes.Hand;
+                Global.InputDevices.Mouse.Cursor = CursorTypes.Hand;
             }
 
             // The path gets the move cursor while the global cursor becomes Hand.
-            Mouse.UserCursor.Assign(CursorTypes.SGCanvasKMove, Path);
+            Global.UserCursor.Assign(CursorTypes.Size, Path);
         }
 
         protected override void ClearCursor()
         {
-            Mouse.Cursor = CursorTypes.Arrow;
-            Mouse.UserCursor.Unassign(Path);
+            Global.InputDevices.Mouse.Cursor = CursorTypes.Arrow;
+            Global.UserCursor.Unassign(Path);
         }
 
 

@@ -3,10 +3,10 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using ScanCanvas.Figure;
 using ScanCanvas.Geometry;
-using ScanCanvas.Global.InputDevices;
 using ScanCanvas.InputDevices;
 using ScanCanvas.Structures;
 using ScanCanvas.Vm;
+using Path = System.Windows.Shapes.Path;
 
 namespace ScanCanvas.Selection
 {
@@ -69,17 +69,17 @@ namespace ScanCanvas.Selection
         {
             if (global)
             {
-                Mouse.Cursor = CursorTypes.Hand;
+                Global.InputDevices.Mouse.Cursor = CursorTypes.Hand;
             }
 
             // The per-path cursor is always assigned; the global cursor only when asked.
-            Mouse.UserCursor.Assign(CursorTypes.Hand, Path);
+            Global.UserCursor.Assign(CursorTypes.Hand, Path);
         }
 
         protected override void ClearCursor()
         {
-            Mouse.Cursor = CursorTypes.Arrow;
-            Mouse.UserCursor.Unassign(Path);
+            Global.InputDevices.Mouse.Cursor = CursorTypes.Arrow;
+            Global.UserCursor.Unassign(Path);
         }
 
         private SCElementPointMouseEventArgs CreateArgs(System.Windows.Input.MouseEventArgs e)

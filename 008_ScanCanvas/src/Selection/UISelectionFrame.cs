@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using Global = ScanCanvas.Global.InputDevices.Mouse;
-using ScanCanvas.MathWrapper;
 using ScanCanvas.Geometry;
 using ScanCanvas.Figure;
 using ScanCanvas.Canvas;
 using ScanCanvas.Structures;
-using GlobalUserCursorExtension = ScanCanvas.Global.InputDevices.Mouse.UserCursor;
 using ScanCanvas.InputDevices;
 
 namespace ScanCanvas.Selection
@@ -33,16 +30,16 @@ namespace ScanCanvas.Selection
             
             this.Points.Add(PointPosition.TopLeft, 
                 new UISelectionPoint(this.SCObject, PointPosition.TopLeft));
-            this.Points.Add(PointPosition.Top, 
-                new UISelectionPoint(this.SCObject, PointPosition.Top));
+            this.Points.Add(PointPosition.TopCenter, 
+                new UISelectionPoint(this.SCObject, PointPosition.TopCenter));
             this.Points.Add(PointPosition.TopRight, 
                 new UISelectionPoint(this.SCObject, PointPosition.TopRight));
-            this.Points.Add(PointPosition.Left, 
-                new UISelectionPoint(this.SCObject, PointPosition.Left));
-            this.Points.Add(PointPosition.Bottom, 
-                new UISelectionPoint(this.SCObject, PointPosition.Bottom));
-            this.Points.Add(PointPosition.Right, 
-                new UISelectionPoint(this.SCObject, PointPosition.Right));
+            this.Points.Add(PointPosition.CenterLeft, 
+                new UISelectionPoint(this.SCObject, PointPosition.CenterLeft));
+            this.Points.Add(PointPosition.BottomCenter, 
+                new UISelectionPoint(this.SCObject, PointPosition.BottomCenter));
+            this.Points.Add(PointPosition.CenterRight, 
+                new UISelectionPoint(this.SCObject, PointPosition.CenterRight));
             this.Points.Add(PointPosition.BottomLeft, 
                 new UISelectionPoint(this.SCObject, PointPosition.BottomLeft));
             this.Points.Add(PointPosition.BottomRight, 
@@ -87,14 +84,14 @@ namespace ScanCanvas.Selection
             // The global cursor is changed only on request; the per-shape assignment happens every
             // time.
             if(global) Global.UserCursor.SetGlobal(cursor);
-            GlobalUserCursorExtension.Assign(cursor, shape.NativeShape, false);
+            Global.UserCursor.Assign(cursor, shape.NativeShape, false);
         }
 
         public static void ClearCursor(INativeShapeOwner shape)
         {
             // Always resets the global cursor, even if SetCursor was called without global.
-            Global.Cursor = CursorTypes.Empty;
-            GlobalUserCursorExtension.Unassign(shape.NativeShape);
+            Global.InputDevices.Mouse.Cursor = CursorTypes.None;
+            Global.UserCursor.Unassign(shape.NativeShape);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System.Windows.Shapes;
 using ScanCanvas.Geometry;
 using ScanCanvas.Vm;
+using Path = System.Windows.Shapes.Path;
 
 namespace ScanCanvas.Selection
 {

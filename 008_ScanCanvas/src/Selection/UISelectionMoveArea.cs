@@ -1,4 +1,3 @@
-using Global = ScanCanvas.Global.InputDevices.Mouse;
 using ScanCanvas.Vm;
 using ScanCanvas.Figure;
 using ScanCanvas.Structures;
@@ -41,7 +40,7 @@ namespace ScanCanvas.Selection
 
         protected override void SetCursor(bool global)
         {
-            UISelectionFrame.SetCursor(this, CursorTypes.SizeAll, global);
+            UISelectionFrame.SetCursor(this, CursorTypes.Size, global);
         }
 
         protected override void ClearCursor()

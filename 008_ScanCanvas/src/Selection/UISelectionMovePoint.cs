@@ -1,6 +1,5 @@
 using ScanCanvas.Vm;
 using ScanCanvas.Structures;
-using Global = ScanCanvas.Global.InputDevices.Mouse;
 
 namespace ScanCanvas.Selection
 {

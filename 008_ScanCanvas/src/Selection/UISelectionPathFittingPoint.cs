@@ -2,6 +2,7 @@ using ScanCanvas.InputDevices;
 using ScanCanvas.Vm;
 using ScanCanvas.Figure;
 using ScanCanvas.Geometry;
+using ScanCanvas.Structures;
 
 namespace ScanCanvas.Selection
 {
@@ -54,7 +55,7 @@ namespace ScanCanvas.Selection
 
         protected override void SetCursor(bool global)
         {
-            UISelectionFrame.SetCursor(this, CursorTypes.SizeAll, global);
+            UISelectionFrame.SetCursor(this, CursorTypes.Size, global);
         }
 
         protected override void ClearCursor()

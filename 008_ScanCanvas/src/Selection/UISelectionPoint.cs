@@ -3,7 +3,6 @@ using MathNet.Numerics.LinearAlgebra;
 using ScanCanvas.InputDevices;
 using ScanCanvas.Vm;
 using ScanCanvas.Figure;
-using ScanCanvas.MathWrapper;
 using ScanCanvas.Structures;
 
 namespace ScanCanvas.Selection

@@ -1,10 +1,8 @@
 using ScanCanvas.InputDevices;
-using ScanCanvas.MathWrapper;
 using ScanCanvas.Vm;
 using ScanCanvas.Figure;
 using ScanCanvas.Structures;
 using System.Windows.Media;
-using Global = ScanCanvas.Global.InputDevices.Mouse;
 
 namespace ScanCanvas.Selection
 {

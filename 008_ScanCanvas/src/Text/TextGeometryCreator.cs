@@ -176,7 +176,7 @@ namespace ScanCanvas.Text
         {
         }
 
-        public static FontStyle GetFontStyle(TextPath textPath)
+        public static System.Windows.FontStyle GetFontStyle(TextPath textPath)
         {
             if (textPath == null)
             {
@@ -189,7 +189,7 @@ namespace ScanCanvas.Text
         /// <summary>
         /// Null and any unlisted value map to Normal.
         /// </summary>
-        public static FontStyle GetFontStyle(WinFontStyles? fontStyle)
+        public static System.Windows.FontStyle GetFontStyle(WinFontStyles? fontStyle)
         {
             if (fontStyle == null)
             {
@@ -209,7 +209,7 @@ namespace ScanCanvas.Text
             return FontStyles.Normal;
         }
 
-        public static FontWeight GetFontWeight(TextPath textPath)
+        public static System.Windows.FontWeight GetFontWeight(TextPath textPath)
         {
             if (textPath == null)
             {
@@ -222,14 +222,14 @@ namespace ScanCanvas.Text
         /// <summary>
         /// A null weight maps to Normal; otherwise the OpenType weight value is used.
         /// </summary>
-        public static FontWeight GetFontWeight(WinFontWeight? fontWeight)
+        public static System.Windows.FontWeight GetFontWeight(WinFontWeight? fontWeight)
         {
             if (fontWeight == null)
             {
                 return FontWeights.Normal;
             }
 
-            return FontWeight.FromOpenTypeWeight(fontWeight.Value.ToOpenTypeWeight());
+            return System.Windows.FontWeight.FromOpenTypeWeight(fontWeight.Value.ToOpenTypeWeight());
         }
     }
 }

@@ -55,7 +55,7 @@ namespace ScanCanvas.Fcmx
             }
             var bitmap = new RenderTargetBitmap(Math.Max((int)size.Width, 1), Math.Max((int)size.Height, 1), 96, 96, PixelFormats.Pbgra32);
             bitmap.Render(visual);
-            return ImageUtil.BitmapSourceToBase64(bitmap);
+            return SCUIElements.ImageUtil.BitmapSourceToBase64(bitmap);
         }
 
         /// <summary>

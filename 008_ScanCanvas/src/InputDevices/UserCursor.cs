@@ -75,11 +75,12 @@ namespace ScanCanvas.InputDevices
         }
 
         /// <summary>
-        /// 登録したカーソルを今のカーソルにします。An unregistered name shows the arrow.
+        /// カーソルを今のカーソルにします。As with Assign, an unregistered CursorTypes value shows
+        /// the system cursor of that shape; any other unregistered name shows the arrow.
         /// </summary>
         public void SetGlobal<T>(T name)
         {
-            if (GetCursor(name) is Cursor cursor)
+            if (MouseDevice.ToCursor(name) is Cursor cursor)
             {
                 Mouse.SetCursor(cursor);
             }

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
-namespace ScanCanvas
+namespace ScanCanvas.SCUIElements
 {
     /// <summary>
     /// WPFの画像の変換です。

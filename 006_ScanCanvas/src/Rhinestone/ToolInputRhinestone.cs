@@ -10,6 +10,11 @@ namespace ScanCanvas.Rhinestone
     public class ToolInputRhinestone : ToolBase
     {
         /// <summary>
+        /// カーソルを選ぶツールの状態です。
+        /// </summary>
+        public static class ToolMode { public const int Input = 0; }
+
+        /// <summary>
         /// 新規打ち込みのSS値を決定
         /// </summary>
         public int StoneSize { get; set; } = 10;

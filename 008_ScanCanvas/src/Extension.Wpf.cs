@@ -156,24 +156,6 @@ namespace ScanCanvas
         }
 
         /// <summary>
-        /// 木の要素を深さ優先に展開します。Groups are replaced by their children, recursively.
-        /// </summary>
-        public static IEnumerable<T> ExpandGroup<T, TGroup>(this TGroup group, Func<TGroup, IEnumerable<T>> children) where TGroup : T
-        {
-            foreach (var child in children(group))
-            {
-                if (child is TGroup g)
-                {
-                    foreach (var item in g.ExpandGroup(children)) yield return item;
-                }
-                else
-                {
-                    yield return child;
-                }
-            }
-        }
-
-        /// <summary>
         /// ジオメトリをSVGのパス表現に変換します。Quadratic curves are raised to cubic ones, so
         /// the result holds only M, L, C, A and Z.
         /// </summary>

@@ -522,7 +522,7 @@ namespace ScanCanvas.Canvas
 		/// <param name="type">CanvasMatType</param>
 		/// <param name="back">ICanvasBack</param>
 		/// <returns>CanvasMatType</returns>
-		public static CanvasMatType GetMatTypeForFCM(CanvasMatType type, ICanvasBack back)
+		public static CanvasMatType GetMatTypeForFCM(CanvasMatType type, ICanvasBack back = null)
 		{
 			switch (type)
 			{

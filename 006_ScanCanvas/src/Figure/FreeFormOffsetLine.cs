@@ -1,5 +1,4 @@
 using ScanCanvas.Geometry;
-using ScanCanvas.Geometry.PathOffsetter;
 using ScanCanvas.Misc;
 using ScanCanvas.Structures;
 using System;

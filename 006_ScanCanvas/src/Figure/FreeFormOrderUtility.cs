@@ -48,7 +48,7 @@ namespace ScanCanvas.Figure {
 				var index1 = manager.LayerManager.Layers.Items.IndexOf(layer1);
 				var index2 = manager.LayerManager.Layers.Items.IndexOf(layer2);
 
-				if (manager.Order == ZOrder.BackFront) {
+				if (manager.Order == CollectionOrder.TopIsLast) {
 					return index1 - index2;
 				}
 				else {
@@ -69,7 +69,7 @@ namespace ScanCanvas.Figure {
 					int index1 = container.Items.IndexOf(d1);
 					int index2 = container.Items.IndexOf(d2);
 
-					if (manager.Order == ZOrder.BackFront) {
+					if (manager.Order == CollectionOrder.TopIsLast) {
 						return index1 - index2;
 					}
 					else {

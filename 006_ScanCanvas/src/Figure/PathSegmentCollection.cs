@@ -14,6 +14,7 @@ namespace ScanCanvas.Figure
         public int Count => Items.Count;
         public void Remove(IFreeFormSegment item) => Items.Remove(item);
         public void Add(IFreeFormSegment item) => Items.Add(item);
+        public void Add(IEnumerable<IFreeFormSegment> items) => Items.AddRange(items);
 
         public void Add(IEnumerable<IFreeFormSegment> items, bool isClosed)
         {

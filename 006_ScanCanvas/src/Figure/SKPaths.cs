@@ -116,7 +116,7 @@ namespace ScanCanvas.Figure
         /// <returns>図形</returns>
         public PathSegmentCollections ToFigure()
         {
-            return Path.ToPathGeometry();
+            return (PathSegmentCollections)Path.ToPathGeometry();
         }
     }
 }

@@ -13,6 +13,19 @@ namespace ScanCanvas
     public static class CommonExtensions
     {
         /// <summary>
+        /// Expands a tree depth first: a group gives its members, recursively; anything else gives
+        /// itself.
+        /// </summary>
+        public static IEnumerable<T> ExpandGroup<T, TGroup>(this T item, Func<TGroup, IEnumerable<T>> children) where TGroup : T
+        {
+            if (item is TGroup g)
+            {
+                return children(g).SelectMany(child => child.ExpandGroup(children));
+            }
+            return new[] { item };
+        }
+
+        /// <summary>
         /// Rounds to the nearest integer, halves away from zero.
         /// </summary>
         public static int ToInt(this double value)

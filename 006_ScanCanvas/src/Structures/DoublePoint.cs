@@ -105,6 +105,14 @@ namespace ScanCanvas.Structures
         }
 
         /// <summary>
+        /// Moves this point by the given point's coordinates.
+        /// </summary>
+        public void AddXY(DoublePoint p)
+        {
+            AddXY(p.X, p.Y);
+        }
+
+        /// <summary>
         /// Returns this point followed by the given points.
         /// </summary>
         public IEnumerable<DoublePoint> Concat(IEnumerable<DoublePoint> points)
@@ -159,6 +167,12 @@ namespace ScanCanvas.Structures
         {
             return !p1.Equals(p2);
         }
+
+        /// <summary>The shape engine's point with the same coordinates.</summary>
+        public static implicit operator FPoint(DoublePoint p) => new FPoint(p.X, p.Y);
+
+        /// <summary>The point with the same coordinates as the shape engine's point.</summary>
+        public static implicit operator DoublePoint(FPoint p) => new DoublePoint(p.X, p.Y);
 
         /// <summary>
         /// Tells whether the given point has exactly the same coordinates.

@@ -1,9 +1,7 @@
 using FCM.Core;
-using ScanCanvas.Boards.CutMat.AsRoll;
 using ScanCanvas.Canvas;
 using ScanCanvas.Figure;
 using ScanCanvas.Structures;
-using ScanCanvas.SCObject.Interface;
 using System;
 using System.Linq;
 

@@ -1,5 +1,4 @@
 using ScanCanvas.Figure;
-using ScanCanvas.SCObject.Interface;
 using ScanCanvas.Structures;
 using System;
 using System.Collections.Generic;
@@ -57,7 +56,7 @@ namespace ScanCanvas.Tiling
 				manager.SCObjectImpl.AddFreeFormToCanvasWorkArea(new[] { weedingBox });
 				// The shapes and their weeding box are grouped so they move together as one asset.
 				manager.GroupImpl.FastGrouping("", true,
-					result.Target.Union(weedingBox).ToList<IScanCanvasObject>(),
+					result.Target.Union(new[] { weedingBox }).ToList<IScanCanvasObject>(),
 					Group.GroupType.Asset
 				);
 				manager.SelectionImpl.ClearSelection();

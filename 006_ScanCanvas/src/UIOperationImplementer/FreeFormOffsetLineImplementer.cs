@@ -76,7 +76,7 @@ namespace ScanCanvas.UIOperationImplementer
             // An outline of several pieces is grouped so it moves as one object.
             if (target.Length > 1)
             {
-                IGroup group = manager.GroupManager.Create("");
+                IGroup group = manager.GroupManager.Create("", false, true);
                 foreach (IFreeForm freeForm2 in target)
                 {
                     group.Add(freeForm2);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ScanCanvas.Geometry;
+using ScanCanvas.Skia;
 using ScanCanvas.Structures;
 using MathNet.Numerics.LinearAlgebra;
 
@@ -75,6 +76,64 @@ namespace ScanCanvas.Figure
         public bool IntersectsWith(PathSegmentCollections other)
         {
             return Figures.Any(fig => other.Figures.Any(ofig => ofig.IntersectsWith(fig)));
+        }
+
+        /// <summary>
+        /// With includeInside, an outline lying wholly inside a closed outline of other counts too.
+        /// </summary>
+        public bool IntersectsWith(PathSegmentCollections other, bool includeInside)
+        {
+            return IntersectsWith(other)
+                || (includeInside && Figures.Any(fig => other.Figures.Any(ofig => ofig.Closed && ofig.Contains(fig))));
+        }
+
+        /// <summary>
+        /// Cuts away the parts of the outlines that lie inside the eraser's closed outlines. A cut
+        /// outline is left open; pieces shorter than minLength are dropped. True when anything was
+        /// cut away.
+        /// </summary>
+        public bool EraseWith(PathSegmentCollections eraser, double minLength)
+        {
+            var region = new PathGeometry(eraser.Figures).ToSKPath();
+            var eraserSegments = eraser.Figures.SelectMany(fig => fig.Items).ToList();
+            var erased = false;
+            var result = new List<PathSegmentCollection>();
+            foreach (var fig in Figures)
+            {
+                var runs = new List<List<IFreeFormSegment>> { new List<IFreeFormSegment>() };
+                foreach (var seg in fig.Items)
+                {
+                    var points = eraserSegments.SelectMany(eseg => ((SegmentBase)seg).GetIntersectionWith(eseg)).ToList();
+                    foreach (var piece in ((SegmentBase)seg).DivideBy(points))
+                    {
+                        var mid = piece.GetPointAndAngle(piece.Length / 2).Item1;
+                        if (region.Contains((float)mid.X, (float)mid.Y))
+                        {
+                            erased = true;
+                            if (runs[runs.Count - 1].Count > 0) runs.Add(new List<IFreeFormSegment>());
+                        }
+                        else
+                        {
+                            runs[runs.Count - 1].Add(piece);
+                        }
+                    }
+                }
+                if (runs.Count == 1)
+                {
+                    result.Add(fig);
+                    continue;
+                }
+                // A closed outline that was cut joins its last piece to its first.
+                if (fig.Closed && runs[0].Count > 0 && runs[runs.Count - 1].Count > 0)
+                {
+                    runs[0].InsertRange(0, runs[runs.Count - 1]);
+                    runs.RemoveAt(runs.Count - 1);
+                }
+                result.AddRange(runs.Where(run => run.Sum(seg => seg.Length) >= minLength)
+                    .Select(run => new PathSegmentCollection(run, false)));
+            }
+            if (erased) Assign(result);
+            return erased;
         }
 
         /// <summary>

@@ -16,6 +16,11 @@ namespace ScanCanvas.Geometry
         public abstract Matrix<double> Matrix { get; }
 
         /// <summary>
+        /// The matrix that undoes this transform.
+        /// </summary>
+        public Matrix<double> Inverse => Matrix.Inverse();
+
+        /// <summary>
         /// Returns the point mapped by the transform.
         /// </summary>
         public DoublePoint Convert(DoublePoint p)

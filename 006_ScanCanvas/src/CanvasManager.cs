@@ -539,5 +539,10 @@ namespace ScanCanvas
         {
             Owner.SCObjectImpl.AddFreeFormToCanvasWorkArea(freeForms, group, x, y);
         }
+
+        public void ChangeInkCanvasMode(ImageTrace.ImageTraceUtils.InkCanvasMode mode, int drawWidth, int drawHeight, string drawColor)
+        {
+            CanvasBack.ChangeInkCanvasMode(mode, drawWidth, drawHeight, drawColor);
+        }
     }
 }

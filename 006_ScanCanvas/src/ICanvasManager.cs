@@ -365,5 +365,10 @@ namespace ScanCanvas
         /// フリーフォームを切り抜き範囲の左上から指定量ずらした位置に追加します。
         /// </summary>
         void AddFreeFormToWorkArea(IFreeForm[] freeForms, IGroup group, double x, double y);
+
+        /// <summary>
+        /// 手書き入力のモードとペンを切り替えます。
+        /// </summary>
+        void ChangeInkCanvasMode(ImageTrace.ImageTraceUtils.InkCanvasMode mode, int drawWidth, int drawHeight, string drawColor);
     }
 }

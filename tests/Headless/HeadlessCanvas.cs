@@ -404,5 +404,6 @@ namespace Tests.Headless
         public void CreateInkCanvas(double left, double top, double width, double height) { }
         public void ClearInkCanvas() { }
         public byte[] GetDrawData(int width, int height, float xdpi, float ydpi) => new byte[0];
+        public void ChangeInkCanvasMode(ScanCanvas.ImageTrace.ImageTraceUtils.InkCanvasMode mode, int drawWidth, int drawHeight, string drawColor) { }
     }
 }

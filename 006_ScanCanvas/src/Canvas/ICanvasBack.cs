@@ -254,5 +254,10 @@ namespace ScanCanvas.Canvas
         /// 手書き入力の内容を画像データとして取得します。
         /// </summary>
         byte[] GetDrawData(int width, int height, float xdpi, float ydpi);
+
+        /// <summary>
+        /// 手書き入力のモード（描画、消去、表示など）とペンを切り替えます。
+        /// </summary>
+        void ChangeInkCanvasMode(ImageTrace.ImageTraceUtils.InkCanvasMode mode, int drawWidth, int drawHeight, string drawColor);
     }
 }

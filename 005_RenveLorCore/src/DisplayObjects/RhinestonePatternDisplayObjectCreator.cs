@@ -18,11 +18,11 @@ namespace RenveLor.Core.DisplayObjects
             // "none" label.
             switch (modelValue)
             {
-                case RhinestoneManager.ArrangementPatterns.ALONG_LINE:      return Resources.LABEL_RHINESTONE_ALONG_LINE_TITLE;
-                case RhinestoneManager.ArrangementPatterns.LATTICE_FILL:    return Resources.LABEL_RHINESTONE_LATTICE_FILL_TITLE;
-                case RhinestoneManager.ArrangementPatterns.CONTOUR_FILL:    return Resources.LABEL_RHINESTONE_CONTOUR_FILL_TITLE;
-                case RhinestoneManager.ArrangementPatterns.CIRCULAR_FILL:   return Resources.LABEL_RHINESTONE_CIRCULAR_FILL_TITLE;
-                case RhinestoneManager.ArrangementPatterns.FIT_FILL:        return Resources.LABEL_RHINESTONE_FIT_FILL_TITLE;
+                case RhinestoneManager.ArrangementPatterns.AlongLine:      return Resources.LABEL_RHINESTONE_ALONG_LINE_TITLE;
+                case RhinestoneManager.ArrangementPatterns.LatticeFill:    return Resources.LABEL_RHINESTONE_LATTICE_FILL_TITLE;
+                case RhinestoneManager.ArrangementPatterns.ContourFill:    return Resources.LABEL_RHINESTONE_CONTOUR_FILL_TITLE;
+                case RhinestoneManager.ArrangementPatterns.CircularFill:   return Resources.LABEL_RHINESTONE_CIRCULAR_FILL_TITLE;
+                case RhinestoneManager.ArrangementPatterns.FitFill:        return Resources.LABEL_RHINESTONE_FIT_FILL_TITLE;
                 default:                                                    return Resources.LABEL_RHINESTONE_NONE_TITLE;
             }
         }
@@ -35,11 +35,11 @@ namespace RenveLor.Core.DisplayObjects
         {
             switch (modelValue)
             {
-                case RhinestoneManager.ArrangementPatterns.ALONG_LINE:      return "";
-                case RhinestoneManager.ArrangementPatterns.LATTICE_FILL:    return "";
-                case RhinestoneManager.ArrangementPatterns.CONTOUR_FILL:    return "";
-                case RhinestoneManager.ArrangementPatterns.CIRCULAR_FILL:   return "";
-                case RhinestoneManager.ArrangementPatterns.FIT_FILL:        return "";
+                case RhinestoneManager.ArrangementPatterns.AlongLine:      return "";
+                case RhinestoneManager.ArrangementPatterns.LatticeFill:    return "";
+                case RhinestoneManager.ArrangementPatterns.ContourFill:    return "";
+                case RhinestoneManager.ArrangementPatterns.CircularFill:   return "";
+                case RhinestoneManager.ArrangementPatterns.FitFill:        return "";
                 default:                                                    return "";
             }
         }
@@ -53,11 +53,11 @@ namespace RenveLor.Core.DisplayObjects
             var service = Models.CDI.Resolve<IImagePathService>();
             switch (modelValue)
             {
-                case RhinestoneManager.ArrangementPatterns.ALONG_LINE:      return service.GetImagePath(ImageResourceTypes.Rhinestone_AlongLine);
-                case RhinestoneManager.ArrangementPatterns.LATTICE_FILL:    return service.GetImagePath(ImageResourceTypes.Rhinestone_LatticeFill);
-                case RhinestoneManager.ArrangementPatterns.CONTOUR_FILL:    return service.GetImagePath(ImageResourceTypes.Rhinestone_ContourFill);
-                case RhinestoneManager.ArrangementPatterns.CIRCULAR_FILL:   return service.GetImagePath(ImageResourceTypes.Rhinestone_CircularFill);
-                case RhinestoneManager.ArrangementPatterns.FIT_FILL:        return service.GetImagePath(ImageResourceTypes.Rhinestone_FitFill);
+                case RhinestoneManager.ArrangementPatterns.AlongLine:      return service.GetImagePath(ImageResourceTypes.Rhinestone_AlongLine);
+                case RhinestoneManager.ArrangementPatterns.LatticeFill:    return service.GetImagePath(ImageResourceTypes.Rhinestone_LatticeFill);
+                case RhinestoneManager.ArrangementPatterns.ContourFill:    return service.GetImagePath(ImageResourceTypes.Rhinestone_ContourFill);
+                case RhinestoneManager.ArrangementPatterns.CircularFill:   return service.GetImagePath(ImageResourceTypes.Rhinestone_CircularFill);
+                case RhinestoneManager.ArrangementPatterns.FitFill:        return service.GetImagePath(ImageResourceTypes.Rhinestone_FitFill);
                 // Unlisted values get the "none" image, matching the "none" label from
                 // GetDisplayName.
                 default: return service.GetImagePath(ImageResourceTypes.Rhinestone_None);

@@ -217,7 +217,7 @@ public class FcmManager
             bool hasPerforating = false;
             var svgBuildResult = indicatorDialogService.ShowSynchronously(() =>
             {
-                var result = FreeFormBuilder.BuildFromSvg(manager, content, hasContentGroup, false, false, false);
+                var result = FreeFormBuilder.BuildFromSvg(manager, content, hasContentGroup, false);
                 var freeForms = result.FreeForms;
                 // An empty build adds nothing, and the caller maps its error kind to a code.
                 if (freeForms == null || freeForms.Count() == 0)
@@ -299,8 +299,8 @@ public class FcmManager
             var isResize = false;
             var svgBuildResult = indicatorDialogService.ShowSynchronously(() =>
             {
-                var result = FilenameFactory.BuildFromDxf(manager, content);
-                var shapes = result.ShapeItem;
+                var result = FreeFormBuilder.BuildFromDxf(manager, content, () => 1.0 / 1000);
+                var shapes = result.FreeForms;
                 if (shapes == null || shapes.Count() == 0)
                 {
                     historyProhibitManager.Cancel();

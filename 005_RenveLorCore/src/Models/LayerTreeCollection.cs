@@ -136,7 +136,7 @@ namespace RenveLor.Core.Models
         public T GetLayerObject<T1>(IEnumerable<ITreeViewItemContext> hintList, T1 container)
         {
             // A layer container has no layer item of its own.
-            if (container is ILayerContainer)
+            if (container is ILayer)
             {
                 return null;
             }

@@ -93,11 +93,11 @@ namespace RenveLor.Core.Models
                         // becomes a plain group.
                         if (objectData.ObjectCategoryId == 5)
                         {
-                            manager.GroupImpl.FastGrouping("", true, freeFormBuildResult.FreeForms.ToList(), ScanCanvas.Group.GroupType.Sticker);
+                            manager.GroupImpl.FastGrouping("", true, freeFormBuildResult.FreeForms.ToList<IScanCanvasObject>(), ScanCanvas.Group.GroupType.Sticker);
                         }
                         else
                         {
-                            manager.GroupImpl.FastGrouping("", true, freeFormBuildResult.FreeForms.ToList());
+                            manager.GroupImpl.FastGrouping("", true, freeFormBuildResult.FreeForms.ToList<IScanCanvasObject>());
                         }
                     }
                     //For single object
@@ -230,6 +230,15 @@ namespace RenveLor.Core.Models
             {
                 ff.MoveBy(-baseLine.X, -baseLine.Y);
             }
+        }
+
+        /// <summary>
+        /// Adds the shapes of a DXF import to the edit group's work area where the import placed
+        /// them (already scaled about the work area's top-left).
+        /// </summary>
+        public static void AddDXFToCanvasWorkarea(this IManager manager, IFreeForm[] freeForms)
+        {
+            manager.SCObjectImpl.AddFreeFormToCanvasWorkArea(freeForms, manager.EditModeManager.EditMode.Group);
         }
     }
 }

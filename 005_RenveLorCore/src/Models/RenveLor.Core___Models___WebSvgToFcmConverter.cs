@@ -164,7 +164,7 @@ namespace RenveLor.Core.Models
             }
             content = SvgDataFromWeb(content);
 
-            SvgBuildResult svgBuildResult = FreeFormBuilder.BuildFromSvg(manager, content, true, false, true, false);
+            SvgBuildResult svgBuildResult = FreeFormBuilder.BuildFromSvg(manager, content, true, false);
 
             IFreeForm[] freeForms = svgBuildResult.FreeForms;
             if (freeForms == null || freeForms.Length == 0)
@@ -213,7 +213,7 @@ namespace RenveLor.Core.Models
                 var group = obj as IGroup;
                 if (group != null)
                 {
-                    var container = newEditGroup ?? manager.LayerManager.Selected;
+                    var container = (IBaseSCObjectContainer)newEditGroup ?? manager.LayerManager.Selected;
                     manager.SCObjectImpl.AddGroupToCanvas(container, group, 0, 0);
                 }
             }

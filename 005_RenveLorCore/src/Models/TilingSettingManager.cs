@@ -142,7 +142,7 @@ namespace RenveLor.Core.Models
                 var ret = manager.ThumbnailCreator.CreateFCMXThumbnail(
                     new ScanCanvas.Fcmx.ThumbnailSetting
                     {
-                        Area = ThumbnailSetting.ThumbnailArea.ImageSizeForFCM,
+                        Area = ThumbnailSetting.ThumbnailArea.Custom,
                         ThumbnailRect = fcmRect,
                         MaxSize = size,
                         AlignMarkVisible = false,
@@ -244,7 +244,7 @@ namespace RenveLor.Core.Models
                             var image = manager.ThumbnailCreator.CreateFCMXThumbnail(
                                 new ScanCanvas.Fcmx.ThumbnailSetting
                                 {
-                                    Area = ThumbnailSetting.ThumbnailArea.FrameSize,
+                                    Area = ThumbnailSetting.ThumbnailArea.Mat,
                                     MaxWidth = 182,
                                     MaxHeight = 212,
                                     BackColor = 0xFFFFFFFFL,

@@ -1307,11 +1307,11 @@ namespace RenveLor.Core.Services
 			// same as an explicit None.
 			switch (pattern) {
 				case RhinestoneManager.ArrangementPatterns.None: return GoogleAnalyticsConsts.GALabel_RS_Pattern_None;
-				case RhinestoneManager.ArrangementPatterns.Outline: return GoogleAnalyticsConsts.GALabel_RS_Pattern_Outline;
-				case RhinestoneManager.ArrangementPatterns.Contour: return GoogleAnalyticsConsts.GALabel_RS_Pattern_Contour;
-				case RhinestoneManager.ArrangementPatterns.Circle: return GoogleAnalyticsConsts.GALabel_RS_Pattern_Circular;
-				case RhinestoneManager.ArrangementPatterns.CircleFillCenter: return GoogleAnalyticsConsts.GALabel_RS_Pattern_Hybrid;
-				case RhinestoneManager.ArrangementPatterns.Grid: return GoogleAnalyticsConsts.GALabel_RS_Pattern_Grid;
+				case RhinestoneManager.ArrangementPatterns.AlongLine: return GoogleAnalyticsConsts.GALabel_RS_Pattern_Outline;
+				case RhinestoneManager.ArrangementPatterns.ContourFill: return GoogleAnalyticsConsts.GALabel_RS_Pattern_Contour;
+				case RhinestoneManager.ArrangementPatterns.CircularFill: return GoogleAnalyticsConsts.GALabel_RS_Pattern_Circular;
+				case RhinestoneManager.ArrangementPatterns.FitFill: return GoogleAnalyticsConsts.GALabel_RS_Pattern_Hybrid;
+				case RhinestoneManager.ArrangementPatterns.LatticeFill: return GoogleAnalyticsConsts.GALabel_RS_Pattern_Grid;
 			}
 			return GoogleAnalyticsConsts.GALabel_RS_Pattern_None;
 		}

@@ -334,14 +334,14 @@ namespace RenveLor.Core.ViewModels
       cursorService.RegisterToolModeCursor(CanvasManager.ToolManager.GetTool<ToolInputRhinestone>(), ToolInputRhinestone.ToolMode.Input, CursorKind.InputRhinestone);
 
       // ユーザーカーソル　（ユーザーカーソルといえ、大きさが16x16と決まってるので、実際にOutlineCursorで描画する必要がないため、DrawableViewModelにOtlineCursorではなくDrawableCursorを使って、個別のカーソルを登録することにする。）
-      cursorService.RegisterUserCursor<CursorTypes>(CursorTypes.LAYER_MOVE, CursorKind.Move);
-      cursorService.RegisterUserCursor<CursorTypes>(CursorTypes.NODE_MOVE, CursorKind.MovePoint);
-      cursorService.RegisterUserCursor<CursorTypes>(CursorTypes.NODE_INSERT, CursorKind.AddPoint);
-      cursorService.RegisterUserCursor<CursorTypes>(CursorTypes.SIZING_NE_SW, CursorKind.SizeNESW);
-      cursorService.RegisterUserCursor<CursorTypes>(CursorTypes.SIZING_N_S, CursorKind.SizeNS);
-      cursorService.RegisterUserCursor<CursorTypes>(CursorTypes.SIZING_NW_SE, CursorKind.SizeNWSE);
-      cursorService.RegisterUserCursor<CursorTypes>(CursorTypes.SIZING_W_E, CursorKind.SizeWE);
-      cursorService.RegisterUserCursor<CursorTypes>(CursorTypes.WAIT, CursorKind.Wait);
+      cursorService.RegisterUserCursor<CursorTypes>(CursorTypes.Size, CursorKind.Move);
+      cursorService.RegisterUserCursor<CursorTypes>(CursorTypes.MovePoint, CursorKind.MovePoint);
+      cursorService.RegisterUserCursor<CursorTypes>(CursorTypes.AddPoint, CursorKind.AddPoint);
+      cursorService.RegisterUserCursor<CursorTypes>(CursorTypes.SizeNESW, CursorKind.SizeNESW);
+      cursorService.RegisterUserCursor<CursorTypes>(CursorTypes.SizeNS, CursorKind.SizeNS);
+      cursorService.RegisterUserCursor<CursorTypes>(CursorTypes.SizeNWSE, CursorKind.SizeNWSE);
+      cursorService.RegisterUserCursor<CursorTypes>(CursorTypes.SizeWE, CursorKind.SizeWE);
+      cursorService.RegisterUserCursor<CursorTypes>(CursorTypes.Wait, CursorKind.Wait);
       // The rotate cursor is keyed by a string, unlike the other user cursors keyed by
       // CursorTypes.
       cursorService.RegisterUserCursor<string>("rotate_cursor", CursorKind.Rotate);

@@ -14,6 +14,7 @@ using MvvmCross;
 
 namespace RenveLor.Core.ViewModels
 {
+    using ImageTraceManager = RenveLor.Core.Models.ImageTraceManager;
     /// <summary>
     /// Canvas view model for image tracing: shows the source image, records add and delete masks
     /// drawn with the ink canvas, handles zoom around the selection frame, and runs preview and
@@ -150,7 +151,7 @@ namespace RenveLor.Core.ViewModels
         /// コンストラクタ
         /// </summary>
         /// <param name="imageData">画像データ(BinData)</param>
-        public ImageTraceCanvasViewModel(byte[] imageData, Dpi dpi) : base((int)LayerType.LayerImage)
+        public ImageTraceCanvasViewModel(byte[] imageData, Dpi dpi) : base(15)
         {
             // Reads size and DPI from the image data before any canvas exists; the view itself is
             // built later when the manager is ready.

@@ -543,7 +543,7 @@ namespace RenveLor.Core.ViewModels
         {
             get
             {
-                return (Manager.ToolManager.Current.InputDeviceStatus & (InputDeviceStatus.MousePress)) != 0;
+                return (Manager.ToolManager.Current.InputDeviceStatus & (ScanCanvas.InputDevices.InputDeviceState.LButton | ScanCanvas.InputDevices.InputDeviceState.RButton)) != 0;
             }
         }
 

@@ -799,8 +799,8 @@ namespace RenveLor.Core.ViewModels
 		public bool IsOptionVisible => SelectedArrangementPattern.ModelValue != RhinestoneManager.ArrangementPatterns.None;
 		public bool IsAlongLine => SelectedArrangementPattern.ModelValue == RhinestoneManager.ArrangementPatterns.AlongLine;
 		public bool IsLatticeFill => SelectedArrangementPattern.ModelValue == RhinestoneManager.ArrangementPatterns.LatticeFill;
-		public bool IsContFill => SelectedArrangementPattern.ModelValue == RhinestoneManager.ArrangementPatterns.ContFill;
-		public bool IsCircleFill => SelectedArrangementPattern.ModelValue == RhinestoneManager.ArrangementPatterns.CircleFill;
+		public bool IsContFill => SelectedArrangementPattern.ModelValue == RhinestoneManager.ArrangementPatterns.ContourFill;
+		public bool IsCircleFill => SelectedArrangementPattern.ModelValue == RhinestoneManager.ArrangementPatterns.CircularFill;
 		public bool IsFitFill => SelectedArrangementPattern.ModelValue == RhinestoneManager.ArrangementPatterns.FitFill;
 
 		#endregion

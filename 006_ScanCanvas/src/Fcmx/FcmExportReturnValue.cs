@@ -80,7 +80,8 @@ namespace ScanCanvas.Fcmx
             WarS03,
             WarS04,
             WarS05,
-            WarS06
+            WarS06,
+            RectOrEllipseIsConverted
         }
 
         public enum ErrorCode

@@ -617,7 +617,7 @@ namespace ScanCanvas.Figure
             ScaleFreeForm(freeForm, UnitConverter.PixelToDPI96SC(1.0));
         }
 
-        internal static void ScaleFreeForm(IFreeForm freeForm, double scale)
+        public static void ScaleFreeForm(IFreeForm freeForm, double scale)
         {
             // Both position and size are multiplied by the same factor, so the form scales about
             // the canvas origin and not about its own corner.

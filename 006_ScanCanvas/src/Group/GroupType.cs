@@ -15,6 +15,8 @@ namespace ScanCanvas.Group
 
         PathFitting,
 
-        ImageCrop, Vectorizing = ImageCrop
+        ImageCrop, Vectorizing = ImageCrop,
+
+        Sticker
     }
 }

@@ -354,7 +354,7 @@ namespace ScanCanvas.UIOperationImplementer {
             }
         }
 
-        public void MoveTo(IList<IScanCanvasObject> objects, IBaseSCObjectContainer targetContainer, IScanCanvasObject targetItem, bool isInsertAfter) {
+        public void MoveTo(IList<IScanCanvasObject> objects, IBaseSCObjectContainer targetContainer, IScanCanvasObject targetItem, bool isInsertAfter = false) {
             int index = targetContainer.Items.IndexOf(targetItem);
             if (index < 0) {
                 return;

@@ -1,6 +1,5 @@
 using System;
 using ScanCanvas;
-using ScanCanvas.Base;
 using ScanCanvas.Tool;
 using RenveLor.Core.Services;
 using MvvmCross;
@@ -38,8 +37,7 @@ namespace RenveLor.Core.Models.Canvas.Tool
         /// Left button up zooms in, right button up or click zooms out, and any other input gives a
         /// factor of 1, meaning no change.
         /// </summary>
-        protected override double ZoomDelta => base.InputDeviceStatus.Equals(ScanCanvas.Base.InputDeviceStatusType.MOUSE_LEFT_UP) ? GetZoomInScale() : 
-                                    ((base.InputDeviceStatus.Equals(ScanCanvas.Base.InputDeviceStatusType.MOUSE_RIGHT_UP) || base.InputDeviceStatus.Equals(ScanCanvas.Base.InputDeviceStatusType.MOUSE_RIGHT_CLICK)) ? GetZoomOutScale() : 1);
+        protected override double ZoomDelta => base.ZoomDelta > 1 ? GetZoomInScale() : GetZoomOutScale();
 
 
         /// <summary>

@@ -2,7 +2,9 @@ using RenveLor.Core.Models;
 using RenveLor.Core.Models.Canvas;
 using RenveLor.Core.Utils;
 using RenveLor.Core.ViewModels;
+using ScanCanvas;
 using ScanCanvas.Fcmx;
+using Tests.Doubles;
 using Xunit;
 
 namespace Tests
@@ -11,8 +13,78 @@ namespace Tests
     /// RenveLor.Core parts that run without the engine: the bindable commands, the server response
     /// models and the mapping of engine export codes to the app's error codes.
     /// </summary>
+    [Collection("ScanCanvas Global")]
     public class RenveLorCoreTests
     {
+        const string Square = "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"100mm\" height=\"100mm\" viewBox=\"0 0 100 100\"><path d=\"M10 10 H60 V60 H10 Z\"/></svg>";
+
+        static string TempFile(string ext, string text = null)
+        {
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ext);
+            if (text != null) File.WriteAllText(path, text);
+            return path;
+        }
+
+        static IScanCanvasObject[] Items(Manager manager) => manager.LayerManager.Selected.Items.Items.ToArray();
+
+        [Fact]
+        public void LoadedCanvasViewHasAManagerAndItsLayerTree()
+        {
+            var vm = CoreServices.LoadedCanvas();
+
+            Assert.NotNull(vm.CanvasManager);
+            Assert.NotNull(vm.LayerTreeViewModel);
+            Assert.Empty(Items(vm.CanvasManager));
+        }
+
+        [Fact]
+        public void ImportedSvgLandsOnTheCanvasAndUndoRedoFollowTheHistory()
+        {
+            var vm = CoreServices.LoadedCanvas();
+
+            Assert.True(ImportManager.Instance.ImportFile(vm.CanvasManager, TempFile(".svg", Square)));
+            Assert.Single(Items(vm.CanvasManager));
+
+            vm.UndoCommand.Execute(null);
+            Assert.Empty(Items(vm.CanvasManager));
+            vm.RedoCommand.Execute(null);
+            Assert.Single(Items(vm.CanvasManager));
+        }
+
+        [Fact]
+        public void SavedProjectOpensWithItsShapes()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            ImportManager.Instance.ImportFile(vm.CanvasManager, TempFile(".svg", Square));
+            var path = TempFile(".cwprj");
+
+            Assert.True(FcmxManager.Instance.SaveFile(vm.CanvasManager, path));
+            var other = CoreServices.LoadedCanvas();
+
+            Assert.Equal(FcmxManager.FileLoadError.None, FcmxManager.Instance.LoadFile(other.CanvasManager, path));
+            Assert.Single(Items(other.CanvasManager));
+        }
+
+        [Fact]
+        public void ProjectThatCannotBeReadIsRefused()
+        {
+            var vm = CoreServices.LoadedCanvas();
+
+            Assert.Equal(FcmxManager.FileLoadError.FailedToLoadFile, FcmxManager.Instance.LoadFile(vm.CanvasManager, TempFile(".cwprj")));
+            Assert.NotEqual(FcmxManager.FileLoadError.None, FcmxManager.Instance.LoadFile(vm.CanvasManager, TempFile(".cwprj", "not a project")));
+        }
+
+        [Fact]
+        public void ImportOverTheSizeLimitIsRefusedWithItsMessage()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            var path = TempFile(".svg", Square + new string(' ', ImportManager.MaxImportFileSize));
+
+            Assert.False(ImportManager.Instance.ImportFile(vm.CanvasManager, path));
+            Assert.Empty(Items(vm.CanvasManager));
+            Assert.Contains("ShowError", CoreServices.Messages.Calls);
+        }
+
         [Fact]
         public void BindableCommandNotifiesHandlersAddedAfterItWasBuilt()
         {

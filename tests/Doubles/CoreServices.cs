@@ -1,0 +1,114 @@
+// Test set-up for RenveLor.Core: both service containers filled once, with the platform-neutral
+// classes where 005 has them and ServiceDouble for the WPF services (windows, dialogs, pickers).
+using System;
+using System.IO;
+using System.Text;
+using FCM.Core;
+using MvvmCross;
+using MvvmCross.Plugin.Messenger;
+using RenveLor.Core.Models;
+using RenveLor.Core.Services;
+using RenveLor.Core.ViewModels;
+using ScanCanvas;
+using ScanCanvas.Geometry;
+using ScanCanvas.Structures;
+using Tests.Headless;
+
+namespace Tests.Doubles
+{
+    /// <summary>The file service of 005 on the real file system.</summary>
+    public class FileService : FileServiceBase
+    {
+    }
+
+    /// <summary>
+    /// The services of RenveLor.Core, registered in Mvx.IoCProvider and CDI.
+    /// </summary>
+    public static class CoreServices
+    {
+        static bool sReady;
+
+        public static ServiceDouble<IMessageDialogService> Messages;
+        public static ServiceDouble<IFileDialogService> FileDialog;
+        public static ServiceDouble<IBaseDialogService> Dialogs;
+
+        static ServiceDouble<T> Add<T>() where T : class
+        {
+            var (service, d) = ServiceDouble<T>.Create();
+            Mvx.IoCProvider.RegisterSingleton<T>(service);
+            CDI.RegisterInstance<T>(service);
+            return d;
+        }
+
+        static void Add<T>(T service) where T : class
+        {
+            Mvx.IoCProvider.RegisterSingleton<T>(service);
+            CDI.RegisterInstance<T>(service);
+        }
+
+        /// <summary>Fills the containers once; later calls only clear the recorded calls.</summary>
+        public static void Init()
+        {
+            if (!sReady)
+            {
+                sReady = true;
+                FcmDllImplementer.Instance = new ManagedFcmLibrary();
+                Add<IMvxMessenger>(new MvxMessengerHub());
+                Add<IFileService>(new FileService());
+                Messages = Add<IMessageDialogService>();
+                FileDialog = Add<IFileDialogService>();
+                Dialogs = Add<IBaseDialogService>();
+                Add<IIndicatorDialogService>();
+                Add<ICursorService>();
+                Add<IGoogleAnalyticsService>();
+                Add<IImageService>();
+                var area = Add<ICanvasAreaService>();
+                area.Answers["GetModifierKeyCombination"] = a => new ScanCanvas.InputDevices.ModifierKeyCombination(false, true, false, false);
+                area.Answers["GetCanvasMatImageName"] = a => "mat";
+                Add<IMacTreeService>();
+                Add<IUsbTransferService>();
+                Add<ISupportFunctionService>();
+                Add<IImagePathService>();
+                Add<IColorPickerService>();
+                Add<IDockFloatWindowService>();
+                Add<IMainWindowService>();
+                Add<IWebViewDialogService>();
+                Add<IProxyDialogService>();
+                Add<IApplicationService>();
+                Add<IPDFService>();
+                Add<IURLService>();
+                Add<ILinePatternService>();
+                Add<IFontService>();
+                Add<IPathDataService>();
+                var env = Add<IApplicationEnvironmentService>();
+                var settings = Path.Combine(Path.GetTempPath(), "renvelor-tests-" + Guid.NewGuid().ToString("N"));
+                env.Answers["GetSettingFilePath"] = a => settings;
+                env.Answers["IsLocaleMetric"] = a => true;
+                env.Answers["GetAppVersionForFCM"] = a => 100u;
+                env.Answers["GetPlatform"] = a => "Linux";
+                var aes = Add<IAESService>();
+                aes.Answers["EncryptTextWithAES"] = a => Encoding.UTF8.GetBytes((string)a[0]);
+                aes.Answers["DecryptToTextWithAES"] = a => Encoding.UTF8.GetString((byte[])a[0]);
+            }
+            Messages.Calls.Clear();
+            FileDialog.Answers.Clear();
+            Dialogs.Calls.Clear();
+        }
+
+        /// <summary>
+        /// A canvas view model whose view has loaded: the view's CreateManager, then ViewLoadedCommand.
+        /// </summary>
+        public static CanvasViewModel LoadedCanvas()
+        {
+            Init();
+            Global.InputDevices = HeadlessInputDevices.Instance;
+            Global.NativeOperator = new HeadlessNativeOperator();
+            Global.DDParameters = new HeadlessDeviceParameters();
+            var vm = new CanvasViewModel();
+            vm.CreateManager = () => vm.AddNewManager(new HeadlessCanvasCreator(), new HeadlessDependencyInjectionService(),
+                new UnitVec2(6, 12, UnitConverter.Unit.mm), DrawableViewModel.ManagerType.Canvas);
+            vm.ViewLoadedCommand.Execute(null);
+            return vm;
+        }
+    }
+}

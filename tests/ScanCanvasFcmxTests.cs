@@ -159,17 +159,15 @@ namespace Tests
             IScanCanvasObject Form() => manager.LayerManager.Selected.Items.Find(id);
             manager.HistoryManager.Clear();
 
-            // Each step is pushed before the change, as the group and z-order steps push it.
-            manager.HistoryManager.PushDo();
-            Form().MoveBy(500, 0);
+            manager.SelectionManager.SelectAndClear(Form());
+            manager.SCObjectImpl.MoveBy(500, 0, Unit.sc);
             manager.HistoryManager.Undo();
             Assert.Equal(1000, Form().ObjFrame.Bounds.Left, 6);
             manager.HistoryManager.Redo();
             Assert.Equal(1500, Form().ObjFrame.Bounds.Left, 6);
 
-            manager.HistoryManager.PushDo();
             manager.SelectionManager.SelectAndClear(Form());
-            manager.SelectionManager.Remove();
+            manager.SCObjectImpl.Remove();
             Assert.Empty(Items(manager));
             manager.HistoryManager.Undo();
             Assert.Equal(1500, Form().ObjFrame.Bounds.Left, 6);

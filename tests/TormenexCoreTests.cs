@@ -106,7 +106,7 @@ namespace Tests
             recent.Add("c");
             Assert.Equal(new[] { "a", "c" }, recent);
             Assert.Equal(2, recent.Count);
-            Assert.False(recent.Contains("b"));
+            Assert.DoesNotContain("b", recent);
         }
 
         [Fact]

@@ -33,10 +33,11 @@ namespace Tests.Headless
 
         /// <summary>
         /// A manager on the headless canvas, with a new scene; Global gets the headless input
-        /// devices and native operator.
+        /// devices and native operator, and FCM.Core the managed codec.
         /// </summary>
         public static Manager CreateManager(CanvasMatType type = CanvasMatType.Mat12)
         {
+            FCM.Core.FcmDllImplementer.Instance = new FCM.Core.ManagedFcmLibrary();
             Global.InputDevices = HeadlessInputDevices.Instance;
             Global.NativeOperator = new HeadlessNativeOperator();
             Global.DDParameters = new HeadlessDeviceParameters();

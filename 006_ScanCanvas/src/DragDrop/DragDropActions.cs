@@ -53,6 +53,7 @@ namespace ScanCanvas.DragDrop
             if (!IsDragStart)
             {
                 IsDragStart = true;
+                Manager.HistoryManager.PushDo();
                 Start();
             }
             Move(x, y, dx, dy);
@@ -69,7 +70,6 @@ namespace ScanCanvas.DragDrop
             }
             End();
             Manager.SelectionManager.Update();
-            Manager.HistoryManager.PushDo();
         }
 
         /// <summary>

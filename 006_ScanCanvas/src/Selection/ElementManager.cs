@@ -177,7 +177,10 @@ namespace ScanCanvas.Selection
         /// </summary>
         void OnLineMouseDown(object sender, SCElementLineMouseEventArgs e)
         {
-            if ((ElementFrame as UIBaseFreeFormElementFrame)?.InsertPoint(e.CanvasPosition) == true)
+            Owner.HistoryManager.Prohibit();
+            var inserted = (ElementFrame as UIBaseFreeFormElementFrame)?.InsertPoint(e.CanvasPosition) == true;
+            Owner.HistoryManager.Unprohibit(inserted);
+            if (inserted)
             {
                 Edited();
             }
@@ -190,6 +193,7 @@ namespace ScanCanvas.Selection
             {
                 return;
             }
+            Owner.HistoryManager.PushDo();
             ElementFrame.InsertSegment();
             Edited();
         }
@@ -209,13 +213,13 @@ namespace ScanCanvas.Selection
             {
                 return;
             }
+            Owner.HistoryManager.PushDo();
             ElementFrame.DeleteSegment(points);
             var form = FreeForm;
             if (form.IsBlank())
             {
                 EndMode();
                 Owner.SelectionManager.RemoveObject(form);
-                Owner.HistoryManager.PushDo();
                 return;
             }
             Edited();
@@ -228,6 +232,7 @@ namespace ScanCanvas.Selection
             {
                 return;
             }
+            Owner.HistoryManager.PushDo();
             ElementFrame.SetSegmentType(type);
             Edited();
         }
@@ -249,6 +254,7 @@ namespace ScanCanvas.Selection
             {
                 return;
             }
+            Owner.HistoryManager.PushDo();
             ElementFrame.OpenPath();
             Edited();
         }
@@ -260,6 +266,7 @@ namespace ScanCanvas.Selection
             {
                 return;
             }
+            Owner.HistoryManager.PushDo();
             ElementFrame.ClosePath();
             Edited();
         }
@@ -335,11 +342,10 @@ namespace ScanCanvas.Selection
         }
 
         /// <summary>
-        /// An edit of the form's figures is recorded for undo and announced.
+        /// An edit of the form's figures is announced; each edit records its undo step before it changes anything.
         /// </summary>
         void Edited()
         {
-            Owner.HistoryManager.PushDo();
             Owner.MessageCenter.Send(new SelectionMessage_ElementChanged());
         }
     }

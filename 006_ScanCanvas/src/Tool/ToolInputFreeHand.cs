@@ -120,8 +120,8 @@ namespace ScanCanvas.Tool
                 }
                 var figure = PathSegmentCollection.FromPoints(points, closed);
                 var form = new FreeForm(Manager, true, new PathSegmentCollections(new[] { figure }));
-                Manager.SCObjectImpl.AddFreeFormToCanvas(form, Manager.EditModeManager.EditMode.Group, true);
                 Manager.HistoryManager.PushDo();
+                Manager.SCObjectImpl.AddFreeFormToCanvas(form, Manager.EditModeManager.EditMode.Group, true);
             }
             Manager.MessageCenter.Send(new InputFreeHandMessage_EndInput());
         }

@@ -240,8 +240,8 @@ namespace ScanCanvas.Tool
             {
                 var figure = new PathSegmentCollection(segments, closed);
                 var form = new FreeForm(Manager, true, new PathSegmentCollections(new[] { figure }));
-                Manager.SCObjectImpl.AddFreeFormToCanvas(form, Manager.EditModeManager.EditMode.Group, true);
                 Manager.HistoryManager.PushDo();
+                Manager.SCObjectImpl.AddFreeFormToCanvas(form, Manager.EditModeManager.EditMode.Group, true);
             }
             if (started)
             {

@@ -217,9 +217,9 @@ namespace ScanCanvas.UIOperationImplementer
             {
                 return false;
             }
+            Manager.HistoryManager.PushDo();
             edit(Selection);
             Manager.SelectionManager.Update();
-            Manager.HistoryManager.PushDo();
             return true;
         }
 
@@ -418,8 +418,8 @@ namespace ScanCanvas.UIOperationImplementer
             {
                 return false;
             }
-            Manager.SelectionManager.Remove();
             Manager.HistoryManager.PushDo();
+            Manager.SelectionManager.Remove();
             return true;
         }
 
@@ -433,6 +433,7 @@ namespace ScanCanvas.UIOperationImplementer
             {
                 return;
             }
+            Manager.HistoryManager.PushDo();
             foreach (var o in targets)
             {
                 o.Locked = locked;
@@ -441,7 +442,6 @@ namespace ScanCanvas.UIOperationImplementer
             {
                 Manager.SelectionManager.DeselectLockedObject();
             }
-            Manager.HistoryManager.PushDo();
         }
 
         /// <summary>

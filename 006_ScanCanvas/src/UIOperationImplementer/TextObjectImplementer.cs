@@ -98,6 +98,7 @@ namespace ScanCanvas.UIOperationImplementer
             {
                 return;
             }
+            Manager.HistoryManager.PushDo();
             foreach (var form in texts)
             {
                 var old = form.TextPath.Clone(form);
@@ -111,7 +112,6 @@ namespace ScanCanvas.UIOperationImplementer
                 g.Update();
             }
             Manager.SelectionManager.Update();
-            Manager.HistoryManager.PushDo();
         }
 
         void ChangeSelectedFittings(Action<FittingInfo> change)
@@ -121,12 +121,12 @@ namespace ScanCanvas.UIOperationImplementer
             {
                 return;
             }
+            Manager.HistoryManager.PushDo();
             foreach (var g in groups)
             {
                 change(g.FittingInfo);
                 g.Update();
             }
-            Manager.HistoryManager.PushDo();
         }
 
         /// <summary>
@@ -186,6 +186,7 @@ namespace ScanCanvas.UIOperationImplementer
             {
                 return;
             }
+            Manager.HistoryManager.PushDo();
             foreach (var obj in items)
             {
                 if (obj is PathFittingGroup fitting)
@@ -198,7 +199,6 @@ namespace ScanCanvas.UIOperationImplementer
                 }
             }
             Manager.SelectionManager.Update();
-            Manager.HistoryManager.PushDo();
         }
     }
 }

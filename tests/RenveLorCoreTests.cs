@@ -4,6 +4,8 @@ using RenveLor.Core.Utils;
 using RenveLor.Core.ViewModels;
 using ScanCanvas;
 using ScanCanvas.Fcmx;
+using ScanCanvas.Figure;
+using ScanCanvas.Structures;
 using Tests.Doubles;
 using Xunit;
 
@@ -26,6 +28,44 @@ namespace Tests
         }
 
         static IScanCanvasObject[] Items(Manager manager) => manager.LayerManager.Selected.Items.Items.ToArray();
+
+        static IFreeForm AddRect(Manager manager, double x, double y, double w, double h)
+        {
+            var form = new FreeForm(manager, true, new PathSegmentCollections(new[] { PathSegmentCollection.FromRect(new Rect(x, y, w, h)) }));
+            manager.AddFreeForm(form, x + w / 2, y + h / 2, ScanCanvas.Geometry.UnitConverter.Unit.sc, null);
+            return form;
+        }
+
+        static Rect Bounds(IScanCanvasObject o) => o.ObjFrame.Bounds;
+
+        [Fact]
+        public void EditPanelMovesResizesRotatesFlipsAlignsAndDistributes()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            var manager = vm.CanvasManager;
+            var a = AddRect(manager, 1000, 1000, 1000, 1000);
+            var b = AddRect(manager, 3000, 1500, 1000, 1000);
+            var c = AddRect(manager, 8000, 2000, 1000, 1000);
+            var edit = new EditViewModel(vm);
+
+            manager.SelectionManager.Select(a, b, c);
+            vm.LayerTreeCollection.UpdateSelectedItems();
+            var top = Bounds(a).Top;
+            edit.AlignCommand.Execute(AlignmentPosition.Top);
+            Assert.All(new[] { a, b, c }, o => Assert.Equal(top, Bounds(o).Top, 3));
+            edit.DistributeCommand.Execute(AlignmentPosition.Horizontal);
+            Assert.Equal(Bounds(b).Left - Bounds(a).Right, Bounds(c).Left - Bounds(b).Right, 3);
+
+            manager.SelectionManager.Select(a);
+            vm.LayerTreeCollection.UpdateSelectedItems();
+            edit.MoveX = edit.MoveX + 10;
+            edit.StretchX = edit.StretchX * 2;
+            Assert.Equal(2000, Bounds(a).Width, 1);
+            edit.RotateAngle = 90;
+            Assert.Equal(90, a.GetAngleWithGroup(), 3);
+            edit.FlipCommand.Execute(FlipDirection.Horizontal);
+            Assert.Equal(270, (a.GetAngleWithGroup() + 360) % 360, 3);
+        }
 
         [Fact]
         public void LoadedCanvasViewHasAManagerAndItsLayerTree()

@@ -1,0 +1,296 @@
+using System.Diagnostics;
+using System.Net.Http;
+using System.Reflection;
+using MvvmCross;
+using RenveLor.Core.Models;
+using RenveLor.Core.Models.Canvas;
+using RenveLor.Core.Services;
+using RenveLor.Core.Utils;
+using RenveLor.Core.ViewModels;
+using FCM.Core;
+using Xunit;
+using SaveFcmData = Fcmcore.SaveFcmData;
+
+namespace Tests
+{
+    [CollectionDefinition("AccountServer", DisableParallelization = true)]
+    public class AccountServerCollection { }
+
+    /// <summary>
+    /// 005's sign-in, agreement, accessory, update, transfer, download and sign-out code against the
+    /// account server stand-in (stubs/AccountServer), which each test starts on a free loopback port.
+    /// Only the WPF services (dialogs, protected data, the app environment) are test doubles.
+    /// </summary>
+    [Collection("AccountServer")]
+    public class AccountServerTests : IDisposable
+    {
+        static readonly string SettingFolder = Directory.CreateTempSubdirectory("renvelor-account").FullName;
+        readonly List<string> mShown = new List<string>();
+        Process mServer;
+
+        public AccountServerTests()
+        {
+            var environment = Fake.Of<IApplicationEnvironmentService>((name, args) => name switch
+            {
+                "GetSettingFilePath" or "GetApplicationSettingPath" => SettingFolder,
+                "GetAppVersionString" => "1.0.0",
+                "GetArchitecture" => "x64",
+                "GetIdentifierForUpdateCheckURL" => "win",
+                "GetCliendId" => "client",
+                "GetCliendSecret" => "secret",
+                _ => null
+            });
+            // Reversible like the platform's protection, and never the plain text.
+            var protectedData = Fake.Of<IProtectedDataService>((name, args) => name == "GetEncryptedString"
+                ? Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes((string)args[1]))
+                : System.Text.Encoding.UTF8.GetString(Convert.FromBase64String((string)args[1])));
+            var indicator = Fake.Of<IIndicatorDialogService>((name, args) => { (args?.OfType<Action>().FirstOrDefault())?.Invoke(); return null; });
+            var webView = Fake.Of<IWebViewDialogService>((name, args) => name switch
+            {
+                "ShowWebLoginDialog" => (object)BrowseToLoopback((WebLoginViewModel)args[0]),
+                "ShowWebAgreementDialog" => Shown("agreement " + ((AgreementViewModel)args[0]).RequestUrl, true),
+                _ => null
+            });
+            var login = Fake.Of<ILoginService>((name, args) => name switch
+            {
+                "ShowLogin" => (object)Shown(name, Task.FromResult(false)),
+                "ShowUpdateDialog" => Shown(name, Tuple.Create(false, true)),
+                _ => null
+            });
+            var dialogs = Fake.Of<IBaseDialogService>((name, args) => Shown(name + " " + args?.FirstOrDefault()?.GetType().Name, (object)null));
+            CDI.RegisterInstance(environment);
+            CDI.RegisterInstance(protectedData);
+            CDI.RegisterInstance(indicator);
+            CDI.RegisterInstance(webView);
+            CDI.RegisterInstance(login);
+            CDI.RegisterInstance(Fake.Of<IMessageDialogService>((name, args) => Shown(name + " " + args?.FirstOrDefault(), (object)null)));
+            CDI.RegisterInstance(Fake.Of<IGoogleAnalyticsService>((name, args) => null));
+            Mvx.IoCProvider.RegisterSingleton(environment);
+            Mvx.IoCProvider.RegisterSingleton(dialogs);
+            Mvx.IoCProvider.RegisterSingleton(Fake.Of<IMainWindowService>((name, args) => null));
+            Mvx.IoCProvider.RegisterSingleton(Fake.Of<IFileService>((name, args) => null));
+            DeviceUUIDSettingManager.Instance.Setting.DeviceUUID = "device-1";
+            FcmDllImplementer.Instance = new ManagedFcmLibrary();
+        }
+
+        public void Dispose()
+        {
+            if (mServer == null) return;
+            mServer.Kill(true);
+            mServer.WaitForExit(10000);
+            mServer = null;
+        }
+
+        [Fact]
+        public void AuthenticateWithTheStoredAccessCodeSignsInWithoutTheLoginPage()
+        {
+            StartServer();
+            var accessCode = SignIn();
+            // As at a new start of the program.
+            CanvasAccessUtil.AccessCode = "";
+            CanvasAccessUtil.IsOfflineLaunch = false;
+
+            Assert.True(Run(CanvasAccessUtil.Authenticate));
+
+            Assert.Equal(accessCode, CanvasAccessUtil.AccessCode);
+            Assert.False(CanvasAccessUtil.IsOfflineLaunch);
+            Assert.DoesNotContain("ShowLogin", mShown);
+        }
+
+        [Fact]
+        public void AccessoryInfoLeavesEveryFeatureUnactivated()
+        {
+            StartServer();
+            var flags = typeof(CanvasAccessUtil).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.Name.StartsWith("Activated")).ToList();
+            var accessCode = SignIn();
+            flags.ForEach(f => f.SetValue(null, true));
+
+            var (kind, result, info) = Off(() => CanvasAccessUtil.CheckAccessaryInfo(accessCode));
+
+            Assert.Equal((HttpErrorKind.HEK_SUCCESS, CanvasResult.SUCCESS), (kind, result));
+            Assert.Equal(12, flags.Count);
+            Assert.All(flags, f => Assert.False((bool)f.GetValue(null)));
+        }
+
+        [Fact]
+        public void SignInShowsTermsAndPrivacyAndTheServerKeepsTheAgreement()
+        {
+            var root = StartServer("--terms-id", "7", "--privacy-id", "3");
+            SignIn();
+
+            Assert.Contains($"agreement {root}/account/login/terms/7", mShown);
+            Assert.Contains($"agreement {root}/account/login/privacy_policy/3", mShown);
+            // The agreement is posted in the background.
+            Assert.True(Until(() =>
+            {
+                Run(AgreementManager.Instance.UpdateAgreementsInfo);
+                return !AgreementManager.Instance.NeedShowTermsConditions && !AgreementManager.Instance.NeedShowPrivacyPolicy;
+            }));
+        }
+
+        [Theory]
+        [InlineData("1.1.0", true)]
+        [InlineData("1.0.0", false)]
+        public void StartupOffersTheUpdateOnlyWhenTheServerHasANewerApp(string serverVersion, bool offered)
+        {
+            StartServer("--app-version", serverVersion);
+            SignIn();
+            ApplicationSettingManager.Instance.Setting.AlwaysCheckUpdate = true;
+
+            Assert.True(Run(CanvasAccessUtil.Authenticate));
+
+            Assert.Equal(offered, mShown.Contains("ShowUpdateDialog"));
+        }
+
+        [Fact]
+        public void TransferredFcmComesBackAsImportFromMachine()
+        {
+            StartServer();
+            var accessCode = SignIn();
+            var fcm = FcmData.SaveFCM(new SaveFcmData { FileHeader = new SaveFcmData.Types.FileHeaderSection { FormatIdentifier = "#FCM" } });
+
+            // Nothing has been sent to the machine yet.
+            Assert.Equal(CanvasResult.E024_CACHEDATA_NOT_EXIST, Off(() => CanvasAccessUtil.DownloadFcmData(accessCode, "device-1")).Item2);
+            Off(() => FcmManager.Instance.TransferFile(fcm));
+            var (kind, result, data) = Off(() => CanvasAccessUtil.DownloadFcmData(accessCode, "device-1"));
+
+            Assert.Contains("ShowWindow TransferSuccessDialogViewModel", mShown);
+            Assert.Equal((HttpErrorKind.HEK_SUCCESS, CanvasResult.SUCCESS), (kind, result));
+            Assert.Equal(fcm, data);
+            // The import from the machine accepts it as a cut file.
+            Assert.NotNull(FcmManager.Instance.LoadFcmData(data));
+        }
+
+        [Fact]
+        public void ScanDataForImageTraceArrivesWithItsSizeAndResolution()
+        {
+            // A 24-bit BMP of 2 x 1 pixels, rows padded to four bytes.
+            var bmp = new MemoryStream();
+            using (var w = new BinaryWriter(bmp))
+            {
+                w.Write("BM"u8); w.Write(62); w.Write(0); w.Write(54);
+                w.Write(40); w.Write(2); w.Write(1); w.Write((short)1); w.Write((short)24); w.Write(0); w.Write(8); w.Write(0); w.Write(0); w.Write(0); w.Write(0);
+                w.Write(new byte[] { 0, 0, 255, 255, 255, 255, 0, 0 });
+            }
+            var scanFile = Path.Combine(SettingFolder, "scan.bmp");
+            File.WriteAllBytes(scanFile, bmp.ToArray());
+            StartServer("--scan", scanFile, "--scan-dpi", "200");
+            var accessCode = SignIn();
+
+            var (kind, result, scan) = Off(() => CanvasAccessUtil.DownloadScanData(accessCode, "device-1"));
+
+            Assert.Equal((HttpErrorKind.HEK_SUCCESS, CanvasResult.SUCCESS), (kind, result));
+            Assert.Equal(bmp.ToArray(), scan.ByteData);
+            Assert.Equal((2, 1, 200f), (scan.Width, scan.Height, scan.Dpi.HorizontalDpi));
+        }
+
+        [Fact]
+        public void SignOutEndsTheSessionOnTheServerAndForgetsTheAccount()
+        {
+            StartServer();
+            var accessCode = SignIn();
+
+            var signOut = new AuthenticationInformationViewModel(Mvx.IoCProvider.Resolve<IBaseDialogService>()).CommonButtonList[0];
+            Off(() => { signOut.BaseDialogButtonPressedAction(); return 0; });
+
+            Assert.Equal(("", ""), (ApplicationSettingManager.Instance.Setting.CanvasUser, ApplicationSettingManager.Instance.Setting.AccessCode));
+            CanvasAccessUtil.AccessCode = accessCode;
+            HttpClientService.Instance.UpdateAccessCode();
+            Assert.Equal(CanvasResult.E001_AUTH, Off(() => CanvasAccessUtil.CheckAccessaryInfo(accessCode)).Item2);
+        }
+
+        [Fact]
+        public void StartupGoesOnOfflineWhenTheServerIsDown()
+        {
+            StartServer();
+            SignIn();
+            Dispose();
+            CanvasAccessUtil.IsOfflineLaunch = false;
+
+            Assert.True(Run(CanvasAccessUtil.Authenticate));
+
+            Assert.True(CanvasAccessUtil.IsOfflineLaunch);
+            Assert.DoesNotContain("ShowLogin", mShown);
+        }
+
+        /// <summary>Starts the stand-in on a free port, points the program at it and returns its root.</summary>
+        string StartServer(params string[] options)
+        {
+            var port = OAuthUtil.GetRandomUnusedPort();
+            var bin = new DirectoryInfo(AppContext.BaseDirectory);
+            var dll = Path.Combine(bin.Parent.Parent.Parent.Parent.FullName, "stubs", "AccountServer", "bin", bin.Parent.Name, bin.Name, "AccountServer.dll");
+            var start = new ProcessStartInfo("dotnet");
+            foreach (var a in new[] { dll, "--port", port.ToString(), "--Logging:LogLevel:Default=Warning" }.Concat(options)) start.ArgumentList.Add(a);
+            mServer = Process.Start(start);
+            var root = $"http://127.0.0.1:{port}";
+            Environment.SetEnvironmentVariable("RENVELOR_SERVER_URL", root);
+            using var http = new HttpClient();
+            Assert.True(Until(() => { try { return http.GetAsync(root + "/cwsinfo/news/news.json").Result.IsSuccessStatusCode; } catch { return false; } }));
+            return root;
+        }
+
+        /// <summary>Signs in through the browser page and the token path, keeping the sign-in; returns the access code.</summary>
+        string SignIn()
+        {
+            Assert.True(Run(() => OAuthUtil.OAuthLogin("", true)));
+            return CanvasAccessUtil.AccessCode;
+        }
+
+        /// <summary>What the sign-in page does in the browser: the account signs in and is sent back to the program's loopback address.</summary>
+        string BrowseToLoopback(WebLoginViewModel vm)
+        {
+            var listen = vm.StartHttpListen();
+            using var browser = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+            browser.GetAsync(vm.RequestUrl).Wait(TimeSpan.FromSeconds(10));
+            listen.Wait(TimeSpan.FromSeconds(10));
+            return vm.AccessToken;
+        }
+
+        T Shown<T>(string what, T result)
+        {
+            lock (mShown) mShown.Add(what);
+            return result;
+        }
+
+        /// <summary>Runs the program's async code off the test's context, as its UI does, with a bound.</summary>
+        static T Run<T>(Func<Task<T>> work)
+        {
+            var task = Task.Run(work);
+            Assert.True(task.Wait(TimeSpan.FromSeconds(60)));
+            return task.Result;
+        }
+
+        /// <summary>Runs a blocking call of the program (one behind its indicator) off the test's context.</summary>
+        static T Off<T>(Func<T> work) => Run(() => Task.FromResult(work()));
+
+        static void Run(Func<Task> work) => Run(async () => { await work(); return 0; });
+
+        static bool Until(Func<bool> done)
+        {
+            for (var end = DateTime.UtcNow.AddSeconds(20); DateTime.UtcNow < end; Thread.Sleep(100))
+            {
+                if (done()) return true;
+            }
+            return false;
+        }
+    }
+
+    /// <summary>A test double of a platform service: each call goes to one handler by method name.</summary>
+    public class Fake : DispatchProxy
+    {
+        Func<string, object[], object> mHandle;
+
+        public static T Of<T>(Func<string, object[], object> handle) where T : class
+        {
+            var fake = Create<T, Fake>();
+            ((Fake)(object)fake).mHandle = handle;
+            return fake;
+        }
+
+        protected override object Invoke(MethodInfo method, object[] args)
+        {
+            var type = method.ReturnType;
+            return mHandle(method.Name, args) ?? (type == typeof(Task) ? Task.CompletedTask : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null);
+        }
+    }
+}

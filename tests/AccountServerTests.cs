@@ -193,7 +193,8 @@ namespace Tests
             var signOut = new AuthenticationInformationViewModel(Mvx.IoCProvider.Resolve<IBaseDialogService>()).CommonButtonList[0];
             Off(() => { signOut.BaseDialogButtonPressedAction(); return 0; });
 
-            Assert.Equal(("", ""), (ApplicationSettingManager.Instance.Setting.CanvasUser, ApplicationSettingManager.Instance.Setting.AccessCode));
+            // The indicator runs the sign-out in the background.
+            Assert.True(Until(() => (ApplicationSettingManager.Instance.Setting.CanvasUser, ApplicationSettingManager.Instance.Setting.AccessCode) == ("", "")));
             CanvasAccessUtil.AccessCode = accessCode;
             HttpClientService.Instance.UpdateAccessCode();
             Assert.Equal(CanvasResult.E001_AUTH, Off(() => CanvasAccessUtil.CheckAccessaryInfo(accessCode)).Item2);

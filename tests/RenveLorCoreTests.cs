@@ -67,6 +67,108 @@ namespace Tests
             Assert.Equal(270, (a.GetAngleWithGroup() + 360) % 360, 3);
         }
 
+        static (CanvasViewModel, IFreeForm, IFreeForm) TwoSelected()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            var a = AddRect(vm.CanvasManager, 1000, 1000, 2000, 2000);
+            var b = AddRect(vm.CanvasManager, 2000, 2000, 2000, 2000);
+            vm.CanvasManager.SelectionManager.Select(a, b);
+            vm.LayerTreeCollection.UpdateSelectedItems();
+            return (vm, a, b);
+        }
+
+        static void Press(List<RenveLor.Core.DisplayObjects.BaseDialogButton> buttons) => buttons[0].BaseDialogButtonPressedAction();
+
+        [Fact]
+        public void WeldJoinsTheTwoSelectedShapesIntoOne()
+        {
+            var (vm, a, b) = TwoSelected();
+
+            new EditViewModel(vm).PathfinderCommand.Execute(PathfinderKind.Weld);
+
+            var welded = Assert.Single(Items(vm.CanvasManager));
+            Assert.Equal(3000, Bounds(welded).Width, 1);
+        }
+
+        [Fact]
+        public void OffsetDialogOkAddsTheOffsetLineAndCloses()
+        {
+            var (vm, a, b) = TwoSelected();
+            vm.CanvasManager.SelectionManager.Select(a);
+            vm.LayerTreeCollection.UpdateSelectedItems();
+            var dialog = new OffsetDialogViewModel(vm, CDI.Resolve<RenveLor.Core.Services.IBaseDialogService>()) { Spacing = 5 };
+            dialog.SelectedOffsetDirection = dialog.OffsetDirectionCollection.First(d => d.ModelValue == OffsetDirection.Outward);
+            dialog.SelectedCornerType = dialog.CornerTypeCollection[0];
+            dialog.SelectedOriginalLine = dialog.OriginalLineCollection[0];
+
+            Press(dialog.CommonButtonList);
+
+            Assert.True(Items(vm.CanvasManager).Length > 2);
+            Assert.Contains("Dismiss", CoreServices.Dialogs.Calls);
+        }
+
+        [Fact]
+        public void WeedingBoxDialogOkAddsABoxAroundTheSelection()
+        {
+            var (vm, a, b) = TwoSelected();
+            var dialog = new WeedingBoxDialogViewModel(vm, CDI.Resolve<RenveLor.Core.Services.IBaseDialogService>());
+            dialog.SelectedWeedingBoxType = dialog.WeedingBoxTypeCollection.First(t => t.ModelValue != WeedBoxType.FIXED_SIZE);
+
+            Press(dialog.CommonButtonList);
+
+            // The box is grouped with the shapes it surrounds.
+            Assert.IsAssignableFrom<IGroup>(Assert.Single(Items(vm.CanvasManager)));
+            Assert.DoesNotContain("ShowError", CoreServices.Messages.Calls);
+        }
+
+        [Fact]
+        public void LayerTreeGroupsLocksHidesReordersAndCutsAndPastes()
+        {
+            var (vm, a, b) = TwoSelected();
+            var tree = vm.LayerTreeViewModel;
+
+            tree.ArrangeSendToBackCommand.Execute(null);
+            tree.GroupCommand.Execute(null);
+            var group = Assert.Single(Items(vm.CanvasManager));
+            Assert.IsAssignableFrom<IGroup>(group);
+
+            vm.LayerTreeCollection.UpdateSelectedItems();
+            tree.CutCommand.Execute(null);
+            Assert.Empty(Items(vm.CanvasManager));
+            tree.PasteCommand.Execute(null);
+            group = Assert.Single(Items(vm.CanvasManager));
+
+            vm.CanvasManager.SelectionManager.Select(group);
+            vm.LayerTreeCollection.UpdateSelectedItems();
+            tree.LockSelectedLayerCommand.Execute(null);
+            Assert.True(group.Locked);
+            tree.UnlockAllLayerCommand.Execute(null);
+            Assert.False(group.Locked);
+            vm.CanvasManager.SelectionManager.Select(group);
+            vm.LayerTreeCollection.UpdateSelectedItems();
+            tree.HideSelectedLayerCommand.Execute(null);
+            Assert.False(group.Visible);
+        }
+
+        [Fact]
+        public void ZoomCommandsStayInTheCanvasLimitsAndTheUnitSettingConverts()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            var cm = vm.CanvasManager.CanvasManager;
+
+            cm.ScalePercent = 900;
+            var tool = new RenveLor.Core.Models.Canvas.Tool.ToolZoomEx(vm.CanvasManager, vm.ZoomMaxValue, vm.ZoomMinValue);
+            Assert.Equal(1000.0 / 900, tool.GetZoomInScale(), 6);
+            cm.ScalePercent = 15;
+            Assert.Equal(10.0 / 15, tool.GetZoomOutScale(), 6);
+
+            UnitManager.Instance.BaseUnit = ScanCanvas.Geometry.UnitConverter.Unit.mm;
+            var mm = UnitManager.Instance.ConvertUnitToSC(25.4);
+            UnitManager.Instance.BaseUnit = ScanCanvas.Geometry.UnitConverter.Unit.inch;
+            Assert.Equal(mm, UnitManager.Instance.ConvertUnitToSC(1.0), 6);
+            UnitManager.Instance.BaseUnit = ScanCanvas.Geometry.UnitConverter.Unit.mm;
+        }
+
         [Fact]
         public void LoadedCanvasViewHasAManagerAndItsLayerTree()
         {

@@ -170,6 +170,75 @@ namespace Tests
         }
 
         [Fact]
+        public void ImportedDxfKeepsItsMillimetreSize()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            var dxf = "0\nSECTION\n2\nENTITIES\n0\nCIRCLE\n8\n0\n10\n50\n20\n50\n40\n20\n0\nENDSEC\n0\nEOF\n";
+
+            Assert.True(ImportManager.Instance.ImportFile(vm.CanvasManager, TempFile(".dxf", dxf)));
+
+            var circle = Assert.Single(Items(vm.CanvasManager));
+            Assert.Equal(40, UnitManager.Instance.ConvertUnitFromSC(Bounds(circle).Width), 1);
+        }
+
+        [Fact]
+        public void ExportedFcmImportsBackAsTheSameShape()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            var area = vm.CanvasManager.CanvasManager.CanvasBack.WorkAreaFromCanvasOrigin;
+            var width = Bounds(AddRect(vm.CanvasManager, area.CenterX - 2500, area.CenterY - 2500, 5000, 5000)).Width;
+
+            var export = FcmManager.Instance.SaveFcmData(vm.CanvasManager);
+            Assert.Empty(export.Errors);
+            var path = TempFile(".fcm");
+            File.WriteAllBytes(path, export.Data);
+            var other = CoreServices.LoadedCanvas();
+
+            Assert.True(ImportManager.Instance.ImportFile(other.CanvasManager, path));
+            Assert.Equal(width, Bounds(Assert.Single(Items(other.CanvasManager))).Width, 0);
+        }
+
+        [Fact]
+        public void LicensedFeaturesStayOffWhileTheirFlagsAreOff()
+        {
+            var (vm, a, b) = TwoSelected();
+            var support = CoreServices.Support;
+            support.Answers["IsRollFeederSupported"] = x => true;
+
+            Assert.False(new EditViewModel(vm).ShouldEnableForWeedingBox);
+            var tiling = new TilingSettingDialogViewModel(CDI.Resolve<RenveLor.Core.Services.IBaseDialogService>(), vm);
+            Assert.DoesNotContain(tiling.TilingSizeCollection, t => t.ModelValue == CanvasAreaType.RollFeeder);
+            support.Answers.Clear();
+        }
+
+        [Fact]
+        public void TilingSettingsCutALargeDesignIntoSeveralFcmFiles()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            AddRect(vm.CanvasManager, 0, 0, 60000, 30000);
+            vm.CanvasManager.SelectionManager.SelectAll();
+
+            var tiling = new TilingSettingDialogViewModel(CDI.Resolve<RenveLor.Core.Services.IBaseDialogService>(), vm);
+
+            Assert.True(tiling.TiledFCMCollection.Count > 1);
+        }
+
+        [Fact]
+        public void LanguageDialogOkStoresTheChosenLanguage()
+        {
+            CoreServices.Init();
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            LanguageManager.InitLanguageSettingAsync().Wait();
+            var dialog = new LanguageSettingDialogViewModel(CDI.Resolve<RenveLor.Core.Services.IBaseDialogService>());
+            dialog.SelectedLanguage = dialog.LanguageSettingCollection.First(l => l.ModelValue == "de");
+
+            Press(dialog.CommonButtonList);
+
+            Assert.Equal("de", LanguageManager.GetCurrentLanguage());
+            LanguageManager.SetLanguage("en");
+        }
+
+        [Fact]
         public void LoadedCanvasViewHasAManagerAndItsLayerTree()
         {
             var vm = CoreServices.LoadedCanvas();

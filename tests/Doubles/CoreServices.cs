@@ -31,6 +31,7 @@ namespace Tests.Doubles
         public static ServiceDouble<IMessageDialogService> Messages;
         public static ServiceDouble<IFileDialogService> FileDialog;
         public static ServiceDouble<IBaseDialogService> Dialogs;
+        public static ServiceDouble<ISupportFunctionService> Support;
 
         static ServiceDouble<T> Add<T>() where T : class
         {
@@ -67,7 +68,7 @@ namespace Tests.Doubles
                 area.Answers["GetCanvasMatImageName"] = a => "mat";
                 Add<IMacTreeService>();
                 Add<IUsbTransferService>();
-                Add<ISupportFunctionService>();
+                Support = Add<ISupportFunctionService>();
                 Add<IImagePathService>();
                 Add<IColorPickerService>();
                 Add<IDockFloatWindowService>();
@@ -108,6 +109,10 @@ namespace Tests.Doubles
             vm.CreateManager = () => vm.AddNewManager(new HeadlessCanvasCreator(), new HeadlessDependencyInjectionService(),
                 new UnitVec2(6, 12, UnitConverter.Unit.mm), DrawableViewModel.ManagerType.Canvas);
             vm.ViewLoadedCommand.Execute(null);
+            // A new project on a 12 inch mat, as the main window's New does after the area is chosen.
+            CanvasSettingManager.Instance.SetCanvasType(vm.CanvasManager, CanvasMatType.Mat12);
+            vm.CanvasManager.CreateNew(string.Empty);
+            vm.CanvasManager.HistoryManager.Clear();
             return vm;
         }
     }

@@ -239,6 +239,36 @@ namespace Tests
         }
 
         [Fact]
+        public void ShapeChosenFromTheLibraryIsAddedToTheCanvas()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            var library = new ObjectViewModel(CDI.Resolve<RenveLor.Core.Services.IDockFloatWindowService>(), vm);
+            var shape = library.ObjectCategoryCollection[0].SubCategories[0].ObjectDatas[0];
+
+            library.ItemSelectedCommand.Execute(shape);
+
+            Assert.NotEmpty(Items(vm.CanvasManager));
+        }
+
+        [Fact]
+        public void PropertyPanelSetsTheFillColourAndTheLineThickness()
+        {
+            PropertyViewModelBase properties = null;
+            var vm = CoreServices.LoadedCanvas(c => properties = new PropertyViewModelBase(c));
+            var form = AddRect(vm.CanvasManager, 1000, 1000, 2000, 2000);
+            vm.CanvasManager.SelectionManager.Select(form);
+            vm.LayerTreeCollection.UpdateSelectedItems();
+            CoreServices.ColorPicker.Answers["ShowColorPicker"] = a => { a[0] = 0xFF00FF00u; return true; };
+
+            properties.FillColorPickCommand.Execute(null);
+            properties.LineThicknessValue = 2.4;
+
+            Assert.Equal(0xFF00FF00L, properties.CurrentFillColor);
+            Assert.Equal(2, properties.LineThicknessValue.Value, 6);
+            CoreServices.ColorPicker.Answers.Clear();
+        }
+
+        [Fact]
         public void LoadedCanvasViewHasAManagerAndItsLayerTree()
         {
             var vm = CoreServices.LoadedCanvas();

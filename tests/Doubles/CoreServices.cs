@@ -21,6 +21,12 @@ namespace Tests.Doubles
     {
     }
 
+    /// <summary>The line pattern service of 005; headless, a pattern's native form is its dash array.</summary>
+    public class LinePatternService : LinePatternServiceBase
+    {
+        protected override object ConvertPatternToNative(double[] pattern) => pattern;
+    }
+
     /// <summary>
     /// The services of RenveLor.Core, registered in Mvx.IoCProvider and CDI.
     /// </summary>
@@ -32,6 +38,7 @@ namespace Tests.Doubles
         public static ServiceDouble<IFileDialogService> FileDialog;
         public static ServiceDouble<IBaseDialogService> Dialogs;
         public static ServiceDouble<ISupportFunctionService> Support;
+        public static ServiceDouble<IColorPickerService> ColorPicker;
 
         static ServiceDouble<T> Add<T>() where T : class
         {
@@ -70,7 +77,7 @@ namespace Tests.Doubles
                 Add<IUsbTransferService>();
                 Support = Add<ISupportFunctionService>();
                 Add<IImagePathService>();
-                Add<IColorPickerService>();
+                ColorPicker = Add<IColorPickerService>();
                 Add<IDockFloatWindowService>();
                 Add<IMainWindowService>();
                 Add<IWebViewDialogService>();
@@ -78,7 +85,7 @@ namespace Tests.Doubles
                 Add<IApplicationService>();
                 Add<IPDFService>();
                 Add<IURLService>();
-                Add<ILinePatternService>();
+                Add<ILinePatternService>(new LinePatternService());
                 Add<IFontService>();
                 Add<IPathDataService>();
                 var env = Add<IApplicationEnvironmentService>();
@@ -99,7 +106,8 @@ namespace Tests.Doubles
         /// <summary>
         /// A canvas view model whose view has loaded: the view's CreateManager, then ViewLoadedCommand.
         /// </summary>
-        public static CanvasViewModel LoadedCanvas()
+        /// <param name="beforeLoad">panels built with the canvas view model before its view loads, as the main view model builds them</param>
+        public static CanvasViewModel LoadedCanvas(Action<CanvasViewModel> beforeLoad = null)
         {
             Init();
             Global.InputDevices = HeadlessInputDevices.Instance;
@@ -108,6 +116,7 @@ namespace Tests.Doubles
             var vm = new CanvasViewModel();
             vm.CreateManager = () => vm.AddNewManager(new HeadlessCanvasCreator(), new HeadlessDependencyInjectionService(),
                 new UnitVec2(6, 12, UnitConverter.Unit.mm), DrawableViewModel.ManagerType.Canvas);
+            beforeLoad?.Invoke(vm);
             vm.ViewLoadedCommand.Execute(null);
             // A new project on a 12 inch mat, as the main window's New does after the area is chosen.
             CanvasSettingManager.Instance.SetCanvasType(vm.CanvasManager, CanvasMatType.Mat12);

@@ -269,6 +269,25 @@ namespace Tests
         }
 
         [Fact]
+        public void TextLetterSpacingIsRoundedAndAppliedToTheSelectedText()
+        {
+            PropertyViewModelBase properties = null;
+            var vm = CoreServices.LoadedCanvas(c => properties = new PropertyViewModelBase(c));
+            var text = new FreeForm(vm.CanvasManager, true, new PathSegmentCollections(new[] { PathSegmentCollection.FromRect(new Rect(0, 0, 1, 1)) }));
+            text.TextPath = new ScanCanvas.Text.TextPath("AB", "Sans", ScanCanvas.Text.WinFontStyles.Normal, ScanCanvas.Text.WinFontWeights.Normal, 1000, 0, ScanCanvas.Geometry.UnitConverter.Unit.sc) { Owner = text };
+            text.UpdateTextObject(false);
+            vm.CanvasManager.AddFreeForm(text, 5000, 5000, ScanCanvas.Geometry.UnitConverter.Unit.sc, null);
+            var width = Bounds(text).Width;
+            vm.CanvasManager.SelectionManager.Select(text);
+            vm.LayerTreeCollection.UpdateSelectedItems();
+
+            properties.TextObjectFunc.LetterSpacing = 2.4;
+
+            Assert.Equal(2, properties.TextObjectFunc.LetterSpacing);
+            Assert.True(Bounds(text).Width > width);
+        }
+
+        [Fact]
         public void LoadedCanvasViewHasAManagerAndItsLayerTree()
         {
             var vm = CoreServices.LoadedCanvas();

@@ -137,6 +137,31 @@ namespace Tests
         }
 
         [Fact]
+        public void GroupMovesRotatesAndStretchesItsMembersAndACloneStaysApart()
+        {
+            var a = AddRect(0, 0, 1000, 1000);
+            var b = AddRect(2000, 0, 1000, 1000);
+            mManager.SelectionManager.Select(a, b);
+            var group = mManager.GroupImpl.Grouping("g", false);
+
+            group.MoveBy(500, 200);
+            Assert.Equal((500d, 200d, 3000d), (group.ObjFrame.Bounds.Left, group.ObjFrame.Bounds.Top, group.ObjFrame.Bounds.Width));
+            Assert.Equal((2500d, 200d), (b.ObjFrame.Bounds.Left, b.ObjFrame.Bounds.Top));
+            group.StretchByRate(2, 1, PointPosition.TopLeft);
+            Assert.Equal(6000, group.ObjFrame.Bounds.Width, 6);
+            Assert.Equal(4500, b.ObjFrame.Bounds.Left, 6);
+            group.Rotate(90);
+            Assert.Equal(6000, group.ObjFrame.RotatedBounds.Rect.Height, 6);
+
+            var copy = a.Clone(mManager, false);
+            copy.MoveBy(10000, 0);
+            Assert.Equal(500, a.ObjFrame.Bounds.Left, 6);
+            mManager.GroupImpl.Ungrouping();
+            Assert.Contains(a, LayerItems);
+            Assert.Contains(b, LayerItems);
+        }
+
+        [Fact]
         public void GroupingNeedsTwoSelectedObjects()
         {
             var a = AddRect(0, 0, 1000, 1000);

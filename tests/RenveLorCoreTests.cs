@@ -16,8 +16,14 @@ namespace Tests
     /// models and the mapping of engine export codes to the app's error codes.
     /// </summary>
     [Collection("ScanCanvas Global")]
-    public class RenveLorCoreTests
+    public class RenveLorCoreTests : IDisposable
     {
+        /// <summary>
+        /// Leaves the shared file state unedited, so a later close (sign-out, exit) does not ask to
+        /// save the test canvases.
+        /// </summary>
+        public void Dispose() => FileStateManager.Instance.SetFileState(true, null);
+
         const string Square = "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"100mm\" height=\"100mm\" viewBox=\"0 0 100 100\"><path d=\"M10 10 H60 V60 H10 Z\"/></svg>";
 
         static string TempFile(string ext, string text = null)

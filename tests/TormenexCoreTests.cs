@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using TORMENEX.Core.DisplayObject;
 using TORMENEX.Core.Interface;
 using TORMENEX.Core.Model;
 using Xunit;
@@ -93,6 +94,14 @@ namespace Tests
             var after = changes;
             child.Rename("unhooked");
             Assert.Equal(after, changes);
+        }
+
+        [Fact]
+        public void DisplayObjectIsFoundByItsModelValue()
+        {
+            var items = new ObservableCollection<PropertyDisplayObject<int>>(new[] { 1, 2 }.Select(v => new PropertyDisplayObject<int>(n => n.ToString(), v)));
+            Assert.Same(items[1], items.GetDisplayObject(2));
+            Assert.Null(items.GetDisplayObject(3));
         }
 
         [Fact]

@@ -36,9 +36,8 @@ namespace TORMENEX.Core.DisplayObject
 
         public static PropertyDisplayObject<T> SearchObjectFromCollection(ObservableCollection<PropertyDisplayObject<T>> collection, T modelValue)
         {
-            // Compares each wrapper with the raw value; with Equals not overridden this relies on
-            // reference comparison.
-            return collection.FirstOrDefault(e => e.Equals(modelValue));
+            // Compares each wrapper's model value with the value looked for.
+            return collection.FirstOrDefault(e => Equals(e.ModelValue, modelValue));
         }
     }
 }

@@ -114,6 +114,22 @@ namespace Tests
         }
 
         [Fact]
+        public void RhinestonePatternArrangesStonesAlongTheSelectedShape()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            var a = AddRect(vm.CanvasManager, 1000, 1000, 3000, 3000);
+            vm.CanvasManager.SelectionManager.SelectAndClear(a);
+            vm.LayerTreeCollection.UpdateSelectedItems();
+            var rhinestone = new RhinestoneViewModel(vm);
+
+            rhinestone.ArrangePatternSelectedCommand.Execute(rhinestone.ArrangePatternCollection.First(p => p.ModelValue == ScanCanvas.Rhinestone.RhinestoneManager.ArrangementPatterns.AlongLine));
+
+            var group = Assert.IsType<ScanCanvas.Rhinestone.OrderMadeRhinestoneGroup>(Assert.Single(Items(vm.CanvasManager)));
+            Assert.True(group.Items.Count > 10);
+            Assert.True(rhinestone.IsAlongLine);
+        }
+
+        [Fact]
         public void WeedingBoxDialogOkAddsABoxAroundTheSelection()
         {
             var (vm, a, b) = TwoSelected();

@@ -103,7 +103,6 @@ namespace Tests
             StartServer();
             var flags = typeof(CanvasAccessUtil).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.Name.StartsWith("Activated")).ToList();
             var accessCode = SignIn();
-            flags.ForEach(f => f.SetValue(null, true));
 
             var (kind, result, info) = Off(() => CanvasAccessUtil.CheckAccessaryInfo(accessCode));
 

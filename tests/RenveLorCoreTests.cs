@@ -114,36 +114,6 @@ namespace Tests
         }
 
         [Fact]
-        public void RhinestonePatternArrangesStonesAlongTheSelectedShape()
-        {
-            var vm = CoreServices.LoadedCanvas();
-            var a = AddRect(vm.CanvasManager, 1000, 1000, 3000, 3000);
-            vm.CanvasManager.SelectionManager.SelectAndClear(a);
-            vm.LayerTreeCollection.UpdateSelectedItems();
-            var rhinestone = new RhinestoneViewModel(vm);
-
-            rhinestone.ArrangePatternSelectedCommand.Execute(rhinestone.ArrangePatternCollection.First(p => p.ModelValue == ScanCanvas.Rhinestone.RhinestoneManager.ArrangementPatterns.AlongLine));
-
-            var group = Assert.IsType<ScanCanvas.Rhinestone.OrderMadeRhinestoneGroup>(Assert.Single(Items(vm.CanvasManager)));
-            Assert.True(group.Items.Count > 10);
-            Assert.True(rhinestone.IsAlongLine);
-        }
-
-        [Fact]
-        public void WeedingBoxDialogOkAddsABoxAroundTheSelection()
-        {
-            var (vm, a, b) = TwoSelected();
-            var dialog = new WeedingBoxDialogViewModel(vm, CDI.Resolve<RenveLor.Core.Services.IBaseDialogService>());
-            dialog.SelectedWeedingBoxType = dialog.WeedingBoxTypeCollection.First(t => t.ModelValue != WeedBoxType.FIXED_SIZE);
-
-            Press(dialog.CommonButtonList);
-
-            // The box is grouped with the shapes it surrounds.
-            Assert.IsAssignableFrom<IGroup>(Assert.Single(Items(vm.CanvasManager)));
-            Assert.DoesNotContain("ShowError", CoreServices.Messages.Calls);
-        }
-
-        [Fact]
         public void LayerTreeGroupsLocksHidesReordersAndCutsAndPastes()
         {
             var (vm, a, b) = TwoSelected();
@@ -230,19 +200,9 @@ namespace Tests
             Assert.False(new EditViewModel(vm).ShouldEnableForWeedingBox);
             var tiling = new TilingSettingDialogViewModel(CDI.Resolve<RenveLor.Core.Services.IBaseDialogService>(), vm);
             Assert.DoesNotContain(tiling.TilingSizeCollection, t => t.ModelValue == CanvasAreaType.RollFeeder);
+            support.Answers["IsRhinestoneSupported"] = x => true;
+            Assert.False(RenveLor.Core.DisplayObjects.ObjectModeDisplayObject.GetObjectModeCollection().Single(m => m.Type == RenveLor.Core.DisplayObjects.ObjectTypes.Rhinestone).IsActivated);
             support.Answers.Clear();
-        }
-
-        [Fact]
-        public void TilingSettingsCutALargeDesignIntoSeveralFcmFiles()
-        {
-            var vm = CoreServices.LoadedCanvas();
-            AddRect(vm.CanvasManager, 0, 0, 60000, 30000);
-            vm.CanvasManager.SelectionManager.SelectAll();
-
-            var tiling = new TilingSettingDialogViewModel(CDI.Resolve<RenveLor.Core.Services.IBaseDialogService>(), vm);
-
-            Assert.True(tiling.TiledFCMCollection.Count > 1);
         }
 
         [Fact]

@@ -6,7 +6,6 @@ using MvvmCross.Plugin.Messenger;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
-using RenveLor.Core.ViewModels;
 using RenveLor.Wpf.Views;
 using System.Threading;
 using System.Threading.Tasks;
@@ -37,7 +36,8 @@ namespace RenveLor.Wpf
             }
             FcmDllImplementer.Instance = new ManagedFcmLibrary();
 
-            new Core.App().Initialize();
+            var app = new Core.App();
+            app.Initialize();
             Mvx.IoCProvider.RegisterSingleton<IMvxMainThreadAsyncDispatcher>(this);
             // The classes named "...Service" of this program and of TORMENEX serve their interfaces:
             // one instance each from Mvx, a new one per Resolve from CDI.
@@ -59,7 +59,8 @@ namespace RenveLor.Wpf
                 return;
             }
             // The splash became MainWindow when it was shown; MainView closes it once loaded.
-            MainWindow = new MainWindow { Content = new MainView { DataContext = new MainViewModel() } };
+            // The view model the application registered as its start (MainViewModel).
+            MainWindow = new MainWindow { Content = new MainView { DataContext = Activator.CreateInstance(app.AppStartViewModelType) } };
             MainWindow.Show();
         }
 

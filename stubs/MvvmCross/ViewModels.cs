@@ -101,7 +101,7 @@ namespace MvvmCross.ViewModels
     {
         /// <summary>
         /// The view model the program starts with, set by <see cref="RegisterAppStart{TViewModel}"/>;
-        /// the setup creates it after <see cref="Initialize"/>.
+        /// the WPF start shows it after <see cref="Initialize"/>.
         /// </summary>
         public Type AppStartViewModelType { get; private set; }
 

@@ -15,23 +15,3 @@ namespace MvvmCross
         public static IMvxIoCProvider IoCProvider { get; } = new MvxIoCContainer();
     }
 }
-
-namespace MvvmCross.Navigation
-{
-    /// <summary>
-    /// Callers import this namespace but use nothing from it; a namespace exists only with a type in it.
-    /// </summary>
-    internal static class NamespacePlaceholder
-    {
-    }
-}
-
-namespace MvvmCross.ValueConverters
-{
-    /// <summary>
-    /// Callers import this namespace but use nothing from it; a namespace exists only with a type in it.
-    /// </summary>
-    internal static class NamespacePlaceholder
-    {
-    }
-}

@@ -8,7 +8,6 @@ using TORMENEX.Core.Interface;
 using TORMENEX.Core.Model;
 using TORMENEX.Core.Utils;
 using MvvmCross;
-using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using Newtonsoft.Json;
 using ScanCanvas;

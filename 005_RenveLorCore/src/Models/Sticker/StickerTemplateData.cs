@@ -1,7 +1,6 @@
 using System;
 using RenveLor.Resources;
 using System.Globalization;
-using MvvmCross.ValueConverters;
 using MvvmCross;
 using ScanCanvas;
 

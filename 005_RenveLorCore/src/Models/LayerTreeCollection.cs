@@ -169,8 +169,8 @@ namespace RenveLor.Core.Models
             // The scope is disposed even if a move throws.
             using (new HistoryProhibitManager(Manager.HistoryManager))
             {
-                // A drop on Top or Inner, or on any free form, places the layers next to the
-                // target in its parent. Inner passes bottom = true.
+                // A drop on Top or Bottom, or on any free form, places the layers next to the
+                // target in its parent. Bottom passes bottom = true.
                 if (dstItem.InsertionPosition == InsertionPosition.Top || dstItem.InsertionPosition == InsertionPosition.Bottom || dst.IsFreeForm())
                 {
                     bool bottom = (dstItem.InsertionPosition == InsertionPosition.Bottom);

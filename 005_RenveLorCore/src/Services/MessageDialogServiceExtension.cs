@@ -140,7 +140,7 @@ namespace RenveLor.Core.Services
         /// <param name="transferKind">USB transfer kind.</param>
         public static void ShowUsbTransferError(this IMessageDialogService service, TransferStatus status, TransferKind transferKind)
         {
-            // Any transfer kind other than ToPC uses the second code in each pair.
+            // A cut file (FCM) uses the first code in each pair, a firmware the second.
             var isPC = transferKind == TransferKind.FCM;
 
             switch (status)

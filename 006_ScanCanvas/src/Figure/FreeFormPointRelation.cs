@@ -12,7 +12,11 @@ namespace ScanCanvas.Figure {
 			BezierStart,
 			BezierControl1,
 			BezierControl2,
-			BezierEnd, Normal = LineStart, ControlPointStart = BezierControl1, ControlPointEnd = BezierControl2, CurveEnd = BezierEnd
+			BezierEnd,
+			Normal = LineStart,
+			ControlPointStart = BezierControl1,
+			ControlPointEnd = BezierControl2,
+			CurveEnd = BezierEnd
 		}
 
 		public IFreeFormSegment Segment { get; }

@@ -15,7 +15,9 @@ namespace ScanCanvas.Group
 
         PathFitting,
 
-        ImageCrop, Vectorizing = ImageCrop,
+        ImageCrop,
+
+        Vectorizing = ImageCrop,
 
         Sticker
     }

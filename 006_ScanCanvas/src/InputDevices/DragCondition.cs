@@ -9,6 +9,14 @@ namespace ScanCanvas.InputDevices
 
         Duplicate,
 
-        GridSnap, Default, EditBarHand, Move, Resize
+        GridSnap,
+
+        Default,
+
+        EditBarHand,
+
+        Move,
+
+        Resize
     }
 }

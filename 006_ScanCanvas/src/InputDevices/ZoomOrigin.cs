@@ -7,6 +7,8 @@ namespace ScanCanvas.InputDevices
     {
         TopLeft = 0,
 
-        ScreenCenter = 1, Mouse = 2
+        ScreenCenter = 1,
+
+        Mouse = 2
     }
 }

@@ -12,7 +12,10 @@ namespace ScanCanvas.Rhinestone
         /// <summary>
         /// カーソルを選ぶツールの状態です。
         /// </summary>
-        public static class ToolMode { public const int Input = 0; }
+        public static class ToolMode
+        {
+            public const int Input = 0;
+        }
 
         /// <summary>
         /// 新規打ち込みのSS値を決定

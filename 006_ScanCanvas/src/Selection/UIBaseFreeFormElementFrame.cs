@@ -16,7 +16,7 @@ namespace ScanCanvas.Selection
     public abstract class UIBaseFreeFormElementFrame : IUIFreeFormElementFrame
     {
         private readonly UIFreeFormElementPointList mSelectedPoints = new UIFreeFormElementPointList();
-        private readonly Dictionary<IFreeFormSegment, IUIFreeFormSelectedLine> mSelectedLines = new Dictionary<IFreeFormSegment, IUIFreeFormSelectedLine>();
+        private readonly UIFreeFormSelectedLineList mSelectedLines = new UIFreeFormSelectedLineList();
         private bool mControlPointVisibility = true;
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace ScanCanvas.Selection
         /// <summary>
         /// 選択中の線分の表示の一覧を取得します。
         /// </summary>
-        public IEnumerable<IUIFreeFormSelectedLine> SelectedLines => mSelectedLines.Values;
+        public UIFreeFormSelectedLineList SelectedLines => mSelectedLines;
 
         /// <summary>
         /// 輪郭線を取得します。

@@ -129,7 +129,7 @@ namespace ScanCanvas.Canvas
 				{
 					Container.Children.Remove(line.Path);
 				}
-				foreach (UIFreeFormSelectedLine path in uiFrame.SelectedLines)
+				foreach (UIFreeFormSelectedLine path in uiFrame.SelectedLines.Items)
 				{
 					Container.Children.Remove(path.Path);
 				}
@@ -146,6 +146,7 @@ namespace ScanCanvas.Canvas
 			// paths from the canvas. Clearing them first would leave the paths on the canvas.
 			uiFrame.Points.Clear();
 			uiFrame.ControlLines.Clear();
+			uiFrame.SelectedLines.Clear();
 		}
 
 		public IResizeToolTip ResizeToolTip { get; private set; }

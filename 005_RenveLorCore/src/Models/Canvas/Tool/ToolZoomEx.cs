@@ -34,8 +34,7 @@ namespace RenveLor.Core.Models.Canvas.Tool
         double defaultZoomScale = 2;
 
         /// <summary>
-        /// Left button up zooms in, right button up or click zooms out, and any other input gives a
-        /// factor of 1, meaning no change.
+        /// A left click zooms in and a right click zooms out, within the zoom limits.
         /// </summary>
         protected override double ZoomDelta => base.ZoomDelta > 1 ? GetZoomInScale() : GetZoomOutScale();
 

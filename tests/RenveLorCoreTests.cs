@@ -206,6 +206,21 @@ namespace Tests
         }
 
         [Fact]
+        public void FloatedPanelHandsTheSelectionPastTheUnactivatedRhinestonePanel()
+        {
+            PropertyViewModelBase properties = null;
+            var vm = CoreServices.LoadedCanvas(c => properties = new PropertyViewModelBase(c));
+            CoreServices.Support.Answers["IsRhinestoneSupported"] = x => true;
+            var control = new ControlViewModel(CDI.Resolve<RenveLor.Core.Services.IDockFloatWindowService>(), vm, properties);
+            control.SelectedControlModeIndex = 1;
+
+            control.FloatCommand.Execute(null);
+
+            Assert.Equal(RenveLor.Core.DisplayObjects.ControlModeTypes.Layer, control.SelectedControlModeItem.Type);
+            CoreServices.Support.Answers.Clear();
+        }
+
+        [Fact]
         public void LanguageDialogOkStoresTheChosenLanguage()
         {
             CoreServices.Init();

@@ -40,11 +40,13 @@ namespace RenveLor.Wpf
             app.Initialize();
             Mvx.IoCProvider.RegisterSingleton<IMvxMainThreadAsyncDispatcher>(this);
             // The classes named "...Service" of this program and of TORMENEX serve their interfaces:
-            // one instance each from Mvx, a new one per Resolve from CDI.
+            // one instance each from Mvx, a new one per Resolve from CDI. The window services
+            // remember the window they showed, so Mvx too gives a new one per Resolve.
             var services = new[] { typeof(App).Assembly, typeof(TORMENEX.Utils.TreeHelper).Assembly }
                 .SelectMany(a => a.CreatableTypes().EndingWith("Service"))
                 .AsInterfaces()
                 .RegisterAsLazySingleton();
+            services.Where(s => s.ImplementationType.IsSubclassOf(typeof(Services.WindowServiceBase))).RegisterAsDynamic();
             CDI.RegisterTypes(services);
             CDI.RegisterInstance(Mvx.IoCProvider.Resolve<IMvxMessenger>());
             CDI.RegisterInstance<IMvxMainThreadAsyncDispatcher>(this);

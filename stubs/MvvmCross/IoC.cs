@@ -45,6 +45,11 @@ namespace MvvmCross.IoC
         void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom;
 
         /// <summary>
+        /// Registers a type of which every Resolve constructs a new instance.
+        /// </summary>
+        void RegisterType(Type tFrom, Type tTo);
+
+        /// <summary>
         /// Constructs the type through its longest public constructor whose parameters can all be
         /// resolved (or are optional).
         /// </summary>
@@ -117,6 +122,12 @@ namespace MvvmCross.IoC
         public void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom
         {
             Register(typeof(TFrom), () => IoCConstruct(typeof(TTo)));
+        }
+
+        /// <inheritdoc/>
+        public void RegisterType(Type tFrom, Type tTo)
+        {
+            Register(tFrom, () => IoCConstruct(tTo));
         }
 
         private void Register(Type type, Func<object> resolver)
@@ -225,6 +236,22 @@ namespace MvvmCross.IoC
                 foreach (var serviceType in pair.ServiceTypes)
                 {
                     Mvx.IoCProvider.RegisterSingleton(serviceType, () => lazy.Value);
+                }
+            }
+            return pairs;
+        }
+
+        /// <summary>
+        /// Registers each class under each of its interfaces in <see cref="Mvx.IoCProvider"/>, so
+        /// that every Resolve constructs a new instance, and returns the pairs.
+        /// </summary>
+        public static IEnumerable<ServiceTypeAndImplementationTypePair> RegisterAsDynamic(this IEnumerable<ServiceTypeAndImplementationTypePair> pairs)
+        {
+            foreach (var pair in pairs)
+            {
+                foreach (var serviceType in pair.ServiceTypes)
+                {
+                    Mvx.IoCProvider.RegisterType(serviceType, pair.ImplementationType);
                 }
             }
             return pairs;

@@ -61,8 +61,9 @@ namespace RenveLor.Wpf
                 return;
             }
             // The splash became MainWindow when it was shown; MainView closes it once loaded.
-            // The view model the application registered as its start (MainViewModel).
-            MainWindow = new MainWindow { Content = new MainView { DataContext = Activator.CreateInstance(app.AppStartViewModelType) } };
+            // MainWindow is the main window before the start view model (MainViewModel) sets its title.
+            MainWindow = new MainWindow();
+            MainWindow.Content = new MainView { DataContext = Activator.CreateInstance(app.AppStartViewModelType) };
             MainWindow.Show();
         }
 

@@ -399,6 +399,13 @@ namespace Tests
         }
 
         [Fact]
+        public void ProxyWarningsShowTheirOwnMessages()
+        {
+            Assert.Equal(RenveLor.Resources.Strings.Resources.MESSAGE_BODY_W0016, CanvasWorkspaceError.GetMessage(ErrorCode.W0016));
+            Assert.Equal(RenveLor.Resources.Strings.Resources.MESSAGE_BODY_W0017, CanvasWorkspaceError.GetMessage(ErrorCode.W0017));
+        }
+
+        [Fact]
         public void ExportCodesMapToAppErrorsAndRedundantWarningsToNone()
         {
             Assert.Equal(ErrorCode.E10001, CanvasWorkspaceError.GetError(FcmExportReturnValue.ErrorCode.ErrS01));

@@ -63,7 +63,7 @@ public partial class ProxyDialogView : Window
                     (string.IsNullOrEmpty(this.textBoxPort.Text)))
 
                 {
-                    CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.E90001, GoogleAnalyticsConsts.GACategory_PC_Proxy);
+                    CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.W0016, GoogleAnalyticsConsts.GACategory_PC_Proxy);
                     return;
                 }
             }
@@ -78,7 +78,7 @@ public partial class ProxyDialogView : Window
             // Allowed ports run from 0 to 65535; text such as "abc" or "70000" is rejected.
             if (port < 0 || port > 65535 || !isParsedPort)
             {
-                CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.E90001, GoogleAnalyticsConsts.GACategory_PC_Proxy);
+                CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.W0017, GoogleAnalyticsConsts.GACategory_PC_Proxy);
                 return;
             }
         }

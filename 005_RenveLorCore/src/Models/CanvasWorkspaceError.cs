@@ -446,6 +446,14 @@ namespace RenveLor.Core.Models
                     {
                         return Resources.MESSAGE_BODY_N93001;
                     }
+                case ErrorCode.W0016:
+                    {
+                        return Resources.MESSAGE_BODY_W0016;
+                    }
+                case ErrorCode.W0017:
+                    {
+                        return Resources.MESSAGE_BODY_W0017;
+                    }
                 // Unknown and any unlisted code return an empty string rather than null, so
                 // callers can join results without null checks.
                 case ErrorCode.Unknown:

@@ -143,6 +143,12 @@ namespace RenveLor.Core.Models
         E01145,
 
         /// <summary>
+        /// Proxy setting warnings: W0016 for an empty address or port, W0017 for a bad port.
+        /// </summary>
+        W0016,
+        W0017,
+
+        /// <summary>
         /// Last member, so its value equals the count of codes declared before it.
         /// </summary>
         Unknown

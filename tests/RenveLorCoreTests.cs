@@ -206,6 +206,21 @@ namespace Tests
         }
 
         [Fact]
+        public void FloatedPanelHandsTheSelectionPastTheUnactivatedRhinestonePanel()
+        {
+            PropertyViewModelBase properties = null;
+            var vm = CoreServices.LoadedCanvas(c => properties = new PropertyViewModelBase(c));
+            CoreServices.Support.Answers["IsRhinestoneSupported"] = x => true;
+            var control = new ControlViewModel(CDI.Resolve<RenveLor.Core.Services.IDockFloatWindowService>(), vm, properties);
+            control.SelectedControlModeIndex = 1;
+
+            control.FloatCommand.Execute(null);
+
+            Assert.Equal(RenveLor.Core.DisplayObjects.ControlModeTypes.Layer, control.SelectedControlModeItem.Type);
+            CoreServices.Support.Answers.Clear();
+        }
+
+        [Fact]
         public void LanguageDialogOkStoresTheChosenLanguage()
         {
             CoreServices.Init();
@@ -381,6 +396,13 @@ namespace Tests
             Assert.Equal(300f, scan.Dpi.HorizontalDpi);
             Assert.Equal(300f, scan.Dpi.VerticalDpi);
             Assert.Equal((3, 1, 4, 5), (scan.Width, scan.Height, scan.OffsetX, scan.OffsetY));
+        }
+
+        [Fact]
+        public void ProxyWarningsShowTheirOwnMessages()
+        {
+            Assert.Equal(RenveLor.Resources.Strings.Resources.MESSAGE_BODY_W0016, CanvasWorkspaceError.GetMessage(ErrorCode.W0016));
+            Assert.Equal(RenveLor.Resources.Strings.Resources.MESSAGE_BODY_W0017, CanvasWorkspaceError.GetMessage(ErrorCode.W0017));
         }
 
         [Fact]

@@ -191,6 +191,22 @@ namespace Tests
         }
 
         [Fact]
+        public void RefusedUsbTransferShowsTheMessageOfItsCode()
+        {
+            CoreServices.Init();
+            // The USB service refuses empty data, as the WPF UsbTransferService does.
+            CoreServices.Usb.Answers["TransferFcmFile"] = a => RenveLor.Core.Services.TransferStatus.InvalidInputData;
+            // The error dialog shows the message of its code, as the WPF MessageDialogService does.
+            string shown = null;
+            CoreServices.Messages.Answers["ShowError"] = a => shown = CanvasWorkspaceError.GetMessage((ErrorCode)a[0]);
+
+            new ExportFcmDialogViewModel(CDI.Resolve<RenveLor.Core.Services.IBaseDialogService>(), new byte[0]).TransferUsbCommand.Execute(null);
+
+            CoreServices.Messages.Answers.Clear();
+            Assert.Equal(RenveLor.Resources.Strings.Resources.MESSAGE_BODY_E01044, shown);
+        }
+
+        [Fact]
         public void LicensedFeaturesStayOffWhileTheirFlagsAreOff()
         {
             var (vm, a, b) = TwoSelected();

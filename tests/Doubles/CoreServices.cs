@@ -39,6 +39,7 @@ namespace Tests.Doubles
         public static ServiceDouble<IBaseDialogService> Dialogs;
         public static ServiceDouble<ISupportFunctionService> Support;
         public static ServiceDouble<IColorPickerService> ColorPicker;
+        public static ServiceDouble<IUsbTransferService> Usb;
 
         static ServiceDouble<T> Add<T>() where T : class
         {
@@ -74,7 +75,7 @@ namespace Tests.Doubles
                 area.Answers["GetModifierKeyCombination"] = a => new ScanCanvas.InputDevices.ModifierKeyCombination(false, true, false, false);
                 area.Answers["GetCanvasMatImageName"] = a => "mat";
                 Add<IMacTreeService>();
-                Add<IUsbTransferService>();
+                Usb = Add<IUsbTransferService>();
                 Support = Add<ISupportFunctionService>();
                 Add<IImagePathService>();
                 ColorPicker = Add<IColorPickerService>();

@@ -110,6 +110,54 @@ namespace RenveLor.Core.Models
                     {
                         return Resources.MESSAGE_BODY_E01012;
                     }
+                case ErrorCode.E01040:
+                    {
+                        return Resources.MESSAGE_BODY_E01040;
+                    }
+                case ErrorCode.E01041:
+                    {
+                        return Resources.MESSAGE_BODY_E01041;
+                    }
+                case ErrorCode.E01042:
+                    {
+                        return Resources.MESSAGE_BODY_E01042;
+                    }
+                case ErrorCode.E01043:
+                    {
+                        return Resources.MESSAGE_BODY_E01043;
+                    }
+                case ErrorCode.E01044:
+                    {
+                        return Resources.MESSAGE_BODY_E01044;
+                    }
+                case ErrorCode.E01045:
+                    {
+                        return Resources.MESSAGE_BODY_E01045;
+                    }
+                case ErrorCode.E01140:
+                    {
+                        return Resources.MESSAGE_BODY_E01140;
+                    }
+                case ErrorCode.E01141:
+                    {
+                        return Resources.MESSAGE_BODY_E01141;
+                    }
+                case ErrorCode.E01142:
+                    {
+                        return Resources.MESSAGE_BODY_E01142;
+                    }
+                case ErrorCode.E01143:
+                    {
+                        return Resources.MESSAGE_BODY_E01143;
+                    }
+                case ErrorCode.E01144:
+                    {
+                        return Resources.MESSAGE_BODY_E01144;
+                    }
+                case ErrorCode.E01145:
+                    {
+                        return Resources.MESSAGE_BODY_E01145;
+                    }
                 case ErrorCode.E02001:
                     {
                         return Resources.MESSAGE_BODY_E02001;

@@ -69,7 +69,9 @@ namespace Tests
             Mvx.IoCProvider.RegisterSingleton(dialogs);
             Mvx.IoCProvider.RegisterSingleton(Fake.Of<IMainWindowService>((name, args) => null));
             Mvx.IoCProvider.RegisterSingleton(Fake.Of<IFileService>((name, args) => null));
-            DeviceUUIDSettingManager.Instance.Setting.DeviceUUID = "device-1";
+            // The start reads its settings as on a machine set to English.
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            LanguageManager.InitLanguageSettingAsync().Wait();
             FcmDllImplementer.Instance = new ManagedFcmLibrary();
         }
 
@@ -149,9 +151,9 @@ namespace Tests
             var fcm = FcmData.SaveFCM(new SaveFcmData { FileHeader = new SaveFcmData.Types.FileHeaderSection { FormatIdentifier = "#FCM" } });
 
             // Nothing has been sent to the machine yet.
-            Assert.Equal(CanvasResult.E024_CACHEDATA_NOT_EXIST, Off(() => CanvasAccessUtil.DownloadFcmData(accessCode, "device-1")).Item2);
+            Assert.Equal(CanvasResult.E024_CACHEDATA_NOT_EXIST, Off(() => CanvasAccessUtil.DownloadFcmData(accessCode, DeviceUUIDSettingManager.Instance.Setting.DeviceUUID)).Item2);
             Off(() => FcmManager.Instance.TransferFile(fcm));
-            var (kind, result, data) = Off(() => CanvasAccessUtil.DownloadFcmData(accessCode, "device-1"));
+            var (kind, result, data) = Off(() => CanvasAccessUtil.DownloadFcmData(accessCode, DeviceUUIDSettingManager.Instance.Setting.DeviceUUID));
 
             Assert.Contains("ShowWindow TransferSuccessDialogViewModel", mShown);
             Assert.Equal((HttpErrorKind.HEK_SUCCESS, CanvasResult.SUCCESS), (kind, result));
@@ -176,7 +178,7 @@ namespace Tests
             StartServer("--scan", scanFile, "--scan-dpi", "200");
             var accessCode = SignIn();
 
-            var (kind, result, scan) = Off(() => CanvasAccessUtil.DownloadScanData(accessCode, "device-1"));
+            var (kind, result, scan) = Off(() => CanvasAccessUtil.DownloadScanData(accessCode, DeviceUUIDSettingManager.Instance.Setting.DeviceUUID));
 
             Assert.Equal((HttpErrorKind.HEK_SUCCESS, CanvasResult.SUCCESS), (kind, result));
             Assert.Equal(bmp.ToArray(), scan.ByteData);

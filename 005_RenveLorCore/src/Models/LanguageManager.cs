@@ -38,6 +38,13 @@ namespace RenveLor.Core.Models
                 await ApplicationSettingManager.Instance.SaveSettingAsync();
             }
 
+            // The first start makes the device id that the server requests carry, and keeps it.
+            if (DeviceUUIDSettingManager.Instance.Setting.DeviceUUID == "")
+            {
+                DeviceUUIDSettingManager.Instance.Setting.DeviceUUID = Guid.NewGuid().ToString();
+                await DeviceUUIDSettingManager.Instance.SaveSettingAsync();
+            }
+
             // The saved language drives both the resource strings and the app environment culture.
             var targetCulture = new System.Globalization.CultureInfo(ApplicationSettingManager.Instance.Setting.Language);
             Resources.Culture = targetCulture;

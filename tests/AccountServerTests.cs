@@ -30,6 +30,8 @@ namespace Tests
 
         public AccountServerTests()
         {
+            // The services the main view model needs; the doubles below replace the ones these tests watch.
+            Doubles.CoreServices.Init();
             var environment = Fake.Of<IApplicationEnvironmentService>((name, args) => name switch
             {
                 "GetSettingFilePath" or "GetApplicationSettingPath" => SettingFolder,
@@ -38,6 +40,7 @@ namespace Tests
                 "GetIdentifierForUpdateCheckURL" => "win",
                 "GetCliendId" => "client",
                 "GetCliendSecret" => "secret",
+                "LaunchInstaller" => Shown("LaunchInstaller " + File.ReadAllText((string)args[0]), (object)null),
                 _ => null
             });
             // Reversible like the platform's protection, and never the plain text.
@@ -54,7 +57,7 @@ namespace Tests
             var login = Fake.Of<ILoginService>((name, args) => name switch
             {
                 "ShowLogin" => (object)Shown(name, Task.FromResult(false)),
-                "ShowUpdateDialog" => Shown(name, Tuple.Create(false, true)),
+                "ShowUpdateDialog" => Shown(name, Tuple.Create(true, true)),
                 _ => null
             });
             var dialogs = Fake.Of<IBaseDialogService>((name, args) => Shown(name + " " + args?.FirstOrDefault()?.GetType().Name, (object)null));
@@ -63,7 +66,14 @@ namespace Tests
             CDI.RegisterInstance(indicator);
             CDI.RegisterInstance(webView);
             CDI.RegisterInstance(login);
-            CDI.RegisterInstance(Fake.Of<IMessageDialogService>((name, args) => Shown(name + " " + args?.FirstOrDefault(), (object)null)));
+            // The user answers yes to each question.
+            CDI.RegisterInstance(Fake.Of<IMessageDialogService>((name, args) =>
+            {
+                var message = args?.FirstOrDefault() as MessageData;
+                Shown(name + " " + (message?.Title ?? args?.FirstOrDefault()), 0);
+                if (message?.Type == MessageDialogType.Question) message.ButtonList[0].PressedAction();
+                return null;
+            }));
             CDI.RegisterInstance(Fake.Of<IGoogleAnalyticsService>((name, args) => null));
             Mvx.IoCProvider.RegisterSingleton(environment);
             Mvx.IoCProvider.RegisterSingleton(dialogs);
@@ -138,9 +148,11 @@ namespace Tests
             SignIn();
             ApplicationSettingManager.Instance.Setting.AlwaysCheckUpdate = true;
 
-            Assert.True(Run(CanvasAccessUtil.Authenticate));
+            // An accepted update downloads the installer and starts it instead of the program.
+            Assert.Equal(!offered, Run(CanvasAccessUtil.Authenticate));
 
             Assert.Equal(offered, mShown.Contains("ShowUpdateDialog"));
+            Assert.Equal(offered, mShown.Contains($"LaunchInstaller RenveLor {serverVersion} setup for win x64"));
         }
 
         [Fact]
@@ -183,6 +195,23 @@ namespace Tests
             Assert.Equal((HttpErrorKind.HEK_SUCCESS, CanvasResult.SUCCESS), (kind, result));
             Assert.Equal(bmp.ToArray(), scan.ByteData);
             Assert.Equal((2, 1, 200f), (scan.Width, scan.Height, scan.Dpi.HorizontalDpi));
+        }
+
+        [Fact]
+        public void FirmwareUpdateSendsTheServersFirmwareToTheMachine()
+        {
+            StartServer("--firmware-version", "110");
+            SignIn();
+            // The machine on USB reports firmware 1.00, as the DataTransfer stand-in does, and keeps what it is sent.
+            byte[] sent = null;
+            var usb = Doubles.CoreServices.Usb;
+            usb.Answers["GetFirmwareStatus"] = a => Tuple.Create(TransferStatus.Success, new FirmwareStatus("STANDIN", "1.00", "", ""));
+            usb.Answers["TransferFirmwareFile"] = a => { sent = File.ReadAllBytes((string)a[0]); return TransferStatus.Success; };
+
+            Off(() => { new MainViewModel().FirmwareUpdateCommand.Execute(null); return 0; });
+
+            Assert.Contains("Show " + RenveLor.Resources.Strings.Resources.LABEL_USB_TRANSFER_FIRM_SUCCESS_TITLE, mShown);
+            Assert.StartsWith("FW STANDIN 110", System.Text.Encoding.ASCII.GetString(sent));
         }
 
         [Fact]

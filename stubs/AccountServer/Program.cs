@@ -6,7 +6,9 @@
 // Options: --port N (5080), --app-version V (1.0.0, the newest app version reported),
 // --min-version V (0.0.0), --user NAME (user), --terms-id ID (1), --privacy-id ID (1),
 // --scan FILE (a PNG or BMP served as the machine's scan data), --scan-dpi N (300),
-// --news ID (one news item, active from a day before start for 30 days).
+// --news ID (one news item, active from a day before start for 30 days),
+// --firmware-version N (a firmware offered to every machine, numbered as the server reports it:
+// the machine's version without its dot, e.g. 110 for 1.10; none by default).
 using System.Buffers.Binary;
 using System.Security.Cryptography;
 using System.Text;
@@ -26,6 +28,7 @@ var privacyId = config["privacy-id"] ?? "1";
 var scan = config["scan"] is string scanPath ? File.ReadAllBytes(scanPath) : null;
 var scanDpi = int.Parse(config["scan-dpi"] ?? "300");
 var newsId = config["news"];
+var firmwareVersion = config["firmware-version"];
 var started = DateTime.UtcNow;
 
 // Everything below is guarded by this lock.
@@ -148,12 +151,19 @@ app.MapPost(User + "/transfer/download-scan-data", async (HttpRequest r) =>
     return Ok(new { ScanData = $"data:{type};base64,{Convert.ToBase64String(scan)}", Width = width, Height = height, Dpi = scanDpi, OffsetX = 0, OffsetY = 0 });
 });
 
-// The stand-in has no firmware, so no machine is offered an update.
+// Without --firmware-version no machine is offered an update; with it, every machine is offered
+// that version, made for its machine number.
 app.MapPost(User + "/update/check-firmware", async (HttpRequest r) =>
 {
     var f = await Form(r);
-    return string.IsNullOrEmpty(f["MachineNo"]) ? Fail("E012") : Ok(new { });
+    string machineNo = f["MachineNo"];
+    if (string.IsNullOrEmpty(machineNo)) return Fail("E012");
+    if (firmwareVersion == null) return Ok(new { });
+    var size = Firmware(machineNo, firmwareVersion).Length.ToString();
+    return Ok(new { Version = firmwareVersion, Href = $"{Root(r)}/download/firmware/{Uri.EscapeDataString(machineNo)}/firmware_{firmwareVersion}.bin", Size = size });
 });
+app.MapGet("/download/firmware/{machineNo}/firmware_{version}.bin", (string machineNo, string version) =>
+    version == firmwareVersion ? Results.File(Firmware(machineNo, version), "application/octet-stream") : Results.NotFound());
 
 // The newest app, one file per architecture.
 app.MapPost(User + "/update/check-cws", async (HttpRequest r) =>
@@ -163,6 +173,11 @@ app.MapPost(User + "/update/check-cws", async (HttpRequest r) =>
         $"<appfile version=\"{appVersion}\" minversion=\"{minVersion}\" architecture=\"{a}\" href=\"{Root(r)}/download/{os}/{a}/setup_{appVersion}.exe\" />"));
     return Results.Content($"<?xml version=\"1.0\" encoding=\"utf-8\"?><appfiles>{files}</appfiles>", "application/xml");
 });
+// The installers announced above: a file naming the version, system and architecture it installs.
+app.MapGet("/download/{os}/{arch}/setup_{version}.exe", (string os, string arch, string version) =>
+    version == appVersion && (arch == "x64" || arch == "x86")
+        ? Results.File(Encoding.UTF8.GetBytes($"RenveLor {version} setup for {os} {arch}"), "application/octet-stream")
+        : Results.NotFound());
 
 // The news site under /cwsinfo/: the list, each item's page and the release notes.
 app.MapGet("/cwsinfo/news/news.json", () => Results.Json(new
@@ -208,6 +223,14 @@ bool SignedIn(HttpRequest r)
 static async Task<IFormCollection> Form(HttpRequest r) => r.HasFormContentType ? await r.ReadFormAsync() : FormCollection.Empty;
 
 static string Root(HttpRequest r) => $"{r.Scheme}://{r.Host}";
+
+// A firmware image: a header naming the machine and version, then a body counted from both.
+static byte[] Firmware(string machineNo, string version)
+{
+    var header = Encoding.ASCII.GetBytes($"FW {machineNo} {version}\n");
+    var body = SHA256.HashData(header);
+    return header.Concat(body).ToArray();
+}
 
 static string NewCode() => Convert.ToHexString(RandomNumberGenerator.GetBytes(16));
 

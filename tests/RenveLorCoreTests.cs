@@ -162,15 +162,27 @@ namespace Tests
         }
 
         [Fact]
-        public void ImportedDxfKeepsItsMillimetreSize()
+        public void ImportedDxfTakesTheScaleOfItsSettingDialogAndCancelImportsNothing()
         {
             var vm = CoreServices.LoadedCanvas();
-            var dxf = "0\nSECTION\n2\nENTITIES\n0\nCIRCLE\n8\n0\n10\n50\n20\n50\n40\n20\n0\nENDSEC\n0\nEOF\n";
+            var dxf = "0\nSECTION\n2\nENTITIES\n0\nLINE\n8\n0\n10\n0\n20\n0\n11\n100\n21\n0\n0\nENDSEC\n0\nEOF\n";
+            CoreServices.Dialogs.Answers["ShowWindow"] = a =>
+            {
+                var dialog = (DxfSettingDialogViewModel)a[0];
+                dialog.SelectedUnit = dialog.UnitDisplayCollection.First(u => u.ModelValue == ScanCanvas.Geometry.UnitConverter.Unit.mm);
+                (dialog.Numer, dialog.Denom) = (1, 2);
+                Press(dialog.CommonButtonList);
+                return null;
+            };
 
             Assert.True(ImportManager.Instance.ImportFile(vm.CanvasManager, TempFile(".dxf", dxf)));
+            var line = Assert.Single(Items(vm.CanvasManager));
+            Assert.Equal(50, UnitManager.Instance.ConvertUnitFromSC(Bounds(line).Width), 1);
 
-            var circle = Assert.Single(Items(vm.CanvasManager));
-            Assert.Equal(40, UnitManager.Instance.ConvertUnitFromSC(Bounds(circle).Width), 1);
+            CoreServices.Dialogs.Answers["ShowWindow"] = a => { ((DxfSettingDialogViewModel)a[0]).CommonButtonList[1].BaseDialogButtonPressedAction(); return null; };
+            ImportManager.Instance.ImportFile(vm.CanvasManager, TempFile(".dxf", dxf));
+            Assert.Single(Items(vm.CanvasManager));
+            CoreServices.Dialogs.Answers.Clear();
         }
 
         [Fact]

@@ -299,7 +299,7 @@ public class FcmManager
             var isResize = false;
             var svgBuildResult = indicatorDialogService.ShowSynchronously(() =>
             {
-                var result = FreeFormBuilder.BuildFromDxf(manager, content, () => 1.0 / 1000);
+                var result = FreeFormBuilder.BuildFromDxf(manager, content, () => Mvx.IoCProvider.Resolve<IBaseDialogService>().ShowDxfSettingDialog() / 1000);
                 var shapes = result.FreeForms;
                 if (shapes == null || shapes.Count() == 0)
                 {

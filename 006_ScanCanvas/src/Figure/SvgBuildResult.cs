@@ -9,7 +9,7 @@ namespace ScanCanvas.Figure
     public class SvgBuildResult
     {
         /// <summary>
-        /// Outcome of an import. The first five carry the SVG reader's outcome.
+        /// Outcome of an import.
         /// </summary>
         public enum SvgBuildError
         {
@@ -59,9 +59,10 @@ namespace ScanCanvas.Figure
             switch (error)
             {
                 case SvgParseResult.SvgParseError.TagWarn: return SvgBuildError.TagWarn;
-                case SvgParseResult.SvgParseError.TagError: return SvgBuildError.TagError;
-                case SvgParseResult.SvgParseError.NoElement: return SvgBuildError.NoElement;
-                case SvgParseResult.SvgParseError.XmlError: return SvgBuildError.XmlError;
+                // A document the reader could not use has no shapes that can be imported.
+                case SvgParseResult.SvgParseError.TagError:
+                case SvgParseResult.SvgParseError.NoElement:
+                case SvgParseResult.SvgParseError.XmlError: return SvgBuildError.NoPathInSelection;
                 default: return SvgBuildError.Success;
             }
         }

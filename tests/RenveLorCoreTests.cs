@@ -205,6 +205,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ImportedSvgEllipseKeepsItsRadiiAndCentre()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            var svg = "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"200mm\" height=\"100mm\" viewBox=\"0 0 200 100\"><rect width=\"1\" height=\"1\"/><ellipse cx=\"140\" cy=\"30\" rx=\"15\" ry=\"5\"/></svg>";
+
+            Assert.True(ImportManager.Instance.ImportFile(vm.CanvasManager, TempFile(".svg", svg)));
+
+            // The import puts the top-left of what it brings (here the 1 mm square at 0,0) on the work area's.
+            var ellipse = Items(vm.CanvasManager).Select(Bounds).MaxBy(b => b.Width);
+            var area = vm.CanvasManager.CanvasManager.CanvasBack.WorkAreaFromCanvasOrigin;
+            Assert.Equal((3000, 1000), (Math.Round(ellipse.Width), Math.Round(ellipse.Height)));
+            Assert.Equal((14000, 3000), (Math.Round(ellipse.CenterX - area.X), Math.Round(ellipse.CenterY - area.Y)));
+        }
+
+        [Fact]
         public void ExportedFcmImportsBackAsTheSameShape()
         {
             var vm = CoreServices.LoadedCanvas();

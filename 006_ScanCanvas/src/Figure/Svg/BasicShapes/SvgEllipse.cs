@@ -80,7 +80,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       Matrix<double> m)
     {
       PathSegmentCollections segmentCollections = new PathSegmentCollections();
-      segmentCollections.Figures.Add(new PathSegmentCollection((IEnumerable<IFreeFormSegment>) FreeFormCircle.Create(cx, cy, rx, ry), true));
+      segmentCollections.Figures.Add(new PathSegmentCollection((IEnumerable<IFreeFormSegment>) FreeFormCircle.CreateEllipse(cx, cy, rx, ry), true));
       if (m != null)
         segmentCollections.TransformBy(m);
       return segmentCollections;

@@ -363,6 +363,21 @@ namespace Tests
         }
 
         [Fact]
+        public void RefusedProjectLeavesTheOpenDesignAndOpenStillWorks()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            ImportManager.Instance.ImportFile(vm.CanvasManager, TempFile(".svg", Square));
+            var project = TempFile(".cwprj");
+            FcmxManager.Instance.SaveFile(vm.CanvasManager, project);
+
+            Assert.Equal(FcmxManager.FileLoadError.FailedToLoadFile, FcmxManager.Instance.LoadFile(vm.CanvasManager, TempFile(".cwprj", "<note><to>Tove</to></note>")));
+
+            Assert.Single(Items(vm.CanvasManager));
+            Assert.Equal(FcmxManager.FileLoadError.None, FcmxManager.Instance.LoadFile(vm.CanvasManager, project));
+            Assert.Single(Items(vm.CanvasManager));
+        }
+
+        [Fact]
         public void ImportOverTheSizeLimitIsRefusedWithItsMessage()
         {
             var vm = CoreServices.LoadedCanvas();

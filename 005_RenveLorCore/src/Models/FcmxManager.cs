@@ -292,6 +292,7 @@ namespace RenveLor.Core.Models
                     }
                     catch
                     {
+                        manager.HistoryManager.Cancel();
                         hm.Cancel();
                         return FileLoadError.FailedToLoadFile;
                     }

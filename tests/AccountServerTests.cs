@@ -184,6 +184,24 @@ namespace Tests
         }
 
         [Fact]
+        public void ScanDataImportedFromTheMachineComesInAtItsSizeAtTheWorkAreaTopLeft()
+        {
+            var scanFile = Path.Combine(SettingFolder, "scan-import.bmp");
+            File.WriteAllBytes(scanFile, "BM"u8.ToArray().Concat(new byte[52]).ToArray());
+            StartServer("--scan", scanFile);
+            SignIn();
+            var canvas = Tests.Doubles.CoreServices.LoadedCanvas();
+            // The image service reads the scan as 300 x 150 pixels at 150 dpi.
+            Mvx.IoCProvider.RegisterSingleton(Fake.Of<IImageService>((name, args) => (new ScanCanvas.Structures.DoubleSize(300, 150), new Dpi(150, 150))));
+
+            Off(() => { FcmManager.Instance.DownloadAndLoadScanData(canvas.CanvasManager); return 0; });
+
+            var image = Assert.Single(canvas.CanvasManager.LayerManager.Selected.Items.Items).ObjFrame.Bounds;
+            var area = canvas.CanvasManager.CanvasManager.CanvasBack.WorkAreaFromCanvasOrigin;
+            Assert.Equal((5080, 2540, area.X, area.Y), (Math.Round(image.Width), Math.Round(image.Height), image.X, image.Y));
+        }
+
+        [Fact]
         public void SignOutEndsTheSessionOnTheServerAndForgetsTheAccount()
         {
             StartServer();

@@ -83,8 +83,15 @@ namespace Tests.Headless
 
         public void SetManager(IManager manager) => mManager = manager;
 
+        /// <summary>
+        /// A path figure, or for an image its 1 x 1 outline, which the image's caller stretches and moves.
+        /// </summary>
         public IFigure Build(FigureType figType, string base64Image = "")
         {
+            if (figType == FigureType.Image)
+            {
+                return new HeadlessFigure(mManager) { Figures = new PathSegmentCollections(new[] { PathSegmentCollection.FromRect(new Rect(0, 0, 1, 1)) }) };
+            }
             return figType == FigureType.Path ? new HeadlessFigure(mManager) : null;
         }
     }

@@ -137,7 +137,7 @@ public class FcmManager
         var height = UnitConverter.PixelToSC(size.H, dpi.VerticalDpi);
         // The image is placed at the work area's top-left.
         var point = manager.CanvasManager.CanvasBack.WorkAreaFromCanvasOrigin.TopLeft;
-        ManagerImplementer.AddImageElement(manager, byteData, point.X, point.Y, width, height, UnitConverter.Unit.MM);
+        ManagerImplementer.AddImageElement(manager, byteData, point.X, point.Y, width, height, UnitConverter.Unit.SC);
     }
 
     private void showDownloadAPIError(HttpErrorKind httpErrorKind, CanvasResult canvasErrorCode, DownloadAPIType type)

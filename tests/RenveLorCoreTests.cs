@@ -162,15 +162,61 @@ namespace Tests
         }
 
         [Fact]
-        public void ImportedDxfKeepsItsMillimetreSize()
+        public void ImportedDxfTakesTheScaleOfItsSettingDialogAndCancelImportsNothing()
         {
             var vm = CoreServices.LoadedCanvas();
-            var dxf = "0\nSECTION\n2\nENTITIES\n0\nCIRCLE\n8\n0\n10\n50\n20\n50\n40\n20\n0\nENDSEC\n0\nEOF\n";
+            var dxf = "0\nSECTION\n2\nENTITIES\n0\nLINE\n8\n0\n10\n0\n20\n0\n11\n100\n21\n0\n0\nENDSEC\n0\nEOF\n";
+            CoreServices.Dialogs.Answers["ShowWindow"] = a =>
+            {
+                var dialog = (DxfSettingDialogViewModel)a[0];
+                dialog.SelectedUnit = dialog.UnitDisplayCollection.First(u => u.ModelValue == ScanCanvas.Geometry.UnitConverter.Unit.mm);
+                (dialog.Numer, dialog.Denom) = (1, 2);
+                Press(dialog.CommonButtonList);
+                return null;
+            };
 
             Assert.True(ImportManager.Instance.ImportFile(vm.CanvasManager, TempFile(".dxf", dxf)));
+            var line = Assert.Single(Items(vm.CanvasManager));
+            Assert.Equal(50, UnitManager.Instance.ConvertUnitFromSC(Bounds(line).Width), 1);
 
-            var circle = Assert.Single(Items(vm.CanvasManager));
-            Assert.Equal(40, UnitManager.Instance.ConvertUnitFromSC(Bounds(circle).Width), 1);
+            CoreServices.Dialogs.Answers["ShowWindow"] = a => { ((DxfSettingDialogViewModel)a[0]).CommonButtonList[1].BaseDialogButtonPressedAction(); return null; };
+            ImportManager.Instance.ImportFile(vm.CanvasManager, TempFile(".dxf", dxf));
+            Assert.Single(Items(vm.CanvasManager));
+            CoreServices.Dialogs.Answers.Clear();
+        }
+
+        [Theory]
+        [InlineData(".svg", "<svg xmlns=\"http://www.w3.org/2000/svg\"></svg>", ErrorCode.E11006)]
+        [InlineData(".svg", "<svg xmlns=\"http://www.w3.org/2000/svg\"><path d=\"M10 10 H60", ErrorCode.E11006)]
+        [InlineData(".svg", "a shopping list", ErrorCode.E11006)]
+        [InlineData(".dxf", "0\nSECTION\n2\nENTITIES\n0\nENDSEC\n0\nEOF\n", ErrorCode.E11010)]
+        [InlineData(".dxf", "a shopping list", ErrorCode.E11010)]
+        public void ImportWithNothingToAddSaysWhy(string extension, string text, ErrorCode error)
+        {
+            var vm = CoreServices.LoadedCanvas();
+            var shown = new List<object>();
+            CoreServices.Messages.Answers["ShowError"] = a => { shown.Add(a[0]); return null; };
+
+            Assert.False(ImportManager.Instance.ImportFile(vm.CanvasManager, TempFile(extension, text)));
+
+            Assert.Empty(Items(vm.CanvasManager));
+            Assert.Equal(new object[] { error }, shown);
+            CoreServices.Messages.Answers.Clear();
+        }
+
+        [Fact]
+        public void ImportedSvgEllipseKeepsItsRadiiAndCentre()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            var svg = "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"200mm\" height=\"100mm\" viewBox=\"0 0 200 100\"><rect width=\"1\" height=\"1\"/><ellipse cx=\"140\" cy=\"30\" rx=\"15\" ry=\"5\"/></svg>";
+
+            Assert.True(ImportManager.Instance.ImportFile(vm.CanvasManager, TempFile(".svg", svg)));
+
+            // The import puts the top-left of what it brings (here the 1 mm square at 0,0) on the work area's.
+            var ellipse = Items(vm.CanvasManager).Select(Bounds).MaxBy(b => b.Width);
+            var area = vm.CanvasManager.CanvasManager.CanvasBack.WorkAreaFromCanvasOrigin;
+            Assert.Equal((3000, 1000), (Math.Round(ellipse.Width), Math.Round(ellipse.Height)));
+            Assert.Equal((14000, 3000), (Math.Round(ellipse.CenterX - area.X), Math.Round(ellipse.CenterY - area.Y)));
         }
 
         [Fact]
@@ -345,6 +391,21 @@ namespace Tests
 
             Assert.Equal(FcmxManager.FileLoadError.FailedToLoadFile, FcmxManager.Instance.LoadFile(vm.CanvasManager, TempFile(".cwprj")));
             Assert.NotEqual(FcmxManager.FileLoadError.None, FcmxManager.Instance.LoadFile(vm.CanvasManager, TempFile(".cwprj", "not a project")));
+        }
+
+        [Fact]
+        public void RefusedProjectLeavesTheOpenDesignAndOpenStillWorks()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            ImportManager.Instance.ImportFile(vm.CanvasManager, TempFile(".svg", Square));
+            var project = TempFile(".cwprj");
+            FcmxManager.Instance.SaveFile(vm.CanvasManager, project);
+
+            Assert.Equal(FcmxManager.FileLoadError.FailedToLoadFile, FcmxManager.Instance.LoadFile(vm.CanvasManager, TempFile(".cwprj", "<note><to>Tove</to></note>")));
+
+            Assert.Single(Items(vm.CanvasManager));
+            Assert.Equal(FcmxManager.FileLoadError.None, FcmxManager.Instance.LoadFile(vm.CanvasManager, project));
+            Assert.Single(Items(vm.CanvasManager));
         }
 
         [Fact]

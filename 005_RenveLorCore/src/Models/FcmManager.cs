@@ -137,7 +137,7 @@ public class FcmManager
         var height = UnitConverter.PixelToSC(size.H, dpi.VerticalDpi);
         // The image is placed at the work area's top-left.
         var point = manager.CanvasManager.CanvasBack.WorkAreaFromCanvasOrigin.TopLeft;
-        ManagerImplementer.AddImageElement(manager, byteData, point.X, point.Y, width, height, UnitConverter.Unit.MM);
+        ManagerImplementer.AddImageElement(manager, byteData, point.X, point.Y, width, height, UnitConverter.Unit.SC);
     }
 
     private void showDownloadAPIError(HttpErrorKind httpErrorKind, CanvasResult canvasErrorCode, DownloadAPIType type)
@@ -299,7 +299,7 @@ public class FcmManager
             var isResize = false;
             var svgBuildResult = indicatorDialogService.ShowSynchronously(() =>
             {
-                var result = FreeFormBuilder.BuildFromDxf(manager, content, () => 1.0 / 1000);
+                var result = FreeFormBuilder.BuildFromDxf(manager, content, () => Mvx.IoCProvider.Resolve<IBaseDialogService>().ShowDxfSettingDialog() / 1000);
                 var shapes = result.FreeForms;
                 if (shapes == null || shapes.Count() == 0)
                 {

@@ -67,6 +67,10 @@ namespace RenveLor.Wpf.Services
                     key = @"ControlPanel/ic_artboard"; break;
                 case ImageResourceTypes.ControlMode_Rhinestone:
                     key = @"ControlPanel/ic_rhinestone"; break;
+                case ImageResourceTypes.ArtboardPortrait:
+                    key = @"Artboard/ic_artboard_portrait"; break;
+                case ImageResourceTypes.ArtboardLanscape:
+                    key = @"Artboard/ic_artboard_landscape"; break;
                 case ImageResourceTypes.Rhinestone_None:
                     key = @"Rhinestone/btn_ic_rs_arrange_none"; break;
                 case ImageResourceTypes.Rhinestone_AlongLine:

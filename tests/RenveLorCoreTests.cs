@@ -143,6 +143,25 @@ namespace Tests
         }
 
         [Fact]
+        public void AttachAndUnattachTellTheirMenuItemsWhenTheLayerSelectionChanges()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            var tree = vm.LayerTreeViewModel;
+            var told = new List<string>();
+            tree.AttachCommand.CanExecuteChanged += (s, e) => told.Add("Attach");
+            tree.UnattachCommand.CanExecuteChanged += (s, e) => told.Add("Unattach");
+
+            var a = AddRect(vm.CanvasManager, 1000, 1000, 2000, 2000);
+            var b = AddRect(vm.CanvasManager, 4000, 1000, 2000, 2000);
+            vm.CanvasManager.SelectionManager.Select(a, b);
+            vm.LayerTreeCollection.UpdateSelectedItems();
+
+            Assert.Contains("Attach", told);
+            Assert.Contains("Unattach", told);
+            Assert.True(tree.AttachCommand.CanExecute());
+        }
+
+        [Fact]
         public void ZoomCommandsStayInTheCanvasLimitsAndTheUnitSettingConverts()
         {
             var vm = CoreServices.LoadedCanvas();

@@ -552,6 +552,8 @@ namespace RenveLor.Core.ViewModels
             this.HideSelectedLayerCommand.RaiseCanExecuteChanged();
             this.LockSelectedLayerCommand.RaiseCanExecuteChanged();
             this.UngroupCommand.RaiseCanExecuteChanged();
+            this.AttachCommand.RaiseCanExecuteChanged();
+            this.UnattachCommand.RaiseCanExecuteChanged();
             this.ArrangeBringToFrontCommand.RaiseCanExecuteChanged();
             this.ArrangeBringForwardCommand.RaiseCanExecuteChanged();
             this.ArrangeSendBackwardCommand.RaiseCanExecuteChanged();

@@ -214,5 +214,13 @@ namespace RenveLor.Wpf.Views
         {
             this.gaService.TrackEvent(GoogleAnalyticsConsts.GACategory_PC_Main, GoogleAnalyticsConsts.GAAction_Export, "", 1);
         }
+
+        /// <summary>
+        /// Any value other than the current OutlineStatus runs the action it names, so None does.
+        /// </summary>
+        private void ButtonOutline_Click(object sender, RoutedEventArgs e)
+        {
+            ((ToolBarViewModel)this.DataContext).OutlineStatus = ToolBarViewModel.functionShouldExecute.None;
+        }
     }
 }

@@ -7,6 +7,7 @@ using ScanCanvas.Fcmx;
 using ScanCanvas.Figure;
 using ScanCanvas.Structures;
 using Tests.Doubles;
+using Tests.Headless;
 using Xunit;
 
 namespace Tests
@@ -38,11 +39,48 @@ namespace Tests
         static IFreeForm AddRect(Manager manager, double x, double y, double w, double h)
         {
             var form = new FreeForm(manager, true, new PathSegmentCollections(new[] { PathSegmentCollection.FromRect(new Rect(x, y, w, h)) }));
-            manager.AddFreeForm(form, x + w / 2, y + h / 2, ScanCanvas.Geometry.UnitConverter.Unit.sc, null);
+            manager.CanvasManager.AddFreeForm(form, x + w / 2, y + h / 2, null, true);
             return form;
         }
 
         static Rect Bounds(IScanCanvasObject o) => o.ObjFrame.Bounds;
+
+        static SCMouseEventArgs At(DoublePoint p) => new SCMouseEventArgs(ScanCanvas.InputDevices.MouseButton.Left) { CanvasPosition = p, RootPosition = p };
+
+        /// <summary>A click on the shape, or on a shape of the group, as the canvas passes it on.</summary>
+        static void Click(CanvasViewModel vm, IScanCanvasObject o)
+        {
+            var form = o as IFreeForm ?? o.AsGroup().Items.Items.OfType<IFreeForm>().First();
+            ((HeadlessFigure)form.Figure).RaiseMouseLeftButtonDown(At(Bounds(form).CenterPoint));
+            ((HeadlessTopCanvas)vm.CanvasManager.CanvasManager.CanvasTop).EndDrag();
+        }
+
+        /// <summary>A selection box dragged over the empty canvas.</summary>
+        static void DragBox(CanvasViewModel vm, double left, double top, double right, double bottom)
+        {
+            var root = (HeadlessPanel)vm.CanvasManager.CanvasManager.CanvasRoot;
+            root.RaiseMouseLeftButtonDown(At(new DoublePoint(left, top)));
+            root.RaiseMouseMove(At(new DoublePoint(right, bottom)));
+            root.RaiseMouseLeftButtonUp(At(new DoublePoint(right, bottom)));
+        }
+
+        [Fact]
+        public void ClickDragBoxAndSelectAllOnTheCanvasReachThePanels()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            var a = AddRect(vm.CanvasManager, 1000, 1000, 1000, 1000);
+            var b = AddRect(vm.CanvasManager, 3000, 1000, 1000, 1000);
+            var edit = new EditViewModel(vm);
+
+            DragBox(vm, 500, 500, 2500, 2500);
+            Assert.Same(a, Assert.Single(vm.LayerTreeCollection.SelectedItems).ScanCanvasObject);
+            Click(vm, b);
+            Assert.Same(b, Assert.Single(vm.LayerTreeCollection.SelectedItems).ScanCanvasObject);
+            Assert.False(vm.LayerTreeViewModel.GroupCommand.Executable);
+            vm.LayerTreeViewModel.SelectAllCommand.Execute(null);
+            Assert.True(vm.LayerTreeViewModel.GroupCommand.Executable);
+            Assert.True(edit.PathfinderCommand.CanExecute(PathfinderKind.Weld));
+        }
 
         [Fact]
         public void EditPanelMovesResizesRotatesFlipsAlignsAndDistributes()
@@ -54,16 +92,14 @@ namespace Tests
             var c = AddRect(manager, 8000, 2000, 1000, 1000);
             var edit = new EditViewModel(vm);
 
-            manager.SelectionManager.Select(a, b, c);
-            vm.LayerTreeCollection.UpdateSelectedItems();
+            vm.LayerTreeViewModel.SelectAllCommand.Execute(null);
             var top = Bounds(a).Top;
             edit.AlignCommand.Execute(AlignmentPosition.Top);
             Assert.All(new[] { a, b, c }, o => Assert.Equal(top, Bounds(o).Top, 3));
             edit.DistributeCommand.Execute(AlignmentPosition.Horizontal);
             Assert.Equal(Bounds(b).Left - Bounds(a).Right, Bounds(c).Left - Bounds(b).Right, 3);
 
-            manager.SelectionManager.Select(a);
-            vm.LayerTreeCollection.UpdateSelectedItems();
+            Click(vm, a);
             edit.MoveX = edit.MoveX + 10;
             edit.StretchX = edit.StretchX * 2;
             Assert.Equal(2000, Bounds(a).Width, 1);
@@ -78,8 +114,7 @@ namespace Tests
             var vm = CoreServices.LoadedCanvas();
             var a = AddRect(vm.CanvasManager, 1000, 1000, 2000, 2000);
             var b = AddRect(vm.CanvasManager, 2000, 2000, 2000, 2000);
-            vm.CanvasManager.SelectionManager.Select(a, b);
-            vm.LayerTreeCollection.UpdateSelectedItems();
+            vm.LayerTreeViewModel.SelectAllCommand.Execute(null);
             return (vm, a, b);
         }
 
@@ -100,8 +135,7 @@ namespace Tests
         public void OffsetDialogOkAddsTheOffsetLineAndCloses()
         {
             var (vm, a, b) = TwoSelected();
-            vm.CanvasManager.SelectionManager.Select(a);
-            vm.LayerTreeCollection.UpdateSelectedItems();
+            Click(vm, a);
             var dialog = new OffsetDialogViewModel(vm, CDI.Resolve<RenveLor.Core.Services.IBaseDialogService>()) { Spacing = 5 };
             dialog.SelectedOffsetDirection = dialog.OffsetDirectionCollection.First(d => d.ModelValue == OffsetDirection.Outward);
             dialog.SelectedCornerType = dialog.CornerTypeCollection[0];
@@ -124,20 +158,17 @@ namespace Tests
             var group = Assert.Single(Items(vm.CanvasManager));
             Assert.IsAssignableFrom<IGroup>(group);
 
-            vm.LayerTreeCollection.UpdateSelectedItems();
             tree.CutCommand.Execute(null);
             Assert.Empty(Items(vm.CanvasManager));
             tree.PasteCommand.Execute(null);
             group = Assert.Single(Items(vm.CanvasManager));
 
-            vm.CanvasManager.SelectionManager.Select(group);
-            vm.LayerTreeCollection.UpdateSelectedItems();
+            Click(vm, group);
             tree.LockSelectedLayerCommand.Execute(null);
             Assert.True(group.Locked);
             tree.UnlockAllLayerCommand.Execute(null);
             Assert.False(group.Locked);
-            vm.CanvasManager.SelectionManager.Select(group);
-            vm.LayerTreeCollection.UpdateSelectedItems();
+            Click(vm, group);
             tree.HideSelectedLayerCommand.Execute(null);
             Assert.False(group.Visible);
         }
@@ -238,8 +269,7 @@ namespace Tests
             PropertyViewModelBase properties = null;
             var vm = CoreServices.LoadedCanvas(c => properties = new PropertyViewModelBase(c));
             var form = AddRect(vm.CanvasManager, 1000, 1000, 2000, 2000);
-            vm.CanvasManager.SelectionManager.Select(form);
-            vm.LayerTreeCollection.UpdateSelectedItems();
+            Click(vm, form);
             CoreServices.ColorPicker.Answers["ShowColorPicker"] = a => { a[0] = 0xFF00FF00u; return true; };
 
             properties.FillColorPickCommand.Execute(null);
@@ -258,10 +288,9 @@ namespace Tests
             var text = new FreeForm(vm.CanvasManager, true, new PathSegmentCollections(new[] { PathSegmentCollection.FromRect(new Rect(0, 0, 1, 1)) }));
             text.TextPath = new ScanCanvas.Text.TextPath("AB", "Sans", ScanCanvas.Text.WinFontStyles.Normal, ScanCanvas.Text.WinFontWeights.Normal, 1000, 0, ScanCanvas.Geometry.UnitConverter.Unit.sc) { Owner = text };
             text.UpdateTextObject(false);
-            vm.CanvasManager.AddFreeForm(text, 5000, 5000, ScanCanvas.Geometry.UnitConverter.Unit.sc, null);
+            vm.CanvasManager.CanvasManager.AddFreeForm(text, 5000, 5000, null, true);
             var width = Bounds(text).Width;
-            vm.CanvasManager.SelectionManager.Select(text);
-            vm.LayerTreeCollection.UpdateSelectedItems();
+            Click(vm, text);
 
             properties.TextObjectFunc.LetterSpacing = 2.4;
 

@@ -1,6 +1,7 @@
 // Test set-up for RenveLor.Core: both service containers filled once, with the platform-neutral
 // classes where 005 has them and ServiceDouble for the WPF services (windows, dialogs, pickers).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using FCM.Core;
@@ -12,6 +13,7 @@ using RenveLor.Core.ViewModels;
 using ScanCanvas;
 using ScanCanvas.Geometry;
 using ScanCanvas.Structures;
+using ScanCanvas.Text;
 using Tests.Headless;
 
 namespace Tests.Doubles
@@ -86,7 +88,13 @@ namespace Tests.Doubles
                 Add<IPDFService>();
                 Add<IURLService>();
                 Add<ILinePatternService>(new LinePatternService());
-                Add<IFontService>();
+                // One font with one typeface, the default for new text.
+                var font = new FontDisplayInfo { DisplayName = "Sans", FontFamilySourceName = "Sans", FontTypefaceInfoList = new List<FontTypefaceInfo> { new FontTypefaceInfo { DisplayName = "Regular" } } };
+                var fonts = Add<IFontService>();
+                fonts.Answers["GetFontDisplayInfoList"] = a => new List<FontDisplayInfo> { font };
+                fonts.Answers["GetDefaultFont"] = a => font;
+                fonts.Answers["GetDefaultFontTypeface"] = a => font.FontTypefaceInfoList[0];
+                fonts.Answers["CovertTypefaceToLibraryValue"] = a => new FontInfo("Sans", FontStyle.FromWin(WinFontStyles.Normal), FontWeight.FromWin(WinFontWeights.Normal), "");
                 Add<IPathDataService>();
                 var env = Add<IApplicationEnvironmentService>();
                 var settings = Path.Combine(Path.GetTempPath(), "renvelor-tests-" + Guid.NewGuid().ToString("N"));

@@ -107,6 +107,7 @@ namespace RenveLor.Core.ViewModels
             canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_ChangeProperty>(SCObjectChangePropertyMessageReceiver, 203);
             canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectsInSameGroupMessage_ChangeProperty>(SCObjectsChangePropertyMessageReceiver, 218);
             canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_ChangedByLibray>(SelectionChangeByLibraryMessageReceiver, 605);
+            canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_Changed>(SelectionChangeMessageReceiver, 600);
 
             canvasDrawMessageReceiver.AddReceiverWithValidation<ClipboardMessage_Changed>(ClipboardMessageReceiver, 9000);
             canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_CanLock>(SCObjectCanLockMessageReceiver, 204);
@@ -194,6 +195,19 @@ namespace RenveLor.Core.ViewModels
         void SelectionChangeByLibraryMessageReceiver(SelectionMessage_ChangedByLibray msg)
         {
             this.TreeViewRouteList.ViewAction?.Invoke();
+        }
+
+        /// <summary>
+        /// A selection made on the canvas is told to the rows whose selection changed, so the tree
+        /// rebuilds its selected list and the commands follow it.
+        /// </summary>
+        void SelectionChangeMessageReceiver(SelectionMessage_Changed msg)
+        {
+            var selected = TreeViewRouteList.GetSelectedItems();
+            foreach (var item in TreeSelectedItems.Except(selected).Union(selected.Except(TreeSelectedItems)).ToList())
+            {
+                item.RaisePropertyChanged(() => item.IsSelected);
+            }
         }
 
         void SCObjectAddMessageReceiver(ScanCanvas.Messages.SCObjectMessage_Add msg)

@@ -299,6 +299,24 @@ namespace Tests
         }
 
         [Fact]
+        public void TextTypedOnTheCanvasIsAddedAndADoubleClickOpensItAgain()
+        {
+            var main = CoreServices.LoadedMain();
+            var manager = main.CanvasViewModelInstance.CanvasManager;
+            var layer = (HeadlessTextCanvas)manager.CanvasManager.CanvasText;
+
+            main.ViewPreviewKeyDownHandler(null, new SCKeyEventArgs(SCKey.T, true, false, false, false, false));
+            layer.RaiseMouseLeftButtonUp(At(new DoublePoint(3000, 3000)));
+            layer.Type("AB C");
+            var text = Assert.Single(Items(manager)).AsFreeForm();
+            Assert.Equal("AB C", text.TextPath.Text);
+
+            ((HeadlessFigure)text.Figure).RaiseMouseDoubleClick(At(Bounds(text).CenterPoint));
+            layer.Type("ABC");
+            Assert.Equal("ABC", Assert.Single(Items(manager)).AsFreeForm().TextPath.Text);
+        }
+
+        [Fact]
         public void LoadedCanvasViewHasAManagerAndItsLayerTree()
         {
             var vm = CoreServices.LoadedCanvas();

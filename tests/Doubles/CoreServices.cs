@@ -102,6 +102,7 @@ namespace Tests.Doubles
                 env.Answers["IsLocaleMetric"] = a => true;
                 env.Answers["GetAppVersionForFCM"] = a => 100u;
                 env.Answers["GetPlatform"] = a => "Linux";
+                env.Answers["GetCommandLineArgs"] = a => new string[0];
                 var aes = Add<IAESService>();
                 aes.Answers["EncryptTextWithAES"] = a => Encoding.UTF8.GetBytes((string)a[0]);
                 aes.Answers["DecryptToTextWithAES"] = a => Encoding.UTF8.GetString((byte[])a[0]);
@@ -115,13 +116,14 @@ namespace Tests.Doubles
         /// A canvas view model whose view has loaded: the view's CreateManager, then ViewLoadedCommand.
         /// </summary>
         /// <param name="beforeLoad">panels built with the canvas view model before its view loads, as the main view model builds them</param>
-        public static CanvasViewModel LoadedCanvas(Action<CanvasViewModel> beforeLoad = null)
+        /// <param name="vm">the canvas view model to load, by default a new one</param>
+        public static CanvasViewModel LoadedCanvas(Action<CanvasViewModel> beforeLoad = null, CanvasViewModel vm = null)
         {
             Init();
             Global.InputDevices = HeadlessInputDevices.Instance;
             Global.NativeOperator = new HeadlessNativeOperator();
             Global.DDParameters = new HeadlessDeviceParameters();
-            var vm = new CanvasViewModel();
+            vm = vm ?? new CanvasViewModel();
             vm.CreateManager = () => vm.AddNewManager(new HeadlessCanvasCreator(), new HeadlessDependencyInjectionService(),
                 new UnitVec2(6, 12, UnitConverter.Unit.mm), DrawableViewModel.ManagerType.Canvas);
             beforeLoad?.Invoke(vm);
@@ -131,6 +133,18 @@ namespace Tests.Doubles
             vm.CanvasManager.CreateNew(string.Empty);
             vm.CanvasManager.HistoryManager.Clear();
             return vm;
+        }
+
+        /// <summary>
+        /// The main view model, which builds the canvas view model and its panels, with the canvas
+        /// view loaded.
+        /// </summary>
+        public static MainViewModel LoadedMain()
+        {
+            Init();
+            var main = new MainViewModel();
+            LoadedCanvas(null, main.CanvasViewModelInstance);
+            return main;
         }
     }
 }

@@ -246,14 +246,44 @@ namespace Tests.Headless
     }
 
     /// <summary>
-    /// Text input layer without a text box; glyphs come from the headless text geometry.
+    /// Text input layer whose text box only keeps what the tests type; glyphs come from the
+    /// headless text geometry. As on the platform, a release on the layer goes to the text
+    /// manager while the layer takes input, and Return ends the input as a lost focus.
     /// </summary>
     public class HeadlessTextCanvas : HeadlessPanel, ITextObjectCanvasContainer
     {
         private readonly HeadlessTextGeometryCreator mGeometry = new HeadlessTextGeometryCreator();
+        private bool mEditMode;
+
+        public HeadlessTextCanvas()
+        {
+            MouseLeftButtonUp += (sender, e) =>
+            {
+                if (IsCanvasEnable)
+                {
+                    HeadlessUIContext.Dispatch(() => Owner.Owner.TextObjectCanvasManager.CanvasMouseUp(sender, e));
+                }
+            };
+        }
 
         public ITextBoxProperty TextBoxProperty { get; } = new HeadlessTextBoxProperty();
-        public bool IsEditMode { get; set; }
+        public bool IsEditMode
+        {
+            get => mEditMode;
+            set
+            {
+                mEditMode = value;
+                if (value)
+                {
+                    IsCanvasEnable = true;
+                }
+                else if (Owner.Owner.TextObjectCanvasManager.IsWaitingState)
+                {
+                    HideTextBox();
+                    IsCanvasEnable = false;
+                }
+            }
+        }
         public bool IsCanvasEnable { get; set; }
         public bool TextBoxVisibility { get; private set; }
         public TextPath TextPath { get; private set; }
@@ -261,13 +291,27 @@ namespace Tests.Headless
         public double ScaleY => 1;
 
         public event SCRoutedEventHandler GotFocus { add { } remove { } }
-        public event SCRoutedEventHandler LostFocus { add { } remove { } }
+        public event SCRoutedEventHandler LostFocus;
 
-        public void CreateTextBox(double x, double y) => TextBoxVisibility = true;
+        public void CreateTextBox(double x, double y)
+        {
+            TextPath = new TextPath("", TextBoxProperty.FontName, TextBoxProperty.FontStyle?.WinFontStyle, TextBoxProperty.FontWeight?.WinFontWeight,
+                TextBoxProperty.FontSize, TextBoxProperty.LetterSpacing, TextBoxProperty.LetterSpacingUnit);
+            TextBoxVisibility = true;
+        }
         public void CreateTextBox(IFreeForm freeForm)
         {
-            TextPath = freeForm.TextPath;
+            TextPath = freeForm.TextPath.Clone(freeForm);
             TextBoxVisibility = true;
+        }
+
+        /// <summary>
+        /// Keys typed into the open text box, then Return.
+        /// </summary>
+        public void Type(string text)
+        {
+            TextPath.Text = text;
+            LostFocus?.Invoke(this, EventArgs.Empty);
         }
 
         public SVGText GetGeometryString() => GetGeometryStringAndFontName(TextPath);

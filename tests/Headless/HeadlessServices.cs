@@ -50,12 +50,45 @@ namespace Tests.Headless
     }
 
     /// <summary>
-    /// Runs posted work at once.
+    /// Runs posted work at once, except while an input event is handled through
+    /// <see cref="Dispatch"/>: then it runs when the event has returned, as on the platform's
+    /// dispatcher.
     /// </summary>
     public class HeadlessUIContext : IUIContext
     {
+        static readonly Queue<Action> sPosted = new Queue<Action>();
+        static int sDepth;
+
         public void Invoke(Action action) => action();
-        public void BeginInvoke(Action action) => action();
+        public void BeginInvoke(Action action)
+        {
+            if (sDepth > 0)
+            {
+                sPosted.Enqueue(action);
+                return;
+            }
+            action();
+        }
+
+        /// <summary>
+        /// Handles an input event, then runs the work posted meanwhile.
+        /// </summary>
+        public static void Dispatch(Action input)
+        {
+            sDepth++;
+            try
+            {
+                input();
+            }
+            finally
+            {
+                sDepth--;
+            }
+            while (sDepth == 0 && sPosted.Count > 0)
+            {
+                sPosted.Dequeue()();
+            }
+        }
     }
 
     public class HeadlessEvents : IEvents

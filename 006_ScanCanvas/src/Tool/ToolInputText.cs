@@ -35,11 +35,11 @@ namespace ScanCanvas.Tool
         }
 
         /// <summary>
-        /// Text being typed is committed when another tool is chosen.
+        /// Ends the mode of starting new text; text being typed stays open, as the select tool
+        /// that follows a new text box keeps editing it.
         /// </summary>
         public override void End()
         {
-            Manager.TextObjectCanvasManager.EndTextEdit();
             Manager.TextObjectCanvasManager.EndTextEditMode();
             base.End();
         }

@@ -96,8 +96,8 @@ namespace ScanCanvas.Tool
         }
 
         /// <summary>
-        /// A double click on a group opens it for editing; on a path it starts the edit of its
-        /// points.
+        /// A double click on a group opens it for editing; on a text it opens the text for
+        /// typing; on a path it starts the edit of its points.
         /// </summary>
         public void ObjectMouseDoubleClick(IScanCanvasObject obj, SCMouseEventArgs e)
         {
@@ -115,6 +115,10 @@ namespace ScanCanvas.Tool
                 {
                     Manager.SelectionManager.Select(inner);
                 }
+            }
+            else if (target is IFreeForm text && text.IsTextObject)
+            {
+                Manager.TextObjectCanvasManager.Edit(text);
             }
             else if (target is IFreeForm form && !form.IsImage && !form.IsTextObject)
             {

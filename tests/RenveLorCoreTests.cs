@@ -1,3 +1,4 @@
+using RenveLor.Core.DisplayObjects;
 using RenveLor.Core.Models;
 using RenveLor.Core.Models.Canvas;
 using RenveLor.Core.Utils;
@@ -171,6 +172,35 @@ namespace Tests
             Click(vm, group);
             tree.HideSelectedLayerCommand.Execute(null);
             Assert.False(group.Visible);
+        }
+
+        [Fact]
+        public void GroupAndAttachMakeRowsOfTheirKindThatHoldTheMembersAndAFifthLevelIsRefused()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            var tree = vm.LayerTreeViewModel;
+            for (int i = 0; i < 5; i++) AddRect(vm.CanvasManager, 1000 + 2000 * i, 1000, 1000, 1000);
+            ErrorCode? error = null;
+            CoreServices.Messages.Answers["ShowError"] = a => error = (ErrorCode)a[0];
+
+            DragBox(vm, 500, 500, 4500, 2500);
+            tree.AttachCommand.Execute(null);
+            Assert.Equal(LayerTypes.Attach, Assert.Single(vm.LayerTreeCollection.SelectedItems).LayerType);
+            tree.UnattachCommand.Execute(null);
+            Assert.Equal(5, vm.LayerTreeCollection.Count);
+            for (int i = 1; i < 4; i++)
+            {
+                DragBox(vm, 500, 500, 2500 + 2000 * i, 2500);
+                tree.GroupCommand.Execute(null);
+                Assert.Equal(LayerTypes.Group, Assert.Single(vm.LayerTreeCollection.SelectedItems).LayerType);
+                Assert.True(tree.UngroupCommand.Executable);
+            }
+            Assert.Equal(4, vm.LayerTreeCollection.GetAllItemList().Max(row => row.Hierarchy));
+            DragBox(vm, 500, 500, 10500, 2500);
+            tree.GroupCommand.Execute(null);
+
+            Assert.Equal(ErrorCode.E90003, error);
+            CoreServices.Messages.Answers.Clear();
         }
 
         [Fact]

@@ -380,7 +380,8 @@ namespace RenveLor.Core.ViewModels
 
         /// <summary>
         /// A remove is mirrored only when a row with the same Id exists, so remove messages for
-        /// objects that were never shown are ignored.
+        /// objects that were never shown are ignored, and only when the object is not already in
+        /// another container, whose row it keeps.
         /// </summary>
         private bool ShouldRemoveItem(ScanCanvas.Messages.SCObjectMessage_Remove removeMsg)
         {
@@ -392,7 +393,8 @@ namespace RenveLor.Core.ViewModels
                 return false;
             }
 
-            return true;
+            var container = Manager.FindContainer(removeMsg.Param.SCObject);
+            return container == null || container == removeMsg.Param.TargetContainer;
         } 
 
         private void UpdateLayerDisplayObject(LayerDisplayObject layerDisplayObject)
@@ -627,7 +629,7 @@ namespace RenveLor.Core.ViewModels
                         using (new ExpandedKeeper(this.TreeViewRouteList, false))
                         using (new HistoryProhibitManager(Manager.HistoryManager))
                         {
-                            Manager.GroupImpl.Grouping("", false);
+                            Manager.GroupImpl.Grouping("", true);
                         }
 
                     },

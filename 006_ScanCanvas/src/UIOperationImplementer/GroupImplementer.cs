@@ -35,7 +35,7 @@ namespace ScanCanvas.UIOperationImplementer {
             }
         }
 
-        public IGroup Grouping(string name = "", bool isAsset = true, GroupType groupType = GroupType.Asset) {
+        public IGroup Grouping(string name = "", bool isAsset = false, GroupType groupType = GroupType.Asset) {
             if (Manager.SelectionManager.Items.Count < 2) {
                 return null;
             }

@@ -223,6 +223,21 @@ namespace Tests
         }
 
         [Fact]
+        public void FitToSelectionAndToAllContentFitTheShapeToTheView()
+        {
+            var main = CoreServices.LoadedMain();
+            var toolbar = main.ToolBarViewModelInstance;
+            var canvas = main.CanvasViewModelInstance.CanvasManager.CanvasManager;
+            var square = AddRect(main.CanvasViewModelInstance.CanvasManager, 1000, 1000, ScanCanvas.Geometry.UnitConverter.MMToSC(40), ScanCanvas.Geometry.UnitConverter.MMToSC(40));
+
+            toolbar.FitToSelectionCommand.Execute(null);
+            Assert.Equal(800, Bounds(square).Height * canvas.Scale, 3);
+            toolbar.FitToScreenCommand.Execute(null);
+            toolbar.FitToAllContentCommand.Execute(null);
+            Assert.Equal(800, Bounds(square).Height * canvas.Scale, 3);
+        }
+
+        [Fact]
         public void ImportedDxfKeepsItsMillimetreSize()
         {
             var vm = CoreServices.LoadedCanvas();

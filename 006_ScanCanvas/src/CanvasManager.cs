@@ -429,7 +429,7 @@ namespace ScanCanvas
                 return;
             }
             Owner?.MessageCenter?.Send(new CanvasMessage_ZoomStart());
-            FitSize(new DoubleSize(bounds.Width, bounds.Height), mViewMargin.W, mViewMargin.H, UnitConverter.Unit.sc);
+            FitSize(new DoubleSize(bounds.Width, bounds.Height), 0, 0, UnitConverter.Unit.sc);
             var center = ConvertPointToSelect(new DoublePoint(bounds.Left + bounds.Width / 2, bounds.Top + bounds.Height / 2));
             ScrollView?.ScrollToCenter(center.X - (CanvasView.Width * mScale) / 2, center.Y - (CanvasView.Height * mScale) / 2);
             Owner?.MessageCenter?.Send(new CanvasMessage_ZoomEnd());

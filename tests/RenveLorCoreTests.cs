@@ -1,3 +1,4 @@
+using RenveLor.Core.DisplayObjects;
 using RenveLor.Core.Models;
 using RenveLor.Core.Models.Canvas;
 using RenveLor.Core.Utils;
@@ -7,6 +8,7 @@ using ScanCanvas.Fcmx;
 using ScanCanvas.Figure;
 using ScanCanvas.Structures;
 using Tests.Doubles;
+using Tests.Headless;
 using Xunit;
 
 namespace Tests
@@ -38,11 +40,48 @@ namespace Tests
         static IFreeForm AddRect(Manager manager, double x, double y, double w, double h)
         {
             var form = new FreeForm(manager, true, new PathSegmentCollections(new[] { PathSegmentCollection.FromRect(new Rect(x, y, w, h)) }));
-            manager.AddFreeForm(form, x + w / 2, y + h / 2, ScanCanvas.Geometry.UnitConverter.Unit.sc, null);
+            manager.CanvasManager.AddFreeForm(form, x + w / 2, y + h / 2, null, true);
             return form;
         }
 
         static Rect Bounds(IScanCanvasObject o) => o.ObjFrame.Bounds;
+
+        static SCMouseEventArgs At(DoublePoint p) => new SCMouseEventArgs(ScanCanvas.InputDevices.MouseButton.Left) { CanvasPosition = p, RootPosition = p };
+
+        /// <summary>A click on the shape, or on a shape of the group, as the canvas passes it on.</summary>
+        static void Click(CanvasViewModel vm, IScanCanvasObject o)
+        {
+            var form = o as IFreeForm ?? o.AsGroup().Items.Items.OfType<IFreeForm>().First();
+            ((HeadlessFigure)form.Figure).RaiseMouseLeftButtonDown(At(Bounds(form).CenterPoint));
+            ((HeadlessTopCanvas)vm.CanvasManager.CanvasManager.CanvasTop).EndDrag();
+        }
+
+        /// <summary>A selection box dragged over the empty canvas.</summary>
+        static void DragBox(CanvasViewModel vm, double left, double top, double right, double bottom)
+        {
+            var root = (HeadlessPanel)vm.CanvasManager.CanvasManager.CanvasRoot;
+            root.RaiseMouseLeftButtonDown(At(new DoublePoint(left, top)));
+            root.RaiseMouseMove(At(new DoublePoint(right, bottom)));
+            root.RaiseMouseLeftButtonUp(At(new DoublePoint(right, bottom)));
+        }
+
+        [Fact]
+        public void ClickDragBoxAndSelectAllOnTheCanvasReachThePanels()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            var a = AddRect(vm.CanvasManager, 1000, 1000, 1000, 1000);
+            var b = AddRect(vm.CanvasManager, 3000, 1000, 1000, 1000);
+            var edit = new EditViewModel(vm);
+
+            DragBox(vm, 500, 500, 2500, 2500);
+            Assert.Same(a, Assert.Single(vm.LayerTreeCollection.SelectedItems).ScanCanvasObject);
+            Click(vm, b);
+            Assert.Same(b, Assert.Single(vm.LayerTreeCollection.SelectedItems).ScanCanvasObject);
+            Assert.False(vm.LayerTreeViewModel.GroupCommand.Executable);
+            vm.LayerTreeViewModel.SelectAllCommand.Execute(null);
+            Assert.True(vm.LayerTreeViewModel.GroupCommand.Executable);
+            Assert.True(edit.PathfinderCommand.CanExecute(PathfinderKind.Weld));
+        }
 
         [Fact]
         public void EditPanelMovesResizesRotatesFlipsAlignsAndDistributes()
@@ -54,16 +93,14 @@ namespace Tests
             var c = AddRect(manager, 8000, 2000, 1000, 1000);
             var edit = new EditViewModel(vm);
 
-            manager.SelectionManager.Select(a, b, c);
-            vm.LayerTreeCollection.UpdateSelectedItems();
+            vm.LayerTreeViewModel.SelectAllCommand.Execute(null);
             var top = Bounds(a).Top;
             edit.AlignCommand.Execute(AlignmentPosition.Top);
             Assert.All(new[] { a, b, c }, o => Assert.Equal(top, Bounds(o).Top, 3));
             edit.DistributeCommand.Execute(AlignmentPosition.Horizontal);
             Assert.Equal(Bounds(b).Left - Bounds(a).Right, Bounds(c).Left - Bounds(b).Right, 3);
 
-            manager.SelectionManager.Select(a);
-            vm.LayerTreeCollection.UpdateSelectedItems();
+            Click(vm, a);
             edit.MoveX = edit.MoveX + 10;
             edit.StretchX = edit.StretchX * 2;
             Assert.Equal(2000, Bounds(a).Width, 1);
@@ -78,8 +115,7 @@ namespace Tests
             var vm = CoreServices.LoadedCanvas();
             var a = AddRect(vm.CanvasManager, 1000, 1000, 2000, 2000);
             var b = AddRect(vm.CanvasManager, 2000, 2000, 2000, 2000);
-            vm.CanvasManager.SelectionManager.Select(a, b);
-            vm.LayerTreeCollection.UpdateSelectedItems();
+            vm.LayerTreeViewModel.SelectAllCommand.Execute(null);
             return (vm, a, b);
         }
 
@@ -100,8 +136,7 @@ namespace Tests
         public void OffsetDialogOkAddsTheOffsetLineAndCloses()
         {
             var (vm, a, b) = TwoSelected();
-            vm.CanvasManager.SelectionManager.Select(a);
-            vm.LayerTreeCollection.UpdateSelectedItems();
+            Click(vm, a);
             var dialog = new OffsetDialogViewModel(vm, CDI.Resolve<RenveLor.Core.Services.IBaseDialogService>()) { Spacing = 5 };
             dialog.SelectedOffsetDirection = dialog.OffsetDirectionCollection.First(d => d.ModelValue == OffsetDirection.Outward);
             dialog.SelectedCornerType = dialog.CornerTypeCollection[0];
@@ -124,41 +159,51 @@ namespace Tests
             var group = Assert.Single(Items(vm.CanvasManager));
             Assert.IsAssignableFrom<IGroup>(group);
 
-            vm.LayerTreeCollection.UpdateSelectedItems();
             tree.CutCommand.Execute(null);
             Assert.Empty(Items(vm.CanvasManager));
             tree.PasteCommand.Execute(null);
             group = Assert.Single(Items(vm.CanvasManager));
 
-            vm.CanvasManager.SelectionManager.Select(group);
-            vm.LayerTreeCollection.UpdateSelectedItems();
+            Click(vm, group);
             tree.LockSelectedLayerCommand.Execute(null);
             Assert.True(group.Locked);
             tree.UnlockAllLayerCommand.Execute(null);
             Assert.False(group.Locked);
-            vm.CanvasManager.SelectionManager.Select(group);
-            vm.LayerTreeCollection.UpdateSelectedItems();
+            Click(vm, group);
             tree.HideSelectedLayerCommand.Execute(null);
             Assert.False(group.Visible);
         }
 
         [Fact]
-        public void AttachAndUnattachTellTheirMenuItemsWhenTheLayerSelectionChanges()
+        public void GroupAndAttachMakeRowsOfTheirKindThatHoldTheMembersAndAFifthLevelIsRefused()
         {
             var vm = CoreServices.LoadedCanvas();
             var tree = vm.LayerTreeViewModel;
-            var told = new List<string>();
-            tree.AttachCommand.CanExecuteChanged += (s, e) => told.Add("Attach");
-            tree.UnattachCommand.CanExecuteChanged += (s, e) => told.Add("Unattach");
+            for (int i = 0; i < 5; i++) AddRect(vm.CanvasManager, 1000 + 2000 * i, 1000, 1000, 1000);
+            ErrorCode? error = null;
+            CoreServices.Messages.Answers["ShowError"] = a => error = (ErrorCode)a[0];
+            var attachTold = false;
+            tree.AttachCommand.CanExecuteChanged += (s, e) => attachTold = true;
 
-            var a = AddRect(vm.CanvasManager, 1000, 1000, 2000, 2000);
-            var b = AddRect(vm.CanvasManager, 4000, 1000, 2000, 2000);
-            vm.CanvasManager.SelectionManager.Select(a, b);
-            vm.LayerTreeCollection.UpdateSelectedItems();
+            DragBox(vm, 500, 500, 4500, 2500);
+            Assert.True(attachTold && tree.AttachCommand.CanExecute());
+            tree.AttachCommand.Execute(null);
+            Assert.Equal(LayerTypes.Attach, Assert.Single(vm.LayerTreeCollection.SelectedItems).LayerType);
+            tree.UnattachCommand.Execute(null);
+            Assert.Equal(5, vm.LayerTreeCollection.Count);
+            for (int i = 1; i < 4; i++)
+            {
+                DragBox(vm, 500, 500, 2500 + 2000 * i, 2500);
+                tree.GroupCommand.Execute(null);
+                Assert.Equal(LayerTypes.Group, Assert.Single(vm.LayerTreeCollection.SelectedItems).LayerType);
+                Assert.True(tree.UngroupCommand.Executable);
+            }
+            Assert.Equal(4, vm.LayerTreeCollection.GetAllItemList().Max(row => row.Hierarchy));
+            DragBox(vm, 500, 500, 10500, 2500);
+            tree.GroupCommand.Execute(null);
 
-            Assert.Contains("Attach", told);
-            Assert.Contains("Unattach", told);
-            Assert.True(tree.AttachCommand.CanExecute());
+            Assert.Equal(ErrorCode.E90003, error);
+            CoreServices.Messages.Answers.Clear();
         }
 
         [Fact]
@@ -178,6 +223,21 @@ namespace Tests
             UnitManager.Instance.BaseUnit = ScanCanvas.Geometry.UnitConverter.Unit.inch;
             Assert.Equal(mm, UnitManager.Instance.ConvertUnitToSC(1.0), 6);
             UnitManager.Instance.BaseUnit = ScanCanvas.Geometry.UnitConverter.Unit.mm;
+        }
+
+        [Fact]
+        public void FitToSelectionAndToAllContentFitTheShapeToTheView()
+        {
+            var main = CoreServices.LoadedMain();
+            var toolbar = main.ToolBarViewModelInstance;
+            var canvas = main.CanvasViewModelInstance.CanvasManager.CanvasManager;
+            var square = AddRect(main.CanvasViewModelInstance.CanvasManager, 1000, 1000, ScanCanvas.Geometry.UnitConverter.MMToSC(40), ScanCanvas.Geometry.UnitConverter.MMToSC(40));
+
+            toolbar.FitToSelectionCommand.Execute(null);
+            Assert.Equal(800, Bounds(square).Height * canvas.Scale, 3);
+            toolbar.FitToScreenCommand.Execute(null);
+            toolbar.FitToAllContentCommand.Execute(null);
+            Assert.Equal(800, Bounds(square).Height * canvas.Scale, 3);
         }
 
         [Fact]
@@ -334,8 +394,7 @@ namespace Tests
             PropertyViewModelBase properties = null;
             var vm = CoreServices.LoadedCanvas(c => properties = new PropertyViewModelBase(c));
             var form = AddRect(vm.CanvasManager, 1000, 1000, 2000, 2000);
-            vm.CanvasManager.SelectionManager.Select(form);
-            vm.LayerTreeCollection.UpdateSelectedItems();
+            Click(vm, form);
             CoreServices.ColorPicker.Answers["ShowColorPicker"] = a => { a[0] = 0xFF00FF00u; return true; };
 
             properties.FillColorPickCommand.Execute(null);
@@ -354,15 +413,32 @@ namespace Tests
             var text = new FreeForm(vm.CanvasManager, true, new PathSegmentCollections(new[] { PathSegmentCollection.FromRect(new Rect(0, 0, 1, 1)) }));
             text.TextPath = new ScanCanvas.Text.TextPath("AB", "Sans", ScanCanvas.Text.WinFontStyles.Normal, ScanCanvas.Text.WinFontWeights.Normal, 1000, 0, ScanCanvas.Geometry.UnitConverter.Unit.sc) { Owner = text };
             text.UpdateTextObject(false);
-            vm.CanvasManager.AddFreeForm(text, 5000, 5000, ScanCanvas.Geometry.UnitConverter.Unit.sc, null);
+            vm.CanvasManager.CanvasManager.AddFreeForm(text, 5000, 5000, null, true);
             var width = Bounds(text).Width;
-            vm.CanvasManager.SelectionManager.Select(text);
-            vm.LayerTreeCollection.UpdateSelectedItems();
+            Click(vm, text);
 
             properties.TextObjectFunc.LetterSpacing = 2.4;
 
             Assert.Equal(2, properties.TextObjectFunc.LetterSpacing);
             Assert.True(Bounds(text).Width > width);
+        }
+
+        [Fact]
+        public void TextTypedOnTheCanvasIsAddedAndADoubleClickOpensItAgain()
+        {
+            var main = CoreServices.LoadedMain();
+            var manager = main.CanvasViewModelInstance.CanvasManager;
+            var layer = (HeadlessTextCanvas)manager.CanvasManager.CanvasText;
+
+            main.ViewPreviewKeyDownHandler(null, new SCKeyEventArgs(SCKey.T, true, false, false, false, false));
+            layer.RaiseMouseLeftButtonUp(At(new DoublePoint(3000, 3000)));
+            layer.Type("AB C");
+            var text = Assert.Single(Items(manager)).AsFreeForm();
+            Assert.Equal("AB C", text.TextPath.Text);
+
+            ((HeadlessFigure)text.Figure).RaiseMouseDoubleClick(At(Bounds(text).CenterPoint));
+            layer.Type("ABC");
+            Assert.Equal("ABC", Assert.Single(Items(manager)).AsFreeForm().TextPath.Text);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 // Test set-up for RenveLor.Core: both service containers filled once, with the platform-neutral
 // classes where 005 has them and ServiceDouble for the WPF services (windows, dialogs, pickers).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using FCM.Core;
@@ -12,6 +13,7 @@ using RenveLor.Core.ViewModels;
 using ScanCanvas;
 using ScanCanvas.Geometry;
 using ScanCanvas.Structures;
+using ScanCanvas.Text;
 using Tests.Headless;
 
 namespace Tests.Doubles
@@ -87,7 +89,13 @@ namespace Tests.Doubles
                 Add<IPDFService>();
                 Add<IURLService>();
                 Add<ILinePatternService>(new LinePatternService());
-                Add<IFontService>();
+                // One font with one typeface, the default for new text.
+                var font = new FontDisplayInfo { DisplayName = "Sans", FontFamilySourceName = "Sans", FontTypefaceInfoList = new List<FontTypefaceInfo> { new FontTypefaceInfo { DisplayName = "Regular" } } };
+                var fonts = Add<IFontService>();
+                fonts.Answers["GetFontDisplayInfoList"] = a => new List<FontDisplayInfo> { font };
+                fonts.Answers["GetDefaultFont"] = a => font;
+                fonts.Answers["GetDefaultFontTypeface"] = a => font.FontTypefaceInfoList[0];
+                fonts.Answers["CovertTypefaceToLibraryValue"] = a => new FontInfo("Sans", FontStyle.FromWin(WinFontStyles.Normal), FontWeight.FromWin(WinFontWeights.Normal), "");
                 Add<IPathDataService>();
                 var env = Add<IApplicationEnvironmentService>();
                 var settings = Path.Combine(Path.GetTempPath(), "renvelor-tests-" + Guid.NewGuid().ToString("N"));
@@ -95,6 +103,7 @@ namespace Tests.Doubles
                 env.Answers["IsLocaleMetric"] = a => true;
                 env.Answers["GetAppVersionForFCM"] = a => 100u;
                 env.Answers["GetPlatform"] = a => "Linux";
+                env.Answers["GetCommandLineArgs"] = a => new string[0];
                 var aes = Add<IAESService>();
                 aes.Answers["EncryptTextWithAES"] = a => Encoding.UTF8.GetBytes((string)a[0]);
                 aes.Answers["DecryptToTextWithAES"] = a => Encoding.UTF8.GetString((byte[])a[0]);
@@ -108,13 +117,14 @@ namespace Tests.Doubles
         /// A canvas view model whose view has loaded: the view's CreateManager, then ViewLoadedCommand.
         /// </summary>
         /// <param name="beforeLoad">panels built with the canvas view model before its view loads, as the main view model builds them</param>
-        public static CanvasViewModel LoadedCanvas(Action<CanvasViewModel> beforeLoad = null)
+        /// <param name="vm">the canvas view model to load, by default a new one</param>
+        public static CanvasViewModel LoadedCanvas(Action<CanvasViewModel> beforeLoad = null, CanvasViewModel vm = null)
         {
             Init();
             Global.InputDevices = HeadlessInputDevices.Instance;
             Global.NativeOperator = new HeadlessNativeOperator();
             Global.DDParameters = new HeadlessDeviceParameters();
-            var vm = new CanvasViewModel();
+            vm = vm ?? new CanvasViewModel();
             vm.CreateManager = () => vm.AddNewManager(new HeadlessCanvasCreator(), new HeadlessDependencyInjectionService(),
                 new UnitVec2(6, 12, UnitConverter.Unit.mm), DrawableViewModel.ManagerType.Canvas);
             beforeLoad?.Invoke(vm);
@@ -124,6 +134,18 @@ namespace Tests.Doubles
             vm.CanvasManager.CreateNew(string.Empty);
             vm.CanvasManager.HistoryManager.Clear();
             return vm;
+        }
+
+        /// <summary>
+        /// The main view model, which builds the canvas view model and its panels, with the canvas
+        /// view loaded.
+        /// </summary>
+        public static MainViewModel LoadedMain()
+        {
+            Init();
+            var main = new MainViewModel();
+            LoadedCanvas(null, main.CanvasViewModelInstance);
+            return main;
         }
     }
 }

@@ -48,7 +48,7 @@ namespace ScanCanvas.UIOperationImplementer
                     manager.SelectionImpl.Select(weedBox);
                     manager.SelectionImpl.Select(item.Key);
                     // Weed box and its sources are then grouped together so they move as one unit.
-                    manager.GroupImpl.Grouping("", true);
+                    manager.GroupImpl.Grouping("");
                     manager.ClearSelection();
                 }
             }

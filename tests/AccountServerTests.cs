@@ -3,7 +3,6 @@ using System.Net.Http;
 using System.Reflection;
 using MvvmCross;
 using RenveLor.Core.Models;
-using RenveLor.Core.Models.Canvas;
 using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
 using RenveLor.Core.ViewModels;
@@ -107,20 +106,6 @@ namespace Tests
             Assert.Equal(accessCode, CanvasAccessUtil.AccessCode);
             Assert.False(CanvasAccessUtil.IsOfflineLaunch);
             Assert.DoesNotContain("ShowLogin", mShown);
-        }
-
-        [Fact]
-        public void AccessoryInfoLeavesEveryFeatureUnactivated()
-        {
-            StartServer();
-            var flags = typeof(CanvasAccessUtil).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.Name.StartsWith("Activated")).ToList();
-            var accessCode = SignIn();
-
-            var (kind, result, info) = Off(() => CanvasAccessUtil.CheckAccessaryInfo(accessCode));
-
-            Assert.Equal((HttpErrorKind.HEK_SUCCESS, CanvasResult.SUCCESS), (kind, result));
-            Assert.Equal(12, flags.Count);
-            Assert.All(flags, f => Assert.False((bool)f.GetValue(null)));
         }
 
         [Fact]

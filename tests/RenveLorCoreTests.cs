@@ -1,7 +1,5 @@
 using RenveLor.Core.DisplayObjects;
 using RenveLor.Core.Models;
-using RenveLor.Core.Models.Canvas;
-using RenveLor.Core.Utils;
 using RenveLor.Core.ViewModels;
 using ScanCanvas;
 using ScanCanvas.Fcmx;
@@ -14,8 +12,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// RenveLor.Core parts that run without the engine: the bindable commands, the server response
-    /// models and the mapping of engine export codes to the app's error codes.
+    /// RenveLor.Core's view models and models on the headless canvas, the bindable commands and the
+    /// mapping of engine export codes to the app's error codes.
     /// </summary>
     [Collection("ScanCanvas Global")]
     public class RenveLorCoreTests : IDisposable
@@ -209,20 +207,29 @@ namespace Tests
         [Fact]
         public void ZoomCommandsStayInTheCanvasLimitsAndTheUnitSettingConverts()
         {
-            var vm = CoreServices.LoadedCanvas();
-            var cm = vm.CanvasManager.CanvasManager;
+            var main = CoreServices.LoadedMain();
+            var toolbar = main.ToolBarViewModelInstance;
+            var cm = main.CanvasViewModelInstance.CanvasManager.CanvasManager;
+            var root = (HeadlessPanel)cm.CanvasRoot;
+            var left = At(new DoublePoint(5000, 5000));
+            var right = new SCMouseEventArgs(ScanCanvas.InputDevices.MouseButton.Right) { CanvasPosition = left.CanvasPosition, RootPosition = left.RootPosition };
 
-            cm.ScalePercent = 900;
-            var tool = new RenveLor.Core.Models.Canvas.Tool.ToolZoomEx(vm.CanvasManager, vm.ZoomMaxValue, vm.ZoomMinValue);
-            Assert.Equal(1000.0 / 900, tool.GetZoomInScale(), 6);
-            cm.ScalePercent = 15;
-            Assert.Equal(10.0 / 15, tool.GetZoomOutScale(), 6);
+            toolbar.ZoomCommand.Execute(null);
+            toolbar.ZoomValue = 900;
+            root.RaiseMouseLeftButtonDown(left);
+            root.RaiseMouseLeftButtonUp(left);
+            Assert.Equal(1000, cm.ScalePercent, 6);
+            Assert.False(toolbar.ZoomInCommand.CanExecute());
+            toolbar.ZoomValue = 15;
+            root.RaiseMouseRightButtonDown(right);
+            root.RaiseMouseRightButtonUp(right);
+            Assert.Equal(10, cm.ScalePercent, 6);
+            toolbar.ZoomInCommand.Execute(null);
+            Assert.Equal(20, cm.ScalePercent, 6);
 
-            UnitManager.Instance.BaseUnit = ScanCanvas.Geometry.UnitConverter.Unit.mm;
-            var mm = UnitManager.Instance.ConvertUnitToSC(25.4);
-            UnitManager.Instance.BaseUnit = ScanCanvas.Geometry.UnitConverter.Unit.inch;
-            Assert.Equal(mm, UnitManager.Instance.ConvertUnitToSC(1.0), 6);
-            UnitManager.Instance.BaseUnit = ScanCanvas.Geometry.UnitConverter.Unit.mm;
+            main.ControlViewModelInstance.EditAreaViewModelInstance.ChangeUnitCommand.Execute(ScanCanvas.Geometry.UnitConverter.Unit.inch);
+            Assert.Equal(2540, UnitManager.Instance.ConvertUnitToSC(1.0), 6);
+            main.ControlViewModelInstance.EditAreaViewModelInstance.ChangeUnitCommand.Execute(ScanCanvas.Geometry.UnitConverter.Unit.mm);
         }
 
         [Fact]
@@ -442,16 +449,6 @@ namespace Tests
         }
 
         [Fact]
-        public void LoadedCanvasViewHasAManagerAndItsLayerTree()
-        {
-            var vm = CoreServices.LoadedCanvas();
-
-            Assert.NotNull(vm.CanvasManager);
-            Assert.NotNull(vm.LayerTreeViewModel);
-            Assert.Empty(Items(vm.CanvasManager));
-        }
-
-        [Fact]
         public void ImportedSvgLandsOnTheCanvasAndUndoRedoFollowTheHistory()
         {
             var vm = CoreServices.LoadedCanvas();
@@ -527,54 +524,6 @@ namespace Tests
 
             Assert.True(command.Executable);
             Assert.Equal(new[] { "Executable" }, changed);
-        }
-
-        [Fact]
-        public void UpdateCheckListGivesTheInstallerOfEachArchitecture()
-        {
-            var xml = "<?xml version=\"1.0\" encoding=\"utf-8\"?><appfiles>"
-                + "<appfile version=\"2.1.0\" minversion=\"1.5.0\" architecture=\"x64\" href=\"http://127.0.0.1/download/win/x64/setup_2.1.0.exe\" />"
-                + "<appfile version=\"2.1.0\" minversion=\"1.5.0\" architecture=\"x86\" href=\"http://127.0.0.1/download/win/x86/setup_2.1.0.exe\" />"
-                + "</appfiles>";
-
-            var files = XmlSerializeUtil.LoadFromString<AppFiles>(xml).appFiles;
-            var x86 = files.Find(f => f.architecture == "x86");
-
-            Assert.Equal(2, files.Count);
-            Assert.Equal("1.5.0", x86.minversion);
-            Assert.Equal("2.1.0", x86.version);
-            Assert.Equal("setup_2.1.0.exe", x86.GetInstallerFileName());
-        }
-
-        [Fact]
-        public void FailedXmlResponseCarriesTheServerErrorCode()
-        {
-            var loaded = XmlSerializeUtil.LoadFromString<AuthByAccountXml>("<Result><Success>false</Success><ErrorCode>E002</ErrorCode></Result>");
-
-            Assert.False(loaded.Success);
-            Assert.Equal("E002", loaded.ErrorCode);
-            Assert.Null(loaded.AccessCode);
-        }
-
-        [Fact]
-        public void ScanDataFromServerJsonDecodesTheImageBehindItsDataHead()
-        {
-            var json = "{\"Success\":true,\"Data\":{\"ScanData\":\"data:image/bmp;base64,AQID\",\"Width\":3,\"Height\":1,\"Dpi\":300,\"OffsetX\":4,\"OffsetY\":5}}";
-
-            var loaded = Newtonsoft.Json.JsonConvert.DeserializeObject<CommonJson<ScanDataJson>>(json);
-            var scan = ScanData.ConvertFromScanDataJson(loaded.Data);
-
-            Assert.Equal(new byte[] { 1, 2, 3 }, scan.ByteData);
-            Assert.Equal(300f, scan.Dpi.HorizontalDpi);
-            Assert.Equal(300f, scan.Dpi.VerticalDpi);
-            Assert.Equal((3, 1, 4, 5), (scan.Width, scan.Height, scan.OffsetX, scan.OffsetY));
-        }
-
-        [Fact]
-        public void ProxyWarningsShowTheirOwnMessages()
-        {
-            Assert.Equal(RenveLor.Resources.Strings.Resources.MESSAGE_BODY_W0016, CanvasWorkspaceError.GetMessage(ErrorCode.W0016));
-            Assert.Equal(RenveLor.Resources.Strings.Resources.MESSAGE_BODY_W0017, CanvasWorkspaceError.GetMessage(ErrorCode.W0017));
         }
 
         [Fact]

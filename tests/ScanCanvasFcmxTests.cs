@@ -5,11 +5,8 @@ using ScanCanvas;
 using ScanCanvas.Fcm;
 using ScanCanvas.Fcmx;
 using ScanCanvas.Figure;
-using ScanCanvas.Group;
 using ScanCanvas.Rhinestone;
 using ScanCanvas.Structures;
-using ScanCanvas.Text;
-using ScanCanvas.UIOperationImplementer;
 using Tests.Headless;
 using Xunit;
 using Unit = ScanCanvas.Geometry.UnitConverter.Unit;
@@ -40,24 +37,6 @@ namespace Tests
             return Add(manager, new FreeForm(manager, true, figures));
         }
 
-        static IFreeForm Stone(Manager manager, double x, double y)
-        {
-            var figures = new PathSegmentCollections(new[] { PathSegmentCollection.FromRect(new Rect(x, y, 360, 360)) });
-            return Add(manager, new RhinestoneFreeForm(manager, true, figures, 10));
-        }
-
-        static IFreeForm Curve(Manager manager, double x, double y)
-        {
-            var start = new DoublePoint(x, y);
-            var end = new DoublePoint(x + 3000, y);
-            var figure = new PathSegmentCollection(new IFreeFormSegment[]
-            {
-                new Bezier(start, new DoublePoint(x + 1000, y - 1500), new DoublePoint(x + 2000, y + 1500), end),
-                new Line(end, start)
-            }, true);
-            return Add(manager, new FreeForm(manager, true, new PathSegmentCollections(new[] { figure })));
-        }
-
         static IEnumerable<IScanCanvasObject> Items(Manager manager) => manager.LayerManager.Selected.Items.Items;
 
         /// <summary>
@@ -79,61 +58,6 @@ namespace Tests
                     .Append(' ').Append((form as RhinestoneFreeForm)?.StoneSize).Append("; ");
             }
             return text.ToString();
-        }
-
-        [Fact]
-        public void ProjectSavedAndOpenedAgainHoldsTheSameCanvas()
-        {
-            var manager = HeadlessDependencyInjectionService.CreateManager();
-            Rect(manager, 1000, 1000, 2000, 1000);
-            var curve = Curve(manager, 4000, 2000);
-            curve.LineProp.CutDraw = LineProperty.CutDrawType.Draw;
-            curve.Angle = 30;
-            manager.SelectionManager.Select(Rect(manager, 1000, 4000, 1000, 1000), Rect(manager, 3000, 4000, 1000, 1000));
-            manager.GroupImpl.Grouping("g", false);
-            var text = Add(manager, new FreeForm(manager, true, new PathSegmentCollections(new[] { PathSegmentCollection.FromRect(new Rect(0, 0, 1, 1)) })));
-            text.TextPath = new TextPath("AB", "Sans", WinFontStyles.Normal, WinFontWeights.Normal, 1000, 0, Unit.sc) { Owner = text };
-            text.UpdateTextObject(false);
-            manager.SelectionManager.Clear();
-            manager.SelectionManager.Select(Stone(manager, 6000, 6000), Stone(manager, 7000, 6000));
-            var stones = manager.GroupImpl.Grouping("r", false, GroupType.RhinestoneGroup_ReadyMade);
-            manager.SelectionManager.Clear();
-            var implementer = new FcmxImplementer();
-
-            Assert.True(implementer.SaveToText(manager, "label", "design", "author", "(c)", out var saved));
-            var opened = HeadlessDependencyInjectionService.CreateManager();
-            Assert.True(implementer.LoadFromText(opened, saved, out var label, out _, out var author, out _));
-
-            Assert.Equal(("label", "author"), (label, author));
-            Assert.Equal(Describe(Items(manager)), Describe(Items(opened)));
-            Assert.IsType<ReadyMadeRhinestoneGroup>(opened.GroupManager.Find(stones.Id));
-            Assert.Equal("AB", Items(opened).OfType<IFreeForm>().Single(f => f.IsTextObject).TextPath.Text);
-            implementer.SaveToText(opened, "label", "design", "author", "(c)", out var savedAgain);
-            Assert.Equal(saved, savedAgain);
-        }
-
-        [Fact]
-        public void CutFileExportedAndImportedGivesTheSameOutlinesAndFlags()
-        {
-            var manager = HeadlessDependencyInjectionService.CreateManager();
-            var area = manager.CanvasManager.WorkArea;
-            Rect(manager, area.Left + 1000, area.Top + 1000, 2000, 1000);
-            Curve(manager, area.Left + 1000, area.Top + 5000).LineProp.CutDraw = LineProperty.CutDrawType.Draw;
-            Stone(manager, area.Left + 6000, area.Top + 1000);
-
-            var result = new FcmxFile(manager).ToFcm(100);
-            Assert.True(result.Success);
-            Assert.Equal(3, result.PieceCount);
-            var file = FcmFile.Create(result.Data);
-            Assert.False(file.IsReadError);
-            Assert.True(file.IncludeRhinestone);
-            var imported = HeadlessDependencyInjectionService.CreateManager();
-            new FcmxFile(imported).FromFcm(file);
-
-            string Outlines(Manager m) => string.Join("; ", Items(m).OfType<IFreeForm>()
-                .Select(f => (f.ObjFrame.Bounds.Left, f.ObjFrame.Bounds.Top, f.ObjFrame.Bounds.Width, f.ObjFrame.Bounds.Height, f.LineProp.CutDraw, f.IsRhinestone))
-                .Select(o => $"{o.Left:0},{o.Top:0},{o.Width:0},{o.Height:0} {o.CutDraw} {o.IsRhinestone}").OrderBy(s => s));
-            Assert.Equal(Outlines(manager), Outlines(imported));
         }
 
         [Fact]

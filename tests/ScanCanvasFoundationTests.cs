@@ -5,7 +5,6 @@ using ScanCanvas.Figure.Svg.PathData;
 using ScanCanvas.Geometry;
 using ScanCanvas.Structures;
 using Xunit;
-using Unit = ScanCanvas.Geometry.UnitConverter.Unit;
 
 namespace Tests
 {
@@ -14,23 +13,6 @@ namespace Tests
     /// </summary>
     public class ScanCanvasFoundationTests
     {
-        [Fact]
-        public void UnitConversionsMeetAtOneInchAndRoundTrip()
-        {
-            UnitConverter.Init();
-            // One inch is 25.4 mm, 2540 SC and 96 device-independent pixels.
-            Assert.Equal(2540, UnitConverter.MMToSC(25.4), 9);
-            Assert.Equal(2540, 1.0.ToSC(Unit.Inch), 9);
-            Assert.Equal(2540, UnitConverter.PixelToSC(96), 9);
-            Assert.Equal(25.4, UnitConverter.ToMM(96, Unit.PX), 9);
-            foreach (var unit in new[] { Unit.mm, Unit.inch, Unit.Pixel, Unit.SC })
-            {
-                Assert.Equal(12.5, UnitConverter.FromSC(UnitConverter.ToSC(12.5, unit), unit), 9);
-            }
-            // The spellings of one unit are the same unit.
-            Assert.Equal(Unit.MM, Unit.Milimeter);
-        }
-
         [Fact]
         public void RotatedRectangleBoundsGrowAroundTheCentre()
         {

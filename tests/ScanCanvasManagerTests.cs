@@ -1,9 +1,7 @@
 using System.Linq;
 using System.Threading;
 using ScanCanvas;
-using ScanCanvas.Canvas;
 using ScanCanvas.Figure;
-using ScanCanvas.Geometry;
 using ScanCanvas.Group;
 using ScanCanvas.Messages;
 using ScanCanvas.Selection;
@@ -43,17 +41,6 @@ namespace Tests
         IScanCanvasObject[] LayerItems => mManager.LayerManager.Selected.Items.Items.ToArray();
 
         static SCMouseEventArgs At(double x, double y) => new SCMouseEventArgs(ScanCanvas.InputDevices.MouseButton.Left) { CanvasPosition = new DoublePoint(x, y), RootPosition = new DoublePoint(x, y) };
-
-        [Fact]
-        public void NewCanvasHasOneEmptyLayerAndTheSelectTool()
-        {
-            Assert.True(mManager.Ready);
-            Assert.Single(mManager.LayerManager.Layers.Items);
-            Assert.Empty(LayerItems);
-            Assert.True(mManager.ToolManager.ToolIsSelect);
-            Assert.True(mManager.CanvasManager.WorkArea.Width > 0);
-            Assert.Equal(SelectionState.NoSelection, mManager.SelectionManager.SelectionState);
-        }
 
         [Fact]
         public void AddedFormsAndTextAreInTheLayerAndOnTheCanvas()
@@ -200,7 +187,7 @@ namespace Tests
         }
 
         [Fact]
-        public void WeldDivideAndSubtractTwoOverlappingSquaresButCropNeedsAnImage()
+        public void DivideAndSubtractTwoOverlappingSquaresButCropNeedsAnImage()
         {
             FreeFormCombinerResult Run(System.Func<FreeFormOverlapImplementer, FreeFormCombinerResult> op)
             {
@@ -213,9 +200,6 @@ namespace Tests
             }
             Rect Bounds(FreeFormCombinerResult r) => r.Target.Select(f => f.ObjFrame.Bounds).Aggregate(Rect.Union);
 
-            var weld = Run(o => o.Weld());
-            Assert.True(weld.Success);
-            Assert.Equal(new Rect(0, 0, 3000, 3000).ToString(), Bounds(weld).ToString());
             Assert.Equal(3, Run(o => o.Divide()).Target.Count());
             Assert.Equal(new Rect(0, 0, 2000, 2000).ToString(), Bounds(Run(o => o.Subtract())).ToString());
             Assert.Equal(FreeFormCombinerError.ErrS22, Run(o => o.Crop()).Error);

@@ -89,11 +89,9 @@ namespace Tests
             child.Rename("renamed");
             Assert.Equal(1, changes);
             tree.Remove(child);
-            child.Rename("again");
-            Assert.True(changes >= 2);
-            var after = changes;
+            Assert.Equal(2, changes);
             child.Rename("unhooked");
-            Assert.Equal(after, changes);
+            Assert.Equal(2, changes);
         }
 
         [Fact]

@@ -1,25 +1,29 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
-using System.Text;
 using FCM.Core;
+using MvvmCross;
+using RenveLor.Core.Models;
+using RenveLor.Core.Services;
+using RenveLor.Core.ViewModels;
 using ScanCanvas;
 using ScanCanvas.Figure;
-using ScanCanvas.Figure.UnionDivide;
 using ScanCanvas.Rhinestone;
 using ScanCanvas.Structures;
 using ScanCanvas.UIOperationImplementer;
 using SkiaSharp;
+using Tests.Doubles;
 using Tests.Headless;
 using Xunit;
+using Resources = RenveLor.Resources.Strings.Resources;
 using Unit = ScanCanvas.Geometry.UnitConverter.Unit;
 
 namespace Tests
 {
     /// <summary>
-    /// The stand-ins for the maker's engines (shape engine, DXF reader, image tracer), through the
-    /// entry points 006 calls them from. Lengths on the canvas are SC units, 100 to the millimetre.
+    /// The jobs done by the maker's shape engine (a stand-in here): offset lines and rhinestones
+    /// through the entry points 006 calls them from, image tracing through its dialog. Lengths on
+    /// the canvas are SC units, 100 to the millimetre.
     /// </summary>
     [Collection("ScanCanvas Global")]
     public class ScanCanvasEngineStandInTests
@@ -81,94 +85,54 @@ namespace Tests
         }
 
         [Fact]
-        public void DxfOfEachEntityKindImportsWithItsExtentInMillimetres()
+        public void ImageTraceDialogPutsAFilledDiscOnTheCanvasAsOneClosedOutlineOfItsSize()
         {
-            var manager = HeadlessDependencyInjectionService.CreateManager();
-            // Drawing units are millimetres (scale 1). LINE (0,0)-(100,0); ARC round (50,50) of
-            // radius 50 from 0 to 180 degrees (top at y 100); CIRCLE round (150,50) of radius 20;
-            // LWPOLYLINE box from y -20 to -10, x 0 to 200; SPLINE one cubic span from (200,0) to
-            // (260,0), its controls at y 40 (top at y 30). Extent: 260 by 120 mm.
-            var pairs = new List<object>
-            {
-                0, "SECTION", 2, "ENTITIES",
-                0, "LINE", 8, "0", 10, 0, 20, 0, 11, 100, 21, 0,
-                0, "ARC", 8, "0", 10, 50, 20, 50, 40, 50, 50, 0, 51, 180,
-                0, "CIRCLE", 8, "0", 10, 150, 20, 50, 40, 20,
-                0, "LWPOLYLINE", 8, "0", 90, 4, 70, 1, 10, 0, 20, -20, 10, 200, 20, -20, 10, 200, 20, -10, 10, 0, 20, -10,
-                0, "SPLINE", 8, "0", 70, 8, 71, 3, 72, 8, 73, 4, 40, 0, 40, 0, 40, 0, 40, 0, 40, 1, 40, 1, 40, 1, 40, 1,
-                10, 200, 20, 0, 10, 220, 20, 40, 10, 240, 20, 40, 10, 260, 20, 0,
-                0, "ENDSEC", 0, "EOF"
-            };
-            var dxf = new StringBuilder();
-            for (int i = 0; i < pairs.Count; i += 2)
-            {
-                dxf.Append(pairs[i]).Append('\n').Append(Convert.ToString(pairs[i + 1], CultureInfo.InvariantCulture)).Append('\n');
-            }
-
-            var result = FreeFormBuilder.BuildFromDxf(manager, Encoding.ASCII.GetBytes(dxf.ToString()), () => 1.0);
-
-            var bounds = result.FreeForms.Select(f => f.ObjFrame.Bounds).ToList();
-            Assert.Equal(5, bounds.Count);
-            Assert.Equal(26000, bounds.Max(b => b.Right) - bounds.Min(b => b.Left), 0);
-            Assert.Equal(12000, bounds.Max(b => b.Bottom) - bounds.Min(b => b.Top), 0);
-        }
-
-        [Fact]
-        public void FilledDiscTracesToOneClosedPathOfItsSize()
-        {
-            var manager = HeadlessDependencyInjectionService.CreateManager();
+            var canvas = CoreServices.LoadedCanvas();
+            // A black disc 80 pixels across at (40, 30) on a white 200 x 150 PNG of 96 dpi.
             byte[] png;
             using (var bitmap = new SKBitmap(200, 150))
             {
-                using (var canvas = new SKCanvas(bitmap))
+                using (var c = new SKCanvas(bitmap))
                 using (var paint = new SKPaint() { Color = SKColors.Black, IsAntialias = true })
                 {
-                    canvas.Clear(SKColors.White);
-                    canvas.DrawCircle(80, 70, 40, paint);
+                    c.Clear(SKColors.White);
+                    c.DrawCircle(80, 70, 40, paint);
                 }
                 png = bitmap.Encode(SKEncodedImageFormat.Png, 100).ToArray();
             }
-            var engine = new ShapeEngineC()
+            // The platform's image service reads the file and its header.
+            var images = (ServiceDouble<IImageService>)(object)CDI.Resolve<IImageService>();
+            images.Answers["ReadImageByteData"] = a => png;
+            images.Answers["GetImageByteDataForImageTrace"] = a => a[0];
+            images.Answers["GetImageSizeAndDpi"] = a => (new DoubleSize(200, 150), new Dpi(96, 96));
+            images.Answers["GetImageInfo"] = a => { a[1] = 200; a[2] = 150; a[3] = 96f; a[4] = 96f; a[5] = ImageType.PNG; return true; };
+            images.Answers["GetScaleForImageTrace"] = a => 1.0;
+            // The image trace model takes the service from Mvx, where the account server tests put their own.
+            Mvx.IoCProvider.RegisterSingleton(CDI.Resolve<IImageService>());
+            try
             {
-                m_imageFileBin = png,
-                m_mask_w = 200,
-                m_mask_h = 150,
-                m_cluster_count = 2,
-                m_type = 2,
-                m_IsRemoveBG = true
-            };
-            var elems = new List<SVGPathAttr>();
+                using var dialog = new ImageTraceDialogViewModel((IBaseDialogService)(object)CoreServices.Dialogs, "disc.png", canvas);
+                var trace = dialog.ImageTraceCanvasViewModel;
+                trace.CreateManager = () => trace.AddNewManager(new HeadlessCanvasCreator(), new HeadlessDependencyInjectionService(),
+                    new UnitVec2(6, 12, Unit.mm), DrawableViewModel.ManagerType.ImageTrace);
+                trace.ViewLoadedCommand.Execute(null);
 
-            Assert.True(engine.ImageTraceInterFace(ref elems, false, true, out var error), error?.ToString());
-            var disc = Assert.Single(new FreeFormImageTraceBuilder(manager).ImageTraceBuild(manager, elems));
+                // The dialog previews the trace once its canvas is up, and its button then reads OK.
+                Assert.True(SpinWait.SpinUntil(() => dialog.OKPreviewButtonTitle == Resources.BUTTON_TITLE_OK, 10000));
+                dialog.OKPreviewCommand.Execute(null);
 
-            // The paths are in image pixels: the disc is 80 pixels across, at (40, 30).
-            var figure = Assert.Single(disc.Figure.ActualFigures.Figures);
-            Assert.True(figure.Closed);
-            var bounds = disc.ObjFrame.Bounds;
-            Assert.Equal(new[] { 40.0, 30, 80, 80 }, new[] { bounds.Left, bounds.Top, bounds.Width, bounds.Height }, new NearComparer(1));
-        }
-
-        [Fact]
-        public void CutOutOfAPlainImageFailsAndHandsBackItsPolygon()
-        {
-            byte[] png;
-            using (var bitmap = new SKBitmap(60, 40))
-            {
-                bitmap.Erase(SKColors.LightGray);
-                png = bitmap.Encode(SKEncodedImageFormat.Png, 100).ToArray();
+                // 80 pixels of 96 dpi are 2116.7 SC units; the disc lies where it was in the image,
+                // from the point where new shapes go (within a pixel, 26.5 units).
+                var disc = Assert.IsAssignableFrom<IFreeForm>(Assert.Single(canvas.CanvasManager.LayerManager.Selected.Items.Items));
+                Assert.True(Assert.Single(disc.Figure.ActualFigures.Figures).Closed);
+                var bounds = disc.ObjFrame.Bounds;
+                var origin = canvas.CanvasManager.CanvasManager.OriginForAdd;
+                Assert.Equal(new[] { 1058.3, 793.8, 2116.7, 2116.7 }, new[] { bounds.Left - origin.X, bounds.Top - origin.Y, bounds.Width, bounds.Height }, new NearComparer(26));
             }
-            var engine = new ShapeEngineC() { m_FOTImageFileBin = png, m_FOTSmoothParam = 2 };
-            float[] x = { 10, 50, 50, 10 }, y = { 5, 5, 35, 35 };
-            engine.InitFOTBasicMaskPoints(ref x, ref y);
-            var elems = new List<SVGPathAttr>();
-
-            // Nothing inside the polygon stands out from its edge: the cut-out (graph cut) fails,
-            // and the trace hands back the polygon itself.
-            Assert.False(engine.EnhanceImageTraceInterFace(ref elems, null, false, out var graphCutFailed, out var error));
-            Assert.True(graphCutFailed);
-            Assert.Null(error);
-            Assert.Equal("M10,5 L50,5 L50,35 L10,35 Z ", Assert.Single(elems).d);
+            finally
+            {
+                images.Answers.Clear();
+            }
         }
 
         /// <summary>

@@ -209,7 +209,14 @@ namespace Tests.Headless
 
     public class HeadlessFreeFormFactory : IFreeFormFactory
     {
-        public IBackgroundImage CreateBackgroundImage(byte[] imageData) => new HeadlessBackgroundImage(imageData, new DoubleSize(0, 0));
+        /// <summary>
+        /// The image at the pixel size its header gives, empty when no decoder reads it, as on the platform.
+        /// </summary>
+        public IBackgroundImage CreateBackgroundImage(byte[] imageData)
+        {
+            var info = imageData == null ? default : SkiaSharp.SKBitmap.DecodeBounds(imageData);
+            return new HeadlessBackgroundImage(imageData, new DoubleSize(info.Width, info.Height));
+        }
 
         public IUIFreeFormElementFrame CreateElementFrame(IFreeForm freeForm, ISelectionCanvasContainer canvasContainer) => new HeadlessElementFrame(freeForm, canvasContainer);
 

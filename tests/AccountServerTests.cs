@@ -208,7 +208,7 @@ namespace Tests
             SignIn();
             var canvas = Tests.Doubles.CoreServices.LoadedCanvas();
             // The image service reads the scan as 300 x 150 pixels at 150 dpi.
-            Mvx.IoCProvider.RegisterSingleton(Fake.Of<IImageService>((name, args) => (new ScanCanvas.Structures.DoubleSize(300, 150), new Dpi(150, 150))));
+            ((Tests.Doubles.ServiceDouble<IImageService>)(object)CDI.Resolve<IImageService>()).Answers["GetImageSizeAndDpi"] = a => (new ScanCanvas.Structures.DoubleSize(300, 150), new Dpi(150, 150));
 
             Off(() => { FcmManager.Instance.DownloadAndLoadScanData(canvas.CanvasManager); return 0; });
 

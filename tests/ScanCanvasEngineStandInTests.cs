@@ -107,8 +107,6 @@ namespace Tests
             images.Answers["GetImageSizeAndDpi"] = a => (new DoubleSize(200, 150), new Dpi(96, 96));
             images.Answers["GetImageInfo"] = a => { a[1] = 200; a[2] = 150; a[3] = 96f; a[4] = 96f; a[5] = ImageType.PNG; return true; };
             images.Answers["GetScaleForImageTrace"] = a => 1.0;
-            // The image trace model takes the service from Mvx, where the account server tests put their own.
-            Mvx.IoCProvider.RegisterSingleton(CDI.Resolve<IImageService>());
             try
             {
                 using var dialog = new ImageTraceDialogViewModel((IBaseDialogService)(object)CoreServices.Dialogs, "disc.png", canvas);

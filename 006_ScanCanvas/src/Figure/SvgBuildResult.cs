@@ -15,9 +15,6 @@ namespace ScanCanvas.Figure
         {
             Success,
             TagWarn,
-            TagError,
-            NoElement,
-            XmlError,
             NotSupported,
             OutOfCanvasAreaBounds,
             Zero,

@@ -25,6 +25,9 @@ namespace TORMENEX.CustomControls
       // Indent width is 16 per level below the first, so Hierarchy 1 gives 0 and Hierarchy 3 gives
       // 32. DataContext here is the ITreeViewItemContext cast, so a context of another type leaves
       // it null.
+      if (DataContext == null)
+        return;
+
       HeaderWidth = (DataContext.Hierarchy - 1) * 16;
     }
 

@@ -51,13 +51,13 @@ public class ScrollBarOffset : Behavior<ScrollViewer>
         new PropertyMetadata(0.0, ScrollBarVerticalOffsetPropertyChangedCallback));
 
     /// <summary>
-    /// AssociatedObject is null before the behaviour is attached, so setting an offset from a
-    /// binding at that point throws.
+    /// AssociatedObject is null before the behaviour is attached, so an offset set from a
+    /// binding at that point does not scroll.
     /// </summary>
     public static void ScrollBarVerticalOffsetPropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
         var selfInstance = d as ScrollBarOffset;
-        if (selfInstance is not null)
+        if (selfInstance?.AssociatedObject is not null)
         {
                 // Scrolls only when the value changes; setting the offset the viewer already has
                 // does nothing.
@@ -86,7 +86,7 @@ public class ScrollBarOffset : Behavior<ScrollViewer>
     public static void ScrollBarHorizontalOffsetPropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
         var selfInstance = d as ScrollBarOffset;
-        if (selfInstance is not null)
+        if (selfInstance?.AssociatedObject is not null)
         {
                 selfInstance.AssociatedObject.ScrollToHorizontalOffset(selfInstance.ScrollBarHorizontalOffset);
         }

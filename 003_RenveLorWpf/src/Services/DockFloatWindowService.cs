@@ -162,7 +162,7 @@ namespace RenveLor.Wpf.Services
                 WindowUtil.HideIcon(obj as Window);
             // Hands focus back to the owner when the float window closes.
             window.Closing += (obj, args) => 
-                (obj as Window).Owner.Activate();
+                (obj as Window).Owner?.Activate();
         }
     }
 }

@@ -127,9 +127,9 @@ namespace RenveLor.Wpf.Services
             {
                 get
                 {
-                    // Throws NullReferenceException when the OS version cannot be read, because
-                    // GetOSVersion then returns null.
-                    return GetOSVersion().ToString();
+                    // Falls back to the runtime's reported OS version when the OS version cannot be
+                    // read, because GetOSVersion then returns null.
+                    return GetOSVersion()?.ToString() ?? Environment.OSVersion.Version.ToString();
                 }
                 set { }
             }
@@ -138,7 +138,7 @@ namespace RenveLor.Wpf.Services
             {
                 get
                 {
-                    return GetOSVersion().ToString();
+                    return GetOSVersion()?.ToString() ?? Environment.OSVersion.Version.ToString();
                 }
                 set { }
             }

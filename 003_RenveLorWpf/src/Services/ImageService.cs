@@ -185,6 +185,7 @@ namespace RenveLor.Wpf.Services
             // Rotation must come before encoding so the saved pixels are upright; the re-encoded
             // output no longer depends on the EXIF tag.
             var ret = RotateImage(image);
+            if (ret) { image.RemovePropertyItem(0x0112); }
 
             if (format != ImageType.JPEG) // jpeg 以外は PNG に形式を変更
             {

@@ -248,8 +248,8 @@ namespace RenveLor.Wpf.Services
 					return;
 				}
 
-				// As with rectangles, a stroke with no Fill reaches a null Fill here.
-				gfx.DrawPath(path.ToXPen(), path.Fill.ToXBrush(), path.Data.ToXPath());
+				// A stroke with no Fill is drawn with a null brush here.
+				gfx.DrawPath(pen, brush, path.Data.ToXPath());
 			}
 		}
 
@@ -267,7 +267,7 @@ namespace RenveLor.Wpf.Services
 				return;
 			}
 
-			gfx.DrawPath(drawing.Pen.ToXPen(), drawing.Brush.ToXBrush(), drawing.Geometry.ToXPath());
+			gfx.DrawPath(pen, brush, drawing.Geometry.ToXPath());
 		}
 
 		/// <summary>

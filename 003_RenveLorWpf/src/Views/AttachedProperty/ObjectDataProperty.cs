@@ -72,7 +72,7 @@ namespace RenveLor.Wpf.Views.AttachedProperty
 			//canvasの座標系と合わせるため,一度bindしておいたdataを読み直す必要がある.dispatcherで次のサイクルに処理を回すとどうにかなる
 			Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() =>
 			{
-				control.Content = GetThumbnail(objectData);
+				control.Content = objectData == null ? null : GetThumbnail(objectData);
 			}));
 		}
 

@@ -35,12 +35,12 @@ namespace RenveLor.Wpf.Views.Behavior
         private IntPtr Hook(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled) {
             switch (msg) {
                 case WM_HSCROLL:
-                    OnHScroll(LOWORD(wParam.ToInt32()));
+                    OnHScroll(LOWORD(unchecked((int)wParam.ToInt64())));
                     return new IntPtr(1);
                 case WM_MOUSEHWHEEL:
                     // The tilt delta is in the high word. The signed short keeps left tilts
                     // negative.
-                    OnMouseTilt(HIWORD(wParam.ToInt32()));
+                    OnMouseTilt(HIWORD(unchecked((int)wParam.ToInt64())));
                     return new IntPtr(1);
             }
 

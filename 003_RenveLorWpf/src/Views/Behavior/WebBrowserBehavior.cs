@@ -180,10 +180,10 @@ namespace RenveLor.Wpf.Views.Behavior
                 using (var g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
                 {
                     var dpiX = g.DpiX;
-                    var dpiY = g.DpiY;
 
-                    // At 96 dpi on both axes this gives 100, the value that skips zooming.
-                    return (int)(dpiX / 96 * dpiY / 96 * 100);
+                    // The zoom is a percentage of the horizontal DPI; 96 dpi gives 100, the value
+                    // that skips zooming.
+                    return (int)(dpiX / 96 * 100);
                 }
             }
             catch

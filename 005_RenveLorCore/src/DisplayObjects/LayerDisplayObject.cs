@@ -497,7 +497,7 @@ namespace RenveLor.Core.DisplayObjects
         public LayerDisplayObject(LayerDisplayObject layerDisplayObject)
         {
             // Shares the same Children collection and canvas object with the source rather than
-            // copying them; menus, parent, expansion and the image service are not carried over.
+            // copying them; expansion is not carried over.
             ArtBoardID = layerDisplayObject.ArtBoardID;
             Children = layerDisplayObject.Children;
             canDrop = layerDisplayObject.canDrop;
@@ -505,7 +505,12 @@ namespace RenveLor.Core.DisplayObjects
             DropAction = layerDisplayObject.DropAction;
             ScanCanvasObject = layerDisplayObject.ScanCanvasObject;
             layerModel = new LayerModel(ScanCanvasObject);
+            imagePathServicce = CDI.Resolve<IImagePathService>();
             LayerType = layerDisplayObject.LayerType;
+            ContextMenuItemCollection = layerDisplayObject.ContextMenuItemCollection;
+            attributeContextMenuItemCollection = layerDisplayObject.attributeContextMenuItemCollection;
+            groupContextMenuItemCollection = layerDisplayObject.groupContextMenuItemCollection;
+            Parent = layerDisplayObject.Parent;
             Name = layerDisplayObject.Name;
 
             InsertionPosition = InsertionPosition.None;

@@ -160,6 +160,20 @@ namespace Tests
         }
 
         [Fact]
+        public void TransferFromTheExportDialogClosesItWhenTheServerTakesTheFile()
+        {
+            StartServer();
+            SignIn();
+            var fcm = FcmData.SaveFCM(new SaveFcmData { FileHeader = new SaveFcmData.Types.FileHeaderSection { FormatIdentifier = "#FCM" } });
+            var dialog = new ExportFcmDialogViewModel(Mvx.IoCProvider.Resolve<IBaseDialogService>(), fcm);
+
+            Off(() => { dialog.TransferCommand.Execute(null); return 0; });
+
+            Assert.Contains("ShowWindow TransferSuccessDialogViewModel", mShown);
+            Assert.Contains("Dismiss ", mShown);
+        }
+
+        [Fact]
         public void ScanDataForImageTraceArrivesWithItsSizeAndResolution()
         {
             // A 24-bit BMP of 2 x 1 pixels, rows padded to four bytes.

@@ -99,7 +99,11 @@ public class FcmManager
         FcmFile? fcmData = LoadFcmData(data);
 
         // Import
-        LoadFromFcmFileData(manager, fcmData!);
+        ReturnValue ret = LoadFromFcmFileData(manager, fcmData!);
+        if (!ret)
+        {
+            showError(ret.ErrorCode ?? ErrorCode.E11002);
+        }
     }
 
     private enum DownloadAPIType
@@ -532,7 +536,7 @@ public class FcmManager
                 // A missing unique code in the response is stored as an empty string, not null.
                 TransferSettingManager.Instance.Setting.UniqueCode = transfer?.UniqueCode ?? "";
                 Mvx.IoCProvider.Resolve<IBaseDialogService>().ShowTransferSuccessDialog(transferType);
-                return false;
+                return true;
 
             // Specific case show dialog
             case CanvasResult.E022_SNCONLINE_NOT_REGISTERED:

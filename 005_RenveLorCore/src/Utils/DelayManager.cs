@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace RenveLor.Core.Utils
@@ -26,6 +27,10 @@ namespace RenveLor.Core.Utils
     /// 最新の入力時刻
     /// </summary>
     private DateTime InputTime = DateTime.MaxValue;
+    /// <summary>
+    /// 待機ループの世代
+    /// </summary>
+    private int Generation;
 
     /// <summary>
     /// ディレイ対応の処理呼び出し
@@ -83,10 +88,11 @@ namespace RenveLor.Core.Utils
       if(!HasDelay)
       {
         UpdateTime(DateTime.Now);
+        int generation = Interlocked.Increment(ref Generation);
 
         Task.Run(() => 
         {
-          while(HasDelay)
+          while(HasDelay && generation == Volatile.Read(ref Generation))
           {
             // Remaining wait is the delay minus the time since the latest input. A Cancel during
             // the wait makes InputTime MaxValue, which ends the loop.
@@ -94,8 +100,15 @@ namespace RenveLor.Core.Utils
 
             if(left < TimeSpan.Zero)
             {
+              DateTime fired = InputTime;
               this.Invoker();
-              UpdateTime(DateTime.MaxValue);
+              lock(this)
+              {
+                if(InputTime == fired)
+                {
+                  InputTime = DateTime.MaxValue;
+                }
+              }
             }
             else
             {

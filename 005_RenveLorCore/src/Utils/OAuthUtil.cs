@@ -56,7 +56,7 @@ namespace RenveLor.Core.Utils
               { "client_id", clientID },
               { "redirect_uri", redirectUri },
               { "state", state },
-              { "nonce", code_verifier },
+              { "nonce", RandomDataBase64Url(32) },
               { "code_challenge", code_challenge }
           };
 

@@ -79,15 +79,19 @@ namespace RenveLor.Core.ViewModels
     }
 
     /// <summary>
-    /// The finalizer assumes the receiver and manager were created; it throws if the view model is
-    /// collected before the manager was initialized.
+    /// The finalizer skips the receiver and manager when they were never created, as when the view
+    /// model is collected before the manager was initialized.
     /// </summary>
     ~CanvasViewModel()
     {
       OnManagerInitialized -= CanvasViewModel_OnManagerInitialized;
-      canvasDrawMessageReceiver.Dispose();
+      canvasDrawMessageReceiver?.Dispose();
 
-      CanvasManager.HistoryManager.Changed -= HistoryManager_Changed;
+      var historyManager = CanvasManager?.HistoryManager;
+      if (historyManager != null)
+      {
+        historyManager.Changed -= HistoryManager_Changed;
+      }
 
     }
 

@@ -54,7 +54,7 @@ namespace RenveLor.Core.ViewModels
         }
         public new bool CanExecute(object parameter)
         {
-            Executable = base.CanExecute();
+            Executable = base.CanExecute(parameter);
             return Executable;
         }
 

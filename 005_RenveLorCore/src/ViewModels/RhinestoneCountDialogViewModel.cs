@@ -28,8 +28,8 @@ namespace RenveLor.Core.ViewModels
 		}
 
 		/// <summary>
-		/// The handler is removed only when the finalizer runs, so until collection the dialog
-		/// keeps receiving stone setting changes.
+		/// The handler is removed when the dialog is dismissed with its OK button, and otherwise
+		/// when the finalizer runs.
 		/// </summary>
 		~RhinestoneCountDialogViewModel()
 		{
@@ -84,9 +84,15 @@ namespace RenveLor.Core.ViewModels
 		public override List<BaseDialogButton> CommonButtonList {
 			get {
 				return new List<BaseDialogButton>() {
-					new BaseDialogButton(RenveLor.Resources.Strings.Resources.BUTTON_TITLE_OK, this.dialogService.Dismiss, BaseDialogButton.BaseDialogButtonStyleKind.Positive, true)
+					new BaseDialogButton(RenveLor.Resources.Strings.Resources.BUTTON_TITLE_OK, this.DismissAndDetach, BaseDialogButton.BaseDialogButtonStyleKind.Positive, true)
 				};
 			}
+		}
+
+		private void DismissAndDetach ()
+		{
+			this.rhinestoneViewModel.PropertyChanged -= RhinestoneViewModel_PropertyChanged;
+			this.dialogService.Dismiss ();
 		}
 
 		#endregion

@@ -463,6 +463,22 @@ namespace Tests
         }
 
         [Fact]
+        public void RhinestonePatternChosenForAShapeIsOneUndoStep()
+        {
+            RhinestoneViewModel rhinestone = null;
+            var vm = CoreServices.LoadedCanvas(c => rhinestone = new RhinestoneViewModel(c));
+            var form = AddRect(vm.CanvasManager, 1000, 1000, 2000, 2000);
+            Click(vm, form);
+
+            rhinestone.ArrangePatternSelectedCommand.Execute(rhinestone.ArrangePatternCollection.First(p => p.ModelValue == ScanCanvas.Rhinestone.RhinestoneManager.ArrangementPatterns.AlongLine));
+            Assert.NotEmpty(ScanCanvas.Rhinestone.RhinestoneManager.AllRhinestoneFreeFormsInLayer(vm.CanvasManager.LayerManager.Selected));
+
+            vm.UndoCommand.Execute(null);
+            Assert.Empty(ScanCanvas.Rhinestone.RhinestoneManager.AllRhinestoneFreeFormsInLayer(vm.CanvasManager.LayerManager.Selected));
+            Assert.Single(Items(vm.CanvasManager));
+        }
+
+        [Fact]
         public void SavedProjectOpensWithItsShapes()
         {
             var vm = CoreServices.LoadedCanvas();

@@ -85,9 +85,9 @@ namespace RenveLor.Core.ViewModels
 
 		private void ArrangeRhineStone(RhinestoneArrrangementParam arrangeParams, bool shouldPushHistory = true)
 		{
-			// With shouldPushHistory false the prohibit scope is cancelled, so this rearrangement
-			// is recorded as a normal history step instead of being suppressed; the using scope
-			// ends at method exit, after the error path below.
+			// The whole arrangement is one history step, pushed when the using scope ends at method
+			// exit, after the error path below. With shouldPushHistory false the scope is cancelled,
+			// so a rearrangement that follows a stretch adds no step of its own.
 			using var controller = new HistoryProhibitManager(Manager.HistoryManager);
 			if (!shouldPushHistory)
 			{
@@ -353,6 +353,7 @@ namespace RenveLor.Core.ViewModels
 			}
 			set
 			{
+				if (value is null) return;
 				// Compared against the group value even when no group is selectable, so the cached
 				// size for later groups may be left unchanged if it happens to match.
 				if (inputedStoneSizeForRhinestoneGroup == value) return;
@@ -404,6 +405,7 @@ namespace RenveLor.Core.ViewModels
 			{
 				// Returns early when the value is unchanged, which also stops the re-entry caused
 				// by the raised notifications below.
+				if (value is null) return;
 				if (Manager?.ToolManager == null || StoneSizeForRhinestoneFreeForm == value) return;
 
 				int size = value!.Value;

@@ -76,7 +76,7 @@ namespace RenveLor.Core.ViewModels
             {
                 stretchPercentX = value;
                 lastEditValue = EditValue.StretchX;
-                if (keepAspectRatio)
+                if (KeepAspectRatio)
                 {
                     stretchPercentY = value;
                     RaisePropertyChanged(() => StretchPercentY);
@@ -94,7 +94,7 @@ namespace RenveLor.Core.ViewModels
             {
                 stretchPercentY = value;
                 lastEditValue = EditValue.StretchY;
-                if (keepAspectRatio)
+                if (KeepAspectRatio)
                 {
                     stretchPercentX = value;
                     RaisePropertyChanged(() => StretchPercentX);

@@ -48,9 +48,10 @@ namespace RenveLor.Core.ViewModels.Sticker
 		~StickerCanvasViewModel()
 		{
 			OnManagerInitialized -= StickerCanvasViewModel_OnManagerInitialized;
-			// Assumes SetMessageReceiver has run and Manager exists, or the finalizer throws.
-			canvasDrawMessageReceiver.Dispose();
-			Manager.HistoryManager.Changed -= HistoryManager_Changed;
+			// SetMessageReceiver may not have run and Manager may not exist yet.
+			canvasDrawMessageReceiver?.Dispose();
+			if (Manager?.HistoryManager != null)
+				Manager.HistoryManager.Changed -= HistoryManager_Changed;
 		}
 
 		private void AddMatToManager(CanvasMatType matType)
@@ -315,7 +316,7 @@ namespace RenveLor.Core.ViewModels.Sticker
 
 		private bool CanActivateMenuPaste()
 		{
-			return !Manager.Clipboard.IsEmpty;
+			return !(Manager?.Clipboard?.IsEmpty ?? true);
 		}
 
 		private bool CanActivateMenuCopy()

@@ -112,7 +112,7 @@ namespace ScanCanvas.Arrange
 											}
 											return true;
 										});
-										if (!exists) break;
+										if (exists) break;
 									}
 									if (!exists)
 									{

@@ -252,6 +252,24 @@ namespace Tests
         }
 
         [Fact]
+        public void ArrangedShapesDoNotOverlapOnAMatJustWideEnough()
+        {
+            AddRect(0, 0, 5050, 5050);
+            AddRect(10000, 10000, 5050, 5050);
+            var done = new ManualResetEventSlim();
+            var impl = new ArrangeImplementer();
+            impl.ExecuteDone += (s, e) => done.Set();
+
+            impl.Arrange(mManager, new Rect(0, 0, 5100, 12000));
+
+            Assert.True(done.Wait(10000));
+            var placed = Global.ArrangeManager.Mats.SelectMany(m => m.Objects).SelectMany(o => o.FreeForms)
+                .Select(i => new Rect(i.Position.X, i.Position.Y, i.Bounds.Width, i.Bounds.Height)).ToArray();
+            Assert.Equal(2, placed.Length);
+            Assert.False(placed[0].IntersectsWith(placed[1]));
+        }
+
+        [Fact]
         public void FittingTextToAPathGroupsThem()
         {
             var path = AddRect(0, 0, 5000, 2000);

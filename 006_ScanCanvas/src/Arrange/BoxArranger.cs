@@ -65,9 +65,11 @@ namespace ScanCanvas.Arrange
 				var bounds = infoList.BoundsRect;
 				// Only the form's own cells plus extraX and extraY are checked; false if it would
 				// run past the mat edge.
-				tx = sx + extraX + (int)(bounds.Width / CellSize);
-				ty = sy + extraY + (int)(bounds.Height / CellSize);
-				if (tx > mCellXCount || ty > mCellYCount) return false;
+				tx = sx + extraX + (int)Math.Ceiling(bounds.Width / CellSize);
+				ty = sy + extraY + (int)Math.Ceiling(bounds.Height / CellSize);
+				if (tx - extraX > mCellXCount || ty - extraY > mCellYCount) return false;
+				tx = Math.Min(tx, mCellXCount);
+				ty = Math.Min(ty, mCellYCount);
 			}
 
 			var b = true;
@@ -107,7 +109,7 @@ namespace ScanCanvas.Arrange
 							// cells between neighbouring forms.
 							CheckBoundsArea(x, y, infoList, 2, 2, (tx, ty) =>
 							{
-								mCells[tx, ty] = infoList.HitTest(tx - x, ty - y);
+								mCells[tx, ty] = mCells[tx, ty] || infoList.HitTest(tx - x, ty - y);
 								return true;
 							});
 							CallHandler(infoList.Infos.Count);

@@ -21,18 +21,18 @@ namespace ScanCanvas.Canvas
 		/// </summary>
 		public DoubleSize ScrollSize
 		{
-			// Each read adds DistanceFromOrigin to the stored center again, so the result depends
-			// on how many times this getter has been read.
+			// Each read adds DistanceFromOrigin to a copy of the stored center, so the stored
+			// center stays relative to the back.
 			get
 			{
 				double cx = manager.ScrollView.PhysicalWorkAreaWidth / 2d;
 				double cy = manager.ScrollView.PhysicalWorkAreaHeight / 2d;
 
 				var d = manager.CanvasBack.DistanceFromOrigin;
-				center.X += d.X;
-				center.Y += d.Y;
+				double px = center.X + d.X;
+				double py = center.Y + d.Y;
 
-				var p = Global.NativeOperator.CanvasToScreen(manager.Owner, center.X, center.Y);
+				var p = Global.NativeOperator.CanvasToScreen(manager.Owner, px, py);
 
 				// The scroll offset puts the stored canvas point in the middle of the work area,
 				// e.g. point at screen x 900 with a 1200 px wide area scrolls to 300.
@@ -85,7 +85,8 @@ namespace ScanCanvas.Canvas
 			this.manager = canvasManager;
 
 			// Centres on a given screen point (e.g. the mouse position) instead of the work area
-			// middle; the scale is not saved, so Dispose restores scale 1.
+			// middle; the scale is saved so Dispose can restore it.
+			scale = canvasManager.Scale;
 			center = Global.NativeOperator.ScreenToCanvas(this.manager.Owner, x, y);
 
 			var bd = this.manager.CanvasBack.DistanceFromOrigin;

@@ -471,8 +471,8 @@ namespace ScanCanvas.Canvas
 					return CanvasSizeInfo.GetInfo(mat, new DoubleSize()).AllSizeSC;
 
 				case CanvasMatType.ImageTraceMat:
-					// Image trace returns Size, not AllSizeSC, because its margins are all zero.
-					return back.CurrentSizeInfo.Size;
+					// Image trace returns SizeSC, not AllSizeSC, because its margins are all zero.
+					return back.CurrentSizeInfo.SizeSC;
 
 				case CanvasMatType.Free:
 				case CanvasMatType.RollFeederP:

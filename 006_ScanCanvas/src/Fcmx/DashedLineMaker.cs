@@ -435,7 +435,7 @@ namespace ScanCanvas.Fcmx
                     }
 
                     dLineStartLength += pattern;
-                    iPatternData = (iPatternData + 1) % d.m_nStroke;
+                    iPatternData = (iPatternData + 1) % (2 * d.m_nStroke);
                 }
 
                 dLineEndLength += dCurLineLength;

@@ -206,6 +206,24 @@ namespace Tests
         }
 
         [Fact]
+        public void WeldKeepsTheHoleOfAnIslandInsideAHole()
+        {
+            var rings = new FreeForm(mManager, true, new PathSegmentCollections(new[]
+            {
+                PathSegmentCollection.FromRect(new Rect(0, 0, 8000, 8000)),
+                PathSegmentCollection.FromRect(new Rect(1000, 1000, 6000, 6000), true),
+                PathSegmentCollection.FromRect(new Rect(2000, 2000, 4000, 4000)),
+                PathSegmentCollection.FromRect(new Rect(3000, 3000, 2000, 2000), true),
+            }));
+            mManager.AddFreeForm(rings, 4000, 4000, Unit.sc, null);
+            mManager.SelectionManager.SelectAndClear(rings);
+
+            var welded = Assert.Single(new FreeFormOverlapImplementer(mManager).Weld().Target);
+
+            Assert.Equal(4, welded.Figure.Figures.Figures.Count);
+        }
+
+        [Fact]
         public void WeedingBoxAroundAShape()
         {
             var a = AddRect(1000, 1000, 1000, 1000);

@@ -234,9 +234,9 @@ namespace ScanCanvas.Figure
             for (int i = 0; i < inners.Count;)
             {
                 var fig = inners[i];
-                // A hole goes to the largest outer that contains it; the index only advances when
+                // A hole goes to the smallest outer that contains it; the index only advances when
                 // nothing was removed.
-                var reg_fig = outers.Where(f => f.Contains(fig)).OrderByDescending(f => f.Area).FirstOrDefault();
+                var reg_fig = outers.Where(f => f.Contains(fig)).OrderBy(f => f.Area).FirstOrDefault();
                 if (reg_fig != null)
                 {
                     regions[reg_fig].Add(fig);

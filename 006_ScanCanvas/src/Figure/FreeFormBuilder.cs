@@ -313,10 +313,16 @@ namespace ScanCanvas.Figure
         {
             // One element asking for adjustment is enough to set the flag for the whole canvas.
             // The flag is never cleared here.
-            if (list.OfType<SvgPathData>().Any(data => data.NeedAdjustPosition))
+            if (AnyNeedAdjustPosition(list))
             {
                 manager.CanvasManager.NeedAdjustPosition = true;
             }
+        }
+
+        private static bool AnyNeedAdjustPosition(IEnumerable<ISvgPathData> list)
+        {
+            return list.Any(data => (data is SvgPathData pathData && pathData.NeedAdjustPosition)
+                || (data is SvgPathDataGroup groupData && AnyNeedAdjustPosition(groupData.Items)));
         }
 
         private static List<IScanCanvasObject> CreateObjects(IEnumerable<ISvgPathData> list, IManager manager)

@@ -67,6 +67,7 @@ namespace ScanCanvas.Figure {
 
 			var result = Intersect(manager, freeForm, rect);
 			if (!result.Success) {
+				rect.Remove();
 				return result;
 			}
 
@@ -74,6 +75,7 @@ namespace ScanCanvas.Figure {
 			// ErrC01.
 			freeForm = result.Target.FirstOrDefault();
 			if (freeForm == null) {
+				rect.Remove();
 				return new FreeFormCombinerResult(FreeFormCombinerError.ErrC01);
 			}
 

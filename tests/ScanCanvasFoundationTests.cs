@@ -23,6 +23,17 @@ namespace Tests
             Assert.Equal(30 / System.Math.Sqrt(2), new Rect(0, 0, 10, 20).Rotate(45).Width, 9);
         }
 
+        [Fact]
+        public void PointOnAClosedOutlineOfZeroLengthIsItsOnlyPoint()
+        {
+            var dot = PathSegmentCollection.FromPoints(new[] { new DoublePoint(5, 5), new DoublePoint(5, 5) });
+
+            var found = System.Threading.Tasks.Task.Run(() => dot.GetPointAndAngle(0));
+
+            Assert.True(found.Wait(5000));
+            Assert.Equal(new DoublePoint(5, 5).ToString(), found.Result.Item1.ToString());
+        }
+
         // 100 by 50 mm, one user unit a millimetre: a closed path of a line, a cubic and a half-circle
         // arc, and a group moved 50 mm right holding a rectangle and a circle.
         private const string Drawing =

@@ -181,7 +181,8 @@ namespace ScanCanvas.Figure
                     return;
                 }
 
-                // Each normal or Bezier-start point drops the current first segment.
+                // Start kinds come only for the first point of an open figure, so each drops the
+                // current first segment.
                 Items.RemoveAt(0);
             }
         }
@@ -316,7 +317,7 @@ namespace ScanCanvas.Figure
         {
                 do
                 {
-                    while (Closed && position < 0) position += Length;
+                    while (Closed && position < 0 && Length > 0) position += Length;
 
                     // Zero-length segments are skipped, so a position never resolves onto a bare
                     // point.
@@ -332,7 +333,7 @@ namespace ScanCanvas.Figure
                         }
                     }
                 }
-                while (Closed);
+                while (Closed && Length > 0);
 
                 // On an open path a position past the end is passed to the last segment as beyond
                 // its own length.

@@ -167,7 +167,8 @@ namespace ScanCanvas.Figure
             }
             else
             {
-                return obj.AsFreeForm().Figure.ActualFigures.Figures.Select(fig => fig.Bounds);
+                var ff = obj.AsFreeForm();
+                return ff == null ? Enumerable.Empty<Rect>() : ff.Figure.ActualFigures.Figures.Select(fig => fig.Bounds);
             }
         }
 

@@ -13,8 +13,8 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
 		public override ISvgPathData Parse()
 		{
 			// Only SvgPathData results count; all children's figures merge into one clip path.
-			return new SvgClipPathData(new PathSegmentCollections(TagList.SelectMany(tag => tag.Parse()
-				?.Ungroup()).OfType<SvgPathData>().SelectMany(data => data.Segments.Figures)), this);
+			return new SvgClipPathData(new PathSegmentCollections(TagList.Select(tag => tag.Parse()).Where(parsed => parsed != null)
+				.SelectMany(parsed => parsed.Ungroup()).OfType<SvgPathData>().SelectMany(data => data.Segments.Figures)), this);
 		}
 
 		public override SvgVisualElement Clone()

@@ -306,6 +306,19 @@ namespace Tests
         }
 
         [Fact]
+        public void ImportedSvgLineWithoutX1AndY1StartsAtTheOrigin()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            var svg = "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"100mm\" height=\"100mm\" viewBox=\"0 0 100 100\"><line x2=\"50\" y2=\"20\" stroke=\"black\"/></svg>";
+
+            Assert.True(ImportManager.Instance.ImportFile(vm.CanvasManager, TempFile(".svg", svg)));
+
+            // x1 and y1 are 0 by default, so the line runs from the origin to (50, 20) mm.
+            var line = Bounds(Assert.Single(Items(vm.CanvasManager)));
+            Assert.Equal((5000, 2000), (Math.Round(line.Width), Math.Round(line.Height)));
+        }
+
+        [Fact]
         public void ExportedFcmImportsBackAsTheSameShape()
         {
             var vm = CoreServices.LoadedCanvas();

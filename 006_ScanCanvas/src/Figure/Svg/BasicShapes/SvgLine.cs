@@ -86,11 +86,11 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgTransformCollection transforms,
       SvgDefinitionList defs)
     {
-      string str1 = element.Attribute((XName) "x1")?.Value;
-      string str2 = element.Attribute((XName) "y1")?.Value;
-      string str3 = element.Attribute((XName) "x2")?.Value;
-      string str4 = element.Attribute((XName) "y2")?.Value;
-      // All four endpoint coordinates are required, otherwise the element is skipped.
+      string str1 = element.Attribute((XName) "x1")?.Value ?? "0";
+      string str2 = element.Attribute((XName) "y1")?.Value ?? "0";
+      string str3 = element.Attribute((XName) "x2")?.Value ?? "0";
+      string str4 = element.Attribute((XName) "y2")?.Value ?? "0";
+      // Missing endpoint coordinates default to zero.
       if (str1 == null || str2 == null || (str3 == null || str4 == null))
         return (SvgLine) null;
       SvgTransformCollection transforms1 = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);

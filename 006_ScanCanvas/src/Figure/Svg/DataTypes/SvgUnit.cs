@@ -11,10 +11,10 @@ namespace ScanCanvas.Figure.Svg.DataTypes
   public struct SvgUnit
   {
     /// <summary>
-    /// Empty is the all-default struct, whose type is the first enum member; None is an explicit
+    /// Empty has the default type, the first enum member, and a zero value; None is an explicit
     /// "none" unit.
     /// </summary>
-    public static readonly SvgUnit Empty = new SvgUnit();
+    public static readonly SvgUnit Empty = new SvgUnit(default(SvgUnitType), 0);
     public static readonly SvgUnit None = new SvgUnit(SvgUnitType.None, 0);
 
     private SvgUnitType _type;

@@ -319,6 +319,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ImportedSvgWithDashArrayNoneCutsASolidLine()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            var svg = "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"100mm\" height=\"100mm\" viewBox=\"0 0 100 100\"><path d=\"M10 10 H60 V60 H10 Z\" stroke=\"black\" stroke-dasharray=\"none\"/></svg>";
+
+            Assert.True(ImportManager.Instance.ImportFile(vm.CanvasManager, TempFile(".svg", svg)));
+
+            Assert.Equal(LineProperty.LineType.Line, Assert.Single(Items(vm.CanvasManager)).AsFreeForm().LineProp.Line);
+        }
+
+        [Fact]
         public void ExportedFcmImportsBackAsTheSameShape()
         {
             var vm = CoreServices.LoadedCanvas();

@@ -181,9 +181,9 @@ namespace ScanCanvas.Figure.Svg.PathData
                     return false;
                 }
 
-                // Only a lone "0" counts as solid. "0,0" has two entries and is reported as
+                // Only a lone "0" or "none" counts as solid. "0,0" has two entries and is reported as
                 // dashed.
-                if (values.Length == 1 && values[0].Trim() == "0")
+                if (values.Length == 1 && (values[0].Trim() == "0" || values[0].Trim() == "none"))
                 {
                     return false;
                 }

@@ -55,8 +55,8 @@ namespace ScanCanvas.Figure.Svg.PathData
 
         public override string ToString()
         {
-            // A null stroke or fill omits that attribute entirely; Parse below reads all of them
-            // and expects them present.
+            // A null stroke or fill omits that attribute entirely; Parse below reads a missing one
+            // back as null.
             string stroke = Stroke == null ? "" : string.Format(@"stroke=""{0}""", Stroke);
             string strokeWidth = string.Format(@"strokeWidth=""{0}""", StrokeThickness);
             string fill = Fill == null ? "" : string.Format(@"fill=""{0}""", Fill);
@@ -66,16 +66,17 @@ namespace ScanCanvas.Figure.Svg.PathData
         }
         /// <summary>
         /// Reads the attribute names ToString writes, including "strokeWidth" rather than the SVG
-        /// "stroke-width"; a missing attribute throws.
+        /// "stroke-width"; a missing d or strokeWidth attribute throws.
         /// </summary>
         internal static SvgPathData Parse(XElement xml)
         {
             string data = xml.Attribute("d").Value;
-            string stroke = xml.Attribute("stroke").Value;
-            string fill = xml.Attribute("fill").Value;
+            string stroke = xml.Attribute("stroke")?.Value;
+            string fill = xml.Attribute("fill")?.Value;
             int strokeWidth = int.Parse(xml.Attribute("strokeWidth").Value);
             var lines = SvgPathSegmentParser.Parse(data, new Transforms.SvgTransformCollection());
-            return new SvgPathData(lines, strokeWidth, SvgPaint.Parse(stroke), SvgPaint.Parse(fill));
+            return new SvgPathData(lines, strokeWidth, stroke == null ? null : SvgPaint.Parse(stroke),
+                fill == null ? null : SvgPaint.Parse(fill));
         }
     }
 

@@ -330,6 +330,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ImportedArcWithOneZeroRadiusIsAStraightEdge()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            var svg = "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"100mm\" height=\"100mm\" viewBox=\"0 0 100 100\"><path d=\"M10 10 H60 A0 20 0 0 1 60 40 Z\"/></svg>";
+
+            Assert.True(ImportManager.Instance.ImportFile(vm.CanvasManager, TempFile(".svg", svg)));
+
+            // The arc becomes the straight edge down to (60, 40), and the close goes on from there:
+            // a 50 by 30 mm triangle whose every edge starts where the one before it ends.
+            var form = Assert.Single(Items(vm.CanvasManager)).AsFreeForm();
+            Assert.Equal((5000, 3000), (Math.Round(Bounds(form).Width), Math.Round(Bounds(form).Height)));
+            var edges = Assert.Single(form.Figure.Figures.Figures).Items.Cast<Line>().ToList();
+            Assert.Equal(3, edges.Count);
+            Assert.All(edges.Zip(edges.Skip(1)), pair => Assert.Equal(pair.First.EndPoint, pair.Second.StartPoint));
+        }
+
+        [Fact]
         public void ExportedFcmImportsBackAsTheSameShape()
         {
             var vm = CoreServices.LoadedCanvas();

@@ -109,9 +109,10 @@ namespace ScanCanvas.Figure.Svg
             {   // F.6.2
                 return; // パスに追加しない
             }
-            if (seg.RadiusX == 0 && seg.RadiusY == 0)
+            if (seg.RadiusX == 0 || seg.RadiusY == 0)
             {
                 info.Coll.Add(new Line(seg.Start.X, seg.Start.Y, seg.End.X, seg.End.Y));
+                info.CurPoint = seg.End;
                 return;
             }
 

@@ -534,7 +534,7 @@ namespace ScanCanvas.Group
         {
             foreach (IScanCanvasObject element in Items.Items)
             {
-                if (element.IsReadyMadeRhinestoneGroup())
+                if (element.IsRhinestoneGroup())
                 {
                     return true;
                 }

@@ -356,9 +356,9 @@ namespace ScanCanvas.Group
                             }
                             else
                             {
-                                // In this branch the ZIndex value itself is used as the list
-                                // index.
-                                layerOrGrp.Items.Move(orderToTarget, newGroup);
+                                // In this branch the anchor's position in the group is used as
+                                // the list index.
+                                layerOrGrp.Items.Move(index, newGroup);
                             }
                         }
                         else
@@ -465,9 +465,9 @@ namespace ScanCanvas.Group
             {
                 return;
             }
-            // Removes the container from its own Items. The last item is never checked, and i--
+            // Removes the container from its own Items. Every item is checked, and i--
             // re-reads the slot that has shifted down.
-            for (int i = 0; i < obj.Items.Count - 1; i++)
+            for (int i = 0; i < obj.Items.Count; i++)
             {
                 var o = obj.Items[i];
                 if (o == obj)

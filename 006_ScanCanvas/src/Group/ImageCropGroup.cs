@@ -88,7 +88,7 @@ namespace ScanCanvas.Group
                 PathFreeForm.SetStrokeColor(0x0000_0000_FF00_0000);
                 PathFreeForm.SetLineType(LineProperty.LineType.Line);
                 PathFreeForm.Fill = null;
-                ImageFreeForm.Figure.Transparency = false;
+                ImageFreeForm?.Figure.Transparency = false;
             }
             var image = ImageFreeForm;
             base.Ungrouping();

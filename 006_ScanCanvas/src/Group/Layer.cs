@@ -79,6 +79,7 @@ namespace ScanCanvas.Group
             get { return this.mVisible; }
             set
             {
+                var wasVisible = this.mVisible;
                 this.mVisible = value;
                 if (this.mVisible)
                 {
@@ -98,7 +99,7 @@ namespace ScanCanvas.Group
                     } //foreach (IScanCanvasObject obj in Items.Items)
                     mVisibles.Clear();
                 } //if(this.mVisible)
-                else
+                else if (wasVisible)
                 {
                     // 現在、隠れた状態になっている場合は、
                     // レイヤーに格納されているアイテムの状態を
@@ -338,8 +339,9 @@ namespace ScanCanvas.Group
         /// <returns>挿入した位置のインデックス</returns>
         public int MoveToThis(int index, IScanCanvasObject obj)
         {
-            // Leaving the old layer first clears ParentLayer, which Move requires.
-            obj.ParentLayer?.Remove(obj);
+            // Leaving the old layer first clears ParentLayer, which Move requires. The object
+            // leaves without being deleted: its figures stay on the canvas.
+            obj.ParentLayer?.RemoveForMoveTo(obj);
             return Move(index, obj);
         }
 

@@ -150,7 +150,7 @@ public class LayerManager : ManagerBase, ILayerManager
     /// <param name="Id"> 레이어 Id</param>
     public void Remove(int Id)
     {
-        Layers.Remove(this.Find(Id));
+        this.Remove(this.Find(Id));
     }
 
     /// <summary>

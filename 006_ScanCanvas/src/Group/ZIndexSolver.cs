@@ -102,6 +102,10 @@ namespace ScanCanvas.Group
                     return z < 0;
                 });
             }
+            else
+            {
+                z = obj.GetFigure().ZIndex;
+            }
 
             return z;
         }

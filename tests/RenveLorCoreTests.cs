@@ -520,6 +520,23 @@ namespace Tests
         }
 
         [Fact]
+        public void UndoWhileATextIsOpenForEditingGoesBackToTheStepBeforeIt()
+        {
+            var main = CoreServices.LoadedMain();
+            var vm = main.CanvasViewModelInstance;
+            var manager = vm.CanvasManager;
+            var layer = (HeadlessTextCanvas)manager.CanvasManager.CanvasText;
+            main.ViewPreviewKeyDownHandler(null, new SCKeyEventArgs(SCKey.T, true, false, false, false, false));
+            layer.RaiseMouseLeftButtonUp(At(new DoublePoint(3000, 3000)));
+            layer.Type("AB");
+            var text = Assert.Single(Items(manager)).AsFreeForm();
+
+            ((HeadlessFigure)text.Figure).RaiseMouseDoubleClick(At(Bounds(text).CenterPoint));
+            vm.UndoCommand.Execute(null);
+            Assert.Empty(Items(manager));
+        }
+
+        [Fact]
         public void SavedProjectOpensWithItsShapes()
         {
             var vm = CoreServices.LoadedCanvas();

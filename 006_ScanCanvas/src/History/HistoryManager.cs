@@ -231,9 +231,9 @@ namespace ScanCanvas.History
         public void Undo()
         {
             if (!CanUndo) return;
-            // When the current slot is empty, the live document is saved there first so it can be
-            // redone, and the index is stepped back to the slot just pushed.
-            if (GetCurrent() == null)
+            // When the current slot is empty and pushes are allowed, the live document is saved there
+            // first so it can be redone, and the index is stepped back to the slot just pushed.
+            if (mProhibit == 0 && GetCurrent() == null)
             {
                 PushDo();
                 mIndex--;

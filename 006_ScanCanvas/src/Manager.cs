@@ -234,6 +234,7 @@ namespace ScanCanvas
         /// </summary>
         public Manager()
         {
+            MouseWheelZoomConfig = new MouseWheelZoomConfig(this);
         }
 
         /// <summary>

@@ -237,7 +237,7 @@ namespace ScanCanvas.Skia
         public static Matrix<double> ToMatrix(this SKMatrix m)
         {
             return Matrix.Create(
-                (double)m.ScaleX, (double)m.SkewX, (double)m.SkewY,
+                (double)m.ScaleX, (double)m.SkewY, (double)m.SkewX,
                 (double)m.ScaleY, (double)m.TransX, (double)m.TransY);
         }
     }

@@ -76,6 +76,23 @@ namespace Tests
         }
 
         [Fact]
+        public void TextMadeOnTheMacIsSavedWithItsMacFont()
+        {
+            var manager = HeadlessDependencyInjectionService.CreateManager();
+            var text = new FreeForm(manager, true, new PathSegmentCollections(new[] { PathSegmentCollection.FromRect(new Rect(0, 0, 1, 1)) }));
+            text.TextPath = new ScanCanvas.Text.TextPath("AB", "", null, null, 1000, 0, Unit.sc, "Helvetica", 0, 5) { Owner = text };
+            text.UpdateTextObject(false);
+            Add(manager, text);
+
+            var read = HeadlessDependencyInjectionService.CreateManager();
+            new FcmxFile(read).FromXml(new FcmxFile(manager).ToXml(true), false);
+
+            var path = Items(read).Single().AsFreeForm().TextPath;
+            Assert.Equal(ScanCanvas.Text.OsType.Mac, path.OsType);
+            Assert.Equal("Helvetica", path.FontName);
+        }
+
+        [Fact]
         public void UndoAndRedoOfAMoveAndOfADelete()
         {
             var manager = HeadlessDependencyInjectionService.CreateManager();

@@ -112,9 +112,9 @@ namespace ScanCanvas.Text
             this.LetterSpacingUnit = letterSpacingUnit;
             this.ScaleX = scaleX;
             this.ScaleY = scaleY;
-            // Set through the property, so OsType becomes the current OS, whatever branch ran
+            // Set through the field, so OsType keeps the value set by the branch that ran
             // above.
-            this.FontFaceName = faceName;
+            this.fontFaceName = faceName;
         }
 
         public virtual TextPath Clone(IFreeForm owner)
@@ -145,8 +145,7 @@ namespace ScanCanvas.Text
         public virtual void CopyTo(TextPath other)
         {
             other.Text = this.Text;
-            // Fields are written directly so glyph state is not cleared, but FontFaceName is set
-            // through its property and does clear it.
+            // Fields are written directly so glyph state is not cleared.
             other.fontName = this.FontName;
             other.fontStyle = this.FontStyle;
             other.fontWeight = this.FontWeight;
@@ -156,11 +155,11 @@ namespace ScanCanvas.Text
             other.ScaleX = this.ScaleX;
             other.ScaleY = this.ScaleY;
             other.OsType = this.OsType;
-            other.FontFaceName = this.FontFaceName;
+            other.fontFaceName = this.FontFaceName;
             if (this.FittingInfo != null)
             {
-                // The fitting info is cloned for this path's owner, not for the target's.
-                other.FittingInfo = this.FittingInfo.Clone(this.Owner as BaseFreeForm);
+                // The fitting info is cloned for the target's owner.
+                other.FittingInfo = this.FittingInfo.Clone(other.Owner as BaseFreeForm);
             }
         }
 

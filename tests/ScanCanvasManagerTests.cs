@@ -184,6 +184,8 @@ namespace Tests
             Assert.True(mManager.SCObjectImpl.Remove());
             Assert.Equal(2, LayerItems.Length);
             Assert.False(mManager.SCObjectImpl.Remove());
+            mManager.Clipboard.Duplicate();
+            Assert.Equal(2, LayerItems.Length);
         }
 
         [Fact]

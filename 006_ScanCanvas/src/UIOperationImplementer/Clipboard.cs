@@ -319,6 +319,10 @@ namespace ScanCanvas.UIOperationImplementer
 
         public void Duplicate(double dx, double dy)
         {
+            if (mManager.SelectionManager.Items.Count == 0)
+            {
+                return;
+            }
             mManager.HistoryManager.Prohibit();
             try
             {
@@ -336,7 +340,7 @@ namespace ScanCanvas.UIOperationImplementer
                 List<IScanCanvasObject> clones = new List<IScanCanvasObject>();
                 IScanCanvasObject topObject = null;
                 bool fireSelectionManagerEvent = false;
-                // Assumes a non-empty selection; with nothing selected, Items[0] throws.
+                // The selection is non-empty here, checked at the start of this method.
                 IBaseSCObjectContainer parent = mManager.SelectionManager.Items[0].Parent;
                 if (mManager.TopIsFirst)
                 {

@@ -93,9 +93,8 @@ namespace ScanCanvas.UIOperationImplementer {
                 }
                 return InnerMoveOnGroup(obj, g, g.Items.Count);
             }
-            // The target index is the layer's total figure count, which can exceed Items.Count
-            // when groups hold several figures.
-            return InnerMoveOnLayer(obj, obj.ParentLayer.GetAllFigureCount());
+            // The target index is the layer's item count, the same end position used for groups.
+            return InnerMoveOnLayer(obj, obj.ParentLayer.Items.Count);
         }
 
         int InnerMoveTo(ILayer layer, int index, IScanCanvasObject obj) {

@@ -202,6 +202,7 @@ namespace ScanCanvas.Canvas
                 valid = panel.Owner.CanvasArea.MoveToZero();
             Width = valid.Width;
             Height = valid.Height;
+            canvasView.SetFrameSize(new CoreGraphics.CGSize(Width, Height));
             // Width and height are truncated to int, e.g. 100.7 x 50.2 gives 100 * 50 * 4 = 20000
             // bytes.
             PixelBuffeSize = (int)Width * (int)Height * COLOR_CHANNEL_RGBA;

@@ -103,7 +103,7 @@ namespace ScanCanvas.Canvas
 
         public CanvasBack CanvasBack
         {
-            get { return CanvasManager.CanvasBack as CanvasBack; }
+            get { return CanvasManager?.CanvasBack as CanvasBack; }
         }
 
         /// <summary>
@@ -277,7 +277,7 @@ namespace ScanCanvas.Canvas
         {
             if (AlignMark.AlignMarkImage == null)
             {
-                var doc = CreatePDFDocument("AlignMark.pdf");
+                var doc = CreatePDFDocument(NSBundle.MainBundle.PathForResource("AlignMark", "pdf"));
                 if (doc != null)
                 {
                     AlignMark.AlignMarkImage = CreatePDFImage(doc);

@@ -34,7 +34,8 @@ namespace ScanCanvas.Canvas
         /// <param name="rect">null の場合、親ビューの矩形となる</param>
         private void UpdateCursor(NSCursor cursor, ScanCanvas.Structures.Rect rect = null)
         {
-            if(Cursor == cursor)
+            var newRect = (rect == null) ? (CGRect?)null : Util.ToCGRect(rect);
+            if(Cursor == cursor && (cursor == null || CursorRect == newRect))
             {
                 ResetCursorRects(false);
                 return;
@@ -43,7 +44,7 @@ namespace ScanCanvas.Canvas
             Cursor = cursor;
             if (cursor != null)
             {
-                CursorRect = (rect == null) ? (CGRect?)null : Util.ToCGRect(rect);
+                CursorRect = newRect;
             }
             ResetCursorRects();
         }
@@ -181,7 +182,7 @@ namespace ScanCanvas.Canvas
         internal MouseCursorTemporaryChanger(CursorView cursorView)
         {
             CurrentCursor = NSCursor.CurrentCursor;
-            cursorView.Cursor.Set();
+            (cursorView.Cursor ?? NSCursor.ArrowCursor).Set();
         }
 
         public void Dispose()

@@ -35,8 +35,8 @@ namespace ScanCanvas.Canvas {
         }
 
         /// <summary>
-        /// This constructor skips Initialize, and the other constructors leave viewSize null, which
-        /// DrawRect dereferences.
+        /// This constructor skips Initialize, and the other constructors leave viewSize null, in which
+        /// case DrawRect draws nothing.
         /// </summary>
         public SCLSelectionView(ViewSize viewSize) {
             this.viewSize = viewSize;
@@ -46,6 +46,9 @@ namespace ScanCanvas.Canvas {
         }
 
         public override void DrawRect(CGRect dirtyRect) {
+            if (viewSize == null) {
+                return;
+            }
             double scale = viewSize.Scale;
             var origin = viewSize.Origin;
             // Origin is in unscaled units; e.g. origin (10, 20) at scale 2 gives a drawing offset

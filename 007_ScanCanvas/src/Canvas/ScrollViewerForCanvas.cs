@@ -108,8 +108,10 @@ namespace ScanCanvas.Canvas {
         }
 
         private void OnBoundsChanged(NSNotificationEventArgs e) {
+            if (e.Notification.Object != ContentView) return;
             // The notifying view's bounds origin is read as the scroll offset.
             CGPoint clipPos = (e.Notification.Object as NSView).Bounds.Location;
+            UpdateScrollPos();
             ScrollChanged?.Invoke(this, new ScrollChangedEventArgs(clipPos.X, clipPos.Y));
         }
 

@@ -343,8 +343,21 @@ namespace ScanCanvas.Canvas {
             if (Owner.Owner.ToolManager.IsSelecting()) return;
             if (!Owner.Owner.ToolManager.ToolIsSelect) return;
 
-            // Releases are always hit-tested against selection frames, even in element edit mode,
-            // and the event is not marked Handled.
+            // Releases are hit-tested against element frame points in element edit mode and
+            // against selection frames otherwise, and the event is not marked Handled.
+            if (Owner.Owner.ElementManager.IsActive()) {
+                IUISelectionElementHavingMouseEvent elementPoint = FindElementFramePointContainingPoint(args);
+                if (elementPoint != null) {
+                    if (args.Button == MouseButton.Right) {
+                        elementPoint.RightMouseUp(args);
+                    }
+                    else {
+                        elementPoint.MouseUp(args);
+                    }
+                }
+                return;
+            }
+
             UISelectionFrameAndPoint selectionFrameAndPoint = FindSelectionFrameContainingPoint(args);
 
             if (selectionFrameAndPoint != null) {

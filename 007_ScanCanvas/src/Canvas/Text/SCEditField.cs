@@ -9,6 +9,7 @@ namespace ScanCanvas.Canvas.Text
     public class SCEditField
     {
         public event EventHandler TextChanged;
+        public event EventHandler GotFocus;
         public event EventHandler LostFocus;
 
         public string Text 
@@ -68,8 +69,12 @@ namespace ScanCanvas.Canvas.Text
             this.SetFrameOrigin(x, y);
             textField.Hidden = false;
             textField.Editable = true;
-            // Show asks the field to take keyboard focus, so typing goes to it at once.
-            textField.BecomeFirstResponder();
+            // Show asks the field to take keyboard focus, so typing goes to it at once; GotFocus is
+            // raised once the window has made the field its first responder.
+            if (textField.Window?.MakeFirstResponder(textField) == true)
+            {
+                GotFocus?.Invoke(this, EventArgs.Empty);
+            }
         }
 
         public void SetFrameOrigin(double x, double y)

@@ -160,8 +160,9 @@ namespace ScanCanvas.Canvas
 
         private void CreateTextBox()
         {
-            // Every box created here gets the lost-focus handler, which HideTextBox removes again.
+            // Every box created here gets the focus handlers; HideTextBox removes the lost-focus one again.
             this.textBox = new Text.SCEditField(base.Container);
+            this.textBox.GotFocus += TextBox_GotFocus;
             this.textBox.LostFocus += TextBox_LostFocus;
         }
 
@@ -420,7 +421,7 @@ namespace ScanCanvas.Canvas
         private void TextBox_LostFocus(object sender, System.EventArgs e)
         {
             // Without the null-conditional, this throws if no LostFocus subscriber is attached.
-            this.LostFocus.Invoke(this, System.EventArgs.Empty);
+            this.LostFocus?.Invoke(this, System.EventArgs.Empty);
         }
     }
 }

@@ -229,6 +229,9 @@ namespace ScanCanvas.Canvas
 
         public void UpdateViewSize()
         {
+            if (scrollView == null)
+                return;
+
             var size = DocumentView.Frame.Size;
             // Child views get the document size in canvas units, and the scale is applied first.
             var bounds = new CoreGraphics.CGSize(

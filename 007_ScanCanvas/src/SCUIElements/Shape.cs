@@ -26,6 +26,7 @@ namespace ScanCanvas.SCUIElements {
                     // keeping the current winding rule; otherwise only the stroked outline
                     // follows.
                     mShape = Util.ToNativePathGeometry(geometryData, Util.ToFillRule(mShape.WindingRule), strokeThickness);
+                    mShape.TransformUsingAffineTransform(geometryTransform);
                 }
                 UpdateStrokingPath();
             }
@@ -57,6 +58,7 @@ namespace ScanCanvas.SCUIElements {
             set;
         }
         private PathGeometry geometryData;
+        private NSAffineTransform geometryTransform = new NSAffineTransform();
         private NSBezierPath drawingPath;
         public Rect Bounds {
             get {
@@ -147,11 +149,14 @@ namespace ScanCanvas.SCUIElements {
         internal void SetGeometryData(PathGeometry data) {
             // This overload does not record the geometry, so a later thickness change does not
             // rebuild mShape from it.
+            geometryData = null;
+            geometryTransform = new NSAffineTransform();
             mShape = Util.ToNativePathGeometry(data, FillRule.NonZero, strokeThickness);
             UpdateStrokingPath();
         }
         internal void SetGeometryData(PathGeometry data, FillRule fillRule) {
             geometryData = data;
+            geometryTransform = new NSAffineTransform();
             mShape = Util.ToNativePathGeometry(data, fillRule, strokeThickness);
             UpdateStrokingPath();
         }
@@ -190,10 +195,13 @@ namespace ScanCanvas.SCUIElements {
             NSAffineTransform form = new NSAffineTransform();
             form.RotateByDegrees((nfloat)angle);
             mShape.TransformUsingAffineTransform(form);
+            geometryTransform.AppendTransform(form);
             UpdateStrokingPath();
         }
         public void Transform(Geometry.Transform transform) {
-            mShape.TransformUsingAffineTransform(transform.Matrix.ToAffineTransform());
+            NSAffineTransform form = transform.Matrix.ToAffineTransform();
+            mShape.TransformUsingAffineTransform(form);
+            geometryTransform.AppendTransform(form);
             UpdateStrokingPath();
         }
         public void MoveBy(double x, double y) {
@@ -203,6 +211,7 @@ namespace ScanCanvas.SCUIElements {
             NSAffineTransform form = new NSAffineTransform();
             form.Translate((nfloat)x, (nfloat)y);
             mShape.TransformUsingAffineTransform(form);
+            geometryTransform.AppendTransform(form);
             UpdateStrokingPath();
         }
         public int ZIndex {

@@ -56,10 +56,10 @@ namespace ScanCanvas.Text
 		{
 			NSFont nsFont = null;
 			// Tries the saved face first, and falls back to family, traits and weight if there is
-			// no face or the conversion returns null.
+			// no face or the face lookup returns null.
 			if (!String.IsNullOrEmpty(FaceName))
 			{
-				nsFont = NSFontManager.SharedFontManager.ConvertFont(NSFont.FromFontName(Name, Size), FaceName);
+				nsFont = NSFont.FromFontName(FaceName, Size);
 			}
 			return nsFont ?? NSFontManager.SharedFontManager.FontWithFamily(Name, Traits, Weight, Size);
 		}

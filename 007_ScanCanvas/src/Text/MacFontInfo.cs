@@ -103,9 +103,9 @@ namespace ScanCanvas.Text
             // The face name is tried first; the family, traits and weight route is a fallback.
             if (!string.IsNullOrEmpty(this.FaceName))
             {
-                // FromFontName is given the family name, so the base font may be null if no font
+                // FromFontName is given the face name, so the font may be null if no font
                 // has that exact name.
-                font = AppKit.NSFontManager.SharedFontManager.ConvertFont(AppKit.NSFont.FromFontName(Name, Size), this.FaceName);
+                font = AppKit.NSFont.FromFontName(this.FaceName, this.Size);
             }
 
             // Both routes may return null; callers must handle a missing font.

@@ -142,6 +142,10 @@ namespace ScanCanvas.Text
 				piece.m_FPathArrayList.Add(@path);
 				segment = CreateNewSegment();
 			}
+			else
+			{
+				segment.m_FLineArrayList.Clear();
+			}
 		}
 
 		/// <summary>

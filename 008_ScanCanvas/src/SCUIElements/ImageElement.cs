@@ -216,10 +216,10 @@ namespace ScanCanvas.SCUIElements
         {
             TransformGroupBeforeRotate = new System.Windows.Media.MatrixTransform();
             // When dpiAware is false, 96/dpi is applied first to undo the DPI scaling. For
-            // example, a 300-dpi image is scaled by 0.32. This needs a BitmapImage source.
+            // example, a 300-dpi image is scaled by 0.32. This needs a BitmapSource source.
             if (!dpiAware)
             {
-                BitmapImage bitmapImage = Image.Source as BitmapImage;
+                BitmapSource bitmapImage = Image.Source as BitmapSource;
                 StretchImage(96 / bitmapImage.DpiX, 96 / bitmapImage.DpiY, 0, 0);
             }
 
@@ -488,10 +488,11 @@ namespace ScanCanvas.SCUIElements
         {
             // The clip rectangle is in form units and is scaled proportionally to image units. The
             // pixel rect is truncated toward zero.
-            double srcX = x / OwnerForm.Width * Image.Source.Width;
-            double srcY = y / OwnerForm.Height * Image.Source.Height;
-            double srcW = w / OwnerForm.Width * Image.Source.Width;
-            double srcH = h / OwnerForm.Height * Image.Source.Height;
+            BitmapSource pixelSource = Image.Source as BitmapSource;
+            double srcX = x / OwnerForm.Width * pixelSource.PixelWidth;
+            double srcY = y / OwnerForm.Height * pixelSource.PixelHeight;
+            double srcW = w / OwnerForm.Width * pixelSource.PixelWidth;
+            double srcH = h / OwnerForm.Height * pixelSource.PixelHeight;
             
             CroppedBitmap source = new CroppedBitmap(Image.Source as BitmapSource, new Int32Rect((int)srcX, (int)srcY, (int)srcW, (int)srcH));
             ReplaceImage(source);
@@ -509,6 +510,7 @@ namespace ScanCanvas.SCUIElements
         public override void CropImage(PathGeometry geo)
         {
             double angle = OwnerForm.Angle;
+            var originalMatrix = TransformGroupBeforeRotate.Matrix;
             Transform transform = GetActualTransform().CloneCurrentValue();
             OwnerForm.Angle = 0;
             TransformGroupBeforeRotate.Matrix = transform.Value;
@@ -532,6 +534,8 @@ namespace ScanCanvas.SCUIElements
             // thrown.
             if (croppedSize.Width <= 0 || croppedSize.Height <= 0)
             {
+                TransformGroupBeforeRotate.Matrix = originalMatrix;
+                OwnerForm.Angle = angle;
                 throw new ArgumentException();
             }
 

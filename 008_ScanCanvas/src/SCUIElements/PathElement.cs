@@ -66,8 +66,8 @@ namespace ScanCanvas.SCUIElements
         public override long? FillColor
         {
             // Parses the fill color's "#AARRGGBB" text as hex. This needs a SolidColorBrush fill;
-            // a null or gradient fill throws.
-            get => long.Parse((Path.Fill as SolidColorBrush).Color.ToString().Substring(1), NumberStyles.HexNumber);
+            // a null fill gives null and a gradient fill throws.
+            get => Path.Fill == null ? (long?)null : long.Parse((Path.Fill as SolidColorBrush).Color.ToString().Substring(1), NumberStyles.HexNumber);
             set 
             {
                 Manager.UIContext.Invoke(new Action(() => 

@@ -116,7 +116,7 @@ namespace RenveLor.Core.ViewModels
         /// </summary>
         ~PropertyViewModelBase()
         {
-            this.canvasDrawMessageReceiver.Dispose();
+            this.canvasDrawMessageReceiver?.Dispose();
 
             this.CanvasViewModel.SelectionElementChanged -= this.CanvasViewModelSelectionElementChanged;
             this.CanvasViewModel.TextEditModeChanged -= this.CanvasViewModelTextEditModeChanged;

@@ -347,6 +347,18 @@ namespace Tests
         }
 
         [Fact]
+        public void ImportedShapeFilledWithAPatternHoldingAnEmptyGroupKeepsItsPatternFill()
+        {
+            var vm = CoreServices.LoadedCanvas();
+            var svg = "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"100mm\" height=\"100mm\" viewBox=\"0 0 100 100\"><defs><pattern id=\"p\" width=\"10\" height=\"10\" patternUnits=\"userSpaceOnUse\"><g/><rect width=\"5\" height=\"5\" fill=\"red\"/></pattern></defs><rect x=\"10\" y=\"10\" width=\"50\" height=\"50\" fill=\"url(#p)\"/></svg>";
+
+            Assert.True(ImportManager.Instance.ImportFile(vm.CanvasManager, TempFile(".svg", svg)));
+
+            var fill = Assert.IsType<ScanCanvas.Figure.Paint.SvgPatternPaint>(Assert.Single(Items(vm.CanvasManager)).AsFreeForm().Fill);
+            Assert.Single(fill.Children);
+        }
+
+        [Fact]
         public void ExportedFcmImportsBackAsTheSameShape()
         {
             var vm = CoreServices.LoadedCanvas();

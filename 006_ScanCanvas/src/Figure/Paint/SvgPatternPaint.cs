@@ -85,7 +85,7 @@ namespace ScanCanvas.Figure.Paint
             this.Unit = pattern.Unit;
             // Groups are flattened so Children holds only leaf shapes, as GetGroupColorList and
             // ToString expect.
-            this.Children = pattern.TagList.SelectMany(tag => tag.Parse().Ungroup()).ToList();
+            this.Children = pattern.TagList.SelectMany(tag => tag.Parse()?.Ungroup() ?? new ISvgPathData[] { }).ToList();
             this.Transform = DefaultTransform;
         }
 

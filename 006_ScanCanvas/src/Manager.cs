@@ -235,6 +235,7 @@ namespace ScanCanvas
         public Manager()
         {
             MouseWheelZoomConfig = new MouseWheelZoomConfig(this);
+            ModifierKeyDragConfig = new ModifierKeyDragConfig();
         }
 
         /// <summary>

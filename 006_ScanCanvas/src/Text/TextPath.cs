@@ -131,12 +131,12 @@ namespace ScanCanvas.Text
                     mac = this.FontName;
                     break;
             }
-            // Scale is passed as 1 and set afterwards; the face name is likewise set afterwards.
-            return new TextPath(this.Text, win, this.FontStyle.WinFontStyle, this.FontWeight.WinFontWeight, this.FontSize, this.LetterSpacing, this.LetterSpacingUnit, mac, this.FontStyle.MacFontStyle, this.FontWeight.MacFontWeight, 1, 1, "")
+            // Scale is passed as 1 and set afterwards; the face name is passed to the constructor,
+            // as setting its property afterwards would replace OsType with the current OS.
+            return new TextPath(this.Text, win, this.FontStyle.WinFontStyle, this.FontWeight.WinFontWeight, this.FontSize, this.LetterSpacing, this.LetterSpacingUnit, mac, this.FontStyle.MacFontStyle, this.FontWeight.MacFontWeight, 1, 1, this.FontFaceName)
             {
                 ScaleX = this.ScaleX,
                 ScaleY = this.ScaleY,
-                FontFaceName = this.FontFaceName,
                 FittingInfo = this.FittingInfo?.Clone(owner as BaseFreeForm),
                 Owner = owner
             };

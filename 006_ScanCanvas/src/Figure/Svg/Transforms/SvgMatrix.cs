@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using PointF = System.Drawing.PointF;
 using FCMMatrix = ScanCanvas.Geometry.Matrix;
-using Lgma = MathNet.Numerics.LinearAlgebra;
+using LinearAlgebra = MathNet.Numerics.LinearAlgebra;
 using ScanCanvas.Figure.Svg.DataTypes;
 
 namespace ScanCanvas.Figure.Svg.Transforms
@@ -27,7 +27,7 @@ namespace ScanCanvas.Figure.Svg.Transforms
         /// Initializes a new instance of object.
         /// </summary>
         /// <param name="matrix">A data collection of transform matrix.</param>
-        public SvgMatrix(Lgma.Matrix<Double> matrix)
+        public SvgMatrix(LinearAlgebra.Matrix<Double> matrix)
         {
             var m = new FCMMatrix(matrix);
             // Stored in the order matrix(a, b, c, d, e, f) that Matrix and ToString read back.
@@ -38,14 +38,14 @@ namespace ScanCanvas.Figure.Svg.Transforms
         /// <summary>
         /// Gets the <see cref="MathNet.Numerics.LinearAlgebra.Matrix{T}"/> representing the transform value.
         /// </summary>
-        public Lgma.Matrix<Double> Matrix
+        public LinearAlgebra.Matrix<Double> Matrix
         {
             get
             {
                 // Column-major, so the columns are (a,b,0), (c,d,0) and (e,f,1), giving rows [a c
                 // e], [b d f], [0 0 1] for column vectors (x, y, 1). For example, matrix(1, 0, 0,
                 // 1, 10, 20) moves (0,0) to (10,20).
-                return Lgma.Matrix<Double>.Build.DenseOfColumnMajor(3, 3,
+                return LinearAlgebra.Matrix<Double>.Build.DenseOfColumnMajor(3, 3,
                     new Double[] {
                         points[0], points[1], 0.0f,
                         points[2], points[3], 0.0f,
@@ -78,7 +78,7 @@ namespace ScanCanvas.Figure.Svg.Transforms
         /// </summary>
         /// <param name="matrix">MathNet.Matrix.</param>
         /// <returns>ScanCanvas.Figure.Svg.Transforms.SvgMatrix.</returns>
-        public static implicit operator SvgMatrix(Lgma.Matrix<Double> matrix)
+        public static implicit operator SvgMatrix(LinearAlgebra.Matrix<Double> matrix)
         {
             return new SvgMatrix(matrix);
         }

@@ -2,7 +2,7 @@ using PointF = System.Drawing.PointF;
 using System;
 using FCMMatrix = ScanCanvas.Geometry.Matrix;
 using ScanCanvas.Geometry;
-using Lgma = MathNet.Numerics.LinearAlgebra;
+using LinearAlgebra = MathNet.Numerics.LinearAlgebra;
 using ScanCanvas.Figure.Svg.DataTypes;
 
 namespace ScanCanvas.Figure.Svg.Transforms
@@ -67,7 +67,7 @@ namespace ScanCanvas.Figure.Svg.Transforms
         /// <value>
         /// The transformation matrix.
         /// </value>
-        public Lgma.Matrix<Double> Matrix
+        public LinearAlgebra.Matrix<Double> Matrix
         {
             get
             {

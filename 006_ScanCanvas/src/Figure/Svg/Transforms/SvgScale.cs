@@ -1,5 +1,5 @@
 using System;
-using Lgma = MathNet.Numerics.LinearAlgebra;
+using LinearAlgebra = MathNet.Numerics.LinearAlgebra;
 using FCMMatrix = ScanCanvas.Geometry.Matrix;
 
 namespace ScanCanvas.Figure.Svg.Transforms
@@ -62,7 +62,7 @@ namespace ScanCanvas.Figure.Svg.Transforms
         /// <value>
         /// The transformation matrix.
         /// </value>
-        public Lgma.Matrix<Double> Matrix
+        public LinearAlgebra.Matrix<Double> Matrix
         {
             get
             {

@@ -2,7 +2,7 @@ using System;
 using ScanCanvas.Figure.Svg.BasicShapes;
 using System.Collections.Generic;
 using System.Linq;
-using Lgma = MathNet.Numerics.LinearAlgebra;
+using LinearAlgebra = MathNet.Numerics.LinearAlgebra;
 using FCMMatrix = ScanCanvas.Geometry.Matrix;
 using ScanCanvas.Geometry;
 using ScanCanvas.Figure.Svg.Pathing;
@@ -21,12 +21,12 @@ namespace ScanCanvas.Figure.Svg.Transforms
         /// <value>
         /// The matrix.
         /// </value>
-        public Lgma.Matrix<double> Matrix
+        public LinearAlgebra.Matrix<double> Matrix
         {
             get
             {
                 // An empty collection yields the identity, so Apply returns the point unchanged.
-                var m = Lgma.Matrix<Double>.Build.DenseIdentity(3);
+                var m = LinearAlgebra.Matrix<Double>.Build.DenseIdentity(3);
                 foreach (var d in this)
                 {
                     // Each later item is multiplied on the right, so for the column vector used in
@@ -47,7 +47,7 @@ namespace ScanCanvas.Figure.Svg.Transforms
         public Point2D Apply(Double x, Double y)
         {
             // Homogeneous column vector (x, y, 1). The third row of the result is dropped.
-            var p = Lgma.Matrix<Double>.Build.Dense(3, 1, new Double[] { x, y, 1 });
+            var p = LinearAlgebra.Matrix<Double>.Build.Dense(3, 1, new Double[] { x, y, 1 });
             // Matrix recomputes the whole product on each call.
             var mp = Matrix.Multiply(p);
             return new Point2D(mp[0, 0], mp[1, 0]);

@@ -1,5 +1,5 @@
 using System;
-using Lgma = MathNet.Numerics.LinearAlgebra;
+using LinearAlgebra = MathNet.Numerics.LinearAlgebra;
 using ScanCanvas.Figure.Svg.DataTypes;
 using FCMMatrix = ScanCanvas.Geometry.Matrix;
 
@@ -64,7 +64,7 @@ namespace ScanCanvas.Figure.Svg.Transforms
         /// <value>
         /// The transformation matrix.
         /// </value>
-        public Lgma.Matrix<Double> Matrix
+        public LinearAlgebra.Matrix<Double> Matrix
         {
             get
             {

@@ -92,17 +92,17 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgTransformCollection transforms,
       SvgDefinitionList defs)
     {
-      string str1 = element.Attribute((XName) "cx")?.Value;
-      string str2 = element.Attribute((XName) "cy")?.Value;
-      string str3 = element.Attribute((XName) "r")?.Value;
+      string cx = element.Attribute((XName) "cx")?.Value;
+      string cy = element.Attribute((XName) "cy")?.Value;
+      string r = element.Attribute((XName) "r")?.Value;
       // Only the radius is required; missing cx or cy are passed on as null to the unit converter.
-      if (str3 == null)
+      if (r == null)
         return (SvgCircle) null;
-      SvgTransformCollection transforms1 = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
+      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
       // The inherited transforms are put first, so they are applied before this element's own
       // transform attribute.
-      transforms1.AddToFirst(transforms);
-      return new SvgCircle(str1, str2, str3, transforms1, elementProperty.Apply(element, defs));
+      elTransform.AddToFirst(transforms);
+      return new SvgCircle(cx, cy, r, elTransform, elementProperty.Apply(element, defs));
     }
   }
 }

@@ -34,11 +34,11 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
           {
             // Children are cloned first so that assigning the merged style does not change the
             // stored tag.
-            SvgVisualElement svgVisualElement = tag.Clone();
-            svgVisualElement.ElementProperty.Assign(this.ElementProperty.Apply(tag.ElementProperty));
-            ISvgPathData isvgPathData = svgVisualElement.Parse();
-            if (isvgPathData != null)
-              svgPathDataList.Add(isvgPathData);
+            SvgVisualElement child = tag.Clone();
+            child.ElementProperty.Assign(this.ElementProperty.Apply(tag.ElementProperty));
+            ISvgPathData pathData = child.Parse();
+            if (pathData != null)
+              svgPathDataList.Add(pathData);
           }
           // Children that produce no path data are dropped, so the result may hold fewer items
           // than TagList.

@@ -97,17 +97,17 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgTransformCollection transforms,
       SvgDefinitionList defs)
     {
-      string str1 = element.Attribute((XName) "cx")?.Value;
-      string str2 = element.Attribute((XName) "cy")?.Value;
-      string str3 = element.Attribute((XName) "rx")?.Value;
-      string str4 = element.Attribute((XName) "ry")?.Value;
+      string cx = element.Attribute((XName) "cx")?.Value;
+      string cy = element.Attribute((XName) "cy")?.Value;
+      string rx = element.Attribute((XName) "rx")?.Value;
+      string ry = element.Attribute((XName) "ry")?.Value;
       // Unlike a circle, an ellipse is skipped unless cx, cy, rx and ry are all present.
-      if (str1 == null || str2 == null || (str3 == null || str4 == null))
+      if (cx == null || cy == null || (rx == null || ry == null))
         return (SvgEllipse) null;
-      SvgTransformCollection transforms1 = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
+      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
       // Parent transforms go first so they apply before this element's transform attribute.
-      transforms1.AddToFirst(transforms);
-      return new SvgEllipse(str1, str2, str3, str4, transforms1, elementProperty.Apply(element, defs));
+      elTransform.AddToFirst(transforms);
+      return new SvgEllipse(cx, cy, rx, ry, elTransform, elementProperty.Apply(element, defs));
     }
   }
 }

@@ -17,10 +17,10 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
 
     public override ISvgPathData Parse()
     {
-      ISvgPathData isvgPathData1 = base.Parse();
+      ISvgPathData pathData = base.Parse();
       // Null, a single item or any other result is passed through unchanged.
-      if (!(isvgPathData1 is SvgPathDataContainer svgPathDataContainer))
-        return isvgPathData1;
+      if (!(pathData is SvgPathDataContainer svgPathDataContainer))
+        return pathData;
       ISvgPathData[] items = svgPathDataContainer.Items;
       ISvgPathData isvgPathData2 = (ISvgPathData) new SvgPathDataGroup(items);
       return isvgPathData2;

@@ -85,14 +85,14 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       string base64image = SvgImage.CheckBase64(SvgXlinkHrefAttribute.GetValue(element));
       if (base64image == null)
         return (SvgImage) null;
-      string str1 = element.Attribute((XName) "x")?.Value;
-      string str2 = element.Attribute((XName) "y")?.Value;
-      string str3 = element.Attribute((XName) "width")?.Value;
-      string str4 = element.Attribute((XName) "height")?.Value;
-      string str5 = element.Attribute((XName) "preserveAspectRatio")?.Value;
-      SvgTransformCollection transforms1 = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
-      transforms1.AddToFirst(transforms);
-      return new SvgImage(str1, str2, str3, str4, base64image, str5, transforms1, elementProperty.Apply(element, defs));
+      string x = element.Attribute((XName) "x")?.Value;
+      string y = element.Attribute((XName) "y")?.Value;
+      string width = element.Attribute((XName) "width")?.Value;
+      string height = element.Attribute((XName) "height")?.Value;
+      string preserveAspectRatio = element.Attribute((XName) "preserveAspectRatio")?.Value;
+      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
+      elTransform.AddToFirst(transforms);
+      return new SvgImage(x, y, width, height, base64image, preserveAspectRatio, elTransform, elementProperty.Apply(element, defs));
     }
 
     /// <summary>
@@ -103,8 +103,8 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       if (string.IsNullOrEmpty(image))
         return (string) null;
       // Maps the URL-safe base64 characters '-' and '_' to '+' and '/' before matching the prefix.
-      string str1 = image.Replace('-', '+').Replace('_', '/');
-      string[] strArray = new string[5]
+      string normalized = image.Replace('-', '+').Replace('_', '/');
+      string[] imageTypes = new string[5]
       {
         "image/png",
         "image/bmp",
@@ -113,11 +113,11 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
         "image/tiff"
       };
       // Prefixes take the form "data:image/png;base64,", and the first one that matches wins.
-      Func<string, string> selector = (Func<string, string>) (type => "data:" + type + ";base64,");
-      foreach (string str2 in ((IEnumerable<string>) strArray).Select<string, string>(selector))
+      Func<string, string> toPrefix = (Func<string, string>) (type => "data:" + type + ";base64,");
+      foreach (string prefix in ((IEnumerable<string>) imageTypes).Select<string, string>(toPrefix))
       {
-        if (str1.StartsWith(str2))
-          return str1.Replace(str2, string.Empty);
+        if (normalized.StartsWith(prefix))
+          return normalized.Replace(prefix, string.Empty);
       }
       return (string) null;
     }

@@ -86,17 +86,17 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgTransformCollection transforms,
       SvgDefinitionList defs)
     {
-      string str1 = element.Attribute((XName) "x1")?.Value ?? "0";
-      string str2 = element.Attribute((XName) "y1")?.Value ?? "0";
-      string str3 = element.Attribute((XName) "x2")?.Value ?? "0";
-      string str4 = element.Attribute((XName) "y2")?.Value ?? "0";
+      string x1 = element.Attribute((XName) "x1")?.Value ?? "0";
+      string y1 = element.Attribute((XName) "y1")?.Value ?? "0";
+      string x2 = element.Attribute((XName) "x2")?.Value ?? "0";
+      string y2 = element.Attribute((XName) "y2")?.Value ?? "0";
       // Missing endpoint coordinates default to zero.
-      if (str1 == null || str2 == null || (str3 == null || str4 == null))
+      if (x1 == null || y1 == null || (x2 == null || y2 == null))
         return (SvgLine) null;
-      SvgTransformCollection transforms1 = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
+      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
       // Parent transforms come before the element's own transform attribute.
-      transforms1.AddToFirst(transforms);
-      return new SvgLine(str1, str2, str3, str4, transforms1, elementProperty.Apply(element, defs));
+      elTransform.AddToFirst(transforms);
+      return new SvgLine(x1, y1, x2, y2, elTransform, elementProperty.Apply(element, defs));
     }
   }
 }

@@ -51,12 +51,12 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgTransformCollection transforms,
       SvgDefinitionList defs)
     {
-      string str1 = element.Attribute((XName) "d")?.Value;
-      if (str1 == null)
+      string pathData = element.Attribute((XName) "d")?.Value;
+      if (pathData == null)
         return (SvgPath) null;
-      SvgTransformCollection transforms1 = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
-      transforms1.AddToFirst(transforms);
-      return new SvgPath(str1, transforms1, elementProperty.Apply(element, defs));
+      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
+      elTransform.AddToFirst(transforms);
+      return new SvgPath(pathData, elTransform, elementProperty.Apply(element, defs));
     }
   }
 }

@@ -74,18 +74,18 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgTransformCollection transforms,
       SvgElementProperty el)
     {
-      string str1 = element.Attribute((XName) "x")?.Value;
-      string str2 = element.Attribute((XName) "y")?.Value;
-      string str3 = element.Attribute((XName) "width")?.Value;
-      string str4 = element.Attribute((XName) "height")?.Value;
+      string x = element.Attribute((XName) "x")?.Value;
+      string y = element.Attribute((XName) "y")?.Value;
+      string width = element.Attribute((XName) "width")?.Value;
+      string height = element.Attribute((XName) "height")?.Value;
       // The viewBox text is trimmed before parsing, and a missing attribute stays null.
-      string str5 = element.Attribute((XName) "viewBox")?.Value.Trim();
+      string viewBox = element.Attribute((XName) "viewBox")?.Value.Trim();
       // Unrecognised patternUnits text falls back to objectBoundingBox, and a missing attribute
       // gives the enum's default.
       SvgPaintUnit unit = element.Attribute((XName) "patternUnits")?.Value?.ToEnum<SvgPaintUnit>(SvgPaintUnit.objectBoundingBox) ?? default (SvgPaintUnit);
       // The transforms and style are used as given, without reading this element's own transform
       // attribute.
-      return new SvgPattern(str1, str2, str3, str4, unit, str5, transforms, el);
+      return new SvgPattern(x, y, width, height, unit, viewBox, transforms, el);
     }
   }
 }

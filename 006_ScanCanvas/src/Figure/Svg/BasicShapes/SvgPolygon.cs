@@ -49,12 +49,12 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgTransformCollection transforms,
       SvgDefinitionList defs)
     {
-      string str = element.Attribute((XName) "points")?.Value;
-      if (str == null)
+      string points = element.Attribute((XName) "points")?.Value;
+      if (points == null)
         return (SvgPolygon) null;
-      SvgTransformCollection transforms1 = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
-      transforms1.AddToFirst(transforms);
-      return new SvgPolygon(str, transforms1, elementProperty.Apply(element, defs));
+      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
+      elTransform.AddToFirst(transforms);
+      return new SvgPolygon(points, elTransform, elementProperty.Apply(element, defs));
     }
   }
 }

@@ -60,12 +60,12 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgDefinitionList defs)
     {
       // Only the presence of points is checked; an empty list still builds an element.
-      string str = element.Attribute((XName) "points")?.Value;
-      if (str == null)
+      string points = element.Attribute((XName) "points")?.Value;
+      if (points == null)
         return (SvgPolyline) null;
-      SvgTransformCollection transforms1 = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
-      transforms1.AddToFirst(transforms);
-      return new SvgPolyline(str, transforms1, elementProperty.Apply(element, defs));
+      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
+      elTransform.AddToFirst(transforms);
+      return new SvgPolyline(points, elTransform, elementProperty.Apply(element, defs));
     }
   }
 }

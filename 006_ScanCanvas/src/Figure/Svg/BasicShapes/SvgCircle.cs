@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Xml.Linq;
 using MathNet.Numerics.LinearAlgebra;
 using ScanCanvas.Figure.FreeFormShapes;
@@ -60,7 +59,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
     /// </summary>
     public override ISvgPathData Parse()
     {
-      return (ISvgPathData) new SvgPathData(SvgCircle.Parse(this.CircleX, this.CircleY, this.CircleR, this.Transforms?.Matrix), (SvgVisualElement) this);
+      return new SvgPathData(SvgCircle.Parse(this.CircleX, this.CircleY, this.CircleR, this.Transforms?.Matrix), this);
     }
 
     /// <summary>
@@ -73,7 +72,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       Matrix<double> m)
     {
       PathSegmentCollections segmentCollections = new PathSegmentCollections();
-      segmentCollections.Figures.Add(new PathSegmentCollection((IEnumerable<IFreeFormSegment>) FreeFormCircle.Create(cx, cy, r), true));
+      segmentCollections.Figures.Add(new PathSegmentCollection(FreeFormCircle.Create(cx, cy, r), true));
       if (m != null)
         segmentCollections.TransformBy(m);
       return segmentCollections;
@@ -83,7 +82,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
     {
       // Clone goes through the numeric constructor, so the stored radius is kept rather than
       // re-read from text.
-      return (SvgVisualElement) new SvgCircle(this.CircleX, this.CircleY, this.CircleR, this.Transforms.Clone(), this.ElementProperty.Clone());
+      return new SvgCircle(this.CircleX, this.CircleY, this.CircleR, this.Transforms.Clone(), this.ElementProperty.Clone());
     }
 
     public static SvgCircle ParseElement(
@@ -92,13 +91,13 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgTransformCollection transforms,
       SvgDefinitionList defs)
     {
-      string cx = element.Attribute((XName) "cx")?.Value;
-      string cy = element.Attribute((XName) "cy")?.Value;
-      string r = element.Attribute((XName) "r")?.Value;
+      string cx = element.Attribute("cx")?.Value;
+      string cy = element.Attribute("cy")?.Value;
+      string r = element.Attribute("r")?.Value;
       // Only the radius is required; missing cx or cy are passed on as null to the unit converter.
       if (r == null)
-        return (SvgCircle) null;
-      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
+        return null;
+      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute("transform")?.Value);
       // The inherited transforms are put first, so they are applied before this element's own
       // transform attribute.
       elTransform.AddToFirst(transforms);

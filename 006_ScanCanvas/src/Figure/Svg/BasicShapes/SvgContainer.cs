@@ -25,7 +25,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       switch (count)
       {
         case 0:
-          return (ISvgPathData) null;
+          return null;
         case 1:
           return this.TagList[0].Parse();
         default:
@@ -46,11 +46,11 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
           switch (count)
           {
             case 0:
-              return (ISvgPathData) null;
+              return null;
             case 1:
               return svgPathDataList[0];
             default:
-              return (ISvgPathData) new SvgPathDataContainer(svgPathDataList.ToArray());
+              return new SvgPathDataContainer(svgPathDataList.ToArray());
           }
       }
     }
@@ -60,7 +60,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgContainer svgContainer = new SvgContainer(this.Transforms.Clone(), this.ElementProperty.Clone());
       foreach (SvgVisualElement tag in this.TagList)
         svgContainer.TagList.Add(tag.Clone());
-      return (SvgVisualElement) svgContainer;
+      return svgContainer;
     }
   }
 }

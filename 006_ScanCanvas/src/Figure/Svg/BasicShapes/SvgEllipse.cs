@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Xml.Linq;
 using MathNet.Numerics.LinearAlgebra;
 using ScanCanvas.Figure.FreeFormShapes;
@@ -66,7 +65,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
 
     public override ISvgPathData Parse()
     {
-      return (ISvgPathData) new SvgPathData(SvgEllipse.Parse(this.CircleX, this.CircleY, this.CircleRX, this.CircleRY, this.Transforms?.Matrix), (SvgVisualElement) this);
+      return new SvgPathData(SvgEllipse.Parse(this.CircleX, this.CircleY, this.CircleRX, this.CircleRY, this.Transforms?.Matrix), this);
     }
 
     /// <summary>
@@ -80,7 +79,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       Matrix<double> m)
     {
       PathSegmentCollections segmentCollections = new PathSegmentCollections();
-      segmentCollections.Figures.Add(new PathSegmentCollection((IEnumerable<IFreeFormSegment>) FreeFormCircle.CreateEllipse(cx, cy, rx, ry), true));
+      segmentCollections.Figures.Add(new PathSegmentCollection(FreeFormCircle.CreateEllipse(cx, cy, rx, ry), true));
       if (m != null)
         segmentCollections.TransformBy(m);
       return segmentCollections;
@@ -88,7 +87,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
 
     public override SvgVisualElement Clone()
     {
-      return (SvgVisualElement) new SvgEllipse(this.CircleX, this.CircleY, this.CircleRX, this.CircleRY, this.Transforms.Clone(), this.ElementProperty.Clone());
+      return new SvgEllipse(this.CircleX, this.CircleY, this.CircleRX, this.CircleRY, this.Transforms.Clone(), this.ElementProperty.Clone());
     }
 
     public static SvgEllipse ParseElement(
@@ -97,14 +96,14 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgTransformCollection transforms,
       SvgDefinitionList defs)
     {
-      string cx = element.Attribute((XName) "cx")?.Value;
-      string cy = element.Attribute((XName) "cy")?.Value;
-      string rx = element.Attribute((XName) "rx")?.Value;
-      string ry = element.Attribute((XName) "ry")?.Value;
+      string cx = element.Attribute("cx")?.Value;
+      string cy = element.Attribute("cy")?.Value;
+      string rx = element.Attribute("rx")?.Value;
+      string ry = element.Attribute("ry")?.Value;
       // Unlike a circle, an ellipse is skipped unless cx, cy, rx and ry are all present.
       if (cx == null || cy == null || (rx == null || ry == null))
-        return (SvgEllipse) null;
-      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
+        return null;
+      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute("transform")?.Value);
       // Parent transforms go first so they apply before this element's transform attribute.
       elTransform.AddToFirst(transforms);
       return new SvgEllipse(cx, cy, rx, ry, elTransform, elementProperty.Apply(element, defs));

@@ -22,7 +22,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       if (!(pathData is SvgPathDataContainer svgPathDataContainer))
         return pathData;
       ISvgPathData[] items = svgPathDataContainer.Items;
-      ISvgPathData isvgPathData2 = (ISvgPathData) new SvgPathDataGroup(items);
+      ISvgPathData isvgPathData2 = new SvgPathDataGroup(items);
       return isvgPathData2;
     }
 
@@ -31,7 +31,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgGroup svgGroup = new SvgGroup(this.Transforms.Clone(), this.ElementProperty.Clone());
       foreach (SvgVisualElement tag in this.TagList)
         svgGroup.TagList.Add(tag.Clone());
-      return (SvgVisualElement) svgGroup;
+      return svgGroup;
     }
   }
 }

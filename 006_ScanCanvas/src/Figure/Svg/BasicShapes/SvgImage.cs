@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using ScanCanvas.Figure.Svg.DataTypes;
@@ -67,12 +66,12 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
     public override ISvgPathData Parse()
     {
       // Transforms is dereferenced here without a null check, unlike the shape elements.
-      return (ISvgPathData) new SvgImageData(this.Base64Image, this.X, this.Y, this.Width, this.Height, this.PreserveAspectRatio, this.Transforms.Matrix, (SvgVisualElement) this);
+      return new SvgImageData(this.Base64Image, this.X, this.Y, this.Width, this.Height, this.PreserveAspectRatio, this.Transforms.Matrix, this);
     }
 
     public override SvgVisualElement Clone()
     {
-      return (SvgVisualElement) new SvgImage(this.X, this.Y, this.Width, this.Height, this.Base64Image, this.PreserveAspectRatio, this.Transforms.Clone(), this.ElementProperty.Clone());
+      return new SvgImage(this.X, this.Y, this.Width, this.Height, this.Base64Image, this.PreserveAspectRatio, this.Transforms.Clone(), this.ElementProperty.Clone());
     }
 
     public static SvgImage ParseElement(
@@ -84,13 +83,13 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       // Images whose href is not an accepted base64 data URI are skipped and yield null.
       string base64image = SvgImage.CheckBase64(SvgXlinkHrefAttribute.GetValue(element));
       if (base64image == null)
-        return (SvgImage) null;
-      string x = element.Attribute((XName) "x")?.Value;
-      string y = element.Attribute((XName) "y")?.Value;
-      string width = element.Attribute((XName) "width")?.Value;
-      string height = element.Attribute((XName) "height")?.Value;
-      string preserveAspectRatio = element.Attribute((XName) "preserveAspectRatio")?.Value;
-      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
+        return null;
+      string x = element.Attribute("x")?.Value;
+      string y = element.Attribute("y")?.Value;
+      string width = element.Attribute("width")?.Value;
+      string height = element.Attribute("height")?.Value;
+      string preserveAspectRatio = element.Attribute("preserveAspectRatio")?.Value;
+      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute("transform")?.Value);
       elTransform.AddToFirst(transforms);
       return new SvgImage(x, y, width, height, base64image, preserveAspectRatio, elTransform, elementProperty.Apply(element, defs));
     }
@@ -101,7 +100,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
     private static string CheckBase64(string image)
     {
       if (string.IsNullOrEmpty(image))
-        return (string) null;
+        return null;
       // Maps the URL-safe base64 characters '-' and '_' to '+' and '/' before matching the prefix.
       string normalized = image.Replace('-', '+').Replace('_', '/');
       string[] imageTypes = new string[5]
@@ -113,13 +112,13 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
         "image/tiff"
       };
       // Prefixes take the form "data:image/png;base64,", and the first one that matches wins.
-      Func<string, string> toPrefix = (Func<string, string>) (type => "data:" + type + ";base64,");
-      foreach (string prefix in ((IEnumerable<string>) imageTypes).Select<string, string>(toPrefix))
+      Func<string, string> toPrefix = type => "data:" + type + ";base64,";
+      foreach (string prefix in imageTypes.Select(toPrefix))
       {
         if (normalized.StartsWith(prefix))
           return normalized.Replace(prefix, string.Empty);
       }
-      return (string) null;
+      return null;
     }
   }
 }

@@ -53,7 +53,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
 
     public override ISvgPathData Parse()
     {
-      return (ISvgPathData) new SvgPathData(SvgLine.Parse(this.LineX1, this.LineY1, this.LineX2, this.LineY2, this.Transforms?.Matrix), (SvgVisualElement) this);
+      return new SvgPathData(SvgLine.Parse(this.LineX1, this.LineY1, this.LineX2, this.LineY2, this.Transforms?.Matrix), this);
     }
 
     /// <summary>
@@ -68,7 +68,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
     {
       PathSegmentCollections segmentCollections = new PathSegmentCollections();
       segmentCollections.Figures.Add(new PathSegmentCollection());
-      segmentCollections.Figures[0].Add((IFreeFormSegment) new Line(x1, y1, x2, y2));
+      segmentCollections.Figures[0].Add(new Line(x1, y1, x2, y2));
       // With no matrix the segment stays in its local coordinates.
       if (m != null)
         segmentCollections.TransformBy(m);
@@ -77,7 +77,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
 
     public override SvgVisualElement Clone()
     {
-      return (SvgVisualElement) new SvgLine(this.LineX1, this.LineY1, this.LineX2, this.LineY2, this.Transforms.Clone(), this.ElementProperty.Clone());
+      return new SvgLine(this.LineX1, this.LineY1, this.LineX2, this.LineY2, this.Transforms.Clone(), this.ElementProperty.Clone());
     }
 
     public static SvgLine ParseElement(
@@ -86,14 +86,14 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgTransformCollection transforms,
       SvgDefinitionList defs)
     {
-      string x1 = element.Attribute((XName) "x1")?.Value ?? "0";
-      string y1 = element.Attribute((XName) "y1")?.Value ?? "0";
-      string x2 = element.Attribute((XName) "x2")?.Value ?? "0";
-      string y2 = element.Attribute((XName) "y2")?.Value ?? "0";
+      string x1 = element.Attribute("x1")?.Value ?? "0";
+      string y1 = element.Attribute("y1")?.Value ?? "0";
+      string x2 = element.Attribute("x2")?.Value ?? "0";
+      string y2 = element.Attribute("y2")?.Value ?? "0";
       // Missing endpoint coordinates default to zero.
       if (x1 == null || y1 == null || (x2 == null || y2 == null))
-        return (SvgLine) null;
-      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
+        return null;
+      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute("transform")?.Value);
       // Parent transforms come before the element's own transform attribute.
       elTransform.AddToFirst(transforms);
       return new SvgLine(x1, y1, x2, y2, elTransform, elementProperty.Apply(element, defs));

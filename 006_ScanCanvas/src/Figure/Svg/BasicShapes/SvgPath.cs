@@ -29,8 +29,8 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       PathSegmentCollections source = SvgPath.Parse(this.PathData, this.Transforms);
       // Path data with no figures yields an empty group instead of an empty path.
       if (source.Count == 0)
-        return (ISvgPathData) new SvgPathDataGroup((ISvgPathData[]) new SvgPathDataGroup[0]);
-      return (ISvgPathData) new SvgPathData(source, (SvgVisualElement) this);
+        return new SvgPathDataGroup(new SvgPathDataGroup[0]);
+      return new SvgPathData(source, this);
     }
 
     private static PathSegmentCollections Parse(
@@ -42,7 +42,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
 
     public override SvgVisualElement Clone()
     {
-      return (SvgVisualElement) new SvgPath(this.PathData, this.Transforms.Clone(), this.ElementProperty.Clone());
+      return new SvgPath(this.PathData, this.Transforms.Clone(), this.ElementProperty.Clone());
     }
 
     public static SvgPath ParseElement(
@@ -51,10 +51,10 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgTransformCollection transforms,
       SvgDefinitionList defs)
     {
-      string pathData = element.Attribute((XName) "d")?.Value;
+      string pathData = element.Attribute("d")?.Value;
       if (pathData == null)
-        return (SvgPath) null;
-      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
+        return null;
+      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute("transform")?.Value);
       elTransform.AddToFirst(transforms);
       return new SvgPath(pathData, elTransform, elementProperty.Apply(element, defs));
     }

@@ -66,7 +66,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
     public override SvgVisualElement Clone()
     {
       // ViewBox is cloned so the copy does not share the rectangle with this pattern.
-      return (SvgVisualElement) new SvgPattern(this.X, this.Y, this.Width, this.Height, this.Unit, this.ViewBox.Clone(), this.Transforms.Clone(), this.ElementProperty.Clone());
+      return new SvgPattern(this.X, this.Y, this.Width, this.Height, this.Unit, this.ViewBox.Clone(), this.Transforms.Clone(), this.ElementProperty.Clone());
     }
 
     public static SvgPattern ParseElement(
@@ -74,15 +74,15 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgTransformCollection transforms,
       SvgElementProperty el)
     {
-      string x = element.Attribute((XName) "x")?.Value;
-      string y = element.Attribute((XName) "y")?.Value;
-      string width = element.Attribute((XName) "width")?.Value;
-      string height = element.Attribute((XName) "height")?.Value;
+      string x = element.Attribute("x")?.Value;
+      string y = element.Attribute("y")?.Value;
+      string width = element.Attribute("width")?.Value;
+      string height = element.Attribute("height")?.Value;
       // The viewBox text is trimmed before parsing, and a missing attribute stays null.
-      string viewBox = element.Attribute((XName) "viewBox")?.Value.Trim();
+      string viewBox = element.Attribute("viewBox")?.Value.Trim();
       // Unrecognised patternUnits text falls back to objectBoundingBox, and a missing attribute
       // gives the enum's default.
-      SvgPaintUnit unit = element.Attribute((XName) "patternUnits")?.Value?.ToEnum<SvgPaintUnit>(SvgPaintUnit.objectBoundingBox) ?? default (SvgPaintUnit);
+      SvgPaintUnit unit = element.Attribute("patternUnits")?.Value?.ToEnum<SvgPaintUnit>(SvgPaintUnit.objectBoundingBox) ?? default (SvgPaintUnit);
       // The transforms and style are used as given, without reading this element's own transform
       // attribute.
       return new SvgPattern(x, y, width, height, unit, viewBox, transforms, el);

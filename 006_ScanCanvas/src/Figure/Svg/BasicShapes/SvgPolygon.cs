@@ -25,7 +25,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
 
     public override ISvgPathData Parse()
     {
-      return (ISvgPathData) new SvgPathData(SvgPolygon.Parse(this.Points, this.Transforms?.Matrix), (SvgVisualElement) this);
+      return new SvgPathData(SvgPolygon.Parse(this.Points, this.Transforms?.Matrix), this);
     }
 
     public static PathSegmentCollections Parse(string points, Matrix<double> m)
@@ -40,7 +40,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
 
     public override SvgVisualElement Clone()
     {
-      return (SvgVisualElement) new SvgPolygon(this.Points, this.Transforms.Clone(), this.ElementProperty.Clone());
+      return new SvgPolygon(this.Points, this.Transforms.Clone(), this.ElementProperty.Clone());
     }
 
     public static SvgPolygon ParseElement(
@@ -49,10 +49,10 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgTransformCollection transforms,
       SvgDefinitionList defs)
     {
-      string points = element.Attribute((XName) "points")?.Value;
+      string points = element.Attribute("points")?.Value;
       if (points == null)
-        return (SvgPolygon) null;
-      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
+        return null;
+      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute("transform")?.Value);
       elTransform.AddToFirst(transforms);
       return new SvgPolygon(points, elTransform, elementProperty.Apply(element, defs));
     }

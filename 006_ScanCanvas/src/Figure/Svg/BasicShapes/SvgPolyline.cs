@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Xml.Linq;
 using MathNet.Numerics.LinearAlgebra;
@@ -25,7 +24,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
 
     public override ISvgPathData Parse()
     {
-      return (ISvgPathData) new SvgPathData(SvgPolyline.Parse(this.Points, this.Transforms?.Matrix), (SvgVisualElement) this);
+      return new SvgPathData(SvgPolyline.Parse(this.Points, this.Transforms?.Matrix), this);
     }
 
     public static PathSegmentCollections Parse(string points, Matrix<double> m)
@@ -45,12 +44,12 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
     {
       SvgUnitCollection source = SvgUnitCollectionConverter.ConvertFrom(points);
       // Zip stops at the shorter sequence, so an odd trailing value is dropped.
-      return new Polygon2D(source.Where<SvgUnit>((Func<SvgUnit, int, bool>) ((p, i) => i % 2 == 0)).Zip<SvgUnit, SvgUnit, Point2D>(source.Where<SvgUnit>((Func<SvgUnit, int, bool>) ((p, i) => i % 2 == 1)), (Func<SvgUnit, SvgUnit, Point2D>) ((x, y) => new Point2D(x.Value, y.Value))));
+      return new Polygon2D(source.Where((p, i) => i % 2 == 0).Zip(source.Where((p, i) => i % 2 == 1), (x, y) => new Point2D(x.Value, y.Value)));
     }
 
     public override SvgVisualElement Clone()
     {
-      return (SvgVisualElement) new SvgPolyline(this.Points, this.Transforms.Clone(), this.ElementProperty.Clone());
+      return new SvgPolyline(this.Points, this.Transforms.Clone(), this.ElementProperty.Clone());
     }
 
     public static SvgPolyline ParseElement(
@@ -60,10 +59,10 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgDefinitionList defs)
     {
       // Only the presence of points is checked; an empty list still builds an element.
-      string points = element.Attribute((XName) "points")?.Value;
+      string points = element.Attribute("points")?.Value;
       if (points == null)
-        return (SvgPolyline) null;
-      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
+        return null;
+      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute("transform")?.Value);
       elTransform.AddToFirst(transforms);
       return new SvgPolyline(points, elTransform, elementProperty.Apply(element, defs));
     }

@@ -21,8 +21,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
     {
       // With exactly one child, that child is parsed as is, without merging the container's style
       // into it.
-      int count = this.TagList.Count;
-      switch (count)
+      switch (this.TagList.Count)
       {
         case 0:
           return null;
@@ -42,8 +41,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
           }
           // Children that produce no path data are dropped, so the result may hold fewer items
           // than TagList.
-          count = svgPathDataList.Count;
-          switch (count)
+          switch (svgPathDataList.Count)
           {
             case 0:
               return null;

@@ -22,8 +22,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       if (!(pathData is SvgPathDataContainer svgPathDataContainer))
         return pathData;
       ISvgPathData[] items = svgPathDataContainer.Items;
-      ISvgPathData isvgPathData2 = new SvgPathDataGroup(items);
-      return isvgPathData2;
+      return new SvgPathDataGroup(items);
     }
 
     public override SvgVisualElement Clone()

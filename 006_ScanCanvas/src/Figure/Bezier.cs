@@ -61,10 +61,10 @@ namespace ScanCanvas.Figure
             DoublePoint cp;
             cp = new DoublePoint();
             double cvt = 2.0 / 3.0;
-            bp.X = p.X + ((double)(qp.X - p.X) * cvt);
-            bp.Y = p.Y + ((double)(qp.Y - p.Y) * cvt);
-            cp.X = p2.X + ((double)(qp.X - p2.X) * cvt);
-            cp.Y = p2.Y + ((double)(qp.Y - p2.Y) * cvt);
+            bp.X = p.X + ((qp.X - p.X) * cvt);
+            bp.Y = p.Y + ((qp.Y - p.Y) * cvt);
+            cp.X = p2.X + ((qp.X - p2.X) * cvt);
+            cp.Y = p2.Y + ((qp.Y - p2.Y) * cvt);
             return new Bezier(p, bp, cp, p2);
         }
 

@@ -21,11 +21,10 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
     {
       // With exactly one child, that child is parsed as is, without merging the container's style
       // into it.
-      int count = this.TagList.Count;
-      switch (count)
+      switch (this.TagList.Count)
       {
         case 0:
-          return (ISvgPathData) null;
+          return null;
         case 1:
           return this.TagList[0].Parse();
         default:
@@ -34,23 +33,22 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
           {
             // Children are cloned first so that assigning the merged style does not change the
             // stored tag.
-            SvgVisualElement svgVisualElement = tag.Clone();
-            svgVisualElement.ElementProperty.Assign(this.ElementProperty.Apply(tag.ElementProperty));
-            ISvgPathData isvgPathData = svgVisualElement.Parse();
-            if (isvgPathData != null)
-              svgPathDataList.Add(isvgPathData);
+            SvgVisualElement child = tag.Clone();
+            child.ElementProperty.Assign(this.ElementProperty.Apply(tag.ElementProperty));
+            ISvgPathData pathData = child.Parse();
+            if (pathData != null)
+              svgPathDataList.Add(pathData);
           }
           // Children that produce no path data are dropped, so the result may hold fewer items
           // than TagList.
-          count = svgPathDataList.Count;
-          switch (count)
+          switch (svgPathDataList.Count)
           {
             case 0:
-              return (ISvgPathData) null;
+              return null;
             case 1:
               return svgPathDataList[0];
             default:
-              return (ISvgPathData) new SvgPathDataContainer(svgPathDataList.ToArray());
+              return new SvgPathDataContainer(svgPathDataList.ToArray());
           }
       }
     }
@@ -60,7 +58,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgContainer svgContainer = new SvgContainer(this.Transforms.Clone(), this.ElementProperty.Clone());
       foreach (SvgVisualElement tag in this.TagList)
         svgContainer.TagList.Add(tag.Clone());
-      return (SvgVisualElement) svgContainer;
+      return svgContainer;
     }
   }
 }

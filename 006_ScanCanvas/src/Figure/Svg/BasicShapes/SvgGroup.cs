@@ -17,13 +17,12 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
 
     public override ISvgPathData Parse()
     {
-      ISvgPathData isvgPathData1 = base.Parse();
+      ISvgPathData pathData = base.Parse();
       // Null, a single item or any other result is passed through unchanged.
-      if (!(isvgPathData1 is SvgPathDataContainer svgPathDataContainer))
-        return isvgPathData1;
+      if (!(pathData is SvgPathDataContainer svgPathDataContainer))
+        return pathData;
       ISvgPathData[] items = svgPathDataContainer.Items;
-      ISvgPathData isvgPathData2 = (ISvgPathData) new SvgPathDataGroup(items);
-      return isvgPathData2;
+      return new SvgPathDataGroup(items);
     }
 
     public override SvgVisualElement Clone()
@@ -31,7 +30,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgGroup svgGroup = new SvgGroup(this.Transforms.Clone(), this.ElementProperty.Clone());
       foreach (SvgVisualElement tag in this.TagList)
         svgGroup.TagList.Add(tag.Clone());
-      return (SvgVisualElement) svgGroup;
+      return svgGroup;
     }
   }
 }

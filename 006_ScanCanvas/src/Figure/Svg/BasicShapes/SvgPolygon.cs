@@ -25,7 +25,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
 
     public override ISvgPathData Parse()
     {
-      return (ISvgPathData) new SvgPathData(SvgPolygon.Parse(this.Points, this.Transforms?.Matrix), (SvgVisualElement) this);
+      return new SvgPathData(SvgPolygon.Parse(this.Points, this.Transforms?.Matrix), this);
     }
 
     public static PathSegmentCollections Parse(string points, Matrix<double> m)
@@ -40,7 +40,7 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
 
     public override SvgVisualElement Clone()
     {
-      return (SvgVisualElement) new SvgPolygon(this.Points, this.Transforms.Clone(), this.ElementProperty.Clone());
+      return new SvgPolygon(this.Points, this.Transforms.Clone(), this.ElementProperty.Clone());
     }
 
     public static SvgPolygon ParseElement(
@@ -49,12 +49,12 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgTransformCollection transforms,
       SvgDefinitionList defs)
     {
-      string str = element.Attribute((XName) "points")?.Value;
-      if (str == null)
-        return (SvgPolygon) null;
-      SvgTransformCollection transforms1 = SvgTransformConverter.ConvertFrom(element.Attribute((XName) "transform")?.Value);
-      transforms1.AddToFirst(transforms);
-      return new SvgPolygon(str, transforms1, elementProperty.Apply(element, defs));
+      string points = element.Attribute("points")?.Value;
+      if (points == null)
+        return null;
+      SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute("transform")?.Value);
+      elTransform.AddToFirst(transforms);
+      return new SvgPolygon(points, elTransform, elementProperty.Apply(element, defs));
     }
   }
 }

@@ -143,13 +143,13 @@ namespace RenveLor.Core.ViewModels
       canvasDrawMessageReceiver = new CanvasDrawMessageReceiver(CanvasManager, this);
 
       // 右ボタン押下
-      canvasDrawMessageReceiver.AddReceiverWithoutValidation(RightButtonDownReceiver, new int[] { 503, 206, 602 });
+      canvasDrawMessageReceiver.AddReceiverWithoutValidation(RightButtonDownReceiver, new int[] { (int)SCMessageType.Canvas_MouseRightButtonDown, (int)SCMessageType.SCObject_MouseRightButtonDown, (int)SCMessageType.Selection_MouseRightButtonDown });
 
       // 右ボタン押放
-      canvasDrawMessageReceiver.AddReceiverWithoutValidation(RightButtonUpReceiver, new int[] { 207, 504, 603 });
+      canvasDrawMessageReceiver.AddReceiverWithoutValidation(RightButtonUpReceiver, new int[] { (int)SCMessageType.SCObject_MouseRightButtonUp, (int)SCMessageType.Canvas_MouseRightButtonUp, (int)SCMessageType.Selection_MouseRightButtonUp });
 
       // 選択
-      canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_ElementChanged>(SelectionChangedReceiver, 601);
+      canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_ElementChanged>(SelectionChangedReceiver, (int)SCMessageType.Selection_ElementChanged);
 
       // テキスト
       canvasDrawMessageReceiver.AddReceiverWithoutValidation(TextMessageReceiver, TextMessage.All);
@@ -158,25 +158,25 @@ namespace RenveLor.Core.ViewModels
       canvasDrawMessageReceiver.AddReceiverWithoutValidation(ElementModeMessageReceiver, ElementModeMessage.All);
 
       // ズーム倍率
-      canvasDrawMessageReceiver.AddReceiverWithValidation<CanvasMessage_ScaleChanged>(ScaleChangeReceiver, 505);
+      canvasDrawMessageReceiver.AddReceiverWithValidation<CanvasMessage_ScaleChanged>(ScaleChangeReceiver, (int)SCMessageType.Canvas_ScaleChanged);
 
       // ドラッグ中のズーム操作
-      canvasDrawMessageReceiver.AddReceiverWithValidation<CanvasMessage_ZoomEnd>(EndDragZoomReceiver, 507);
+      canvasDrawMessageReceiver.AddReceiverWithValidation<CanvasMessage_ZoomEnd>(EndDragZoomReceiver, (int)SCMessageType.Canvas_ZoomEnd);
 
       // テキスト編集モードへの移行
-      canvasDrawMessageReceiver.AddReceiverWithValidation<TextMessage_BeginTextEdit>(BeginTextEditReceiver, 902);
+      canvasDrawMessageReceiver.AddReceiverWithValidation<TextMessage_BeginTextEdit>(BeginTextEditReceiver, (int)SCMessageType.Text_BeginTextEdit);
 
       // ツールが切り替わる
-      canvasDrawMessageReceiver.AddReceiverWithValidation<ToolMessage_Changed>(ToolModeChangedReceiver, 1200);
+      canvasDrawMessageReceiver.AddReceiverWithValidation<ToolMessage_Changed>(ToolModeChangedReceiver, (int)SCMessageType.Tool_Changed);
 
       // パスの入力完了時
-      canvasDrawMessageReceiver.AddReceiverWithValidation<InputPathMessage_EndInput>(EndPathInputReceiver, 1401);
+      canvasDrawMessageReceiver.AddReceiverWithValidation<InputPathMessage_EndInput>(EndPathInputReceiver, (int)SCMessageType.InputPath_EndInput);
 
       // フリーハンドの入力完了時
-      canvasDrawMessageReceiver.AddReceiverWithValidation<InputFreeHandMessage_EndInput>(EndFreeHandInputReceiver, 1501);
+      canvasDrawMessageReceiver.AddReceiverWithValidation<InputFreeHandMessage_EndInput>(EndFreeHandInputReceiver, (int)SCMessageType.InputFreeHand_EndInput);
 
       // 機械的なエラー
-      canvasDrawMessageReceiver.AddReceiverWithValidation<ErrorMessage_Perforating>(PerforatingErrorReceiver, 1700);
+      canvasDrawMessageReceiver.AddReceiverWithValidation<ErrorMessage_Perforating>(PerforatingErrorReceiver, (int)SCMessageType.Error_Perforating);
     }
 
     #region ToCalculateCanvasSizeWhenZooming

@@ -132,9 +132,9 @@ namespace RenveLor.Core.ViewModels
         void CanvasViewModel_OnManagerInitialized()
         {
             this.canvasDrawMessageReceiver = new CanvasDrawMessageReceiver(Manager, this);
-            this.canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionGroupMessage_ChangeProperty>(SelectionGroupChangePropertyMessageReceiver, 1600);
-            this.canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_Changed>(SelectionChangePropertyMessageReceiver, 600);
-            this.canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_ChangedByLibray>(SelectionChangeByLibraryMessageReceiver, 605);
+            this.canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionGroupMessage_ChangeProperty>(SelectionGroupChangePropertyMessageReceiver, (int)SCMessageType.SelectionGroup_ChangeProperty);
+            this.canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_Changed>(SelectionChangePropertyMessageReceiver, (int)SCMessageType.Selection_Changed);
+            this.canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_ChangedByLibray>(SelectionChangeByLibraryMessageReceiver, (int)SCMessageType.Selection_ChangedByLibray);
             CanvasViewModel.ElementModeChanged += CanvasViewModel_ElementModeChanged;
             // The tooltip lambdas read StretchX and StretchY each time they are shown, so they
             // always reflect the current selection in the current unit, padded to 7 characters

@@ -93,9 +93,9 @@ namespace RenveLor.Core.ViewModels
 			canvasDrawMessageReceiver = new CanvasDrawMessageReceiver(ImageTraceCanvasViewModel.ImageTraceCanvasManager, this);
 			// Ending a stretch or move of the area, or of an element in element mode, makes the
 			// current preview stale, so each such message turns the OK button back into Preview.
-			canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_StretchEnd>(AreaChangeEndedMessageReceiver, 215);
-			canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_MoveEnd>(AreaChangeEndedMessageReceiver, 211);
-			canvasDrawMessageReceiver.AddReceiverWithValidation<ElementModeMessage_MoveEnd>(AreaChangeEndedMessageReceiver, 1303);
+			canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_StretchEnd>(AreaChangeEndedMessageReceiver, (int)SCMessageType.SCObject_StretchEnd);
+			canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_MoveEnd>(AreaChangeEndedMessageReceiver, (int)SCMessageType.SCObject_MoveEnd);
+			canvasDrawMessageReceiver.AddReceiverWithValidation<ElementModeMessage_MoveEnd>(AreaChangeEndedMessageReceiver, (int)SCMessageType.ElementMode_MoveEnd);
 			// The first preview runs only once the trace canvas manager exists; calling it earlier
 			// would reach a canvas that is not ready.
 			InvokeOnMainThreadAsync(new Action(async () =>

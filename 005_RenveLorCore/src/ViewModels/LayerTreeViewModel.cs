@@ -99,24 +99,24 @@ namespace RenveLor.Core.ViewModels
             // The receivers are bound to this model, and the finalizer disposes of them.
             canvasDrawMessageReceiver = new CanvasDrawMessageReceiver(Manager, this);
 
-            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_Add>(SCObjectAddMessageReceiver, 201);
-            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_Remove>(SCObjectRemoveMessageReceiver, 202);
-            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectsInSameGroupMessage_Add>(SCObjectsAddMessageReceiver, 216);
-            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectsInSameGroupMessage_Remove>(SCObjectsRemoveMessageReceiver, 217);
-            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_PreviewChangeProperty>(SCObjectPreviewChangePropertyMessageReceiver, 205);
-            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_ChangeProperty>(SCObjectChangePropertyMessageReceiver, 203);
-            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectsInSameGroupMessage_ChangeProperty>(SCObjectsChangePropertyMessageReceiver, 218);
-            canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_ChangedByLibray>(SelectionChangeByLibraryMessageReceiver, 605);
-            canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_Changed>(SelectionChangeMessageReceiver, 600);
+            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_Add>(SCObjectAddMessageReceiver, (int)SCMessageType.SCObject_Add);
+            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_Remove>(SCObjectRemoveMessageReceiver, (int)SCMessageType.SCObject_Remove);
+            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectsInSameGroupMessage_Add>(SCObjectsAddMessageReceiver, (int)SCMessageType.SCObjectsInSameGroup_Add);
+            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectsInSameGroupMessage_Remove>(SCObjectsRemoveMessageReceiver, (int)SCMessageType.SCObjectsInSameGroup_Remove);
+            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_PreviewChangeProperty>(SCObjectPreviewChangePropertyMessageReceiver, (int)SCMessageType.SCObject_PreviewChangeProperty);
+            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_ChangeProperty>(SCObjectChangePropertyMessageReceiver, (int)SCMessageType.SCObject_ChangeProperty);
+            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectsInSameGroupMessage_ChangeProperty>(SCObjectsChangePropertyMessageReceiver, (int)SCMessageType.SCObjectsInSameGroup_ChangeProperty);
+            canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_ChangedByLibray>(SelectionChangeByLibraryMessageReceiver, (int)SCMessageType.Selection_ChangedByLibray);
+            canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_Changed>(SelectionChangeMessageReceiver, (int)SCMessageType.Selection_Changed);
 
-            canvasDrawMessageReceiver.AddReceiverWithValidation<ClipboardMessage_Changed>(ClipboardMessageReceiver, 9000);
-            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_CanLock>(SCObjectCanLockMessageReceiver, 204);
-            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_RotateStart>(ShapeRotateStartedMessageReceiver, 212);
-            canvasDrawMessageReceiver.AddReceiverWithoutValidation(ShapeTransformStartedMessageReceiver, new int[] { 214, 1302 });
-            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_RotateEnd>(ShapeRotateEndedMessageReceiver, 213);
-            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_StretchEnd>(ShapeResizeEndedMessageReceiver, 215);
-            canvasDrawMessageReceiver.AddReceiverWithValidation<ElementModeMessage_MoveEnd>(ShapeMoveEndedMessageReceiver, 1303);
-            canvasDrawMessageReceiver.AddReceiverWithValidation<ElementModeMessage_EndMode>(ElementEditingEndMessageReceiver, 1301);
+            canvasDrawMessageReceiver.AddReceiverWithValidation<ClipboardMessage_Changed>(ClipboardMessageReceiver, (int)SCMessageType.Clipboard_Changed);
+            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_CanLock>(SCObjectCanLockMessageReceiver, (int)SCMessageType.SCObject_CanLock);
+            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_RotateStart>(ShapeRotateStartedMessageReceiver, (int)SCMessageType.SCObject_RotateStart);
+            canvasDrawMessageReceiver.AddReceiverWithoutValidation(ShapeTransformStartedMessageReceiver, new int[] { (int)SCMessageType.SCObject_StretchStart, (int)SCMessageType.ElementMode_MoveStart });
+            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_RotateEnd>(ShapeRotateEndedMessageReceiver, (int)SCMessageType.SCObject_RotateEnd);
+            canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_StretchEnd>(ShapeResizeEndedMessageReceiver, (int)SCMessageType.SCObject_StretchEnd);
+            canvasDrawMessageReceiver.AddReceiverWithValidation<ElementModeMessage_MoveEnd>(ShapeMoveEndedMessageReceiver, (int)SCMessageType.ElementMode_MoveEnd);
+            canvasDrawMessageReceiver.AddReceiverWithValidation<ElementModeMessage_EndMode>(ElementEditingEndMessageReceiver, (int)SCMessageType.ElementMode_EndMode);
         }
 
         void ElementEditingEndMessageReceiver(ElementModeMessage_EndMode msg)

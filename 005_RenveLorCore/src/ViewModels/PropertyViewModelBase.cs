@@ -97,9 +97,9 @@ namespace RenveLor.Core.ViewModels
             // initialised, so they are wired here rather than in the constructor.
             this.canvasDrawMessageReceiver = new CanvasDrawMessageReceiver(Manager, this);
             // Only union-path operations among group property changes trigger a refresh.
-            this.canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionGroupMessage_ChangeProperty>(this.SelectionGroupChangePropertyMessageReceiver, 1600);
-            this.canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_Changed>(this.SelectionChangePropertyMessageReceiver, 600);
-            this.canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_ChangedByLibray>(this.SelectionChangeByLibraryMessageReceiver, 605);
+            this.canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionGroupMessage_ChangeProperty>(this.SelectionGroupChangePropertyMessageReceiver, (int)SCMessageType.SelectionGroup_ChangeProperty);
+            this.canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_Changed>(this.SelectionChangePropertyMessageReceiver, (int)SCMessageType.Selection_Changed);
+            this.canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_ChangedByLibray>(this.SelectionChangeByLibraryMessageReceiver, (int)SCMessageType.Selection_ChangedByLibray);
 
             this.CanvasViewModel.TextEditModeChanged += this.CanvasViewModelTextEditModeChanged;
             this.CanvasViewModel.ElementModeChanged += CanvasViewModel_ElementModeChanged;

@@ -165,14 +165,13 @@ namespace RenveLor.Core.ViewModels
 		{
 			#region メッセージレシーバの設定
 			// Receivers are created only after the manager exists, since the receiver is bound to
-			// the manager; the numeric arguments are passed through unchanged and their meaning is
-			// defined by the receiver class.
+			// the manager.
 			canvasDrawMessageReceiver = new(Manager, this);
-			canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_Changed>(SelectionChangePropertyMessageReceiver, 600);
-			canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_ChangedByLibray>(SelectionChangeByLibraryMessageReceiver, 605);
-			canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_StretchEnd>(ShapeResizeEndedMessageReceiver, 215);
-			canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_PreviewChangeProperty>(SCObjectPreviewChangePropertyMessageReceiver, 205);
-			canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_ChangeProperty>(SCObjectChangePropertyMessageReceiver, 203);
+			canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_Changed>(SelectionChangePropertyMessageReceiver, (int)SCMessageType.Selection_Changed);
+			canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_ChangedByLibray>(SelectionChangeByLibraryMessageReceiver, (int)SCMessageType.Selection_ChangedByLibray);
+			canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_StretchEnd>(ShapeResizeEndedMessageReceiver, (int)SCMessageType.SCObject_StretchEnd);
+			canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_PreviewChangeProperty>(SCObjectPreviewChangePropertyMessageReceiver, (int)SCMessageType.SCObject_PreviewChangeProperty);
+			canvasDrawMessageReceiver.AddReceiverWithValidation<SCObjectMessage_ChangeProperty>(SCObjectChangePropertyMessageReceiver, (int)SCMessageType.SCObject_ChangeProperty);
 			#endregion
 		}
 

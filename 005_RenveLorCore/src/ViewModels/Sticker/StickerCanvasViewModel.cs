@@ -132,9 +132,9 @@ namespace RenveLor.Core.ViewModels.Sticker
 			canvasDrawMessageReceiver = new CanvasDrawMessageReceiver(Manager, this);
 			// Only a finished group property change raises SelectionChanged. The intermediate
 			// steps are ignored.
-			canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionGroupMessage_ChangeProperty>(SelectionGroupChangePropertyMessageReceiver, 1600);
-			canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_Changed>(SelectionChangedReceiver, 600);
-			canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_ChangedByLibray>(SelectionChangedReceiver, 605);
+			canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionGroupMessage_ChangeProperty>(SelectionGroupChangePropertyMessageReceiver, (int)SCMessageType.SelectionGroup_ChangeProperty);
+			canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_Changed>(SelectionChangedReceiver, (int)SCMessageType.Selection_Changed);
+			canvasDrawMessageReceiver.AddReceiverWithValidation<SelectionMessage_ChangedByLibray>(SelectionChangedReceiver, (int)SCMessageType.Selection_ChangedByLibray);
 		}
 
 		public event Action SelectionChanged;

@@ -59,8 +59,8 @@ namespace ScanCanvas.UIOperationImplementer
         public bool LoadFromText(IManager manager, string text, out string selectLabelName, out string designName, out string autherName, out string copyright)
         {
             manager.MessageCenter.Send(new FcmxImplementerMessage_BeginLoad());
-            // Message 203 is ignored while the file loads and is restored in the finally block.
-            manager.MessageCenter.AddIgnore(203);
+            // Ignored while the file loads, and restored in the finally block.
+            manager.MessageCenter.AddIgnore((int)SCMessageType.SCObject_ChangeProperty);
             try
             {
                 bool loaded = false;
@@ -90,7 +90,7 @@ namespace ScanCanvas.UIOperationImplementer
             }
             finally
             {
-                manager.MessageCenter.RemoveIgnore(203);
+                manager.MessageCenter.RemoveIgnore((int)SCMessageType.SCObject_ChangeProperty);
                 manager.MessageCenter.Send(new FcmxImplementerMessage_EndLoad());
             }
         }

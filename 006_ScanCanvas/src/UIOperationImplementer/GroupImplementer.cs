@@ -122,13 +122,13 @@ namespace ScanCanvas.UIOperationImplementer {
 
                 SCObjectContainerUtils.FastSendRemoveMessage(Manager, container, group.Items.Items);
 
-                // Message 203 is ignored while the figure points are refreshed. One move
+                // Ignored while the figure points are refreshed. One move
                 // notification for all members is posted afterwards instead.
-                Manager.MessageCenter.AddIgnore(203);
+                Manager.MessageCenter.AddIgnore((int)SCMessageType.SCObject_ChangeProperty);
                 foreach (var freeForm in group.Items.Items) {
                     (freeForm as IFreeForm)?.UpdateFigurePoint();
                 }
-                Manager.MessageCenter.RemoveIgnore(203);
+                Manager.MessageCenter.RemoveIgnore((int)SCMessageType.SCObject_ChangeProperty);
                 Manager.MessageCenter.Post(new SCObjectsInSameGroupMessage_ChangeProperty(group.Items.Items, ChangePropOperation.Move));
 
                 SCObjectContainerUtils.FastSendAddMessage(Manager, group, group.Items.Items, null, true);

@@ -1317,7 +1317,7 @@ namespace RenveLor.Core.ViewModels
             // or its descendants moves down one step. The check rejects the result if that step
             // would exceed 4. For example, a deepest hierarchy of 3 gives 3 + 1 = 4 and is
             // allowed, while 4 gives 5 and is refused.
-            if (TreeViewRouteList.GetMostDeepHierarchyItem(itemList).Hierarchy + 1 > 4)
+            if (TreeViewRouteList.GetMostDeepHierarchyItem(itemList).Hierarchy + 1 > LayerDisplayObject.MAX_LAYER_DEPTH)
             {
                 return false;
             }
@@ -1368,7 +1368,7 @@ namespace RenveLor.Core.ViewModels
             // This uses the same depth rule as CanExecuteGroup, because attaching also adds one
             // level of nesting. A deepest hierarchy of 4 gives 4 + 1 = 5 > 4, so the attach is
             // refused.
-            if (TreeViewRouteList.GetMostDeepHierarchyItem(itemList).Hierarchy + 1 > 4)
+            if (TreeViewRouteList.GetMostDeepHierarchyItem(itemList).Hierarchy + 1 > LayerDisplayObject.MAX_LAYER_DEPTH)
             {
                 return false;
             }

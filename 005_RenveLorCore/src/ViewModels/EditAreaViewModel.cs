@@ -199,7 +199,7 @@ namespace RenveLor.Core.ViewModels
                     {
                         // 36 * 2540 SC units; 2540 units per inch gives a 36 x 36 inch square,
                         // converted into the current base unit.
-                        h = w = UnitManager.Instance.ConvertUnitFromSC(36*2540.0);
+                        h = w = UnitManager.Instance.ConvertUnitFromSC(CanvasAreaSizeManager.DEFAULT_ROLLFEEDER_LENGTH_SC);
                     }
                     var canvasType = CanvasAreaSizeManager.Instance.ConvertToCanvasMatType(type, direction);
                     CanvasSettingManager.Instance.SetCanvasType(Manager, canvasType, w, h);

@@ -177,7 +177,7 @@ namespace RenveLor.Core.ViewModels
                     // Tiling always uses a fixed square of 63500 SC units on each side, converted
                     // into the current base unit; the width and height the user entered are
                     // ignored.
-                    var largeTilingSize = UnitManager.Instance.ConvertUnitFromSC(63500);
+                    var largeTilingSize = UnitManager.Instance.ConvertUnitFromSC(CanvasAreaSizeManager.DEFAULT_LARGE_TILING_LENGTH_SC);
                     CanvasSettingManager.Instance.SetCanvasType(Manager, CanvasMatType.TilingLarge, largeTilingSize, largeTilingSize);
                     break;
                 }

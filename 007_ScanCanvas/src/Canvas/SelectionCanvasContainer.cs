@@ -124,10 +124,9 @@ namespace ScanCanvas.Canvas {
         }
 
         public void RegisterMessageReception() {
-            // The two numbers are message ids passed to the message center as given.
             Owner.Owner.MessageCenter.AddReceiver(OnSelectionChanged,
-                600,
-                605
+                (int)Messages.SCMessageType.Selection_Changed,
+                (int)Messages.SCMessageType.Selection_ChangedByLibray
             );
         }
 

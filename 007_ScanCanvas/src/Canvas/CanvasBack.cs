@@ -215,11 +215,11 @@ namespace ScanCanvas.Canvas
             {
                 return;
             }
-            // Subscribes to message 505 only once, however often this runs; each such message
+            // Subscribes to scale changes only once, however often this runs; each such message
             // rebuilds the ruler.
             if (!mRegistered)
             {
-                Owner.Owner.MessageCenter.AddReceiver(CanvasMessageScaledChangedReceiver, new[] { 505 });
+                Owner.Owner.MessageCenter.AddReceiver(CanvasMessageScaledChangedReceiver, new[] { (int)SCMessageType.Canvas_ScaleChanged });
                 mRegistered = true;
             }
 

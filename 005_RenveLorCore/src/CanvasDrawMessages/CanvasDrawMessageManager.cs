@@ -6,7 +6,7 @@ namespace RenveLor.Core.CanvasDrawMessages
     public static class CanvasDrawMessageManager
     {
         /// <summary>
-        /// Canvas message codes, the same numbers the other receivers pass as literals.
+        /// Canvas message codes, the same numbers as the matching <see cref="ScanCanvas.Messages.SCMessageType"/> values.
         /// </summary>
         public static class MessageType
         {

@@ -1,8 +1,8 @@
 namespace ScanCanvas.Messages
 {
     /// <summary>
-    /// Codes of the engine's messages, grouped by hundreds per kind. Receivers in the view models
-    /// pass some of these codes as plain numbers, so the values must not change.
+    /// Codes of the engine's messages, grouped by hundreds per kind. CanvasDrawMessageManager in
+    /// RenveLor.Core repeats some of these codes as plain numbers, so the values must not change.
     /// </summary>
     public enum SCMessageType
     {

@@ -177,7 +177,7 @@ namespace RenveLor.Core.ViewModels
                     // Tiling always uses a fixed square of 63500 SC units on each side, converted
                     // into the current base unit; the width and height the user entered are
                     // ignored.
-                    var largeTilingSize = UnitManager.Instance.ConvertUnitFromSC(63500);
+                    var largeTilingSize = UnitManager.Instance.ConvertUnitFromSC(CanvasAreaSizeManager.DEFAULT_LARGE_TILING_LENGTH_SC);
                     CanvasSettingManager.Instance.SetCanvasType(Manager, CanvasMatType.TilingLarge, largeTilingSize, largeTilingSize);
                     break;
                 }
@@ -199,7 +199,7 @@ namespace RenveLor.Core.ViewModels
                     {
                         // 36 * 2540 SC units; 2540 units per inch gives a 36 x 36 inch square,
                         // converted into the current base unit.
-                        h = w = UnitManager.Instance.ConvertUnitFromSC(36*2540.0);
+                        h = w = UnitManager.Instance.ConvertUnitFromSC(CanvasAreaSizeManager.DEFAULT_ROLLFEEDER_LENGTH_SC);
                     }
                     var canvasType = CanvasAreaSizeManager.Instance.ConvertToCanvasMatType(type, direction);
                     CanvasSettingManager.Instance.SetCanvasType(Manager, canvasType, w, h);

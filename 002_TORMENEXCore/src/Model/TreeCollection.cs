@@ -333,9 +333,9 @@ namespace TORMENEX.Core.Model
         /// </summary>
         public static bool IsParentDescendant(ITreeViewItemContext parent, ITreeViewItemContext target)
         {
-            for (ITreeViewItemContext hoge = target; hoge != null; hoge = hoge.Parent)
+            for (ITreeViewItemContext ancestor = target; ancestor != null; ancestor = ancestor.Parent)
             {
-                if (hoge.Equals(parent))
+                if (ancestor.Equals(parent))
                 {
                     return true;
                 }

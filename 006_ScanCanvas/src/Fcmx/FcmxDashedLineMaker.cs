@@ -19,8 +19,8 @@ namespace ScanCanvas.Fcmx
 		{
 			FPath path = ToFPath(pathSegmentCollections);
 
-            var ftrl = new DashedLineMaker();
-			ftrl.DividePathByDashPattern(dashPattern, ref path);
+            var dashedLineMaker = new DashedLineMaker();
+			dashedLineMaker.DividePathByDashPattern(dashPattern, ref path);
 
 			return ToPathSegmentCollections(path);
 		}
@@ -127,15 +127,15 @@ namespace ScanCanvas.Fcmx
 				};
 			}
 
-			var bezect = freeFormSegment as Bezier;
-			if (bezect != null)
+			var bezier = freeFormSegment as Bezier;
+			if (bezier != null)
 			{
 				return new FLine()
 				{
 					m_nLineType = (int)LineTypeEnum.C_TYPE,
-					m_PrevCtrlFPoint = bezect.ControlPoint1,
-					m_EndCtrlFPoint = bezect.ControlPoint2,
-					m_EndFPoint = bezect.EndPoint,
+					m_PrevCtrlFPoint = bezier.ControlPoint1,
+					m_EndCtrlFPoint = bezier.ControlPoint2,
+					m_EndFPoint = bezier.EndPoint,
 				};
 			}
 

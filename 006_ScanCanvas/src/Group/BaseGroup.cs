@@ -445,9 +445,9 @@ namespace ScanCanvas.Group
             // An empty group counts as visible and unlocked. Otherwise it is visible if any nested
             // item is visible, and locked only if all are locked. The scan stops early once
             // visible and unlocked are both settled.
-            bool itera = Items.Count > 0;
-            bool itemVisible = !itera;
-            bool itemLock = itera;
+            bool hasItems = Items.Count > 0;
+            bool itemVisible = !hasItems;
+            bool itemLock = hasItems;
             GroupManager.CheckNestedObject(this, (IScanCanvasObject obj) =>
             {
                 if (obj != null)

@@ -58,10 +58,10 @@ namespace ScanCanvas.Figure.Svg
                     widthMm *= 25.4f / 96f;
                     break;
             }
-            var reagion = viewBox.Split(new[] { ",", " " }, StringSplitOptions.RemoveEmptyEntries);
-            if (reagion.Length < 3) return 1.0;
+            var viewBoxValues = viewBox.Split(new[] { ",", " " }, StringSplitOptions.RemoveEmptyEntries);
+            if (viewBoxValues.Length < 3) return 1.0;
             float width;
-            if (!float.TryParse(reagion[2], NumberStyles.Float, CultureInfo.InvariantCulture, out width))
+            if (!float.TryParse(viewBoxValues[2], NumberStyles.Float, CultureInfo.InvariantCulture, out width))
             {
                 return 1.0;
             }

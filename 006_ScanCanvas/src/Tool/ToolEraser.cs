@@ -112,7 +112,7 @@ namespace ScanCanvas.Tool
 
                 // The eraser is moved into the shape's unrotated frame, since the shape's figure
                 // is stored without its rotation.
-                var erace = er.Clone().TransformBy(f.GetRotationTransform().Inverse);
+                var eraserInShapeFrame = er.Clone().TransformBy(f.GetRotationTransform().Inverse);
 
                 // マウスカーソルが図形内にある場合は塗りつぶしを解除する
                 if(f.Figure.ContainsPoint(ptc))
@@ -123,8 +123,8 @@ namespace ScanCanvas.Tool
                 }
 
                 // 交差している場合は切り出す
-                if(f.Figure.Figures.IntersectsWith(erace, true)
-                    && f.Figure.Figures.EraseWith(erace, MinSegmentLength))
+                if(f.Figure.Figures.IntersectsWith(eraserInShapeFrame, true)
+                    && f.Figure.Figures.EraseWith(eraserInShapeFrame, MinSegmentLength))
                 {
                     Erased = true; 
                     f.UpdateFigurePoint();

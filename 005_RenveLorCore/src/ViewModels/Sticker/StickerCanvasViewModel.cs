@@ -15,7 +15,6 @@ using MvvmCross;
 using ScanCanvas.Misc;
 using RenveLor.Core.Services;
 using RenveLor.Resources;
-using Metrics = RenveLor.Core.ViewModels.Sticker.StickerCanvasViewModel;
 
 namespace RenveLor.Core.ViewModels.Sticker
 {
@@ -63,8 +62,8 @@ namespace RenveLor.Core.ViewModels.Sticker
 			Manager.CanvasManager.AddMat(matType,
 				Mvx.IoCProvider.Resolve<ICanvasAreaService>().GetCanvasMatImageName(matType),
 				$"Mat2",
-				matSize.W / Metrics.DEFAULT_POSITION_PIXEL,
-				matSize.H / Metrics.DEFAULT_POSITION_PIXEL,
+				matSize.W / DEFAULT_POSITION_PIXEL,
+				matSize.H / DEFAULT_POSITION_PIXEL,
 				UnitConverter.Unit.Milimeter
 				);
 		}

@@ -7,7 +7,6 @@ namespace RenveLor.Core.DisplayObjects
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using ScanCanvas = ScanCanvas;
 
     /// <summary>
     /// One tiled export file: its grid position, name, thumbnail, export result and the errors

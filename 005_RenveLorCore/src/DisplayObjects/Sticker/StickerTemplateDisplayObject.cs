@@ -3,7 +3,7 @@ using RenveLor.Resources.Strings;
 using MvvmCross.ViewModels;
 using System;
 using System.Linq;
-using UnitServices = RenveLor.Core.Services;
+using CoreServices = RenveLor.Core.Services;
 
 namespace RenveLor.Core.DisplayObjects.Sticker
 {
@@ -28,7 +28,7 @@ namespace RenveLor.Core.DisplayObjects.Sticker
         {
             this.Data = data;
             this.Text = this.Data.Deftext;
-            this.fontService = Models.CDI.Resolve<UnitServices.IFontService>();
+            this.fontService = Models.CDI.Resolve<CoreServices.IFontService>();
             this.fontFamily = this.fontService.GetFontDisplayInfo(this.Data.Font);
             this.fontStyle = this.fontService.GetDefaultFontTypeface(this.FontFamily.FontTypefaceInfoList);
         }
@@ -169,7 +169,7 @@ namespace RenveLor.Core.DisplayObjects.Sticker
         /// </summary>
         public double TextStretch { get { return this.TextWidth / Math.Max(this.TextWidth, this.TextActualWidth); } }
 
-        UnitServices.IFontService fontService;
+        CoreServices.IFontService fontService;
         private double getTextActualWidth()
         {
             return this.fontService.GetTextActualWidth(text: this.Text, fontFamily: this.FontFamily, fontStyle: this.FontStyle, fontSize: this.FontSize);
@@ -210,11 +210,11 @@ namespace RenveLor.Core.DisplayObjects.Sticker
             }
         }
 
-        private UnitServices.FontDisplayInfo fontFamily;
+        private CoreServices.FontDisplayInfo fontFamily;
         /// <summary>
         /// フォント情報
         /// </summary>
-        public UnitServices.FontDisplayInfo FontFamily
+        public CoreServices.FontDisplayInfo FontFamily
         {
             get { return this.fontFamily; }
             // A new family also changes the baseline, so TextOffsetY is announced here but not in
@@ -230,11 +230,11 @@ namespace RenveLor.Core.DisplayObjects.Sticker
             }
         }
 
-        private UnitServices.FontTypefaceInfo fontStyle;
+        private CoreServices.FontTypefaceInfo fontStyle;
         /// <summary>
         /// フォントのスタイル（太字など）
         /// </summary>
-        public UnitServices.FontTypefaceInfo FontStyle {
+        public CoreServices.FontTypefaceInfo FontStyle {
             get { return this.fontStyle; }
             set {
                 this.fontStyle = value;

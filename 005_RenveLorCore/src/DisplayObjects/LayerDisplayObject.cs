@@ -669,13 +669,13 @@ namespace RenveLor.Core.DisplayObjects
             var sameParent = checkParent(dstItem, orgItem);
 
             //移動元の親がSpecialGroupだったら
-            var useSP = ((LayerDisplayObject)orgItem.Parent)?.ScanCanvasObject is SpecialGroup;
+            var sourceInSpecialGroup = ((LayerDisplayObject)orgItem.Parent)?.ScanCanvasObject is SpecialGroup;
 
             //ドロップ先の親がSpecialGroupだったら
-            var useSP2 = ((LayerDisplayObject)dstItem.Parent)?.ScanCanvasObject is SpecialGroup;
+            var targetInSpecialGroup = ((LayerDisplayObject)dstItem.Parent)?.ScanCanvasObject is SpecialGroup;
 
             //Dst SpecialGroup Child to edit child
-            var useSP3 = dstItem.ScanCanvasObject is SpecialGroup &&
+            var dropBesideSpecialGroup = dstItem.ScanCanvasObject is SpecialGroup &&
                 !(dstItem.InsertionPosition == InsertionPosition.Inside || dstItem.InsertionPosition == InsertionPosition.Middle);
 
             //同じ要素に上に移動できるか
@@ -689,10 +689,10 @@ namespace RenveLor.Core.DisplayObjects
 
             var result =
                 locked == false &&
-                useSP == false &&
+                sourceInSpecialGroup == false &&
                 sameParent == false &&
-                useSP2 == false &&
-                useSP3 == false &&
+                targetInSpecialGroup == false &&
+                dropBesideSpecialGroup == false &&
                 sameItem == false &&
                 descendant == false &&
                 canDrop == true;

@@ -22,7 +22,7 @@ public class LayerManager : ManagerBase, ILayerManager
     /// <summary>
     /// 레이어 컬렉션
     /// </summary>
-    public ICollection2<ILayer> Layers => Layers2;
+    public ICollection2<ILayer> Layers => LayerCollection;
 
     /// <summary>
     /// 그룹 매니저 인터페이스
@@ -30,11 +30,11 @@ public class LayerManager : ManagerBase, ILayerManager
     public IGroupManager GroupManagerIntf{ get; private set; }
 
     //- 내부 포멧 -
-    protected ICollection2<ILayer> Layers2{ get; private set; }
+    protected ICollection2<ILayer> LayerCollection{ get; private set; }
 
     public LayerManager()
     {
-        Layers2 = new Collections.Collections<ILayer>(ItemOrder);
+        LayerCollection = new Collections.Collections<ILayer>(ItemOrder);
 
         // The constructor creates one default layer, so a new manager never starts with an empty
         // layer list; Owner is not set yet at this point, so no message is sent for it.
@@ -68,7 +68,7 @@ public class LayerManager : ManagerBase, ILayerManager
         // both keep the current selection, so a new layer is not selected automatically.
         CallNoticeEvent((int)ScanCanvas.Messages.MessageId.LayerCreate, layer, this.mSelected);
 
-        Layers2.Add(layer);
+        LayerCollection.Add(layer);
 
         CallNoticeEvent((int)ScanCanvas.Messages.MessageId.LayerCreated, layer, this.mSelected);
 
@@ -82,7 +82,7 @@ public class LayerManager : ManagerBase, ILayerManager
     /// <returns> 찾은 레이어</returns>
     public ILayer Find(int Id)
     {
-        return Layers2.Find(Id);
+        return LayerCollection.Find(Id);
     }
 
     /// <summary>
@@ -94,7 +94,7 @@ public class LayerManager : ManagerBase, ILayerManager
     public ILayer FindLayer(int objId)
     {
         ILayer target = null;
-        foreach(ILayer layer in Layers2.Items)
+        foreach(ILayer layer in LayerCollection.Items)
         {
             foreach (IScanCanvasObject obj in layer.Items.Items)
             {
@@ -132,7 +132,7 @@ public class LayerManager : ManagerBase, ILayerManager
     public ILayer Find(IScanCanvasObject obj)
     {
         ILayer target = null;
-        foreach(ILayer layer in Layers2.Items)
+        foreach(ILayer layer in LayerCollection.Items)
         {
             if (layer.Exists(obj))
             {
@@ -191,18 +191,18 @@ public class LayerManager : ManagerBase, ILayerManager
         // The neighbour index is taken before removal, so after removal it points at the layer
         // that was below the removed one; removing the first layer gives -1, which is clamped to
         // 0.
-        int nxt = this.Layers2.Items.IndexOf(item) - 1;
+        int nxt = this.LayerCollection.Items.IndexOf(item) - 1;
         Layers.Remove(item);
 
         if (nxt < 0)
             nxt = 0;
-        if (nxt >= this.Layers2.Items.Count)
-            nxt = this.Layers2.Items.Count - 1;
+        if (nxt >= this.LayerCollection.Items.Count)
+            nxt = this.LayerCollection.Items.Count - 1;
 
         ILayer nxtLayer = null;
         // When the last layer is gone, nxt stays -1 and the selection becomes null.
         if (nxt > -1)
-            nxtLayer = this.Layers2.Items[nxt];
+            nxtLayer = this.LayerCollection.Items[nxt];
 
         CallNoticeEvent((int)ScanCanvas.Messages.MessageId.LayerRemoved, item, nxtLayer);
     }
@@ -225,21 +225,21 @@ public class LayerManager : ManagerBase, ILayerManager
     public void Move(int index, ILayer item)
     {
         // 모든 도형 객체 인덱스 변경
-        int oldIdx = Layers2.Items.IndexOf(item);
-        // The item is taken out before Layers2.Move reinserts it, so it never appears twice;
+        int oldIdx = LayerCollection.Items.IndexOf(item);
+        // The item is taken out before LayerCollection.Move reinserts it, so it never appears twice;
         // afterwards all z-indices are recomputed.
         if (oldIdx > -1)
-            Layers2.Items.RemoveAt(oldIdx);
+            LayerCollection.Items.RemoveAt(oldIdx);
 
         // 컬렉션 인덱스 재설정
-        index = Layers2.Move(index, item);
+        index = LayerCollection.Move(index, item);
 
         ScanCanvas.Group.ZIndexSolver.Sort(Owner);
     }
 
     public IScanCanvasObject FindScanCanvasObjectByName(string name)
     {
-        foreach(ILayer layer in Layers2.Items)
+        foreach(ILayer layer in LayerCollection.Items)
         {
             IScanCanvasObject obj = layer.FindScanCanvasObjectByName(name);
             if (obj != null)
@@ -258,10 +258,10 @@ public class LayerManager : ManagerBase, ILayerManager
         Owner.UIContext.Invoke(() =>
         {
             // remove child
-            while (Layers2.Items.Count > 0)
+            while (LayerCollection.Items.Count > 0)
             {
-                Layers2.Items.First().Clear();
-                this.Remove(Layers2.Items.First());
+                LayerCollection.Items.First().Clear();
+                this.Remove(LayerCollection.Items.First());
             }
         });
     }

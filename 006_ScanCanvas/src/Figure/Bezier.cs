@@ -266,11 +266,11 @@ namespace ScanCanvas.Figure
 
             list[3] = DoublePoint.MidPoint(list[2], list[4]);
 
-            var list2 = new List<IFreeFormSegment>();
-            list2.Add(new Bezier(list[0], list[1], list[2], list[3]));
-            list2.Add(new Bezier(list[3], list[4], list[5], list[6]));
+            var halves = new List<IFreeFormSegment>();
+            halves.Add(new Bezier(list[0], list[1], list[2], list[3]));
+            halves.Add(new Bezier(list[3], list[4], list[5], list[6]));
 
-            return list2;
+            return halves;
         }
 
 

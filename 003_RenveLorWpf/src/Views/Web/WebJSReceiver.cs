@@ -54,8 +54,8 @@ namespace RenveLor.Wpf.Views.Web
             try
             {
                 // Re-serialised via ToString so a nested JSON object can be read as a dictionary.
-                var dic2 = JsonConvert.DeserializeObject<Dictionary<string, object>>(dic.ToString() ?? "");
-                return dic2?[key];
+                var parameters = JsonConvert.DeserializeObject<Dictionary<string, object>>(dic.ToString() ?? "");
+                return parameters?[key];
             }
             catch
             {

@@ -79,13 +79,13 @@ namespace RenveLor.Wpf.Services
 
             // それ以外（別アプリがモーダル表示中、または別アプリがアクティブで自アプリが上位に表示中）
             var window = Application.Current.MainWindow;
-            var mainView2 = window.Content as MainView;
+            var mainWindowView = window.Content as MainView;
             // Input is blocked by disabling hit testing and swallowing key events, not by a modal
             // window, so the handlers must be detached in the finally block.
             window.IsHitTestVisible = false; // ウインドウのクリックを抑止
             window.PreviewKeyDown += Window_PreviewKeyEvent; // ウインドウのキー入力を抑止
             window.PreviewKeyUp += Window_PreviewKeyEvent;
-            mainView2.indicator.Visibility = Visibility.Visible; // インジケーターを表示
+            mainWindowView.indicator.Visibility = Visibility.Visible; // インジケーターを表示
             DoRender();
 
             try
@@ -96,7 +96,7 @@ namespace RenveLor.Wpf.Services
             {
                 window.Dispatcher.Invoke(() =>
                 {
-                    mainView2.indicator.Visibility = Visibility.Collapsed; // インジケーターを非表示
+                    mainWindowView.indicator.Visibility = Visibility.Collapsed; // インジケーターを非表示
                     window.IsHitTestVisible = true;
                     window.PreviewKeyDown -= Window_PreviewKeyEvent;
                     window.PreviewKeyUp -= Window_PreviewKeyEvent;

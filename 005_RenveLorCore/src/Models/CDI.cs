@@ -62,11 +62,11 @@ namespace RenveLor.Core.Models
         /// </summary>
         /// <typeparam name="TInterface">登録する型</typeparam>
         /// <typeparam name="TType">本来の型</typeparam>
-        public static void RegisterType<TInterface, TType>(ContainerControlledLifetimeManager cclm) where TInterface : class where TType : class, TInterface
+        public static void RegisterType<TInterface, TType>(ContainerControlledLifetimeManager lifetimeManager) where TInterface : class where TType : class, TInterface
         {
             // With ContainerControlledLifetimeManager the container returns the same instance for
             // every resolve.
-            CDI.Instance.Container.RegisterType<TInterface, TType>(cclm);
+            CDI.Instance.Container.RegisterType<TInterface, TType>(lifetimeManager);
         }
         
         /// <summary>

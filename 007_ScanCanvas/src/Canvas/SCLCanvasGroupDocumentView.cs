@@ -43,8 +43,8 @@ namespace ScanCanvas.Canvas
     {
         CanvasManager canvasManager;
         TextObjectCanvasContainer textObjectCanvasContainer;
-        TopCanvasContainer topCanvasConatainer;
-        SelectionCanvasContainer selectionCanvasConatainer;
+        TopCanvasContainer topCanvasContainer;
+        SelectionCanvasContainer selectionCanvasContainer;
         CanvasContainer mainContainer;
         CanvasBack canvasBack;
         GridPanel rootGrid;
@@ -76,8 +76,8 @@ namespace ScanCanvas.Canvas
             }
 
             textObjectCanvasContainer = canvasManager.CanvasText as TextObjectCanvasContainer;
-            topCanvasConatainer = canvasManager.CanvasTop as TopCanvasContainer;
-            selectionCanvasConatainer = canvasManager.CanvasSelect as SelectionCanvasContainer;
+            topCanvasContainer = canvasManager.CanvasTop as TopCanvasContainer;
+            selectionCanvasContainer = canvasManager.CanvasSelect as SelectionCanvasContainer;
             mainContainer = canvasManager.CanvasView as CanvasContainer;
             canvasBack = canvasManager.CanvasBack as CanvasBack;
             rootGrid = canvasManager.CanvasRoot as GridPanel;
@@ -138,8 +138,8 @@ namespace ScanCanvas.Canvas
             }
             var e = ScanCanvas.InputDevices.InputDevices.CreateMouseArgs(canvasManager.Owner, args);
             textObjectCanvasContainer.OnMouseEnter(sender, e);
-            topCanvasConatainer.OnMouseEnter(sender, e);
-            selectionCanvasConatainer.OnMouseEnter(sender, e);
+            topCanvasContainer.OnMouseEnter(sender, e);
+            selectionCanvasContainer.OnMouseEnter(sender, e);
             mainContainer.OnMouseEnter(sender, e);
             rootGrid.OnMouseEnter(sender, e);
             //  MouseLeftButtonPressedの時は、インクを描いている可能性が高い。
@@ -157,8 +157,8 @@ namespace ScanCanvas.Canvas
             }
             var e = ScanCanvas.InputDevices.InputDevices.CreateMouseArgs(canvasManager.Owner, args);
             textObjectCanvasContainer.OnMouseLeave(sender, e);
-            topCanvasConatainer.OnMouseLeave(sender, e);
-            selectionCanvasConatainer.OnMouseLeave(sender, e);
+            topCanvasContainer.OnMouseLeave(sender, e);
+            selectionCanvasContainer.OnMouseLeave(sender, e);
             mainContainer.OnMouseLeave(sender, e);
             rootGrid.OnMouseLeave(sender, e);
         }
@@ -184,8 +184,8 @@ namespace ScanCanvas.Canvas
                 return;
             }
             textObjectCanvasContainer.OnMouseMove(sender, e);
-            topCanvasConatainer.OnMouseMove(sender, e);
-            selectionCanvasConatainer.OnMouseMove(sender, e);
+            topCanvasContainer.OnMouseMove(sender, e);
+            selectionCanvasContainer.OnMouseMove(sender, e);
             mainContainer.OnMouseMove(sender, e);
             rootGrid.OnMouseMove(sender, e);
         }
@@ -194,8 +194,8 @@ namespace ScanCanvas.Canvas
         {
             var e = ScanCanvas.InputDevices.InputDevices.CreateMouseEventArgs(canvasManager.Owner);
             textObjectCanvasContainer.OnToolModeChanged(e);
-            topCanvasConatainer.OnToolModeChanged(e);
-            selectionCanvasConatainer.OnToolModeChanged(e);
+            topCanvasContainer.OnToolModeChanged(e);
+            selectionCanvasContainer.OnToolModeChanged(e);
             mainContainer.OnToolModeChanged(e);
             rootGrid.OnToolModeChanged(e);
         }
@@ -231,8 +231,8 @@ namespace ScanCanvas.Canvas
             // 描いているオブジェクトがインクだった場合インクを描く
             inkCanvas?.MouseDown(e);
             textObjectCanvasContainer.OnMouseDown(sender, e);
-            topCanvasConatainer.OnMouseDown(sender, e);
-            selectionCanvasConatainer.OnMouseDown(sender, e);
+            topCanvasContainer.OnMouseDown(sender, e);
+            selectionCanvasContainer.OnMouseDown(sender, e);
 
             // TransformMarkをイメージトレースマネージャで操作できるようにする。
             // TransformMarkはTopCanvasContainerに実装されているが、
@@ -245,7 +245,7 @@ namespace ScanCanvas.Canvas
             // SelectionCanvasContainerが非表示の場合でも、TransformMarkを有効にする
             // 必要があるため、条件に関わらず一度OnMouseDowに渡すようにした。
             if (!((canvasManager?.Owner is ImageTraceManager)
-                  && selectionCanvasConatainer?.IsVisible == false)) {
+                  && selectionCanvasContainer?.IsVisible == false)) {
                 mainContainer.OnMouseDown(sender, e);
             }
 
@@ -279,10 +279,10 @@ namespace ScanCanvas.Canvas
             // Under ImageTraceManager, when selection is hidden, the top container gets no up or
             // drag, which matches how MouseDown skips the main container.
             if (!((canvasManager?.Owner is ImageTraceManager)
-                  && selectionCanvasConatainer?.IsVisible == false)) {
-                topCanvasConatainer.OnMouseUp(sender, e);
+                  && selectionCanvasContainer?.IsVisible == false)) {
+                topCanvasContainer.OnMouseUp(sender, e);
             }
-            selectionCanvasConatainer.OnMouseUp(sender, e);
+            selectionCanvasContainer.OnMouseUp(sender, e);
             mainContainer.OnMouseUp(sender, e);
             rootGrid.OnMouseUp(sender, e);
         }
@@ -298,12 +298,12 @@ namespace ScanCanvas.Canvas
             {
                 return;
             }
-            var dragging = topCanvasConatainer.IsDragging;
+            var dragging = topCanvasContainer.IsDragging;
             MouseDown(sender, args);
             if(dragging)
             {
                 canvasManager.Owner.SelectionManager.Clear();
-                selectionCanvasConatainer.ResetCursor();
+                selectionCanvasContainer.ResetCursor();
             }
         }
         
@@ -326,8 +326,8 @@ namespace ScanCanvas.Canvas
         {
             inkCanvas?.MouseDragged(e);
             if (!((canvasManager?.Owner is ImageTraceManager)
-                  && selectionCanvasConatainer?.IsVisible == false)) {
-                topCanvasConatainer.OnMouseDragged(sender, e);
+                  && selectionCanvasContainer?.IsVisible == false)) {
+                topCanvasContainer.OnMouseDragged(sender, e);
             }
             rootGrid.OnMouseDragged(sender, e);
         }
@@ -397,7 +397,7 @@ namespace ScanCanvas.Canvas
         {
             var e = ScanCanvas.InputDevices.InputDevices.CreateMouseEventArgs(this.CanvasManager.Owner);
             // SelectionFrame
-            var selectionView = selectionCanvasConatainer.Container as SCLSelectionView;
+            var selectionView = selectionCanvasContainer.Container as SCLSelectionView;
             var selectionFrame = selectionView.FindSelectionFrameContainingPoint(e.SelectPosition);
             if(selectionFrame != null)
             {

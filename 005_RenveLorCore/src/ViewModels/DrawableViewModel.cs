@@ -49,7 +49,7 @@ namespace RenveLor.Core.ViewModels
 						//生成 Manager.
 						AddNewManager();
 
-						//#7416 避免重复触发这个初始化过程。
+						//避免重复触发这个初始化过程。
 						viewLoadedCommand = new PropertyBindableCommand(() =>
 						{
 							return;

@@ -16,7 +16,7 @@ namespace Tests
     public class AccountServerCollection { }
 
     /// <summary>
-    /// 005's sign-in, agreement, accessory, update, transfer, download and sign-out code against the
+    /// RenveLor.Core's sign-in, agreement, accessory, update, transfer, download and sign-out code against the
     /// account server stand-in (stubs/AccountServer), which each test starts on a free loopback port.
     /// Only the WPF services (dialogs, protected data, the app environment) are test doubles.
     /// </summary>

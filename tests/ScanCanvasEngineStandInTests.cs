@@ -22,7 +22,7 @@ namespace Tests
 {
     /// <summary>
     /// The jobs done by the maker's shape engine (a stand-in here): offset lines and rhinestones
-    /// through the entry points 006 calls them from, image tracing through its dialog. Lengths on
+    /// through the entry points ScanCanvas calls them from, image tracing through its dialog. Lengths on
     /// the canvas are SC units, 100 to the millimetre.
     /// </summary>
     [Collection("ScanCanvas Global")]

@@ -1,6 +1,6 @@
 // Stand-in for the account and cloud server that the program signs in to and transfers through
 // (URLUtil's endpoint and paths, and URLService's news page), written from their callers in
-// 005_RenveLorCore and 003_RenveLorWpf. It listens on 127.0.0.1 only, keeps everything in memory,
+// RenveLor.Core and RenveLor.Wpf. It listens on 127.0.0.1 only, keeps everything in memory,
 // knows one account, and never reports a paid accessory as activated.
 //
 // Options: --port N (5080), --app-version V (1.0.0, the newest app version reported),

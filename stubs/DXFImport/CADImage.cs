@@ -1,5 +1,5 @@
 // Stand-in for the maker's DXF reader (not in the repository; no DXF package is served), written
-// from its callers 006 Figure/Dxf/DXFConverter.cs and DXFImport/DXFSolid.cs: reads an ASCII DXF
+// from its callers ScanCanvas Figure/Dxf/DXFConverter.cs and DXFImport/DXFSolid.cs: reads an ASCII DXF
 // file as group code / value pairs into sections of entities.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for the maker's DXF reader (not in the repository; no DXF package is served), written
-// from its caller 006 Figure/Dxf/DXFConverter.cs: the entity kinds it converts and the data each
+// from its caller ScanCanvas Figure/Dxf/DXFConverter.cs: the entity kinds it converts and the data each
 // hands it. Angles come in radians, lengths in drawing units.
 using System;
 using System.Collections.Generic;

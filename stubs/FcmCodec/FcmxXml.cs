@@ -1,5 +1,5 @@
 // Part of the stand-in for the native library "FCM": FCMX messages <-> XML, driven by the
-// message descriptors, with element names as 005's FcmxManager reads them.
+// message descriptors, with element names as RenveLor.Core's FcmxManager reads them.
 using System;
 using System.Collections;
 using System.Globalization;

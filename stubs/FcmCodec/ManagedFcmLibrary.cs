@@ -1,5 +1,5 @@
-// A stand-in for the native library "FCM" (004_FCM NativeMethods), written from its callers in 004,
-// 005 and 006. The .fcm layout below is this stand-in's own.
+// A stand-in for the native library "FCM" (FCM.Core NativeMethods), written from its callers in FCM.Core,
+// RenveLor.Core and ScanCanvas. The .fcm layout below is this stand-in's own.
 using System;
 using System.Runtime.InteropServices;
 using System.Xml.Linq;

@@ -1,5 +1,5 @@
 // Stand-in for the GoogleAnalyticsTracker.Core analytics library (not served here), written from
-// its callers in 005 and 003. It sends nothing.
+// its callers in RenveLor.Core and RenveLor.Wpf. It sends nothing.
 using GoogleAnalyticsTracker.Core.Interface;
 
 namespace GoogleAnalyticsTracker.Core

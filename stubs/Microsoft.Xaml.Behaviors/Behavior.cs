@@ -1,5 +1,5 @@
 // Stand-in for the Microsoft.Xaml.Behaviors library (not served here), written from its callers
-// in 001 and 003: Behavior<T> and the Interaction.Behaviors collection that XAML attaches one with.
+// in TORMENEX and RenveLor.Wpf: Behavior<T> and the Interaction.Behaviors collection that XAML attaches one with.
 using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Media.Animation;

@@ -1,5 +1,5 @@
 // Stand-in for the MvvmCross WPF view base class (not served here), written from its callers in
-// 003 (code-behind and the XAML files that name this assembly).
+// RenveLor.Wpf (code-behind and the XAML files that name this assembly).
 using System.Windows.Controls;
 
 namespace MvvmCross.Platforms.Wpf.Views

@@ -1,5 +1,5 @@
 // Stand-in for the MvvmCross main-thread dispatcher interface (not served here), written from its
-// callers in 005.
+// callers in RenveLor.Core.
 namespace MvvmCross.Base
 {
     /// <summary>

@@ -1,5 +1,5 @@
-// Stand-in for the MvvmCross commands (not served here), written from their callers in 005 and
-// 003: only the members they use.
+// Stand-in for the MvvmCross commands (not served here), written from their callers in RenveLor.Core and
+// RenveLor.Wpf: only the members they use.
 using System.Windows.Input;
 
 namespace MvvmCross.Commands

@@ -1,4 +1,4 @@
-// Stand-in for the MvvmCross IoC container (not served here), written from its callers in 005
+// Stand-in for the MvvmCross IoC container (not served here), written from its callers in RenveLor.Core
 // and from what the program's setup needs to fill it.
 using System.Reflection;
 

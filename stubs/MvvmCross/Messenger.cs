@@ -1,4 +1,4 @@
-// Stand-in for the MvvmCross Messenger plugin (not served here), written from its callers in 005:
+// Stand-in for the MvvmCross Messenger plugin (not served here), written from its callers in RenveLor.Core:
 // only the members they use.
 using System.Reflection;
 

@@ -1,4 +1,4 @@
-// Stand-in for the MvvmCross library (not served here), written from its callers in 005 and 003:
+// Stand-in for the MvvmCross library (not served here), written from its callers in RenveLor.Core and RenveLor.Wpf:
 // only the members they use.
 using MvvmCross.IoC;
 

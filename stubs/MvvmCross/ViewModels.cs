@@ -1,5 +1,5 @@
 // Stand-in for the MvvmCross view-model classes (not served here), written from their callers in
-// 005 and 003: only the members they use.
+// RenveLor.Core and RenveLor.Wpf: only the members they use.
 using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;

@@ -1,11 +1,11 @@
-// Stand-in for the maker's shape engine (not in the repository), written from its callers in 006
+// Stand-in for the maker's shape engine (not in the repository), written from its callers in ScanCanvas
 // (Figure/FreeFormRhinestoneBuilder.cs, Rhinestone/RhinestoneManager.cs) and the FCMX schema's
-// RhinestoneArrrangementParam: what the engine reads of an arrangement. The engine cannot see 006,
-// so 006's RhinestoneArrrangementParam implements this interface.
+// RhinestoneArrrangementParam: what the engine reads of an arrangement. The engine cannot see ScanCanvas,
+// so ScanCanvas's RhinestoneArrrangementParam implements this interface.
 namespace ScanCanvas.Figure.UnionDivide
 {
     /// <summary>
-    /// The arrangement patterns, in the order of 006 RhinestoneManager.ArrangementPatterns and the
+    /// The arrangement patterns, in the order of ScanCanvas RhinestoneManager.ArrangementPatterns and the
     /// FCMX schema.
     /// </summary>
     public enum RhinestoneArrangePattern

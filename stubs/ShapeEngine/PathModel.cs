@@ -1,4 +1,4 @@
-// Stand-in for the maker's shape engine (not in the repository), written from its callers in 006
+// Stand-in for the maker's shape engine (not in the repository), written from its callers in ScanCanvas
 // (Figure/Dxf/DXFConverter.cs, Fcmx/DashedLineMaker.cs, Fcmx/FcmxDashedLineMaker.cs, the offset and
 // rhinestone builders): the path model the engine reads and writes. It sits in namespace ScanCanvas,
 // the one namespace every caller sees (DashedLineMaker does not import ScanCanvas.Figure.UnionDivide).

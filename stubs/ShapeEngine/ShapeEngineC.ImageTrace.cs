@@ -1,5 +1,5 @@
 // Stand-in for the maker's shape engine (not in the repository), written from its caller
-// 005 Models/ImageTraceManager.cs: image tracing. The traced paths are in pixels of the image
+// RenveLor.Core Models/ImageTraceManager.cs: image tracing. The traced paths are in pixels of the image
 // (FreeFormImageTraceBuilder builds shapes from them); previews are PNG files of the image's size.
 using System;
 using System.Collections.Generic;

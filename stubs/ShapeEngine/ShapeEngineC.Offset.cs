@@ -1,5 +1,5 @@
 // Stand-in for the maker's shape engine (not in the repository), written from its caller
-// 006 Figure/FreeFormOffsetLine.cs: the offset line, computed by Clipper2.
+// ScanCanvas Figure/FreeFormOffsetLine.cs: the offset line, computed by Clipper2.
 using System;
 using System.Collections.Generic;
 using System.Linq;

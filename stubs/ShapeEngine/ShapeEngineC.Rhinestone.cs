@@ -1,5 +1,5 @@
 // Stand-in for the maker's shape engine (not in the repository), written from its caller
-// 006 Figure/FreeFormRhinestoneBuilder.cs: stone placement on and in an outline.
+// ScanCanvas Figure/FreeFormRhinestoneBuilder.cs: stone placement on and in an outline.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Stand-in for the maker's shape engine (not in the repository), written from its callers in 006
+// Stand-in for the maker's shape engine (not in the repository), written from its callers in ScanCanvas
 // (Figure/FreeFormOffsetLine.cs, Figure/FreeFormRhinestoneBuilder.cs): the pieces it is given and how
 // it reads them. The engine works in millimetres; the SVG it hands back is in SC units (1/100 mm).
 using System;

@@ -1,5 +1,5 @@
-// Stand-in for the maker's shape engine (not in the repository), written from its callers in 006
-// and 005: the SVG elements the engine and the DXF converter hand back.
+// Stand-in for the maker's shape engine (not in the repository), written from its callers in ScanCanvas
+// and RenveLor.Core: the SVG elements the engine and the DXF converter hand back.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -106,7 +106,7 @@ namespace ScanCanvas.Figure.UnionDivide
     }
 
     /// <summary>
-    /// The paths of one operand of the native union/divide call (006 UDPathsSet holds an array of
+    /// The paths of one operand of the native union/divide call (ScanCanvas UDPathsSet holds an array of
     /// them); nothing in the repository reads or writes its fields.
     /// </summary>
     public struct UDPaths

@@ -1,5 +1,5 @@
 // Test set-up for RenveLor.Core: both service containers filled once, with the platform-neutral
-// classes where 005 has them and ServiceDouble for the WPF services (windows, dialogs, pickers).
+// classes where RenveLor.Core has them and ServiceDouble for the WPF services (windows, dialogs, pickers).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,12 +18,12 @@ using Tests.Headless;
 
 namespace Tests.Doubles
 {
-    /// <summary>The file service of 005 on the real file system.</summary>
+    /// <summary>The file service of RenveLor.Core on the real file system.</summary>
     public class FileService : FileServiceBase
     {
     }
 
-    /// <summary>The line pattern service of 005; headless, a pattern's native form is its dash array.</summary>
+    /// <summary>The line pattern service of RenveLor.Core; headless, a pattern's native form is its dash array.</summary>
     public class LinePatternService : LinePatternServiceBase
     {
         protected override object ConvertPatternToNative(double[] pattern) => pattern;

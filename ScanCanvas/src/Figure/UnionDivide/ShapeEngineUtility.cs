@@ -6,7 +6,7 @@ using ScanCanvas.Structures;
 namespace ScanCanvas.Figure.UnionDivide
 {
     /// <summary>
-    /// Hands free forms to the shape engine, which works in millimetres and cannot see 006's types.
+    /// Hands free forms to the shape engine, which works in millimetres and cannot see ScanCanvas's types.
     /// </summary>
     public static class ShapeEngineUtility
     {

@@ -9,8 +9,10 @@ namespace ScanCanvas.Structures
     public static class KeyCodeConverter
     {
         /// <summary>
-        /// Most keys map by the same name (CapsLock and NumLock regardless of case); the WPF names
-        /// that differ are mapped by hand, and keys the app does not know give SCKey.None.
+        /// Most keys map by the same name (NumLock regardless of case). The keys WPF names twice are
+        /// mapped by hand, because Key.ToString may give the other name (Oem1 for OemSemicolon,
+        /// Prior for PageUp), and so are the WPF names that differ; keys the app does not know give
+        /// SCKey.None.
         /// </summary>
         public static SCKey ToSCKey(Key key)
         {
@@ -18,6 +20,18 @@ namespace ScanCanvas.Structures
             {
                 case Key.Return:
                     return SCKey.Enter;
+                case Key.CapsLock:
+                    return SCKey.Capslock;
+                case Key.PageUp:
+                    return SCKey.PageUp;
+                case Key.PageDown:
+                    return SCKey.PageDown;
+                case Key.OemSemicolon:
+                    return SCKey.OemSemicolon;
+                case Key.OemOpenBrackets:
+                    return SCKey.OemOpenBrackets;
+                case Key.OemCloseBrackets:
+                    return SCKey.OemCloseBrackets;
                 case Key.OemPipe:
                 case Key.OemBackslash:
                     return SCKey.Backslash;

@@ -15,10 +15,7 @@ namespace RenveLor.Core.Models
         /// </summary>
         public static void Resize(this IScanCanvasObject obj, double scaleX, double scaleY, DoublePoint origin)
         {
-            var before = obj.GetBoundsWithGroup();
-            obj.StretchByRate(scaleX, scaleY, PointPosition.TopLeft);
-            var after = obj.GetBoundsWithGroup();
-            obj.MoveBy(origin.X + (before.Left - origin.X) * scaleX - after.Left, origin.Y + (before.Top - origin.Y) * scaleY - after.Top);
+            ((BaseScanCanvasObject)obj).ScaleAt(scaleX, scaleY, origin);
         }
     }
 }

@@ -21,7 +21,7 @@ using MvvmCross.ViewModels;
 
 namespace RenveLor.Core.ViewModels
 {
-    using ImageTraceManager = RenveLor.Core.Models.ImageTraceManager;
+	using ImageTraceManager = RenveLor.Core.Models.ImageTraceManager;
 	using Resources = RenveLor.Resources.Strings.Resources;
 	public class ImageTraceDialogViewModel : MvxViewModel, IDisposable
 	{

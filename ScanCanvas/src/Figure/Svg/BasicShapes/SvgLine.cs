@@ -86,13 +86,11 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
       SvgTransformCollection transforms,
       SvgDefinitionList defs)
     {
+      // Missing endpoint coordinates default to zero.
       string x1 = element.Attribute("x1")?.Value ?? "0";
       string y1 = element.Attribute("y1")?.Value ?? "0";
       string x2 = element.Attribute("x2")?.Value ?? "0";
       string y2 = element.Attribute("y2")?.Value ?? "0";
-      // Missing endpoint coordinates default to zero.
-      if (x1 == null || y1 == null || (x2 == null || y2 == null))
-        return null;
       SvgTransformCollection elTransform = SvgTransformConverter.ConvertFrom(element.Attribute("transform")?.Value);
       // Parent transforms come before the element's own transform attribute.
       elTransform.AddToFirst(transforms);

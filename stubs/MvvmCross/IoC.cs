@@ -27,17 +27,7 @@ namespace MvvmCross.IoC
         /// <summary>
         /// Registers a singleton made by the factory on the first Resolve.
         /// </summary>
-        void RegisterSingleton<TInterface>(Func<TInterface> theConstructor) where TInterface : class;
-
-        /// <summary>
-        /// Registers a singleton made by the factory on the first Resolve.
-        /// </summary>
         void RegisterSingleton(Type tInterface, Func<object> theConstructor);
-
-        /// <summary>
-        /// Registers a singleton of TType, constructed with injection on the first Resolve.
-        /// </summary>
-        void LazyConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface;
 
         /// <summary>
         /// Registers a type of which every Resolve constructs a new instance.
@@ -100,22 +90,10 @@ namespace MvvmCross.IoC
         }
 
         /// <inheritdoc/>
-        public void RegisterSingleton<TInterface>(Func<TInterface> theConstructor) where TInterface : class
-        {
-            RegisterSingleton(typeof(TInterface), theConstructor);
-        }
-
-        /// <inheritdoc/>
         public void RegisterSingleton(Type tInterface, Func<object> theConstructor)
         {
             var lazy = new Lazy<object>(theConstructor);
             Register(tInterface, () => lazy.Value);
-        }
-
-        /// <inheritdoc/>
-        public void LazyConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface
-        {
-            RegisterSingleton<TInterface>(() => (TInterface)IoCConstruct(typeof(TType)));
         }
 
         /// <inheritdoc/>

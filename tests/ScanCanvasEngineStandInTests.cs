@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FCM.Core;
-using MvvmCross;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;
 using RenveLor.Core.ViewModels;

@@ -12,7 +12,6 @@ using RenveLor.Core.Services;
 using RenveLor.Core.ViewModels;
 using ScanCanvas;
 using ScanCanvas.Geometry;
-using ScanCanvas.Structures;
 using ScanCanvas.Text;
 using Tests.Headless;
 

@@ -81,7 +81,6 @@ namespace Tests
             // The start reads its settings as on a machine set to English.
             System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
             LanguageManager.InitLanguageSettingAsync().Wait();
-            FcmDllImplementer.Instance = new ManagedFcmLibrary();
         }
 
         public void Dispose()

@@ -20,11 +20,6 @@ namespace Tests
     [Collection("ScanCanvas Global")]
     public class ScanCanvasFcmxTests
     {
-        public ScanCanvasFcmxTests()
-        {
-            FCM.Core.FcmDllImplementer.Instance = new FCM.Core.ManagedFcmLibrary();
-        }
-
         static T Add<T>(Manager manager, T form) where T : IFreeForm
         {
             manager.SCObjectImpl.AddFreeFormToCanvas(form);

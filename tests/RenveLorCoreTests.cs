@@ -122,7 +122,7 @@ namespace Tests
         [Fact]
         public void WeldJoinsTheTwoSelectedShapesIntoOne()
         {
-            var (vm, a, b) = TwoSelected();
+            var (vm, _, _) = TwoSelected();
 
             new EditViewModel(vm).PathfinderCommand.Execute(PathfinderKind.Weld);
 
@@ -133,7 +133,7 @@ namespace Tests
         [Fact]
         public void OffsetDialogOkAddsTheOffsetLineAndCloses()
         {
-            var (vm, a, b) = TwoSelected();
+            var (vm, a, _) = TwoSelected();
             Click(vm, a);
             var dialog = new OffsetDialogViewModel(vm, CDI.Resolve<RenveLor.Core.Services.IBaseDialogService>()) { Spacing = 5 };
             dialog.SelectedOffsetDirection = dialog.OffsetDirectionCollection.First(d => d.ModelValue == OffsetDirection.Outward);
@@ -149,7 +149,7 @@ namespace Tests
         [Fact]
         public void LayerTreeGroupsLocksHidesReordersAndCutsAndPastes()
         {
-            var (vm, a, b) = TwoSelected();
+            var (vm, _, _) = TwoSelected();
             var tree = vm.LayerTreeViewModel;
 
             tree.ArrangeSendToBackCommand.Execute(null);
@@ -394,7 +394,7 @@ namespace Tests
         [Fact]
         public void LicensedFeaturesStayOffWhileTheirFlagsAreOff()
         {
-            var (vm, a, b) = TwoSelected();
+            var (vm, _, _) = TwoSelected();
             var support = CoreServices.Support;
             support.Answers["IsRollFeederSupported"] = x => true;
 

@@ -45,8 +45,7 @@ namespace Tests.Doubles
         static ServiceDouble<T> Add<T>() where T : class
         {
             var (service, d) = ServiceDouble<T>.Create();
-            Mvx.IoCProvider.RegisterSingleton<T>(service);
-            CDI.RegisterInstance<T>(service);
+            Add(service);
             return d;
         }
 

@@ -221,7 +221,7 @@ namespace Tests
             SignIn();
             var canvas = Tests.Doubles.CoreServices.LoadedCanvas();
             // The image service reads the scan as 300 x 150 pixels at 150 dpi.
-            ((Tests.Doubles.ServiceDouble<IImageService>)(object)CDI.Resolve<IImageService>()).Answers["GetImageSizeAndDpi"] = a => (new ScanCanvas.Structures.DoubleSize(300, 150), new Dpi(150, 150));
+            Tests.Doubles.CoreServices.Images.Answers["GetImageSizeAndDpi"] = a => (new ScanCanvas.Structures.DoubleSize(300, 150), new Dpi(150, 150));
 
             Off(() => { FcmManager.Instance.DownloadAndLoadScanData(canvas.CanvasManager); return 0; });
 

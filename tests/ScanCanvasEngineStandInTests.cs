@@ -100,7 +100,7 @@ namespace Tests
                 png = bitmap.Encode(SKEncodedImageFormat.Png, 100).ToArray();
             }
             // The platform's image service reads the file and its header.
-            var images = (ServiceDouble<IImageService>)(object)CDI.Resolve<IImageService>();
+            var images = CoreServices.Images;
             images.Answers["ReadImageByteData"] = a => png;
             images.Answers["GetImageByteDataForImageTrace"] = a => a[0];
             images.Answers["GetImageSizeAndDpi"] = a => (new DoubleSize(200, 150), new Dpi(96, 96));

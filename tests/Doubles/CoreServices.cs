@@ -41,6 +41,7 @@ namespace Tests.Doubles
         public static ServiceDouble<ISupportFunctionService> Support;
         public static ServiceDouble<IColorPickerService> ColorPicker;
         public static ServiceDouble<IUsbTransferService> Usb;
+        public static ServiceDouble<IImageService> Images;
 
         static ServiceDouble<T> Add<T>() where T : class
         {
@@ -70,7 +71,7 @@ namespace Tests.Doubles
                 Add<IIndicatorDialogService>();
                 Add<ICursorService>();
                 Add<IGoogleAnalyticsService>();
-                Add<IImageService>();
+                Images = Add<IImageService>();
                 var area = Add<ICanvasAreaService>();
                 area.Answers["GetModifierKeyCombination"] = a => new ScanCanvas.InputDevices.ModifierKeyCombination(false, true, false, false);
                 area.Answers["GetCanvasMatImageName"] = a => "mat";

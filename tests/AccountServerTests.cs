@@ -1,12 +1,12 @@
 using System.Diagnostics;
 using System.Net.Http;
-using System.Reflection;
 using MvvmCross;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
 using RenveLor.Core.ViewModels;
 using FCM.Core;
+using Tests.Doubles;
 using Xunit;
 using SaveFcmData = Fcmcore.SaveFcmData;
 
@@ -30,54 +30,46 @@ namespace Tests
         public AccountServerTests()
         {
             // The services the main view model needs; the doubles below replace the ones these tests watch.
-            Doubles.CoreServices.Init();
-            var environment = Fake.Of<IApplicationEnvironmentService>((name, args) => name switch
-            {
-                "GetSettingFilePath" or "GetApplicationSettingPath" => SettingFolder,
-                "GetAppVersionString" => "1.0.0",
-                "GetArchitecture" => "x64",
-                "GetIdentifierForUpdateCheckURL" => "win",
-                "GetCliendId" => "client",
-                "GetCliendSecret" => "secret",
-                "LaunchInstaller" => Shown("LaunchInstaller " + File.ReadAllText((string)args[0]), (object)null),
-                _ => null
-            });
+            CoreServices.Init();
+            var (environment, environmentDouble) = ServiceDouble<IApplicationEnvironmentService>.Create();
+            environmentDouble.Answers["GetSettingFilePath"] = a => SettingFolder;
+            environmentDouble.Answers["GetApplicationSettingPath"] = a => SettingFolder;
+            environmentDouble.Answers["GetAppVersionString"] = a => "1.0.0";
+            environmentDouble.Answers["GetArchitecture"] = a => "x64";
+            environmentDouble.Answers["GetIdentifierForUpdateCheckURL"] = a => "win";
+            environmentDouble.Answers["GetCliendId"] = a => "client";
+            environmentDouble.Answers["GetCliendSecret"] = a => "secret";
+            environmentDouble.Answers["LaunchInstaller"] = a => Shown("LaunchInstaller " + File.ReadAllText((string)a[0]), (object)null);
             // Reversible like the platform's protection, and never the plain text.
-            var protectedData = Fake.Of<IProtectedDataService>((name, args) => name == "GetEncryptedString"
-                ? Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes((string)args[1]))
-                : System.Text.Encoding.UTF8.GetString(Convert.FromBase64String((string)args[1])));
-            var indicator = Fake.Of<IIndicatorDialogService>((name, args) => { (args?.OfType<Action>().FirstOrDefault())?.Invoke(); return null; });
-            var webView = Fake.Of<IWebViewDialogService>((name, args) => name switch
+            var (protectedData, protectedDataDouble) = ServiceDouble<IProtectedDataService>.Create();
+            protectedDataDouble.Answers["GetEncryptedString"] = a => Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes((string)a[1]));
+            protectedDataDouble.Answers["GetDecryptedString"] = a => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String((string)a[1]));
+            var (webView, webViewDouble) = ServiceDouble<IWebViewDialogService>.Create();
+            webViewDouble.Answers["ShowWebLoginDialog"] = a => BrowseToLoopback((WebLoginViewModel)a[0]);
+            webViewDouble.Answers["ShowWebAgreementDialog"] = a => Shown("agreement " + ((AgreementViewModel)a[0]).RequestUrl, true);
+            var (login, loginDouble) = ServiceDouble<ILoginService>.Create();
+            loginDouble.Answers["ShowLogin"] = a => Shown("ShowLogin", Task.FromResult(false));
+            loginDouble.Answers["ShowUpdateDialog"] = a => Shown("ShowUpdateDialog", Tuple.Create(true, true));
+            var (dialogs, dialogsDouble) = ServiceDouble<IBaseDialogService>.Create();
+            dialogsDouble.Answers["ShowWindow"] = a => Shown("ShowWindow " + a[0].GetType().Name, (object)null);
+            dialogsDouble.Answers["Dismiss"] = a => Shown("Dismiss", (object)null);
+            // The user answers yes to each question.
+            var (messages, messagesDouble) = ServiceDouble<IMessageDialogService>.Create();
+            messagesDouble.Answers["Show"] = a =>
             {
-                "ShowWebLoginDialog" => (object)BrowseToLoopback((WebLoginViewModel)args[0]),
-                "ShowWebAgreementDialog" => Shown("agreement " + ((AgreementViewModel)args[0]).RequestUrl, true),
-                _ => null
-            });
-            var login = Fake.Of<ILoginService>((name, args) => name switch
-            {
-                "ShowLogin" => (object)Shown(name, Task.FromResult(false)),
-                "ShowUpdateDialog" => Shown(name, Tuple.Create(true, true)),
-                _ => null
-            });
-            var dialogs = Fake.Of<IBaseDialogService>((name, args) => Shown(name + " " + args?.FirstOrDefault()?.GetType().Name, (object)null));
+                var message = (MessageData)a[0];
+                Shown("Show " + message.Title, 0);
+                if (message.Type == MessageDialogType.Question) message.ButtonList[0].PressedAction();
+                return null;
+            };
             CDI.RegisterInstance(environment);
             CDI.RegisterInstance(protectedData);
-            CDI.RegisterInstance(indicator);
             CDI.RegisterInstance(webView);
             CDI.RegisterInstance(login);
-            // The user answers yes to each question.
-            CDI.RegisterInstance(Fake.Of<IMessageDialogService>((name, args) =>
-            {
-                var message = args?.FirstOrDefault() as MessageData;
-                Shown(name + " " + (message?.Title ?? args?.FirstOrDefault()), 0);
-                if (message?.Type == MessageDialogType.Question) message.ButtonList[0].PressedAction();
-                return null;
-            }));
-            CDI.RegisterInstance(Fake.Of<IGoogleAnalyticsService>((name, args) => null));
+            CDI.RegisterInstance(messages);
             Mvx.IoCProvider.RegisterSingleton(environment);
             Mvx.IoCProvider.RegisterSingleton(dialogs);
-            Mvx.IoCProvider.RegisterSingleton(Fake.Of<IMainWindowService>((name, args) => null));
-            Mvx.IoCProvider.RegisterSingleton(Fake.Of<IFileService>((name, args) => null));
+            Mvx.IoCProvider.RegisterSingleton(ServiceDouble<IFileService>.Create().Service);
             // The start reads its settings as on a machine set to English.
             System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
             LanguageManager.InitLanguageSettingAsync().Wait();
@@ -169,7 +161,7 @@ namespace Tests
             Off(() => { dialog.TransferCommand.Execute(null); return 0; });
 
             Assert.Contains("ShowWindow TransferSuccessDialogViewModel", mShown);
-            Assert.Contains("Dismiss ", mShown);
+            Assert.Contains("Dismiss", mShown);
         }
 
         [Fact]
@@ -202,7 +194,7 @@ namespace Tests
             SignIn();
             // The machine on USB reports firmware 1.00, as the DataTransfer stand-in does, and keeps what it is sent.
             byte[] sent = null;
-            var usb = Doubles.CoreServices.Usb;
+            var usb = CoreServices.Usb;
             usb.Answers["GetFirmwareStatus"] = a => Tuple.Create(TransferStatus.Success, new FirmwareStatus("STANDIN", "1.00", "", ""));
             usb.Answers["TransferFirmwareFile"] = a => { sent = File.ReadAllBytes((string)a[0]); return TransferStatus.Success; };
 
@@ -219,9 +211,9 @@ namespace Tests
             File.WriteAllBytes(scanFile, "BM"u8.ToArray().Concat(new byte[52]).ToArray());
             StartServer("--scan", scanFile);
             SignIn();
-            var canvas = Tests.Doubles.CoreServices.LoadedCanvas();
+            var canvas = CoreServices.LoadedCanvas();
             // The image service reads the scan as 300 x 150 pixels at 150 dpi.
-            Tests.Doubles.CoreServices.Images.Answers["GetImageSizeAndDpi"] = a => (new ScanCanvas.Structures.DoubleSize(300, 150), new Dpi(150, 150));
+            CoreServices.Images.Answers["GetImageSizeAndDpi"] = a => (new ScanCanvas.Structures.DoubleSize(300, 150), new Dpi(150, 150));
 
             Off(() => { FcmManager.Instance.DownloadAndLoadScanData(canvas.CanvasManager); return 0; });
 
@@ -319,25 +311,6 @@ namespace Tests
                 if (done()) return true;
             }
             return false;
-        }
-    }
-
-    /// <summary>A test double of a platform service: each call goes to one handler by method name.</summary>
-    public class Fake : DispatchProxy
-    {
-        Func<string, object[], object> mHandle;
-
-        public static T Of<T>(Func<string, object[], object> handle) where T : class
-        {
-            var fake = Create<T, Fake>();
-            ((Fake)(object)fake).mHandle = handle;
-            return fake;
-        }
-
-        protected override object Invoke(MethodInfo method, object[] args)
-        {
-            var type = method.ReturnType;
-            return mHandle(method.Name, args) ?? (type == typeof(Task) ? Task.CompletedTask : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null);
         }
     }
 }

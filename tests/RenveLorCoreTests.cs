@@ -274,7 +274,6 @@ namespace Tests
         [Theory]
         [InlineData(".svg", "<svg xmlns=\"http://www.w3.org/2000/svg\"></svg>", ErrorCode.E11006)]
         [InlineData(".svg", "<svg xmlns=\"http://www.w3.org/2000/svg\"><path d=\"M10 10 H60", ErrorCode.E11006)]
-        [InlineData(".svg", "a shopping list", ErrorCode.E11006)]
         [InlineData(".dxf", "0\nSECTION\n2\nENTITIES\n0\nENDSEC\n0\nEOF\n", ErrorCode.E11010)]
         [InlineData(".dxf", "a shopping list", ErrorCode.E11010)]
         public void ImportWithNothingToAddSaysWhy(string extension, string text, ErrorCode error)

@@ -562,15 +562,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ProjectThatCannotBeReadIsRefused()
-        {
-            var vm = CoreServices.LoadedCanvas();
-
-            Assert.Equal(FcmxManager.FileLoadError.FailedToLoadFile, FcmxManager.Instance.LoadFile(vm.CanvasManager, TempFile(".cwprj")));
-            Assert.NotEqual(FcmxManager.FileLoadError.None, FcmxManager.Instance.LoadFile(vm.CanvasManager, TempFile(".cwprj", "not a project")));
-        }
-
-        [Fact]
         public void RefusedProjectLeavesTheOpenDesignAndOpenStillWorks()
         {
             var vm = CoreServices.LoadedCanvas();
@@ -578,6 +569,8 @@ namespace Tests
             var project = TempFile(".cwprj");
             FcmxManager.Instance.SaveFile(vm.CanvasManager, project);
 
+            // A file that is not there, and one that holds no project.
+            Assert.Equal(FcmxManager.FileLoadError.FailedToLoadFile, FcmxManager.Instance.LoadFile(vm.CanvasManager, TempFile(".cwprj")));
             Assert.Equal(FcmxManager.FileLoadError.FailedToLoadFile, FcmxManager.Instance.LoadFile(vm.CanvasManager, TempFile(".cwprj", "<note><to>Tove</to></note>")));
 
             Assert.Single(Items(vm.CanvasManager));

@@ -36,7 +36,6 @@ namespace Tests.Doubles
         static bool sReady;
 
         public static ServiceDouble<IMessageDialogService> Messages;
-        public static ServiceDouble<IFileDialogService> FileDialog;
         public static ServiceDouble<IBaseDialogService> Dialogs;
         public static ServiceDouble<ISupportFunctionService> Support;
         public static ServiceDouble<IColorPickerService> ColorPicker;
@@ -66,7 +65,7 @@ namespace Tests.Doubles
                 Add<IMvxMessenger>(new MvxMessengerHub());
                 Add<IFileService>(new FileService());
                 Messages = Add<IMessageDialogService>();
-                FileDialog = Add<IFileDialogService>();
+                Add<IFileDialogService>();
                 Dialogs = Add<IBaseDialogService>();
                 Add<IIndicatorDialogService>();
                 Add<ICursorService>();
@@ -108,7 +107,6 @@ namespace Tests.Doubles
                 aes.Answers["DecryptToTextWithAES"] = a => Encoding.UTF8.GetString((byte[])a[0]);
             }
             Messages.Calls.Clear();
-            FileDialog.Answers.Clear();
             Dialogs.Calls.Clear();
         }
 

@@ -8,7 +8,7 @@ namespace Tests.Doubles
 {
     /// <summary>
     /// A double of the service interface T: calls are recorded by name; a method with an answer
-    /// set returns it; an Action or Func argument (work behind an indicator) runs at once.
+    /// set returns it; an Action argument (work behind an indicator) runs at once.
     /// </summary>
     public class ServiceDouble<T> : DispatchProxy where T : class
     {

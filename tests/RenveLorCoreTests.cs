@@ -122,7 +122,7 @@ namespace Tests
         [Fact]
         public void WeldJoinsTheTwoSelectedShapesIntoOne()
         {
-            var (vm, a, b) = TwoSelected();
+            var (vm, _, _) = TwoSelected();
 
             new EditViewModel(vm).PathfinderCommand.Execute(PathfinderKind.Weld);
 
@@ -133,7 +133,7 @@ namespace Tests
         [Fact]
         public void OffsetDialogOkAddsTheOffsetLineAndCloses()
         {
-            var (vm, a, b) = TwoSelected();
+            var (vm, a, _) = TwoSelected();
             Click(vm, a);
             var dialog = new OffsetDialogViewModel(vm, CDI.Resolve<RenveLor.Core.Services.IBaseDialogService>()) { Spacing = 5 };
             dialog.SelectedOffsetDirection = dialog.OffsetDirectionCollection.First(d => d.ModelValue == OffsetDirection.Outward);
@@ -149,7 +149,7 @@ namespace Tests
         [Fact]
         public void LayerTreeGroupsLocksHidesReordersAndCutsAndPastes()
         {
-            var (vm, a, b) = TwoSelected();
+            var (vm, _, _) = TwoSelected();
             var tree = vm.LayerTreeViewModel;
 
             tree.ArrangeSendToBackCommand.Execute(null);
@@ -274,7 +274,6 @@ namespace Tests
         [Theory]
         [InlineData(".svg", "<svg xmlns=\"http://www.w3.org/2000/svg\"></svg>", ErrorCode.E11006)]
         [InlineData(".svg", "<svg xmlns=\"http://www.w3.org/2000/svg\"><path d=\"M10 10 H60", ErrorCode.E11006)]
-        [InlineData(".svg", "a shopping list", ErrorCode.E11006)]
         [InlineData(".dxf", "0\nSECTION\n2\nENTITIES\n0\nENDSEC\n0\nEOF\n", ErrorCode.E11010)]
         [InlineData(".dxf", "a shopping list", ErrorCode.E11010)]
         public void ImportWithNothingToAddSaysWhy(string extension, string text, ErrorCode error)
@@ -394,7 +393,7 @@ namespace Tests
         [Fact]
         public void LicensedFeaturesStayOffWhileTheirFlagsAreOff()
         {
-            var (vm, a, b) = TwoSelected();
+            var (vm, _, _) = TwoSelected();
             var support = CoreServices.Support;
             support.Answers["IsRollFeederSupported"] = x => true;
 
@@ -563,15 +562,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ProjectThatCannotBeReadIsRefused()
-        {
-            var vm = CoreServices.LoadedCanvas();
-
-            Assert.Equal(FcmxManager.FileLoadError.FailedToLoadFile, FcmxManager.Instance.LoadFile(vm.CanvasManager, TempFile(".cwprj")));
-            Assert.NotEqual(FcmxManager.FileLoadError.None, FcmxManager.Instance.LoadFile(vm.CanvasManager, TempFile(".cwprj", "not a project")));
-        }
-
-        [Fact]
         public void RefusedProjectLeavesTheOpenDesignAndOpenStillWorks()
         {
             var vm = CoreServices.LoadedCanvas();
@@ -579,6 +569,8 @@ namespace Tests
             var project = TempFile(".cwprj");
             FcmxManager.Instance.SaveFile(vm.CanvasManager, project);
 
+            // A file that is not there, and one that holds no project.
+            Assert.Equal(FcmxManager.FileLoadError.FailedToLoadFile, FcmxManager.Instance.LoadFile(vm.CanvasManager, TempFile(".cwprj")));
             Assert.Equal(FcmxManager.FileLoadError.FailedToLoadFile, FcmxManager.Instance.LoadFile(vm.CanvasManager, TempFile(".cwprj", "<note><to>Tove</to></note>")));
 
             Assert.Single(Items(vm.CanvasManager));

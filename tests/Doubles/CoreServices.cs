@@ -12,7 +12,6 @@ using RenveLor.Core.Services;
 using RenveLor.Core.ViewModels;
 using ScanCanvas;
 using ScanCanvas.Geometry;
-using ScanCanvas.Structures;
 using ScanCanvas.Text;
 using Tests.Headless;
 
@@ -37,17 +36,16 @@ namespace Tests.Doubles
         static bool sReady;
 
         public static ServiceDouble<IMessageDialogService> Messages;
-        public static ServiceDouble<IFileDialogService> FileDialog;
         public static ServiceDouble<IBaseDialogService> Dialogs;
         public static ServiceDouble<ISupportFunctionService> Support;
         public static ServiceDouble<IColorPickerService> ColorPicker;
         public static ServiceDouble<IUsbTransferService> Usb;
+        public static ServiceDouble<IImageService> Images;
 
         static ServiceDouble<T> Add<T>() where T : class
         {
             var (service, d) = ServiceDouble<T>.Create();
-            Mvx.IoCProvider.RegisterSingleton<T>(service);
-            CDI.RegisterInstance<T>(service);
+            Add(service);
             return d;
         }
 
@@ -67,12 +65,12 @@ namespace Tests.Doubles
                 Add<IMvxMessenger>(new MvxMessengerHub());
                 Add<IFileService>(new FileService());
                 Messages = Add<IMessageDialogService>();
-                FileDialog = Add<IFileDialogService>();
+                Add<IFileDialogService>();
                 Dialogs = Add<IBaseDialogService>();
                 Add<IIndicatorDialogService>();
                 Add<ICursorService>();
                 Add<IGoogleAnalyticsService>();
-                Add<IImageService>();
+                Images = Add<IImageService>();
                 var area = Add<ICanvasAreaService>();
                 area.Answers["GetModifierKeyCombination"] = a => new ScanCanvas.InputDevices.ModifierKeyCombination(false, true, false, false);
                 area.Answers["GetCanvasMatImageName"] = a => "mat";
@@ -109,7 +107,6 @@ namespace Tests.Doubles
                 aes.Answers["DecryptToTextWithAES"] = a => Encoding.UTF8.GetString((byte[])a[0]);
             }
             Messages.Calls.Clear();
-            FileDialog.Answers.Clear();
             Dialogs.Calls.Clear();
         }
 

@@ -388,6 +388,23 @@ namespace Tests
         }
 
         [Fact]
+        public void EraserPressedInsideARotatedShapeClearsItsFill()
+        {
+            var bar = AddRect(0, 0, 4000, 500);
+            bar.Rotate(90);
+            bar.FillColor = 0xFFFF0000;
+            mManager.ToolManager.RegistTool(new ToolEraser(mManager.ToolManager));
+            mManager.ToolManager.ChangeTool<ToolEraser>();
+            var root = (HeadlessPanel)mManager.CanvasManager.CanvasRoot;
+
+            // Inside the upright bar, outside where it lay before the turn; the eraser cuts no outline.
+            root.RaiseMouseLeftButtonDown(At(2000, 1500));
+            root.RaiseMouseLeftButtonUp(At(2000, 1500));
+
+            Assert.Equal(0, bar.FillColor);
+        }
+
+        [Fact]
         public void PathToolClosesOnTheFirstPointAndFreeHandDrawsAnOpenLine()
         {
             var root = (HeadlessPanel)mManager.CanvasManager.CanvasRoot;

@@ -115,7 +115,7 @@ namespace ScanCanvas.Tool
                 var eraserInShapeFrame = er.Clone().TransformBy(f.GetRotationTransform().Inverse);
 
                 // マウスカーソルが図形内にある場合は塗りつぶしを解除する
-                if(f.Figure.ContainsPoint(ptc))
+                if(f.Figure.ContainsPoint(ptc.TransformBy(f.GetRotationTransform().Inverse)))
                 {
                     Erased = true;
                     // Clicking inside a shape clears its fill even where no outline gets cut.

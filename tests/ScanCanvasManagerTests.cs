@@ -272,6 +272,22 @@ namespace Tests
         }
 
         [Fact]
+        public void ArrangeEndsWhenAShapeIsLargerThanTheMat()
+        {
+            AddRect(0, 0, 5000, 5000);
+            var big = AddRect(10000, 0, 20000, 5000);
+            var done = new ManualResetEventSlim();
+            var impl = new ArrangeImplementer();
+            impl.ExecuteDone += (s, e) => done.Set();
+
+            impl.Arrange(mManager, new Rect(0, 0, 12000, 6000));
+
+            Assert.True(done.Wait(10000));
+            Assert.Equal(1, Global.ArrangeManager.Mats.Sum(m => m.Objects.Count));
+            Assert.Equal(big, Global.ArrangeManager.Mats.Last().Faileds.Single().Infos.Single().FreeForm);
+        }
+
+        [Fact]
         public void ArrangedShapesDoNotOverlapOnAMatJustWideEnough()
         {
             AddRect(0, 0, 5050, 5050);

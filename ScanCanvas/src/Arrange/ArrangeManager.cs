@@ -251,8 +251,8 @@ namespace ScanCanvas.Arrange
 		{
 			if (mat == null || mat.Objects.Count < 1) return;
 			// Shapes that did not fit go to a new mat with the same props, repeating until a mat
-			// places everything.
-			if (!mat.Arrange())
+			// places everything. A mat that placed nothing stops it, as its shapes fit on no mat.
+			if (!mat.Arrange() && mat.Objects.Count > 0)
 			{
 				var nmat = CreateMat(mat.Props);
 				foreach(var info in mat.Faileds)

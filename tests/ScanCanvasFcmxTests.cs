@@ -88,6 +88,19 @@ namespace Tests
         }
 
         [Fact]
+        public void KaleidoscopeFillIsReadBackFromTheProject()
+        {
+            var manager = HeadlessDependencyInjectionService.CreateManager();
+            Rect(manager, 0, 0, 3000, 3000).Fill = ScanCanvas.Figure.Paint.SvgKaleidoscopePaint.Create("<svg width=\"10\" height=\"10\"><rect width=\"5\" height=\"5\" fill=\"#FF0000\"/></svg>", new DoublePoint(1500, 1500));
+
+            var read = HeadlessDependencyInjectionService.CreateManager();
+            new FcmxFile(read).FromXml(new FcmxFile(manager).ToXml(true), false);
+
+            var fill = Assert.IsType<ScanCanvas.Figure.Paint.SvgKaleidoscopePaint>(Items(read).Single().AsFreeForm().Fill);
+            Assert.Equal(new DoublePoint(1500, 1500), fill.Location);
+        }
+
+        [Fact]
         public void UndoAndRedoOfAMoveAndOfADelete()
         {
             var manager = HeadlessDependencyInjectionService.CreateManager();

@@ -83,6 +83,9 @@ namespace ScanCanvas.Figure.Paint {
       if (str.StartsWith("<pattern")) {
         return SvgPatternPaint.Parse(str);
       }
+      if (str.StartsWith("<kaleidoscope")) {
+        return SvgKaleidoscopePaint.Parse(str);
+      }
       if (str.StartsWith("<linearGradient")) {
         return new SvgGradientPaint(SvgLinearGradient.Parse(str));
       }

@@ -79,7 +79,7 @@ namespace ScanCanvas.Canvas
                 Height = 1,
                 StrokeColor = 4285420007,
                 FillColor = 1080971751L,
-                StrokeTickness = 1,
+                StrokeThickness = 1,
                 Visible = true,
             };
 

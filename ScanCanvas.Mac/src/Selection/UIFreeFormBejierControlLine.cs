@@ -30,7 +30,7 @@ namespace ScanCanvas.Selection
 
 			this.Path = path;
 			this.Path.StrokeColor = BorderColor;
-			this.Path.StrokeTickness = BorderWidth;
+			this.Path.StrokeThickness = BorderWidth;
 			// Hidden until a control point is moved.
 			this.Path.Visible = false;
 		}

@@ -276,14 +276,14 @@ namespace ScanCanvas.Canvas
 
             inkCanvas?.MouseUp(e);
             textObjectCanvasContainer.OnMouseUp(sender, e);
-            // Under ImageTraceManager, when selection is hidden, the top container gets no up or
-            // drag, which matches how MouseDown skips the main container.
+            topCanvasContainer.OnMouseUp(sender, e);
+            selectionCanvasContainer.OnMouseUp(sender, e);
+            // Under ImageTraceManager, when selection is hidden, the main container gets no up,
+            // as MouseDown skips it; the top container ends a drag it got the down for.
             if (!((canvasManager?.Owner is ImageTraceManager)
                   && selectionCanvasContainer?.IsVisible == false)) {
-                topCanvasContainer.OnMouseUp(sender, e);
+                mainContainer.OnMouseUp(sender, e);
             }
-            selectionCanvasContainer.OnMouseUp(sender, e);
-            mainContainer.OnMouseUp(sender, e);
             rootGrid.OnMouseUp(sender, e);
         }
 

@@ -74,11 +74,11 @@ namespace ScanCanvas.Selection
 
             IUISelectionElementHavingMouseEvent ret = null;
 
-            // Picks the point drawn on top when points overlap, following the manager's stacking
-            // order.
+            // Picks the point drawn on top when points overlap. Draw paints the points in list
+            // order whatever the manager's stacking order, so the last one hit is on top.
             if (FreeForm.Manager.TopIsLast)
             {
-                ret = points.FirstOrDefault(p => p.ContainsPoint(point));
+                ret = points.LastOrDefault(p => p.ContainsPoint(point));
             }
             else
             {

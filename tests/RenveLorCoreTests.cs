@@ -271,6 +271,32 @@ namespace Tests
             CoreServices.Dialogs.Answers.Clear();
         }
 
+        /// <summary>
+        /// Entities whose shapes, all together, span width by height drawing units, imported at 1 mm
+        /// a unit.
+        /// </summary>
+        [Theory]
+        // A closed multiline, offset 10 outward all round.
+        [InlineData("0\nMLINE\n2\nS\n71\n2\n11\n0\n21\n0\n11\n100\n21\n0\n11\n100\n21\n50\n11\n0\n21\n50\n0\nENDSEC\n0\nSECTION\n2\nOBJECTS\n0\nMLINESTYLE\n2\nS\n49\n10\n", 120, 70)]
+        public void ImportedDxfEntitiesSpanTheirDrawnOutline(string entities, double width, double height)
+        {
+            var vm = CoreServices.LoadedCanvas();
+            CoreServices.Dialogs.Answers["ShowWindow"] = a =>
+            {
+                var dialog = (DxfSettingDialogViewModel)a[0];
+                dialog.SelectedUnit = dialog.UnitDisplayCollection.First(u => u.ModelValue == ScanCanvas.Geometry.UnitConverter.Unit.mm);
+                (dialog.Numer, dialog.Denom) = (1, 1);
+                Press(dialog.CommonButtonList);
+                return null;
+            };
+
+            Assert.True(ImportManager.Instance.ImportFile(vm.CanvasManager, TempFile(".dxf", "0\nSECTION\n2\nENTITIES\n" + entities + "0\nENDSEC\n0\nEOF\n")));
+            var bounds = Items(vm.CanvasManager).Select(Bounds).Aggregate(Rect.Union);
+            Assert.Equal(width, UnitManager.Instance.ConvertUnitFromSC(bounds.Width), 1);
+            Assert.Equal(height, UnitManager.Instance.ConvertUnitFromSC(bounds.Height), 1);
+            CoreServices.Dialogs.Answers.Clear();
+        }
+
         [Theory]
         [InlineData(".svg", "<svg xmlns=\"http://www.w3.org/2000/svg\"></svg>", ErrorCode.E11006)]
         [InlineData(".svg", "<svg xmlns=\"http://www.w3.org/2000/svg\"><path d=\"M10 10 H60", ErrorCode.E11006)]

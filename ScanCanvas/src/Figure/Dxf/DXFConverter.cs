@@ -718,7 +718,8 @@ namespace ScanCanvas.Figure.Dxf
         /// <summary>
         /// Offsets a polyline by moving each edge fOffset along its right-hand normal. Neighbouring
         /// offset edges are joined at their intersection, and the midpoint of the two endpoints is
-        /// used where the edges are parallel. A closed line also joins its last edge to its first.
+        /// used where the edges are parallel. A closed line also gets the edge from its last point
+        /// back to its first, and joins that edge to its first.
         /// </summary>
         private FSegment DXFMakeOffset(List<SFPoint> OrgPoints, float fOffset, bool bClose)
         {
@@ -727,10 +728,10 @@ namespace ScanCanvas.Figure.Dxf
             LineSeg.m_bOpen = !bClose;
             List<FPoint> OffsetPoints = new List<FPoint>();
 
-            for (int j = 0; j < OrgPoints.Count - 1; j++)
+            for (int j = 0; j < OrgPoints.Count - (bClose ? 0 : 1); j++)
             {
                 FPoint PrevPoint = OrgPoints[j].ToFPoint();
-                FPoint NextPoint = OrgPoints[j + 1].ToFPoint();
+                FPoint NextPoint = OrgPoints[(j + 1) % OrgPoints.Count].ToFPoint();
                 MakeParallelStraight(PrevPoint, NextPoint, fOffset, out FPoint NewPointS, out FPoint NewPointE);
                 OffsetPoints.Add(NewPointS);
                 OffsetPoints.Add(NewPointE);

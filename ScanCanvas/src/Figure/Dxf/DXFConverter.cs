@@ -571,11 +571,16 @@ namespace ScanCanvas.Figure.Dxf
                                         double EdAngle = Angle(OneLine.m_EndFPoint.m_fX - NewArcCenter.m_fX,
                                                     OneLine.m_EndFPoint.m_fY - NewArcCenter.m_fY);
                                         double Gap = EdAngle - StAngle;
-                                        // Forces a clockwise sweep, which makes the gap negative.
+                                        // Takes the clockwise sweep, which makes the gap negative.
                                         // Example: a start of 0.2 and an end of 1.0 give 1.0 −
                                         // (0.2 + 2π) ≈ −5.48.
                                         if (StAngle < EdAngle)
                                             Gap = EdAngle - (StAngle + Math.PI * 2);
+                                        // Where the three points turn counter-clockwise, one full
+                                        // turn makes the sweep counter-clockwise through the middle
+                                        // point. In the example that gives 0.8.
+                                        if ((CenterPoint.m_fX - PrevVertexPoint.m_fX) * (OneLine.m_EndFPoint.m_fY - PrevVertexPoint.m_fY) > (CenterPoint.m_fY - PrevVertexPoint.m_fY) * (OneLine.m_EndFPoint.m_fX - PrevVertexPoint.m_fX))
+                                            Gap += Math.PI * 2;
                                         NewLine = Arc2Bezier(Radius, NewArcCenter, StAngle, Gap);
                                         OneLine = NewLine;
                                     }

@@ -280,6 +280,8 @@ namespace Tests
         [InlineData("0\nMLINE\n2\nS\n71\n2\n11\n0\n21\n0\n11\n100\n21\n0\n11\n100\n21\n50\n11\n0\n21\n50\n0\nENDSEC\n0\nSECTION\n2\nOBJECTS\n0\nMLINESTYLE\n2\nS\n49\n10\n", 120, 70)]
         // A fit-curve arc turning counter-clockwise through its middle vertex.
         [InlineData("0\nPOLYLINE\n70\n2\n0\nVERTEX\n10\n100\n20\n0\n0\nVERTEX\n10\n60\n20\n80\n70\n1\n0\nVERTEX\n10\n0\n20\n100\n0\nSEQEND\n", 100, 100)]
+        // Two spline-fit polylines, each through its own three vertices.
+        [InlineData("0\nPOLYLINE\n70\n4\n0\nVERTEX\n10\n0\n20\n0\n0\nVERTEX\n10\n10\n20\n10\n0\nVERTEX\n10\n20\n20\n0\n0\nSEQEND\n0\nPOLYLINE\n70\n4\n0\nVERTEX\n10\n100\n20\n0\n0\nVERTEX\n10\n110\n20\n10\n0\nVERTEX\n10\n120\n20\n0\n0\nSEQEND\n", 120, 10)]
         public void ImportedDxfEntitiesSpanTheirDrawnOutline(string entities, double width, double height)
         {
             var vm = CoreServices.LoadedCanvas();

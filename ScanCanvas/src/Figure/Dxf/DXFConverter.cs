@@ -311,8 +311,8 @@ namespace ScanCanvas.Figure.Dxf
             float f3PointArcCenterY = 0;
             bool bPolylineSpline = false;
             int nSplineType = 0;
-            // This list is created once per call and is never cleared between polylines, so points
-            // from a later spline polyline are appended after those of an earlier one.
+            // This list is created once per call and cleared at each POLYLINE, so it holds the
+            // points of the current spline polyline only.
             List<SFPoint> PolylineSplinePoints = new List<SFPoint>();
             bool bPLDashed = false;
 
@@ -530,6 +530,7 @@ namespace ScanCanvas.Figure.Dxf
                     bAfterPolyline = true;
                     b3PointArc = PolyLine.bFitCurve;
                     bPolylineSpline = PolyLine.bFitSpline;
+                    PolylineSplinePoints.Clear();
                     nSplineType = PolyLine.nSplineType;
                     bPLDashed = PolyLine.bDashed;
                     bCenterArcPoint = false;

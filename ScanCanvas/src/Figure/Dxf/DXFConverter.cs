@@ -822,6 +822,10 @@ namespace ScanCanvas.Figure.Dxf
             {
                 dCenDist = -Math.Sqrt(dR * dR - dDist * dDist / 4);
             }
+            // More than half a circle (bulge above 1) puts the center beyond the chord, on the
+            // arc's side.
+            if (fBulge > 1)
+                dCenDist = -dCenDist;
 
             FPoint CenterPoint;     // 원의 중점 
             CenterPoint = new FPoint((StartPoint.m_fX + EndPoint.m_fX) / 2 + (EndPoint.m_fY - StartPoint.m_fY) * dCenDist / dDist,

@@ -425,22 +425,23 @@ namespace ScanCanvas.Figure.Dxf
                         FSegment FSegment = Spline3ToSegment(StartLine, Vertex, pData.Closed);
                         // For non-periodic splines, the tangent direction of the first and last
                         // Bezier handles is replaced with the stored start and end vectors, and
-                        // the original handle lengths are kept. Atan of Y/X loses the quadrant,
-                        // and a vector with X = 0 leaves the handle unchanged.
+                        // the original handle lengths are kept. The start handle points along the
+                        // start vector, whose quadrant Atan2 keeps; for the end, Atan of Y/X loses
+                        // the quadrant. A vector with X = 0 leaves the handle unchanged.
                         if (pData.Periodic == false)
                         {
                             double dX, dY, dAngle;
                             dAngle = 0;
                             if (pData.StartVec.X != 0)
                             {
-                                dAngle = Math.Atan((double)(pData.StartVec.Y / pData.StartVec.X));
+                                dAngle = Math.Atan2(pData.StartVec.Y, pData.StartVec.X);
                                 // This indexes the second line, so it needs the interpolated
                                 // segment to have at least one Bezier after the start entry.
                                 double dDist = Distance(FSegment.m_FLineArrayList[0].m_EndFPoint, FSegment.m_FLineArrayList[1].m_PrevCtrlFPoint);
                                 dX = dDist * Math.Cos(dAngle);
                                 dY = dDist * Math.Sin(dAngle);
-                                FSegment.m_FLineArrayList[1].m_PrevCtrlFPoint.m_fX = FSegment.m_FLineArrayList[0].m_EndFPoint.m_fX - dX;
-                                FSegment.m_FLineArrayList[1].m_PrevCtrlFPoint.m_fY = FSegment.m_FLineArrayList[0].m_EndFPoint.m_fY - dY;
+                                FSegment.m_FLineArrayList[1].m_PrevCtrlFPoint.m_fX = FSegment.m_FLineArrayList[0].m_EndFPoint.m_fX + dX;
+                                FSegment.m_FLineArrayList[1].m_PrevCtrlFPoint.m_fY = FSegment.m_FLineArrayList[0].m_EndFPoint.m_fY + dY;
                             }
 
                             dAngle = 0;

@@ -435,8 +435,8 @@ namespace ScanCanvas.Figure.Dxf
                             if (pData.StartVec.X != 0)
                             {
                                 dAngle = Math.Atan2(pData.StartVec.Y, pData.StartVec.X);
-                                // This indexes the second line, so it needs the interpolated
-                                // segment to have at least one Bezier after the start entry.
+                                // This indexes the second line, which two or more fit points
+                                // give. With two it is a straight line, which draws no handle.
                                 double dDist = Distance(FSegment.m_FLineArrayList[0].m_EndFPoint, FSegment.m_FLineArrayList[1].m_PrevCtrlFPoint);
                                 dX = dDist * Math.Cos(dAngle);
                                 dY = dDist * Math.Sin(dAngle);
@@ -928,8 +928,8 @@ namespace ScanCanvas.Figure.Dxf
         /// <summary>
         /// Interpolates a cubic spline through the given points and builds a segment from the
         /// Bezier triples. The last handle pair ends on the final input point, or on the first
-        /// input point when the spline is closed. With fewer than 3 points, only StartLine is
-        /// returned.
+        /// input point when the spline is closed. With 2 points, a straight line to the second
+        /// follows StartLine; with 1, only StartLine is returned.
         /// </summary>
         private FSegment Spline3ToSegment(FLine StartLine, List<SFPoint> SFPoints, bool bClose)
         {
@@ -965,10 +965,10 @@ namespace ScanCanvas.Figure.Dxf
                 }
                 while (i < BezierPoints.Count);
             }
-            else if (BezierPoints != null && BezierPoints.Count > 0)
+            else if (SFPoints.Count > 1)
             {
                 // 실패했음~
-                FLine LastLine = new FLine((BezierPoints.Last().ToFPoint()));
+                FLine LastLine = new FLine((SFPoints.Last().ToFPoint()));
                 MySegment.m_FLineArrayList.Add(LastLine);
             }
             return MySegment;

@@ -278,6 +278,8 @@ namespace Tests
         [Theory]
         // A closed multiline, offset 10 outward all round.
         [InlineData("0\nMLINE\n2\nS\n71\n2\n11\n0\n21\n0\n11\n100\n21\n0\n11\n100\n21\n50\n11\n0\n21\n50\n0\nENDSEC\n0\nSECTION\n2\nOBJECTS\n0\nMLINESTYLE\n2\nS\n49\n10\n", 120, 70)]
+        // Two multilines of one style.
+        [InlineData("0\nMLINE\n2\nS\n11\n0\n21\n0\n11\n100\n21\n0\n0\nMLINE\n2\nS\n11\n0\n21\n50\n11\n100\n21\n50\n0\nENDSEC\n0\nSECTION\n2\nOBJECTS\n0\nMLINESTYLE\n2\nS\n49\n0\n", 100, 50)]
         // A fit-curve arc turning counter-clockwise through its middle vertex.
         [InlineData("0\nPOLYLINE\n70\n2\n0\nVERTEX\n10\n100\n20\n0\n0\nVERTEX\n10\n60\n20\n80\n70\n1\n0\nVERTEX\n10\n0\n20\n100\n0\nSEQEND\n", 100, 100)]
         // Two spline-fit polylines, each through its own three vertices.

@@ -677,9 +677,8 @@ namespace ScanCanvas.Figure.Dxf
                     {
                         DXFMLineStyleData NewData = ((DXFMLineStyle)OneEntity).GetMLineStyleData();
                         string strLineStyleName = NewData.strMLineStyleName;
-                        // Only the first MLINE that uses a given style name is matched.
-                        DXFMLineData LineData = MLineDataArray.FirstOrDefault(line => line.strMLineStyleName.ToUpper() == strLineStyleName.ToUpper());
-                        if (LineData != null)
+                        // Every MLINE that uses a given style name is matched.
+                        foreach (DXFMLineData LineData in MLineDataArray.Where(line => line.strMLineStyleName.ToUpper() == strLineStyleName.ToUpper()))
                         {
                             for (int i = 0; i < NewData.Offsets.Count; i++)
                             {

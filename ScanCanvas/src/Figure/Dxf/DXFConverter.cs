@@ -311,8 +311,8 @@ namespace ScanCanvas.Figure.Dxf
             float f3PointArcCenterY = 0;
             bool bPolylineSpline = false;
             int nSplineType = 0;
-            // This list is created once per call and is never cleared between polylines, so points
-            // from a later spline polyline are appended after those of an earlier one.
+            // This list is created once per call and cleared at each POLYLINE, so it holds the
+            // points of the current spline polyline only.
             List<SFPoint> PolylineSplinePoints = new List<SFPoint>();
             bool bPLDashed = false;
 
@@ -425,22 +425,23 @@ namespace ScanCanvas.Figure.Dxf
                         FSegment FSegment = Spline3ToSegment(StartLine, Vertex, pData.Closed);
                         // For non-periodic splines, the tangent direction of the first and last
                         // Bezier handles is replaced with the stored start and end vectors, and
-                        // the original handle lengths are kept. Atan of Y/X loses the quadrant,
-                        // and a vector with X = 0 leaves the handle unchanged.
+                        // the original handle lengths are kept. The start handle points along the
+                        // start vector, whose quadrant Atan2 keeps; for the end, Atan of Y/X loses
+                        // the quadrant. A vector with X = 0 leaves the handle unchanged.
                         if (pData.Periodic == false)
                         {
                             double dX, dY, dAngle;
                             dAngle = 0;
                             if (pData.StartVec.X != 0)
                             {
-                                dAngle = Math.Atan((double)(pData.StartVec.Y / pData.StartVec.X));
-                                // This indexes the second line, so it needs the interpolated
-                                // segment to have at least one Bezier after the start entry.
+                                dAngle = Math.Atan2(pData.StartVec.Y, pData.StartVec.X);
+                                // This indexes the second line, which two or more fit points
+                                // give. With two it is a straight line, which draws no handle.
                                 double dDist = Distance(FSegment.m_FLineArrayList[0].m_EndFPoint, FSegment.m_FLineArrayList[1].m_PrevCtrlFPoint);
                                 dX = dDist * Math.Cos(dAngle);
                                 dY = dDist * Math.Sin(dAngle);
-                                FSegment.m_FLineArrayList[1].m_PrevCtrlFPoint.m_fX = FSegment.m_FLineArrayList[0].m_EndFPoint.m_fX - dX;
-                                FSegment.m_FLineArrayList[1].m_PrevCtrlFPoint.m_fY = FSegment.m_FLineArrayList[0].m_EndFPoint.m_fY - dY;
+                                FSegment.m_FLineArrayList[1].m_PrevCtrlFPoint.m_fX = FSegment.m_FLineArrayList[0].m_EndFPoint.m_fX + dX;
+                                FSegment.m_FLineArrayList[1].m_PrevCtrlFPoint.m_fY = FSegment.m_FLineArrayList[0].m_EndFPoint.m_fY + dY;
                             }
 
                             dAngle = 0;
@@ -530,6 +531,7 @@ namespace ScanCanvas.Figure.Dxf
                     bAfterPolyline = true;
                     b3PointArc = PolyLine.bFitCurve;
                     bPolylineSpline = PolyLine.bFitSpline;
+                    PolylineSplinePoints.Clear();
                     nSplineType = PolyLine.nSplineType;
                     bPLDashed = PolyLine.bDashed;
                     bCenterArcPoint = false;
@@ -571,11 +573,16 @@ namespace ScanCanvas.Figure.Dxf
                                         double EdAngle = Angle(OneLine.m_EndFPoint.m_fX - NewArcCenter.m_fX,
                                                     OneLine.m_EndFPoint.m_fY - NewArcCenter.m_fY);
                                         double Gap = EdAngle - StAngle;
-                                        // Forces a clockwise sweep, which makes the gap negative.
+                                        // Takes the clockwise sweep, which makes the gap negative.
                                         // Example: a start of 0.2 and an end of 1.0 give 1.0 −
                                         // (0.2 + 2π) ≈ −5.48.
                                         if (StAngle < EdAngle)
                                             Gap = EdAngle - (StAngle + Math.PI * 2);
+                                        // Where the three points turn counter-clockwise, one full
+                                        // turn makes the sweep counter-clockwise through the middle
+                                        // point. In the example that gives 0.8.
+                                        if ((CenterPoint.m_fX - PrevVertexPoint.m_fX) * (OneLine.m_EndFPoint.m_fY - PrevVertexPoint.m_fY) > (CenterPoint.m_fY - PrevVertexPoint.m_fY) * (OneLine.m_EndFPoint.m_fX - PrevVertexPoint.m_fX))
+                                            Gap += Math.PI * 2;
                                         NewLine = Arc2Bezier(Radius, NewArcCenter, StAngle, Gap);
                                         OneLine = NewLine;
                                     }
@@ -670,9 +677,8 @@ namespace ScanCanvas.Figure.Dxf
                     {
                         DXFMLineStyleData NewData = ((DXFMLineStyle)OneEntity).GetMLineStyleData();
                         string strLineStyleName = NewData.strMLineStyleName;
-                        // Only the first MLINE that uses a given style name is matched.
-                        DXFMLineData LineData = MLineDataArray.FirstOrDefault(line => line.strMLineStyleName.ToUpper() == strLineStyleName.ToUpper());
-                        if (LineData != null)
+                        // Every MLINE that uses a given style name is matched.
+                        foreach (DXFMLineData LineData in MLineDataArray.Where(line => line.strMLineStyleName.ToUpper() == strLineStyleName.ToUpper()))
                         {
                             for (int i = 0; i < NewData.Offsets.Count; i++)
                             {
@@ -718,7 +724,8 @@ namespace ScanCanvas.Figure.Dxf
         /// <summary>
         /// Offsets a polyline by moving each edge fOffset along its right-hand normal. Neighbouring
         /// offset edges are joined at their intersection, and the midpoint of the two endpoints is
-        /// used where the edges are parallel. A closed line also joins its last edge to its first.
+        /// used where the edges are parallel. A closed line also gets the edge from its last point
+        /// back to its first, and joins that edge to its first.
         /// </summary>
         private FSegment DXFMakeOffset(List<SFPoint> OrgPoints, float fOffset, bool bClose)
         {
@@ -727,10 +734,10 @@ namespace ScanCanvas.Figure.Dxf
             LineSeg.m_bOpen = !bClose;
             List<FPoint> OffsetPoints = new List<FPoint>();
 
-            for (int j = 0; j < OrgPoints.Count - 1; j++)
+            for (int j = 0; j < OrgPoints.Count - (bClose ? 0 : 1); j++)
             {
                 FPoint PrevPoint = OrgPoints[j].ToFPoint();
-                FPoint NextPoint = OrgPoints[j + 1].ToFPoint();
+                FPoint NextPoint = OrgPoints[(j + 1) % OrgPoints.Count].ToFPoint();
                 MakeParallelStraight(PrevPoint, NextPoint, fOffset, out FPoint NewPointS, out FPoint NewPointE);
                 OffsetPoints.Add(NewPointS);
                 OffsetPoints.Add(NewPointE);
@@ -815,6 +822,10 @@ namespace ScanCanvas.Figure.Dxf
             {
                 dCenDist = -Math.Sqrt(dR * dR - dDist * dDist / 4);
             }
+            // More than half a circle (bulge above 1) puts the center beyond the chord, on the
+            // arc's side.
+            if (fBulge > 1)
+                dCenDist = -dCenDist;
 
             FPoint CenterPoint;     // 원의 중점 
             CenterPoint = new FPoint((StartPoint.m_fX + EndPoint.m_fX) / 2 + (EndPoint.m_fY - StartPoint.m_fY) * dCenDist / dDist,
@@ -916,8 +927,8 @@ namespace ScanCanvas.Figure.Dxf
         /// <summary>
         /// Interpolates a cubic spline through the given points and builds a segment from the
         /// Bezier triples. The last handle pair ends on the final input point, or on the first
-        /// input point when the spline is closed. With fewer than 3 points, only StartLine is
-        /// returned.
+        /// input point when the spline is closed. With 2 points, a straight line to the second
+        /// follows StartLine; with 1, only StartLine is returned.
         /// </summary>
         private FSegment Spline3ToSegment(FLine StartLine, List<SFPoint> SFPoints, bool bClose)
         {
@@ -953,10 +964,10 @@ namespace ScanCanvas.Figure.Dxf
                 }
                 while (i < BezierPoints.Count);
             }
-            else if (BezierPoints != null && BezierPoints.Count > 0)
+            else if (SFPoints.Count > 1)
             {
                 // 실패했음~
-                FLine LastLine = new FLine((BezierPoints.Last().ToFPoint()));
+                FLine LastLine = new FLine((SFPoints.Last().ToFPoint()));
                 MySegment.m_FLineArrayList.Add(LastLine);
             }
             return MySegment;

@@ -286,8 +286,9 @@ namespace Tests
         [InlineData("0\nPOLYLINE\n70\n4\n0\nVERTEX\n10\n0\n20\n0\n0\nVERTEX\n10\n10\n20\n10\n0\nVERTEX\n10\n20\n20\n0\n0\nSEQEND\n0\nPOLYLINE\n70\n4\n0\nVERTEX\n10\n100\n20\n0\n0\nVERTEX\n10\n110\n20\n10\n0\nVERTEX\n10\n120\n20\n0\n0\nSEQEND\n", 120, 10)]
         // A bulge of more than half a circle, notched into a rectangle.
         [InlineData("0\nLWPOLYLINE\n70\n1\n10\n0\n20\n0\n10\n40\n20\n0\n42\n-2\n10\n60\n20\n0\n10\n100\n20\n0\n10\n100\n20\n100\n10\n0\n20\n100\n", 100, 100)]
-        // A spline through three fit points leaving the first along +X.
+        // A spline through three fit points leaving the first along +X, and one ending along -X.
         [InlineData("0\nSPLINE\n11\n0\n21\n0\n11\n50\n21\n50\n11\n100\n21\n0\n12\n1\n22\n0\n", 100, 50)]
+        [InlineData("0\nSPLINE\n11\n100\n21\n0\n11\n50\n21\n50\n11\n0\n21\n0\n13\n-1\n23\n0\n", 100, 50)]
         // A spline through two fit points with a start tangent.
         [InlineData("0\nSPLINE\n11\n0\n21\n0\n11\n100\n21\n50\n12\n1\n22\n0\n", 100, 50)]
         public void ImportedDxfEntitiesSpanTheirDrawnOutline(string entities, double width, double height)

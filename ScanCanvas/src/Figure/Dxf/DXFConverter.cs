@@ -426,8 +426,8 @@ namespace ScanCanvas.Figure.Dxf
                         // For non-periodic splines, the tangent direction of the first and last
                         // Bezier handles is replaced with the stored start and end vectors, and
                         // the original handle lengths are kept. The start handle points along the
-                        // start vector, whose quadrant Atan2 keeps; for the end, Atan of Y/X loses
-                        // the quadrant. A vector with X = 0 leaves the handle unchanged.
+                        // start vector and the end handle back along the end vector, in the
+                        // quadrant that Atan2 keeps. A vector with X = 0 leaves the handle unchanged.
                         if (pData.Periodic == false)
                         {
                             double dX, dY, dAngle;
@@ -447,7 +447,7 @@ namespace ScanCanvas.Figure.Dxf
                             dAngle = 0;
                             if (pData.EndVec.X != 0)
                             {
-                                dAngle = Math.Atan((double)(pData.EndVec.Y / pData.EndVec.X));
+                                dAngle = Math.Atan2(pData.EndVec.Y, pData.EndVec.X);
                                 FLine OneLine = FSegment.m_FLineArrayList.Last();
                                 double dDist = Distance(OneLine.m_EndFPoint, OneLine.m_EndCtrlFPoint);
                                 dX = dDist * Math.Cos(dAngle);

@@ -247,19 +247,27 @@ namespace Tests
             Assert.Equal(800, Bounds(square).Height * canvas.Scale, 3);
         }
 
+        /// <summary>
+        /// The DXF setting dialog is answered with millimetres at numer/denom and OK.
+        /// </summary>
+        static void AnswerDxfSettingInMm(double numer, double denom)
+        {
+            CoreServices.Dialogs.Answers["ShowWindow"] = a =>
+            {
+                var dialog = (DxfSettingDialogViewModel)a[0];
+                dialog.SelectedUnit = dialog.UnitDisplayCollection.First(u => u.ModelValue == ScanCanvas.Geometry.UnitConverter.Unit.mm);
+                (dialog.Numer, dialog.Denom) = (numer, denom);
+                Press(dialog.CommonButtonList);
+                return null;
+            };
+        }
+
         [Fact]
         public void ImportedDxfTakesTheScaleOfItsSettingDialogAndCancelImportsNothing()
         {
             var vm = CoreServices.LoadedCanvas();
             var dxf = "0\nSECTION\n2\nENTITIES\n0\nLINE\n8\n0\n10\n0\n20\n0\n11\n100\n21\n0\n0\nENDSEC\n0\nEOF\n";
-            CoreServices.Dialogs.Answers["ShowWindow"] = a =>
-            {
-                var dialog = (DxfSettingDialogViewModel)a[0];
-                dialog.SelectedUnit = dialog.UnitDisplayCollection.First(u => u.ModelValue == ScanCanvas.Geometry.UnitConverter.Unit.mm);
-                (dialog.Numer, dialog.Denom) = (1, 2);
-                Press(dialog.CommonButtonList);
-                return null;
-            };
+            AnswerDxfSettingInMm(1, 2);
 
             Assert.True(ImportManager.Instance.ImportFile(vm.CanvasManager, TempFile(".dxf", dxf)));
             var line = Assert.Single(Items(vm.CanvasManager));
@@ -294,14 +302,7 @@ namespace Tests
         public void ImportedDxfEntitiesSpanTheirDrawnOutline(string entities, double width, double height)
         {
             var vm = CoreServices.LoadedCanvas();
-            CoreServices.Dialogs.Answers["ShowWindow"] = a =>
-            {
-                var dialog = (DxfSettingDialogViewModel)a[0];
-                dialog.SelectedUnit = dialog.UnitDisplayCollection.First(u => u.ModelValue == ScanCanvas.Geometry.UnitConverter.Unit.mm);
-                (dialog.Numer, dialog.Denom) = (1, 1);
-                Press(dialog.CommonButtonList);
-                return null;
-            };
+            AnswerDxfSettingInMm(1, 1);
 
             Assert.True(ImportManager.Instance.ImportFile(vm.CanvasManager, TempFile(".dxf", "0\nSECTION\n2\nENTITIES\n" + entities + "0\nENDSEC\n0\nEOF\n")));
             var bounds = Items(vm.CanvasManager).Select(Bounds).Aggregate(Rect.Union);
